@@ -1,0 +1,35 @@
+// Stand-in for ILRuntime: a host method as the interpreter hands it to a redirection.
+using System.Reflection;
+
+namespace ILRuntime.CLR.Method
+{
+    public class CLRMethod
+    {
+        public CLRMethod(MethodBase method)
+        {
+            Method = method;
+        }
+
+        public MethodBase Method { get; private set; }
+
+        public string Name
+        {
+            get { return Method.Name; }
+        }
+
+        public bool IsStatic
+        {
+            get { return Method.IsStatic; }
+        }
+
+        public bool IsConstructor
+        {
+            get { return Method.IsConstructor; }
+        }
+
+        public int ParameterCount
+        {
+            get { return Method.GetParameters().Length; }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for ILRuntime: what a stack slot holds.
+namespace ILRuntime.Runtime.Stack
+{
+    public enum ObjectTypes
+    {
+        Null,
+        Object,
+        StackObjectReference,
+    }
+}
