@@ -7,7 +7,6 @@ using ILRuntime.CLR.Method;
 using ILRuntime.Runtime.Enviorment;
 using ILRuntime.Runtime.Intepreter;
 using ILRuntime.Runtime.Stack;
-using ILRuntime.Reflection;
 using ILRuntime.CLR.Utils;
 
 namespace ILRuntime.Runtime.Generated

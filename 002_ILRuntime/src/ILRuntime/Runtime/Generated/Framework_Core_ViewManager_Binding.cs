@@ -7,7 +7,6 @@ using ILRuntime.CLR.Method;
 using ILRuntime.Runtime.Enviorment;
 using ILRuntime.Runtime.Intepreter;
 using ILRuntime.Runtime.Stack;
-using ILRuntime.Reflection;
 using ILRuntime.CLR.Utils;
 
 namespace ILRuntime.Runtime.Generated
@@ -19,7 +18,7 @@ namespace ILRuntime.Runtime.Generated
     {
         public static void Register(ILRuntime.Runtime.Enviorment.AppDomain app)
         {
-            BindingFlags flag = System.Reflection.BindingFlags.Public | BindingFlags.Static | BindingFlags.NonPublic;
+            BindingFlags flag = System.Reflection.BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
             MethodBase method;
             Type[] args;
             Type type = typeof(global::Framework.Core.ViewManager);

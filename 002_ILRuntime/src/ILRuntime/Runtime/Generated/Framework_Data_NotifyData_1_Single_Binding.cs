@@ -7,7 +7,6 @@ using ILRuntime.CLR.Method;
 using ILRuntime.Runtime.Enviorment;
 using ILRuntime.Runtime.Intepreter;
 using ILRuntime.Runtime.Stack;
-using ILRuntime.Reflection;
 using ILRuntime.CLR.Utils;
 
 namespace ILRuntime.Runtime.Generated
@@ -20,7 +19,7 @@ namespace ILRuntime.Runtime.Generated
         /// </summary>
         public static void Register(ILRuntime.Runtime.Enviorment.AppDomain app)
         {
-            BindingFlags flag = System.Reflection.BindingFlags.Public | BindingFlags.Static | BindingFlags.NonPublic;
+            BindingFlags flag = System.Reflection.BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic;
             MethodBase method;
             FieldInfo field;
             Type[] args;
