@@ -11,6 +11,11 @@ namespace Framework.Core
     //资源管理器
     public class ResManager
     {
+        public static ResManager Instance
+        {
+            get { return Manager<ResManager>.Instance; }
+        }
+
         //加载资源
         public T Load<T>(str fileName) where T : UnityEngine.Object
         {

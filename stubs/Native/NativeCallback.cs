@@ -1,0 +1,28 @@
+// Stand-in helper for the phone SDK wrappers: delivers an SDK answer on the next frame, as the
+// SDKs answer after the call returns.
+using System;
+using UnityEngine;
+
+namespace Framework.Native
+{
+    internal sealed class NativeCallback : MonoBehaviour
+    {
+        private Action action;
+
+        public static void Later(Action action)
+        {
+            new GameObject("NativeCallback").AddComponent<NativeCallback>().action = action;
+        }
+
+        private void Update()
+        {
+            Action run = action;
+            action = null;
+            Destroy(gameObject);
+            if (run != null)
+            {
+                run();
+            }
+        }
+    }
+}
