@@ -7,6 +7,7 @@ using Game.Common;
 using Game.Common.FarmData;
 using Framework.Core;
 using Text = UnityEngine.UI.Text;
+using FarmConfigData = Game.Common.FarmConfigData;
 
 namespace Game.Arena {
     /// <summary>

@@ -3,7 +3,6 @@ using Framework.Core.UI;
 using Game.Common;
 using Game.Common.FarmConfigData;
 using Game.Common.FarmData;
-using Game.Common.FarmDataDefine;
 using Game.Common.UI;
 using Microsoft.AspNetCore.SignalR.Client;
 using Spine;

@@ -1,4 +1,3 @@
-using Trivial.UI;
 
 namespace Game.Auction
 {

@@ -30,7 +30,7 @@ namespace Game.Common
         /// <summary>
         /// The key comes from T, not from the runtime type of data.
         /// </summary>
-        public static void SetData<T>(object data)
+        public static void SetData<T>(T data)
         {
             cacheDict[typeof(T).Name] = data;
         }

@@ -53,6 +53,7 @@ namespace Game.Common
     /// </summary>
     public enum LoginType { 
         Tourist,
+        Guest = Tourist,
         WeChat,
         WeChatBrowser
     }

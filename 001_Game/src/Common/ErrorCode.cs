@@ -8,6 +8,7 @@ namespace Game.Common
     {
         // 正常
         public const int Success = 0;
+        public const int Ok = Success;
         // 参数错误
         public const int ArgsError = 400;
         // 账号不存在
@@ -32,6 +33,8 @@ namespace Game.Common
         public const int CoinNotEnough = 410;
         // 禁言
         public const int Forbiden = 413;
+        // 未通过实名认证
+        public const int KYZ_NOPASS_IDENTIFY_USER = 414;
 
         // 手机号错误
         public const int PhoneNumberError = 502;

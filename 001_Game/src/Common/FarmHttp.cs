@@ -6,6 +6,7 @@ using LitJson;
 using Framework.Core;
 using Game.Common.UI;
 using Framework.Net;
+using Framework.Net.Http;
 using Framework.Native.Util;
 using Game.Common.FarmData;
 namespace Game.Common
@@ -171,9 +172,9 @@ namespace Game.Common
 
         /// <summary>
         /// Every request is sent with PUT carrying a JSON body. The login body is hidden in logs.
-        /// When mask is true, input is blocked until the reply arrives.
+        /// When isShowLoading is true, input is blocked until the reply arrives.
         /// </summary>
-        public static void PostData<T>(string url, System.Object data, Action<string, T> onResponse, UIView responseView = null, bool mask = true) where T : BaseResp
+        public static void PostData<T>(string url, System.Object data, Action<string, T> onResponse, UIView responseView = null, bool isShowLoading = true) where T : BaseResp
         {
             string requestUrl = GameConfig.ServerUrl + url;
 
@@ -189,7 +190,7 @@ namespace Game.Common
                 request.SetRequestHeader("X-Session", sessionId);
             }
 
-            if (mask)
+            if (isShowLoading)
             {
                 HttpMask.Instance.OnRequestStart();
             }
@@ -199,7 +200,7 @@ namespace Game.Common
             HttpClient.Request(request, (err, response) =>
             {
 
-                if (mask)
+                if (isShowLoading)
                 {
                     HttpMask.Instance.OnRequestEnd();
                 }
@@ -267,7 +268,7 @@ namespace Game.Common
                                         EventManager.Post("Dialog", bundle);
                                         return;
                                     }
-                                    PostData<T>(url, data, onResponse, responseView, mask);
+                                    PostData<T>(url, data, onResponse, responseView, isShowLoading);
                                 });
                             };
 

@@ -1,4 +1,3 @@
-using Framework.Adapter;
 using Microsoft.AspNetCore.SignalR.Client;
 using System;
 using System.Collections;
@@ -109,7 +108,7 @@ namespace Game.Common
                     // Handlers are detached and the hub is dropped so that the next Connect builds
                     // a fresh one.
                     hubConnection.Closed -= OnClosed;
-                    hubConnection.On<string>("Send", null);
+                    hubConnection.On<string>("Send", (Action<string>)null);
                     hubConnection = null;
                     RunOnMain(() => {
                         if (OnNetClose != null){
@@ -145,7 +144,7 @@ namespace Game.Common
                     StopAsync(hubConnection);
                 }
                 hubConnection.Closed -= OnClosed;
-                hubConnection.On<string>("Send", null);
+                hubConnection.On<string>("Send", (Action<string>)null);
                 hubConnection = null;
             }
         }
@@ -214,7 +213,7 @@ namespace Game.Common
             if (_needReconnect)
             {
                 hubConnection.Closed -= OnClosed;
-                hubConnection.On<string>("Send", null);
+                hubConnection.On<string>("Send", (Action<string>)null);
                 hubConnection = null;
                 RunOnMain(() => {
                     Reconnect();

@@ -1,5 +1,4 @@
 using Framework.Core;
-using Game.Common.Net;
 using UnityEngine;
 namespace Game.DetailDog
 {

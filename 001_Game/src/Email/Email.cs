@@ -421,13 +421,13 @@ namespace Game.Email
                     {
                         var newItem = mail.MailItems[i];
                         PlayerInfo.AddItem(newItem);
-                        if (newItem.ItemFrom == (int)GetItemType.Adjust && newItem.ItemID == 1)
+                        if (newItem.ItemFrom == ItemFromId.Currency && newItem.ItemID == 1)
                         {
                             player.Coin += newItem.ItemCount;
                             var bundleChangeCoin = new Bundle();
                             EventManager.Post("change.coin", bundleChangeCoin);
                         }
-                        else if (newItem.ItemFrom == (int)GetItemType.Adjust && newItem.ItemID == 4)
+                        else if (newItem.ItemFrom == ItemFromId.Currency && newItem.ItemID == 4)
                         {
                             player.Exp = gainMailItemsResp.Player.Exp;
                             // Level-up handling runs only when the server's level differs from the
@@ -439,7 +439,7 @@ namespace Game.Email
                                 EventManager.Post("change.level");
                             }
                         }
-                        else if (newItem.ItemFrom == (int)GetItemType.Adjust && newItem.ItemID == 5) //VIP
+                        else if (newItem.ItemFrom == ItemFromId.Currency && newItem.ItemID == 5) //VIP
                         {
                             player.VIPExp = gainMailItemsResp.Player.VIPExp;
                             if (player.VipLevel != gainMailItemsResp.Player.VipLevel)
@@ -451,12 +451,12 @@ namespace Game.Email
                                 EventManager.Post("Toast", vipLevel);
                             }
                         }
-                        else if (newItem.ItemFrom == (int)GetItemType.Adjust && newItem.ItemID == 2)
+                        else if (newItem.ItemFrom == ItemFromId.Currency && newItem.ItemID == 2)
                         {
                             player.Gold += newItem.ItemCount;
                             EventManager.Post("change.redStone");
                         }
-                        else if (newItem.ItemFrom == (int)GetItemType.PlayerItemCard)
+                        else if (newItem.ItemFrom == ItemFromId.Glove)
                         {
                             // Card items refetch the whole card list into the "PlayerItemCards"
                             // cache.

@@ -9,6 +9,7 @@ using Game.Common.FarmConfigData;
 using Game.Common.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using FarmData = Game.Common.FarmData;
 
 namespace Game.FarmModule
 {

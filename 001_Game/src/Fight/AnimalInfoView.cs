@@ -4,6 +4,7 @@ using Game.Common;
 using Game.Common.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using FarmConfigData = Game.Common.FarmConfigData;
 
 namespace Game.Fight
 {

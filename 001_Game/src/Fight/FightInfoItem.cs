@@ -1,9 +1,9 @@
 using Framework.Core;
-using Framework.Core.Attribute;
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Common;
 using System.Collections.Generic;
+using FarmConfigData = Game.Common.FarmConfigData;
 
 namespace Game.Fight
 {

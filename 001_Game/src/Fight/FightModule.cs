@@ -1,5 +1,4 @@
 using Framework.Core;
-using Game.Add3Module;
 using Game.Common;
 using Game.Common.FarmConfigData;
 using Game.Common.FarmData;

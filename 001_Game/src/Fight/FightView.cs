@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DataCsv;
 using DG.Tweening;
 using DG.Tweening.Plugins.Core.PathCore;
 using Framework.Core;
@@ -8,8 +7,6 @@ using Game.Common;
 using Game.Common.FarmConfigData;
 using Game.Common.FarmData;
 using Game.Common.UI;
-using Game.Levels.Config;
-using Game.Serialize;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Framework.Core;
-using Framework.Core.Attribute;
 using UnityEngine;
 using UnityEngine.UI;
 using Game.Common;

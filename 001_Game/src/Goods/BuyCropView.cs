@@ -1,9 +1,9 @@
 using Framework.Core;
-using Framework.Core.Attribute;
 using Game.Common;
 using Game.Common.UI;
 using UnityEngine;
 using UnityEngine.UI;
+using FarmConfigData = Game.Common.FarmConfigData;
 
 namespace Game.Goods
 {

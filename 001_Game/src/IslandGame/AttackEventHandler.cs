@@ -1,20 +1,13 @@
 using DG.Tweening;
-using DragonU3DSDK.Network.API.Utils;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Framework.Core;
-using DragonU3DSDK.Network.API;
-using Game.FarmMap;
-using DragonU3DSDK.Utils;
-using Game.Common.FarmNetCommand;
 using Game.Common.FarmData;
 using System.Collections;
 using UnityEngine.UI;
-using Game.Common.FarmEvent;
-using DragonU3DSDK.Audio;
 using Game.Common.FarmNetData;
 
 namespace Game.IslandGame

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Game.Common.FarmData;
 using Game.Common.FarmNetData;
-using UIAnim;
 using UnityEngine;
 
 namespace Game.IslandGame

@@ -1,18 +1,11 @@
 using DG.Tweening;
-using DragonU3DSDK.Network.API.Utils;
 using ProtoBuf;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Framework.Core;
-using DragonU3DSDK.Network.API;
-using Game.FarmMap;
-using DragonU3DSDK.Utils;
-using Game.Common.FarmNetCommand;
 using Game.Common.FarmData;
 using UnityEngine.UI;
-using Game.Common.FarmEvent;
-using DragonU3DSDK.Audio;
 using Game.Common.FarmNetData;
 
 namespace Game.IslandGame

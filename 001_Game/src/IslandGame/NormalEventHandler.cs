@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using Game.Common.ConfigData;
 using Game.Common.FarmData;
 using Game.Common.FarmNetData;
 using UnityEngine;

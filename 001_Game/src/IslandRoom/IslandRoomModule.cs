@@ -97,7 +97,7 @@ namespace Game.IslandRoom
             {
                 ConnectionID = Common.FarmNet.ConnectionId,
             };
-            Common.FarmHttp.PostData(Common.FarmUrl.AdventureConnectionPlayer, req, (err, resp) => {
+            Common.FarmHttp.PostData<Common.FarmData.AdventureConnectionPlayerResp>(Common.FarmUrl.AdventureConnectionPlayer, req, (err, resp) => {
 
                 if (err != null)
                 {
@@ -334,7 +334,7 @@ namespace Game.IslandRoom
             Common.FarmData.AdventureReadyPlayerReq req = new Common.FarmData.AdventureReadyPlayerReq
             {
             };
-            Common.FarmHttp.PostData(Common.FarmUrl.AdventureReadyPlayer, req, (err, resp) => {
+            Common.FarmHttp.PostData<Common.FarmData.AdventureReadyPlayerResp>(Common.FarmUrl.AdventureReadyPlayer, req, (err, resp) => {
 
                 if (err != null)
                 {
@@ -360,7 +360,7 @@ namespace Game.IslandRoom
             {
                 RoomID = string.Empty,
             };
-            Common.FarmHttp.PostData(Common.FarmUrl.AdventureRoomInfo, req, (err, resp) => {
+            Common.FarmHttp.PostData<Common.FarmData.AdventureRoomInfoResp>(Common.FarmUrl.AdventureRoomInfo, req, (err, resp) => {
 
                 if (err != null)
                 {
@@ -440,7 +440,7 @@ namespace Game.IslandRoom
             Common.FarmData.AdventureExitRoomReq req = new Common.FarmData.AdventureExitRoomReq
             {
             };
-            Common.FarmHttp.PostData(Common.FarmUrl.AdventureExitRoom, req, (err, resp) => {
+            Common.FarmHttp.PostData<Common.FarmData.AdventureExitRoomResp>(Common.FarmUrl.AdventureExitRoom, req, (err, resp) => {
 
                 if (err != null)
                 {
@@ -471,7 +471,7 @@ namespace Game.IslandRoom
             Common.FarmData.AdventureStartGameReq req = new Common.FarmData.AdventureStartGameReq
             {
             };
-            Common.FarmHttp.PostData(Common.FarmUrl.AdventureStartGame, req, (err, resp) => {
+            Common.FarmHttp.PostData<Common.FarmData.AdventureStartGameResp>(Common.FarmUrl.AdventureStartGame, req, (err, resp) => {
 
                 if (err != null)
                 {
@@ -586,7 +586,7 @@ namespace Game.IslandRoom
             {
                 ModelID = model,
             };
-            Common.FarmHttp.PostData(Common.FarmUrl.AdventureSetModel, req, (err, resp) => {
+            Common.FarmHttp.PostData<Common.FarmData.AdventureSetModelResp>(Common.FarmUrl.AdventureSetModel, req, (err, resp) => {
 
                 if (err != null)
                 {

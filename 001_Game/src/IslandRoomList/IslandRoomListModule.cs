@@ -109,7 +109,7 @@ namespace Game.IslandRoomList
                     // Transport errors are dropped without a message; the next poll tries again.
                     return;
                 }
-                if (adventureRoomListResp.ErrorCode == FarmErrorCode.Success)
+                if (adventureRoomListResp.ErrorCode == ErrorCode.Success)
                 {
                     OnListGetSuccess(pageIndex, adventureRoomListResp.Rooms, isPageChange);
                 }
@@ -216,7 +216,7 @@ namespace Game.IslandRoomList
                     {
                         return;
                     }
-                    if (adventureRoomInfoResp.ErrorCode == FarmErrorCode.Success)
+                    if (adventureRoomInfoResp.ErrorCode == ErrorCode.Success)
                     {
                         if (adventureRoomInfoResp.Room == null)
                         {

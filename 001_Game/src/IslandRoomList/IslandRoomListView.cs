@@ -398,11 +398,11 @@ namespace Game.IslandRoomList
 
                 _labelRoomId.text = String.Format("房间号：{0}",data.RoomID);
                 _labelCost.text = String.Format("门票：{0}", data.BaseCoin);
-                if (data.Status == AdventureRoomStatus.Wait)
+                if (data.Status == (int)RoomStatu.Ready)
                 {
                     _labelState.text = "等待中";
                 }
-                else if(data.Status == AdventureRoomStatus.Doing)
+                else if(data.Status == (int)RoomStatu.Game)
                 {
                     _labelState.text = "游戏中";
                 }

@@ -1,13 +1,10 @@
 using DG.Tweening;
 using Framework.Core;
-using Framework.Tool;
-using MapUtils;
 using Spine;
 using Spine.Unity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using UI;
 using UnityEngine;
 
 namespace Game.IslandSingleGame

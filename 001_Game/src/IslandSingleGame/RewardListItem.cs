@@ -32,7 +32,7 @@ namespace Game.IslandSingleGame
                 _data = data;
                 // Random-bag entries show their count as a number of added days instead of a plain
                 // quantity.
-                if (data.ItemFrom == (int)BagType.Random)
+                if (data.ItemFrom == ItemFrom.Calender)
                 {
                     _labelCount.text = string.Format("增加{0}天", data.ItemCount);
                 }

@@ -8,7 +8,6 @@ using Game.Common.FarmConfigData;
 using Game.Common.FarmData;
 using UnityEngine;
 using UnityEngine.UI;
-using DigitalWorldProtocol;
 using System.Linq;
 using Spine.Unity;
 
@@ -323,12 +322,12 @@ namespace Game.IslandSingleGame
 
                 // Gold meteorite cubes and coins never get a drop icon; coins are shown by
                 // ShowCoinChange instead.
-                if (item.ItemFrom == (int)RewardEnum.Mineral && item.ItemID == (int)MineralEnum.MeteoriteCubeGold)
+                if (item.ItemFrom == ItemFromId.Goods && item.ItemID == (int)GoodsId.GoldOre)
                 {//金件
                     continue;
                 }
                 //金币不显示
-                if (item.ItemID == (int)ItemTypeEnum.Coin)
+                if (item.ItemID == (int)Currency.Coin)
                 {
                     continue;
                 }

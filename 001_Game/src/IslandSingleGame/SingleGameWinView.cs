@@ -2,18 +2,13 @@ using System;
 using DG.Tweening;
 using System.Collections.Generic;
 using Game.Common;
-using Game.Common.ActorManager;
-using Framework.Events;
 using Game.Common.UI;
 using Framework.Core;
 using Game.Common.FarmConfigData;
-using Game.Common.ResManage;
-using Game.Common.ResManage.UIAssetPaths;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
 using UnityObject = UnityEngine.Object;
-using DigitalWorldProtocol;
 
 namespace Game.IslandSingleGame
 {

@@ -1,7 +1,5 @@
 using DG.Tweening;
 using Framework.Core;
-using Framework.Tool;
-using MapUtils;
 using Spine;
 using Spine.Unity;
 using System;

@@ -172,7 +172,7 @@ namespace Game.IslandSingleGame
                                 var name = GetItemName(item);
                                 if (g == 0)
                                 {
-                                    if (item.ItemFrom == (int)BagType.Coin && item.ItemID == (int)CoinType.Coin)
+                                    if (item.ItemFrom == ItemFromId.Currency && item.ItemID == (int)Currency.Coin)
                                     {
                                         // The fourth format argument is never used, so the
                                         // overflow note is added once, by the line after the loop.
@@ -185,7 +185,7 @@ namespace Game.IslandSingleGame
                                 }
                                 else
                                 {
-                                    if (item.ItemFrom == (int)BagType.Coin && item.ItemID == (int)CoinType.Coin)
+                                    if (item.ItemFrom == ItemFromId.Currency && item.ItemID == (int)Currency.Coin)
                                     {
                                         mesage = string.Format("{0}，获得{1}+{2}", mesage, name, item.ItemCount, mes);
                                     }
@@ -265,26 +265,26 @@ namespace Game.IslandSingleGame
         /// </summary>
         private string GetItemName( Item item)
         {
-            if(item.ItemFrom == (int)BagType.Coin)
+            if(item.ItemFrom == ItemFromId.Currency)
             {
-                if(item.ItemID == (int)CoinType.Coin)
+                if(item.ItemID == (int)Currency.Coin)
                 {
                     return "阳光币";
-                }else if(item.ItemID == (int)CoinType.Exp)
+                }else if(item.ItemID == (int)Currency.Exp)
                 {
                     return "经验";
                 }
-            }else if(item.ItemFrom == (int)BagType.Ore)
+            }else if(item.ItemFrom == ItemFromId.Goods)
             {
-                if (item.ItemID == (int)OreType.Bronze)
+                if (item.ItemID == (int)GoodsId.CopperOre)
                 {
                     return "铜矿石";
                 }
-                else if (item.ItemID == (int)OreType.Silver)
+                else if (item.ItemID == (int)GoodsId.SilverOre)
                 {
                     return "银矿石";
                 }
-                else if (item.ItemID == (int)OreType.Gold)
+                else if (item.ItemID == (int)GoodsId.GoldOre)
                 {
                     return "金矿石";
                 }

@@ -4,8 +4,6 @@ using Game.Common.FarmData;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using static Game.Common.FarmConfigData.GameModel;
-using static Game.Common.FarmConfigData.GameModelData;
 
 namespace Game.IslandSingleGame
 {
@@ -161,7 +159,7 @@ namespace Game.IslandSingleGame
                 if (items != null && items.Count > 0)
                 {
 
-                    Item coin = items.Find(x => x.ItemFrom == (int)BagType.Coin && x.ItemID == (int)CoinType.Coin);
+                    Item coin = items.Find(x => x.ItemFrom == ItemFromId.Currency && x.ItemID == (int)Currency.Coin);
                     if (coin != null)
                     {
                         coins = coin.ItemCount;

@@ -2,10 +2,7 @@ using Framework.Core;
 using Game.Common;
 using Game.Common.FarmConfigData;
 using Game.Common.FarmData;
-using Game.Common.FarmExtension;
 using Game.Common.UI;
-using Game.FarmPlot;
-using Game.ShopModule;
 using System;
 using UnityEngine;
 

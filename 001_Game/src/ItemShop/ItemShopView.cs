@@ -4,7 +4,6 @@ using Framework.Core;
 using Game.Common.UI;
 using DG.Tweening;
 using Game.Common.FarmData;
-using Game.ShopModule;
 using Game.Common.FarmConfigData;
 using Game.Common;
 

@@ -7,7 +7,6 @@ using Game.Common.FarmData;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Game.Common.CachaConfigData;
 
 namespace Game.Notice
 {

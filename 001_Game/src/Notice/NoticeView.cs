@@ -1,5 +1,4 @@
 using Framework.Core.UI;
-using Game.Common.CachaConfigData;
 using Game.Common.FarmData;
 using Game.Common.UI;
 using System.Collections.Generic;

@@ -7,7 +7,6 @@ using Framework.Core.MonoBehaviourAdapter;
 using Game.Common;
 using Game.Common.FarmData;
 using Game.Common.FarmConfigData;
-using Game.Common.FarmResponse;
 using Game.Common.UI;
 using Spine.Unity;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Framework.Core.MonoBehaviourAdapter;
 using Framework.Core.UI;
 using Game.Common;
 using Game.Common.FarmConfigData;
-using Game.Common.FarmResponse;
 using Game.Common.UI;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,3 +1,4 @@
+using FarmConfigData = Game.Common.FarmConfigData;
 namespace Game.Shop
 {
     using Framework.Core;

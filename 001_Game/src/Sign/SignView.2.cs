@@ -13,6 +13,8 @@ namespace Game.Sign
     /// </summary>
     public class SignView : UIView
     {
+        public static string VIEW_NAME = "SignView";
+
         private ISignPresenter presenter;
 
         SignLevelView _normalView;

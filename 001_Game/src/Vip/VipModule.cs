@@ -4,6 +4,7 @@ using UnityEngine;
 using Framework.Core;
 using Game.Common;
 using Game.Common.FarmConfigData;
+using FarmData = Game.Common.FarmData;
 
 namespace Game.Vip
 {

@@ -6,6 +6,7 @@ using Game.Common.UI;
 using Framework.Core;
 using Game.Common.FarmConfigData;
 using Game.Common;
+using FarmData = Game.Common.FarmData;
 namespace Game.Warehouse
 {
 	/// <summary>

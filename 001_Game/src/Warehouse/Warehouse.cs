@@ -4,7 +4,6 @@ using Framework.Core;
 using Game.Common;
 using UnityEngine;
 using Game.Common.UI;
-using Game.Common.FarmHelper;
 using Framework.Core.MonoBehaviourAdapter;
 using System;
 using Game.Common.FarmData;
@@ -109,7 +108,7 @@ namespace Game.Warehouse
                          return;
                      }
 
-                     if (showMyBagResp.ErrorCode == ApiError.OK)
+                     if (showMyBagResp.ErrorCode == ErrorCode.Success)
                      {
                          PlayerInfo.InitItems(showMyBagResp.Items);
                          // InitItems replaces _dataSeed, _dataCrop, _dataRedpacket and
@@ -163,7 +162,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (getOpenedCountResp.ErrorCode == ApiError.OK)
+                 if (getOpenedCountResp.ErrorCode == ErrorCode.Success)
                  {
                      Player player = CacheManager.GetData<Player>();
                      player.RedpacketOpenCount = getOpenedCountResp.OpenCount;
@@ -595,7 +594,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (sellGainsResp.ErrorCode == ApiError.OK)
+                 if (sellGainsResp.ErrorCode == ErrorCode.Success)
                  {
                      Debug.Log("出售成功");
                      // The local count is lowered only after the server confirms the sale. The row
@@ -652,7 +651,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (sellAnimalResp.ErrorCode == ApiError.OK)
+                 if (sellAnimalResp.ErrorCode == ErrorCode.Success)
                  {
                      Debug.Log("出售成功");
 
@@ -745,7 +744,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (openTreasureResp.ErrorCode == ApiError.OK)
+                 if (openTreasureResp.ErrorCode == ErrorCode.Success)
                  {
                      self._detailRedpacketView.Hide();
 
@@ -777,7 +776,7 @@ namespace Game.Warehouse
                      bundle.StringValue = $"打开{data.ItemID}级红包成功，请在“兑换记录”中查看进度!";
                      EventManager.Post("Toast", bundle);
                  }
-                 else if (openTreasureResp.ErrorCode == (int)ApiError.KYZ_NOPASS_IDENTIFY_USER)
+                 else if (openTreasureResp.ErrorCode == ErrorCode.KYZ_NOPASS_IDENTIFY_USER)
                  {
                      var ensureParams = new Bundle();
                      ensureParams.StringValue = "请先完善实名认证再开启红包！";
@@ -825,7 +824,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (sellKeyResp.ErrorCode == ApiError.OK)
+                 if (sellKeyResp.ErrorCode == ErrorCode.Success)
                  {
                      Debug.Log("出售成功");
                      data.ItemCount -= count;
@@ -874,7 +873,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (useItemCardResp.ErrorCode == ApiError.OK)
+                 if (useItemCardResp.ErrorCode == ErrorCode.Success)
                  {
                      Debug.Log("使用 切换手套成功");
                      var cards = CacheManager.GetData<List<PlayerItemCard>>("PlayerItemCards");
@@ -937,7 +936,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (changeDogResp.ErrorCode == ApiError.OK)
+                 if (changeDogResp.ErrorCode == ErrorCode.Success)
                  {
                      Debug.Log("切换狗成功");
 
@@ -1014,7 +1013,7 @@ namespace Game.Warehouse
                      return;
                  }
 
-                 if (feedDogResp.ErrorCode == ApiError.OK)
+                 if (feedDogResp.ErrorCode == ErrorCode.Success)
                  {
                      Debug.Log("使用狗粮成功");
                      // Food is subtracted only after the server confirms the feeding.

@@ -7,6 +7,7 @@ namespace Game.Common.FarmData
     {
         NotJoin, //未加入
         Ready, //等待
-        Over //已完成
+        Over, //已完成
+        Join //已报名
     }
 }

@@ -549,7 +549,7 @@ namespace Game.Common.FarmData
         /// The reply is always deserialised as SellFeedStorageResp, returned through the BaseResp
         /// type.
         /// </summary>
-        public override BaseResp GetResp(string response)
+        public BaseResp GetResp(string response)
         {
             return JsonMapper.ToObject<SellFeedStorageResp>(response);
         }
@@ -791,7 +791,7 @@ namespace Game.Common.FarmData
         /// <summary>
         /// The reply is always parsed as GetStateResp.
         /// </summary>
-        public override BaseResp GetResp(string response)
+        public BaseResp GetResp(string response)
         {
             return JsonMapper.ToObject<GetStateResp>(response);
         }

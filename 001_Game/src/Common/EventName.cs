@@ -1,0 +1,10 @@
+namespace Game.Common
+{
+    /// <summary>
+    /// Event names posted through EventManager.
+    /// </summary>
+    public class EventName
+    {
+        public const string Toast = "Toast";
+    }
+}
