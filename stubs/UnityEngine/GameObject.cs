@@ -57,9 +57,9 @@ namespace UnityEngine
             return (T)AddComponent(typeof(T));
         }
 
-        internal Component AddComponent(Type type)
+        public Component AddComponent(Type componentType)
         {
-            if (type == typeof(RectTransform))
+            if (componentType == typeof(RectTransform))
             {
                 if (m_Transform is RectTransform rt) return rt;
                 var nt = new RectTransform();
@@ -68,7 +68,7 @@ namespace UnityEngine
                 m_Transform = nt;
                 return nt;
             }
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (c is MonoBehaviour mb && activeInHierarchy)
             {
