@@ -1,5 +1,4 @@
-// Stand-in for the game server (see README).
-using Microsoft.AspNetCore.Builder;
-var builder = WebApplication.CreateBuilder(args);
-var app = builder.Build();
-app.Run();
+// Stand-in for the game server: `dotnet run --project stubs/GameServer -- --urls http://127.0.0.1:5080`.
+using GameServer;
+
+GameServerHost.Build(args).Run();
