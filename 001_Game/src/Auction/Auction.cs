@@ -9,6 +9,7 @@ using Game.Common;
 using Game.Common.UI;
 using Game.Common.FarmData;
 using Game.Common.FarmConfigData;
+using MonoBehaviourAdapter = Framework.Core.MonoBehaviourAdapter;
 
 namespace Game.Auction
 {

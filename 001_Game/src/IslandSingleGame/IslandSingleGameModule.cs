@@ -459,7 +459,7 @@ namespace Game.IslandSingleGame
 									// Round must hold at least two values; the popup shows them as
 									// a range such as "2-4".
 									mapMonsterInfo.attackTime = $"{map.Round[0]}-{map.Round[1]}";
-									_view.ShowPositionMonster(mapMonsterInfo, mapMonster, this, monsterConfig.uiOffsetPos,monsterConfig.uiScale);
+									_view.ShowPositionMonster(mapMonsterInfo, mapMonster, this, monsterConfig.uiOffsetPos,(float)monsterConfig.uiScale);
 
 								}
 								else if (pointConfig.effect == 2 || pointConfig.effect == -2)
@@ -474,14 +474,14 @@ namespace Game.IslandSingleGame
 									// certain loss (0), instead of using the server rate.
 									mapMonsterInfo.defeatPercent = pointConfig.effect==2?100:0;
 									mapMonsterInfo.attackTime = $"{map.Round[0]}-{map.Round[1]}";
-									_view.ShowPositionEffect2(mapMonsterInfo, effect, this, effectConfig.uiOffsetPos, effectConfig.uiScale);
+									_view.ShowPositionEffect2(mapMonsterInfo, effect, this, effectConfig.uiOffsetPos, (float)effectConfig.uiScale);
 								}
 								else
 								{
 									SingleMapEffect effect = effManager.GetEffect(effectType);
 									MapSingleEffectShowTypeConfig effectConfig = IslandSingleGameConst.singleEffectShowTypeConfigs.Find(x => x.type == effectType);
 									MapSingleEvent map = effectInfo.Map[0];
-									_view.ShowPositionEffect(map.Name, effect, this, effectConfig.uiOffsetPos, effectConfig.uiScale);
+									_view.ShowPositionEffect(map.Name, effect, this, effectConfig.uiOffsetPos, (float)effectConfig.uiScale);
 								}
 							}
 						}

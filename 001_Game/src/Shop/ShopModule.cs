@@ -5,7 +5,6 @@ using Game.Common;
 using Game.Common.FarmConfigData;
 using Game.Common.FarmData;
 using Game.Common.UI;
-using Framework.Common;
 using Framework.Core;
 using Framework.Core.MonoBehaviourAdapter;
 using Framework.Native.AliPay;
