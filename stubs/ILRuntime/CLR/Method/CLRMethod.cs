@@ -11,25 +11,5 @@ namespace ILRuntime.CLR.Method
         }
 
         public MethodBase Method { get; private set; }
-
-        public string Name
-        {
-            get { return Method.Name; }
-        }
-
-        public bool IsStatic
-        {
-            get { return Method.IsStatic; }
-        }
-
-        public bool IsConstructor
-        {
-            get { return Method.IsConstructor; }
-        }
-
-        public int ParameterCount
-        {
-            get { return Method.GetParameters().Length; }
-        }
     }
 }
