@@ -14,6 +14,11 @@ namespace UnityEngine
         internal override string GetName() { return m_GameObject == null ? base.GetName() : m_GameObject.name; }
         internal override void SetName(string value) { if (m_GameObject == null) base.SetName(value); else m_GameObject.name = value; }
 
+        /// <summary>Called when added to an open placeholder: fills in what a prefab would have set.</summary>
+        internal virtual void OpenPlaceholder()
+        {
+        }
+
         public T GetComponent<T>()
         {
             return m_GameObject.GetComponent<T>();

@@ -233,7 +233,7 @@ namespace UnityEngine
             var end = Centre(to);
             var dragObject = Handler<IDragHandler>(go);
             const int steps = 10;
-            for (var i = 1; i <= steps; i++)
+            for (var i = 1; i <= steps && dragObject != null; i++)
             {
                 var pos = Vector2.Lerp(from, end, i / (float)steps);
                 data.delta = pos - data.position;
@@ -250,8 +250,9 @@ namespace UnityEngine
                 Execute<IDragHandler>(dragObject, data, (h, d) => h.OnDrag(d));
                 Run(FrameTime);
             }
-            Up(go, data, false);
-            Execute<IEndDragHandler>(dragObject, data, (h, d) => h.OnEndDrag(d));
+            data.position = end;
+            Up(to, data, dragObject == null);
+            if (dragObject != null) Execute<IEndDragHandler>(dragObject, data, (h, d) => h.OnEndDrag(d));
             Run(FrameTime);
         }
 
@@ -389,6 +390,7 @@ namespace UnityEngine
             return data;
         }
 
+        // go: the object under the pointer when it is released.
         private static void Up(GameObject go, PointerEventData data, bool eligibleForClick)
         {
             Execute<IPointerUpHandler>(data.pointerPress, data, (h, d) => h.OnPointerUp(d));

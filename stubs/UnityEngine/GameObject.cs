@@ -70,6 +70,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
+            if (m_Open) c.OpenPlaceholder();
             if (c is MonoBehaviour mb && activeInHierarchy)
             {
                 mb.CallAwake();

@@ -72,6 +72,14 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 copy.m_IsAsset = false;
                 Engine.AddRoot(copy);
+                var from = original.transform;
+                if (from.m_Parent != null)
+                {
+                    // As in Unity, the copy keeps the original's place in the world.
+                    copy.transform.m_LocalRotation = from.WorldRotation();
+                    copy.transform.m_LocalScale = from.LossyScale();
+                    copy.transform.position = from.position;
+                }
                 if (copy.activeInHierarchy) GameObject.ActivationChanged(copy, true);
                 return (copy, map);
             }

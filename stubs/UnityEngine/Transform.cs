@@ -100,14 +100,14 @@ namespace UnityEngine
             return new Vector3(s.x == 0f ? 0f : v.x / s.x, s.y == 0f ? 0f : v.y / s.y, s.z == 0f ? 0f : v.z / s.z);
         }
 
-        private Vector3 LossyScale()
+        internal Vector3 LossyScale()
         {
             var s = Vector3.one;
             for (var t = this; t != null; t = t.m_Parent) s = Vector3.Scale(s, t.m_LocalScale);
             return s;
         }
 
-        private Quaternion WorldRotation()
+        internal Quaternion WorldRotation()
         {
             var q = Quaternion.identity;
             for (var t = this; t != null; t = t.m_Parent) q = t.m_LocalRotation * q;
@@ -170,18 +170,25 @@ namespace UnityEngine
                 if (found == null)
                 {
                     if (!t.gameObject.m_Open) return null;
-                    found = new GameObject(part, true, true) { m_Open = true }.transform;
-                    found.m_Parent = t;
-                    t.m_Children.Add(found);
-                    found.gameObject.m_IsAsset = false;
+                    found = t.AddOpenChild(part);
                 }
                 t = found;
             }
             return t;
         }
 
+        private Transform AddOpenChild(string childName)
+        {
+            var child = new GameObject(childName, true, true) { m_Open = true }.transform;
+            child.m_Parent = this;
+            m_Children.Add(child);
+            child.gameObject.m_IsAsset = false;
+            return child;
+        }
+
         public Transform GetChild(int index)
         {
+            while (gameObject.m_Open && index >= m_Children.Count) AddOpenChild(m_Children.Count == 0 ? "Item" : "Item" + m_Children.Count);
             if (index < 0 || index >= m_Children.Count) throw new UnityException("Transform child out of bounds");
             return m_Children[index];
         }

@@ -20,6 +20,12 @@ namespace UnityEngine.UI
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
+        internal override void OpenPlaceholder()
+        {
+            m_Viewport = (RectTransform)transform.Find("Viewport");
+            m_Content = (RectTransform)m_Viewport.Find("Content");
+        }
+
         public void StopMovement()
         {
         }
