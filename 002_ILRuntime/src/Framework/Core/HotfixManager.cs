@@ -32,8 +32,7 @@ namespace Framework.Core
             // The domain reads from the stream as it goes, so the stream stays open.
             m_dllStream = new MemoryStream(File.ReadAllBytes(path));
             m_appDomain.LoadAssembly(m_dllStream);
-            // TODO: enable once the ilruntime helper has written CLRBindings.
-            // ILRuntime.Runtime.Generated.CLRBindings.Initialize(m_appDomain);
+            ILRuntime.Runtime.Generated.CLRBindings.Initialize(m_appDomain);
             m_appDomain.Invoke("Game.Main", "Start", null, null);
         }
     }
