@@ -1,5 +1,4 @@
-// Stand-in helper for the phone SDK wrappers: delivers an SDK answer on the next frame, as the
-// SDKs answer after the call returns.
+// Stand-in helper for the phone SDK wrappers: delivers an SDK's answer on the next frame.
 using System;
 using UnityEngine;
 

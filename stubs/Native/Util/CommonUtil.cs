@@ -1,5 +1,4 @@
-// Stand-in for the device utilities of the phone SDK wrappers: this machine's names, and QQ chat
-// logs what it would open.
+// Stand-in for the phone SDK wrappers' device utilities: this machine's names; QQ chat logs what it would open.
 using System;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
-// Stand-in for the WeChat SDK wrapper: payment answers unpaid, share and mini programs log what
-// they would open.
+// Stand-in for the WeChat SDK wrapper: payment answers unpaid; share and mini programs log what they would open.
 using System;
 using UnityEngine;
 
