@@ -232,10 +232,12 @@ namespace UnityEngine
             var from = Centre(go);
             var end = Centre(to);
             var dragObject = Handler<IDragHandler>(go);
-            const int steps = 10;
+            // The pointer leaves the source by a few pixels (the drag starts there), then jumps to the target and stays
+            // for some frames, so only the target lies under it.
+            const int steps = 5;
             for (var i = 1; i <= steps && dragObject != null; i++)
             {
-                var pos = Vector2.Lerp(from, end, i / (float)steps);
+                var pos = i == 1 ? from + (end - from) * Mathf.Min(1f, 10f / Math.Max(1f, Vector2.Distance(from, end))) : end;
                 data.delta = pos - data.position;
                 data.position = pos;
                 if (i == 1)

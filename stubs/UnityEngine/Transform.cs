@@ -181,6 +181,8 @@ namespace UnityEngine
         {
             var child = new GameObject(childName, true, true) { m_Open = true }.transform;
             child.m_Parent = this;
+            // Made-up places side by side, so that made-up siblings don't cover each other.
+            child.localPosition = new Vector3(120f * m_Children.Count, 0f);
             m_Children.Add(child);
             child.gameObject.m_IsAsset = false;
             return child;
