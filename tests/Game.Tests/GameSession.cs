@@ -1,0 +1,130 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using GameServer;
+using Microsoft.AspNetCore.Builder;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// Runs the game as a player does: the server stand-in in-process on a free loopback port, the
+    /// Player as a child process reading commands on its standard input, with fresh saved data.
+    /// </summary>
+    public sealed class GameSession : IDisposable
+    {
+        public WebApplication Server;
+        public ServerState State;
+        public readonly string Url = "http://127.0.0.1:" + FreePort();
+        readonly string _dataDir = Path.Combine(Path.GetTempPath(), "farm-test-" + Guid.NewGuid().ToString("N"));
+        readonly StringBuilder _output = new StringBuilder();
+        Process _player;
+
+        public GameSession(bool startServer = true)
+        {
+            if (startServer)
+            {
+                StartServer();
+            }
+        }
+
+        public void StartServer()
+        {
+            Server = GameServerHost.Start(Url);
+            State = GameServerHost.StateOf(Server);
+        }
+
+        /// <summary>
+        /// Starts a fresh Player process and sends it the commands (one a line).
+        /// </summary>
+        public void Send(params string[] commands)
+        {
+            if (_player == null)
+            {
+                var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
+                info.ArgumentList.Add(PlayerDll());
+                info.Environment["FARM_SERVER"] = Url;
+                info.Environment["FARM_DATA"] = _dataDir;
+                _player = Process.Start(info);
+                _player.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+                _player.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+                _player.BeginOutputReadLine();
+                _player.BeginErrorReadLine();
+            }
+            foreach (string command in commands)
+            {
+                _player.StandardInput.WriteLine(command);
+            }
+            _player.StandardInput.Flush();
+        }
+
+        /// <summary>
+        /// Waits until the Player has printed text; true when it did.
+        /// </summary>
+        public bool WaitFor(string text, int seconds = 60)
+        {
+            for (int i = 0; i < seconds * 10; i++)
+            {
+                if (Output.Contains(text))
+                {
+                    return true;
+                }
+                Thread.Sleep(100);
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Sends the commands and quit, and returns all the Player printed.
+        /// </summary>
+        public string Play(params string[] commands)
+        {
+            Send(commands);
+            Send("quit");
+            if (!_player.WaitForExit(180000))
+            {
+                _player.Kill(true);
+            }
+            _player.WaitForExit();
+            return Output;
+        }
+
+        public string Output
+        {
+            get { lock (_output) return _output.ToString(); }
+        }
+
+        static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        static string PlayerDll()
+        {
+            // tests/Game.Tests/bin/<Configuration>/net10.0/ -> stubs/Player/bin/<Configuration>/net10.0/Player.dll
+            var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            string root = dir.Parent.Parent.Parent.Parent.Parent.FullName;
+            return Path.Combine(root, "stubs", "Player", "bin", dir.Parent.Name, dir.Name, "Player.dll");
+        }
+
+        public void Dispose()
+        {
+            if (_player != null && !_player.HasExited)
+            {
+                _player.Kill(true);
+            }
+            Server?.StopAsync().GetAwaiter().GetResult();
+            if (Directory.Exists(_dataDir))
+            {
+                Directory.Delete(_dataDir, true);
+            }
+        }
+    }
+}
