@@ -9,7 +9,7 @@ namespace GameServer
     /// <summary>
     /// What one player owns. A new player is a fresh copy of the seed file's player part.
     /// </summary>
-    public class PlayerState
+    public partial class PlayerState
     {
         public Player Player;
         public List<Item> Items = new List<Item>();
@@ -29,7 +29,7 @@ namespace GameServer
     /// <summary>
     /// What every player sees alike (the seed file's shared part).
     /// </summary>
-    public class WorldState
+    public partial class WorldState
     {
         public List<GameEvent> Events = new List<GameEvent>();
         public string Bulletin = "";
@@ -40,7 +40,7 @@ namespace GameServer
     /// <summary>
     /// The whole server state. Requests run under lock (this); a test reading it should lock it too.
     /// </summary>
-    public class ServerState
+    public partial class ServerState
     {
         public Dictionary<int, PlayerState> Players = new Dictionary<int, PlayerState>();
         // Session id -> player id.

@@ -108,8 +108,14 @@ namespace Game.Tests
 
         static string PlayerDll()
         {
-            // tests/Game.Tests/bin/<Configuration>/net10.0/ -> stubs/Player/bin/<Configuration>/net10.0/Player.dll
+            // tests/Game.Tests/bin/<Configuration>/net10.0/ -> stubs/Player/bin/<Configuration>/net10.0/Player.dll,
+            // or with --artifacts-path: bin/Game.Tests/<configuration>/ -> bin/Player/<configuration>/Player.dll
             var dir = new DirectoryInfo(AppContext.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar));
+            string artifacts = Path.Combine(dir.Parent.Parent.FullName, "Player", dir.Name, "Player.dll");
+            if (File.Exists(artifacts))
+            {
+                return artifacts;
+            }
             string root = dir.Parent.Parent.Parent.Parent.Parent.FullName;
             return Path.Combine(root, "stubs", "Player", "bin", dir.Parent.Name, dir.Name, "Player.dll");
         }
