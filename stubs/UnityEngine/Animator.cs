@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (see README): Animator and Animation, which keep the state they were told to play.
+// Stand-in for Unity's engine (see README): Animator, keeps the state it was told to play.
 namespace UnityEngine
 {
     public class Animator : Behaviour
@@ -6,9 +6,5 @@ namespace UnityEngine
         internal string m_State;
 
         public void Play(string stateName) { m_State = stateName; }
-    }
-
-    public sealed class Animation : Behaviour
-    {
     }
 }

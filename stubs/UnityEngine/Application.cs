@@ -32,16 +32,4 @@ namespace UnityEngine
             Debug.Log("Application.OpenURL " + url);
         }
     }
-
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16,
-    }
 }

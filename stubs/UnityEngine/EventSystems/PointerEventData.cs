@@ -1,13 +1,6 @@
 // Stand-in for Unity's engine (see README): PointerEventData, what a pointer event tells its handlers.
 namespace UnityEngine.EventSystems
 {
-    public class BaseEventData
-    {
-        internal BaseEventData()
-        {
-        }
-    }
-
     public class PointerEventData : BaseEventData
     {
         public enum InputButton

@@ -1,20 +1,8 @@
 // Stand-in for Unity's engine (see README): UnityEvent, a list of listeners invoked in order.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
-
-    public abstract class UnityEventBase
-    {
-        internal readonly List<Delegate> m_Calls = new List<Delegate>();
-
-        public void RemoveAllListeners() { m_Calls.Clear(); }
-    }
-
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
@@ -24,18 +12,6 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (UnityAction call in m_Calls.ToArray()) call();
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) { m_Calls.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { m_Calls.Remove(call); }
-
-        public void Invoke(T0 arg0)
-        {
-            foreach (UnityAction<T0> call in m_Calls.ToArray()) call(arg0);
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (see README): the download handlers, which keep a finished request's body.
+// Stand-in for Unity's engine (see README): DownloadHandler, keeps a finished request's body.
 using System.Text;
 
 namespace UnityEngine.Networking
@@ -20,27 +20,6 @@ namespace UnityEngine.Networking
         {
             m_Data = data;
             m_IsDone = true;
-        }
-    }
-
-    public sealed class DownloadHandlerBuffer : DownloadHandler
-    {
-    }
-
-    public sealed class DownloadHandlerTexture : DownloadHandler
-    {
-        private Texture2D m_Texture;
-
-        public DownloadHandlerTexture(bool readable)
-        {
-        }
-
-        public Texture2D texture { get { return m_Texture; } }
-
-        internal override void Receive(byte[] data)
-        {
-            m_Texture = data == null ? null : Texture2D.FromBytes(data, "");
-            base.Receive(data);
         }
     }
 }

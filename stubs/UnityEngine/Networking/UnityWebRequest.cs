@@ -109,14 +109,4 @@ namespace UnityEngine.Networking
         {
         }
     }
-
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
-        {
-            webRequest = request;
-        }
-
-        public UnityWebRequest webRequest { get; }
-    }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (see README): Graphic and MaskableGraphic, the drawable UI components (colour, raycast target).
+// Stand-in for Unity's engine (see README): Graphic, the base of the drawable UI components (colour, raycast target).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -14,9 +14,5 @@ namespace UnityEngine.UI
         public virtual void SetNativeSize()
         {
         }
-    }
-
-    public abstract class MaskableGraphic : Graphic
-    {
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (see README): the layout groups, which hold their padding and spacing.
+// Stand-in for Unity's engine (see README): LayoutGroup, holds its padding (children are placed by the code).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -8,20 +8,5 @@ namespace UnityEngine.UI
         internal RectOffset m_Padding = new RectOffset();
 
         public RectOffset padding { get { return m_Padding; } set { m_Padding = value; } }
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        internal float m_Spacing;
-
-        public float spacing { get { return m_Spacing; } set { m_Spacing = value; } }
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
     }
 }

@@ -1,0 +1,13 @@
+// Stand-in for Unity's engine (see README): CustomYieldInstruction, a yield that waits while keepWaiting.
+using System.Collections;
+
+namespace UnityEngine
+{
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+}

@@ -1,0 +1,7 @@
+// Stand-in for Unity's engine (see README): UnityAction, the listener delegates of UnityEvent.
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+}
