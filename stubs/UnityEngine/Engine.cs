@@ -262,8 +262,8 @@ namespace UnityEngine
         public static void Type(string path, string text)
         {
             var field = Control<InputField>(path);
-            field.text = text;
-            field.onEndEdit.Invoke(field.text);
+            Safely(() => field.text = text);
+            Safely(() => field.onEndEdit.Invoke(field.text));
             Run(FrameTime);
         }
 
@@ -277,7 +277,8 @@ namespace UnityEngine
         /// <summary>Moves the Slider at the path to the value.</summary>
         public static void Slide(string path, float value)
         {
-            Control<Slider>(path).value = value;
+            var slider = Control<Slider>(path);
+            Safely(() => slider.value = value);
             Run(FrameTime);
         }
 
@@ -418,20 +419,26 @@ namespace UnityEngine
             return !c.m_Destroyed && (!(c is Behaviour b) || b.isActiveAndEnabled);
         }
 
+        // As the event system does, an exception in a handler is logged and the input goes on.
+        private static void Safely(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+        }
+
         private static void Execute<T>(GameObject go, PointerEventData data, Action<T, PointerEventData> call) where T : class, IEventSystemHandler
         {
             if (go == null || go.m_Destroyed) return;
             foreach (var c in go.m_Components.ToArray())
             {
                 if (!(c is T handler) || !Accepts(c)) continue;
-                try
-                {
-                    call(handler, data);
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
+                Safely(() => call(handler, data));
             }
         }
 
