@@ -36,6 +36,8 @@ namespace Game.Common.UI
             // Animations start from and return to the place the view was loaded at.
             _restPosition = rectTransform.localPosition;
             _restScale = rectTransform.localScale;
+            // A view stays hidden until its module shows it.
+            gameObject.SetActive(false);
         }
 
         /// <summary>
