@@ -83,7 +83,10 @@ namespace UnityEngine
             DestroyPending();
         }
 
-        /// <summary>Runs frames of FrameTime for the given game time; before each frame it lets web requests in flight finish (real time).</summary>
+        /// <summary>
+        /// Runs frames of FrameTime for the given game time; before each frame it lets web requests and async void
+        /// methods in flight finish (real time).
+        /// </summary>
         public static void Run(float seconds)
         {
             var frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
@@ -100,6 +103,7 @@ namespace UnityEngine
             Task[] tasks;
             lock (s_Requests) tasks = s_Requests.Select(r => r.task).Where(t => !t.IsCompleted).ToArray();
             if (tasks.Length > 0) Task.WaitAll(tasks, TimeSpan.FromSeconds(30));
+            s_Context.WaitWhileBusy(TimeSpan.FromSeconds(5));
         }
 
         private static void CompleteRequests()
@@ -442,12 +446,21 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs continuations posted from other threads (await) on the frame loop's thread, as Unity does.</summary>
+        /// <summary>
+        /// Runs continuations posted from other threads (await) on the frame loop's thread, as Unity does; counts the
+        /// async void methods in flight so that Run can let real time pass for them.
+        /// </summary>
         private sealed class MainThreadContext : SynchronizationContext
         {
             private readonly ConcurrentQueue<(SendOrPostCallback, object)> m_Queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
+            private readonly SemaphoreSlim m_Signal = new SemaphoreSlim(0);
+            private int m_Operations;
 
-            public override void Post(SendOrPostCallback d, object state) { m_Queue.Enqueue((d, state)); }
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                m_Queue.Enqueue((d, state));
+                m_Signal.Release();
+            }
 
             public override void Send(SendOrPostCallback d, object state)
             {
@@ -463,9 +476,27 @@ namespace UnityEngine
                 }
             }
 
+            public override void OperationStarted() { Interlocked.Increment(ref m_Operations); }
+
+            public override void OperationCompleted()
+            {
+                Interlocked.Decrement(ref m_Operations);
+                m_Signal.Release();
+            }
+
+            /// <summary>While async void methods are in flight and nothing is queued, waits (real time) for news.</summary>
+            public void WaitWhileBusy(TimeSpan timeout)
+            {
+                var until = DateTime.UtcNow + timeout;
+                while (Volatile.Read(ref m_Operations) > 0 && m_Queue.IsEmpty && DateTime.UtcNow < until)
+                {
+                    m_Signal.Wait(TimeSpan.FromMilliseconds(50));
+                }
+            }
+
             public void Run()
             {
-                while (m_Queue.TryDequeue(out var item))
+                for (var n = m_Queue.Count; n > 0 && m_Queue.TryDequeue(out var item); n--)
                 {
                     try
                     {
