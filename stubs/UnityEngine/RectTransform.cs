@@ -46,6 +46,7 @@ namespace UnityEngine
             m_LocalRotation = old.m_LocalRotation;
             m_LocalScale = old.m_LocalScale;
             localPosition = old.m_LocalPosition;
+            old.m_Destroyed = true;
         }
 
         // A RectTransform under no RectTransform is laid out in a screen-sized area centred on its parent.
