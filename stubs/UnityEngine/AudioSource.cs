@@ -8,7 +8,6 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public float volume { get; set; } = 1f;
-        public bool isPlaying { get { return m_Playing; } }
 
         public void Play() { m_Playing = clip != null; }
         public void Stop() { m_Playing = false; }
