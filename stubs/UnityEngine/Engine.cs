@@ -54,7 +54,6 @@ namespace UnityEngine
             Time.deltaTime = dt;
             Time.unscaledDeltaTime = dt;
             Time.time += dt;
-            Time.unscaledTime += dt;
             CompleteRequests();
             s_Context.Run();
             var behaviours = s_Behaviours.ToArray();
@@ -389,8 +388,7 @@ namespace UnityEngine
         private static PointerEventData Down(GameObject go)
         {
             var pos = Centre(go);
-            var data = new PointerEventData { position = pos, pressPosition = pos, button = PointerEventData.InputButton.Left };
-            Execute<IPointerEnterHandler>(Handler<IPointerEnterHandler>(go), data, (h, d) => h.OnPointerEnter(d));
+            var data = new PointerEventData { position = pos, button = PointerEventData.InputButton.Left };
             var press = Handler<IPointerDownHandler>(go);
             Execute<IPointerDownHandler>(press, data, (h, d) => h.OnPointerDown(d));
             data.pointerPress = press ?? Handler<IPointerClickHandler>(go);
@@ -405,7 +403,6 @@ namespace UnityEngine
             {
                 Execute<IPointerClickHandler>(data.pointerPress, data, (h, d) => h.OnPointerClick(d));
             }
-            Execute<IPointerExitHandler>(Handler<IPointerExitHandler>(go), data, (h, d) => h.OnPointerExit(d));
         }
 
         /// <summary>The object itself or its nearest ancestor with an active component handling T.</summary>

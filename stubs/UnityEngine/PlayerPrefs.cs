@@ -24,7 +24,7 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
-        public static void Save()
+        private static void Save()
         {
             var sb = new StringBuilder();
             foreach (var pair in Values)

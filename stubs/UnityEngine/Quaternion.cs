@@ -10,11 +10,11 @@ namespace UnityEngine
         public float z;
         public float w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-        public static Quaternion Euler(Vector3 euler)
+        internal static Quaternion Euler(Vector3 euler)
         {
             // Unity applies z, then x, then y.
             const double rad = Math.PI / 360.0;
@@ -25,24 +25,6 @@ namespace UnityEngine
             var qy = new Quaternion(0f, (float)sy, 0f, (float)cy);
             var qz = new Quaternion(0f, 0f, (float)sz, (float)cz);
             return qy * qx * qz;
-        }
-
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                double sinx = 2.0 * (w * x - y * z);
-                double ex = Math.Abs(sinx) >= 1 ? Math.Sign(sinx) * Math.PI / 2 : Math.Asin(sinx);
-                double ey = Math.Atan2(2.0 * (w * y + x * z), 1 - 2.0 * (x * x + y * y));
-                double ez = Math.Atan2(2.0 * (w * z + x * y), 1 - 2.0 * (x * x + z * z));
-                return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-            }
-        }
-
-        private static float Deg(double r)
-        {
-            var d = (float)(r * 180.0 / Math.PI);
-            return d < 0f ? d + 360f : d;
         }
 
         internal Quaternion Inverse() { return new Quaternion(-x, -y, -z, w); }

@@ -10,8 +10,6 @@ namespace UnityEngine
         {
         }
 
-        public Rect rect { get { return m_Rect; } }
-        public Texture2D texture { get { return m_Texture; } }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {

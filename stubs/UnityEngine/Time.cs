@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 }

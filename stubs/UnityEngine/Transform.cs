@@ -12,6 +12,8 @@ namespace UnityEngine
         internal Quaternion m_LocalRotation = Quaternion.identity;
         internal Vector3 m_LocalScale = Vector3.one;
 
+        private static int s_MadeUp;
+
         internal Transform()
         {
         }
@@ -44,7 +46,6 @@ namespace UnityEngine
 
         public Vector3 localEulerAngles
         {
-            get { return m_LocalRotation.eulerAngles; }
             set { m_LocalRotation = Quaternion.Euler(value); }
         }
 
@@ -181,9 +182,11 @@ namespace UnityEngine
         {
             var child = new GameObject(childName, true, true) { m_Open = true }.transform;
             child.m_Parent = this;
-            // Made-up places side by side, so that made-up siblings don't cover each other.
-            child.localPosition = new Vector3(120f * m_Children.Count, 0f);
             m_Children.Add(child);
+            // Each made-up object gets a world place of its own (a grid of 130 px), so that none covers another.
+            var n = ++s_MadeUp;
+            var scale = LossyScale();
+            if (Math.Abs(scale.x) > 1E-04f && Math.Abs(scale.y) > 1E-04f) child.position = new Vector3(130f * (n % 100), -130f * (n / 100));
             child.gameObject.m_IsAsset = false;
             return child;
         }

@@ -6,8 +6,6 @@ namespace UnityEngine.EventSystems
         public enum InputButton
         {
             Left = 0,
-            Right = 1,
-            Middle = 2,
         }
 
         internal PointerEventData()
@@ -15,10 +13,9 @@ namespace UnityEngine.EventSystems
         }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
+        internal Vector2 delta { get; set; }
         public InputButton button { get; set; }
-        public GameObject pointerPress { get; set; }
+        internal GameObject pointerPress { get; set; }
         public Camera pressEventCamera { get { return Camera.main; } }
     }
 }

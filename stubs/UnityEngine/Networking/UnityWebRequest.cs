@@ -38,14 +38,11 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(uri, "PUT", bodyData) { downloadHandler = new DownloadHandlerBuffer() };
         }
 
-        public string url { get { return m_Url; } }
-        public string method { get { return m_Method; } }
         public DownloadHandler downloadHandler { get; set; }
         public bool isDone { get { return m_IsDone; } }
         public bool isNetworkError { get { return m_IsNetworkError; } }
         public bool isHttpError { get { return m_IsDone && !m_IsNetworkError && m_ResponseCode >= 400; } }
         public string error { get { return m_Error; } }
-        public long responseCode { get { return m_ResponseCode; } }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -60,7 +57,7 @@ namespace UnityEngine.Networking
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
             if (m_Operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent.");
-            m_Operation = new UnityWebRequestAsyncOperation(this);
+            m_Operation = new UnityWebRequestAsyncOperation();
             var task = Send();
             Engine.Track(task, () =>
             {

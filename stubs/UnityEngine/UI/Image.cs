@@ -13,7 +13,7 @@ namespace UnityEngine.UI
         {
             if (m_Sprite != null && transform is RectTransform rt)
             {
-                rt.sizeDelta = new Vector2(m_Sprite.rect.width, m_Sprite.rect.height);
+                rt.sizeDelta = new Vector2(m_Sprite.m_Rect.width, m_Sprite.m_Rect.height);
             }
         }
     }
