@@ -84,25 +84,27 @@ namespace UnityEngine
 
         /// <summary>
         /// Runs frames of FrameTime for the given game time; before each frame it lets web requests and async void
-        /// methods in flight finish (real time).
+        /// methods in flight finish (real time; at most 5 s in all for the async void methods).
         /// </summary>
         public static void Run(float seconds)
         {
             var frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+            var busyUntil = DateTime.UtcNow.AddSeconds(5);
             for (var i = 0; i < frames && !QuitRequested; i++)
             {
-                WaitForRequests();
+                WaitForRequests(busyUntil);
                 Step(FrameTime);
                 Thread.Sleep(1);
             }
         }
 
-        private static void WaitForRequests()
+        // Web requests get up to 30 s each frame; async void methods share one budget a Run.
+        private static void WaitForRequests(DateTime busyUntil)
         {
             Task[] tasks;
             lock (s_Requests) tasks = s_Requests.Select(r => r.task).Where(t => !t.IsCompleted).ToArray();
-            if (tasks.Length > 0) Task.WaitAll(tasks, TimeSpan.FromSeconds(30));
-            s_Context.WaitWhileBusy(TimeSpan.FromSeconds(5));
+            if (tasks.Length > 0) Task.WhenAll(tasks).ContinueWith(t => { }).Wait(TimeSpan.FromSeconds(30));
+            s_Context.WaitWhileBusy(busyUntil);
         }
 
         private static void CompleteRequests()
@@ -111,7 +113,7 @@ namespace UnityEngine
             lock (s_Requests)
             {
                 finished = s_Requests.Where(r => r.task.IsCompleted).ToList();
-                s_Requests.RemoveAll(r => r.task.IsCompleted);
+                foreach (var r in finished) s_Requests.Remove(r);
             }
             foreach (var r in finished)
             {
@@ -482,9 +484,8 @@ namespace UnityEngine
             }
 
             /// <summary>While async void methods are in flight and nothing is queued, waits (real time) for news.</summary>
-            public void WaitWhileBusy(TimeSpan timeout)
+            public void WaitWhileBusy(DateTime until)
             {
-                var until = DateTime.UtcNow + timeout;
                 while (Volatile.Read(ref m_Operations) > 0 && m_Queue.IsEmpty && DateTime.UtcNow < until)
                 {
                     m_Signal.Wait(TimeSpan.FromMilliseconds(50));
