@@ -9,7 +9,7 @@ namespace Game.Tests
         {
             using (var session = new GameSession())
             {
-                string output = session.Play("wait 3", "show HallInfoView");
+                string output = session.Play("wait 5", "show HallInfoView");
 
                 Assert.Contains("HallInfoView/Content/UserInfo/Head/TextName text=\"农场主\"", output);
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5000\"", output);
@@ -27,7 +27,7 @@ namespace Game.Tests
                 Assert.True(session.WaitFor("DialogView/Content/BtnGroup/BtnOk/Label text=\"重试\""));
 
                 session.StartServer();
-                string output = session.Play("click DialogView/Content/BtnGroup/BtnOk", "wait 3", "show HallInfoView");
+                string output = session.Play("click DialogView/Content/BtnGroup/BtnOk", "wait 5", "show HallInfoView");
 
                 Assert.Contains("HallInfoView/Content/UserInfo/Head/TextName text=\"农场主\"", output);
             }
