@@ -63,6 +63,8 @@ namespace GameServer
             PlayerEndpoints.Map(Routes);
             FarmEndpoints.Map(Routes);
             HallEndpoints.Map(Routes);
+            ShopEndpoints.Map(Routes);
+            AuctionEndpoints.Map(Routes);
         }
 
         public static object Error(int code, string message)

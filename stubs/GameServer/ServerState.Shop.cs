@@ -1,0 +1,20 @@
+// Stand-in for the game server: the shops' and the auction's state.
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    public partial class PlayerState
+    {
+        public List<PlayerItemCard> Cards = new List<PlayerItemCard>();
+        public List<PlayerRealProduct> RealProducts = new List<PlayerRealProduct>();
+        public List<GoldTrade> GoldTrades = new List<GoldTrade>();
+    }
+
+    public partial class WorldState
+    {
+        public List<RechargeCard> RechargeCards = new List<RechargeCard>();
+        public List<AuctionSellItem> Auctions = new List<AuctionSellItem>();
+        public List<AuctionSell> AuctionSales = new List<AuctionSell>();
+        public int NextRecordID = 1000;
+    }
+}
