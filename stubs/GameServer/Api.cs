@@ -65,6 +65,8 @@ namespace GameServer
             HallEndpoints.Map(Routes);
             ShopEndpoints.Map(Routes);
             AuctionEndpoints.Map(Routes);
+            ProfileEndpoints.Map(Routes);
+            RankEndpoints.Map(Routes);
         }
 
         public static object Error(int code, string message)

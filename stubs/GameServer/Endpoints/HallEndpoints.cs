@@ -17,8 +17,8 @@ namespace GameServer
             r["/Quest/ListTreasureAchieve"] = c => new { List = c.Me.TreasureQuests };
             r["/Shop/BusinessmanInfo"] = c => new { c.Me.Businessman };
             r["/AdventureSingle/RoomInfo"] = c => new { };
-            r["/GameTop/GetFightCoinTop"] = c => new { Result = c.State.World.FightTop };
-            r["/GameTop/GetAdventureSingleCoinTop"] = c => new { Result = c.State.World.AdventureTop };
+            r["/GameTop/GetFightCoinTop"] = c => new { Result = RankEndpoints.Top(c.State.World.FightTop, c.Me, c.Me.LastFightRank) };
+            r["/GameTop/GetAdventureSingleCoinTop"] = c => new { Result = RankEndpoints.Top(c.State.World.AdventureTop, c.Me, c.Me.LastAdventureRank) };
         }
 
         /// <summary>
