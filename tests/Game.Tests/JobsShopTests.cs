@@ -1,0 +1,46 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The shops and the auction (J35-J43, J80-J84), played from the Hall.
+    /// </summary>
+    public class JobsShopTests
+    {
+        const string DogList = "ShopView/Content/ViewRoot/ViewDog/ScrollView/Viewport/Content";
+
+        static readonly string[] OpenShop =
+        {
+            "wait 5", "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnShop", "wait 2",
+        };
+
+        static string[] Steps(string[] start, params string[] more)
+        {
+            return start.Concat(more).ToArray();
+        }
+
+        [Fact]
+        public void J35BuyADogAndUseItAtOnce()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenShop,
+                    "click " + DogList + "/1/Content/BtnBuy", "wait 1", "click BuyDogView/Content/BtnBuy", "wait 2", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show ToastView", "show " + DogList + "/1", "show HallInfoView/Content/UserInfo/Coin"));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"购买狼狗成功,是否立即使用。\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"切换成功！\"", output);
+                Assert.Contains(DogList + "/1/Content/BtnBuyDisable", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"2000\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(2000, me.Player.Coin);
+                    Assert.Contains(me.Items, x => x.ItemFrom == 6 && x.ItemID == 2 && x.ItemCount == 1);
+                    Assert.Equal(2, me.Farm.Dog);
+                }
+            }
+        }
+    }
+}
