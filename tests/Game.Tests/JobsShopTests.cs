@@ -42,5 +42,27 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J36BuyDogFood()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenShop,
+                    "click " + DogList + "/0/Content/BtnBuy", "wait 1", "type BuyDogFoodView/Content/Count/LabelValue 3",
+                    "click BuyDogFoodView/Content/Count/BtnAdd", "show BuyDogFoodView/Content/Price", "click BuyDogFoodView/Content/BtnBuy", "wait 2",
+                    "show DialogView", "show HallInfoView/Content/UserInfo/Coin"));
+
+                Assert.Contains("BuyDogFoodView/Content/Price/LabelValue text=\"200\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"成功购买4份狗粮\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"4800\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(4800, me.Player.Coin);
+                    Assert.Contains(me.Items, x => x.ItemFrom == 10 && x.ItemID == 3 && x.ItemCount == 9);
+                }
+            }
+        }
     }
 }
