@@ -63,6 +63,8 @@ namespace GameServer
             PlayerEndpoints.Map(Routes);
             FarmEndpoints.Map(Routes);
             HallEndpoints.Map(Routes);
+            MailEndpoints.Map(Routes);
+            QuestEndpoints.Map(Routes);
             ShopEndpoints.Map(Routes);
             AuctionEndpoints.Map(Routes);
             ProfileEndpoints.Map(Routes);
