@@ -69,6 +69,7 @@ namespace GameServer
             AuctionEndpoints.Map(Routes);
             ProfileEndpoints.Map(Routes);
             RankEndpoints.Map(Routes);
+            RanchEndpoints.Map(Routes);
         }
 
         public static object Error(int code, string message)

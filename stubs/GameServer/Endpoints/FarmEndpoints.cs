@@ -1,4 +1,4 @@
-// Stand-in for the game server: bag, farm and ranch.
+// Stand-in for the game server: bag and farm.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,8 +11,6 @@ namespace GameServer
         {
             r["/PlayerBag/ShowMyBag"] = c => new { c.Me.Items };
             r["/Farm/GetFarm"] = GetFarm;
-            r["/Ranch/GetRanch"] = c => new { c.Me.Stocks };
-            r["/Ranch/AnimalConfig"] = c => new { c.Me.FeedStorage, JinLimit = 0 };
         }
 
         /// <summary>
