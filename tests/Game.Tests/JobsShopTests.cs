@@ -64,5 +64,30 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J37ExchangeRedStonesForCoins()
+        {
+            const string coinList = "ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content";
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallInfoView/Content/UserInfo/Coin", "wait 2",
+                    "click " + coinList + "/1/Content/BtnBuy", "wait 1", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "show DialogView", "show HallInfoView/Content/UserInfo", "click DialogView/Content/BtnGroup/BtnOk", "wait 1",
+                    "click " + coinList + "/2/Content/BtnBuy", "wait 1", "show ToastView");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"是否花费50红宝石来购买5500阳光币？\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"成功购买5500阳光币。\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"10500\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"50\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"元宝不足\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(10500, me.Player.Coin);
+                    Assert.Equal(50, me.Player.Gold);
+                }
+            }
+        }
     }
 }
