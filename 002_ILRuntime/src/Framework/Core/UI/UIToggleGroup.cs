@@ -2,11 +2,12 @@ using System;
 using DG.Tweening;
 using DG.Tweening.Core;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Framework.Core.UI
 {
-	public class UIToggleGroup : MonoBehaviour
+	public class UIToggleGroup : MonoBehaviour, IPointerClickHandler
 	{
 		[SerializeField] private UIToggle[] Toggles;
 
@@ -39,6 +40,27 @@ namespace Framework.Core.UI
 		public int GetActiveToggleIndex()
 		{
 			return toggleGroupActive;
+		}
+
+		/// <summary>
+		/// A click on one of the group's toggles selects it and raises OnValueChange. The toggle is
+		/// found in Toggles, else by the "Toggle{i}" name the views give it, else by child order.
+		/// </summary>
+		public void OnPointerClick(PointerEventData eventData)
+		{
+			for (var i = 0; i < transform.childCount; i++)
+			{
+				var child = transform.GetChild(i) as RectTransform;
+				if (child == null || !child.gameObject.activeSelf || !RectTransformUtility.RectangleContainsScreenPoint(child, eventData.position))
+					continue;
+				var index = Array.FindIndex(Toggles, x => x != null && x.transform == child);
+				if (index < 0 && !int.TryParse(child.name.Substring(child.name.TrimEnd("0123456789".ToCharArray()).Length), out index))
+					index = i;
+				SetToggleActive(index);
+				if (OnValueChange != null)
+					OnValueChange(index);
+				return;
+			}
 		}
 	}
 }
