@@ -30,5 +30,27 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J60RequestsAnSmsCodeAndStartsTheCooldown()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Head, "wait 2", "click UserView/Content/BtnRealConfirm", "wait 2",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditTelephone 13800138000",
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnCode", "wait 1",
+                    "show ToastView", "show RealConfirmView/Content/NodeNotConfirm");
+
+                Assert.Contains("ToastView/Content/Label text=\"发送成功等待接收手机验证码！\"", output);
+                Assert.Contains("NodeNotConfirm/LabelTime text=\"60秒后可获取\"", output);
+                Assert.DoesNotContain("NodeNotConfirm/BtnCode", output.Substring(output.LastIndexOf("> show RealConfirmView")));
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal("13800138000", me.SmsMobile);
+                    Assert.Equal(6, me.SmsCode.Length);
+                }
+            }
+        }
     }
 }
