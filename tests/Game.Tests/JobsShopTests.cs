@@ -89,5 +89,31 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J38RechargeRedStonesCreatesTheOrderAndThePaymentAnswersUnpaid()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallInfoView/Content/UserInfo/RedStone", "wait 2",
+                    "click ShopView/Content/ViewRoot/ViewRedStone/ScrollView/Viewport/Content/1/Content/BtnBuy", "wait 1", "show BuyRedStoneView/Content/Item",
+                    "click BuyRedStoneView/Content/BtnGroup/BtnAliPay", "wait 2", "click BuyRedStoneView/Content/BtnGroup/BtnWechatPay", "wait 2",
+                    "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.Contains("BuyRedStoneView/Content/Item/LabelCost text=\"￥30\"", output);
+                Assert.Contains("AliPay pay: out_trade_no=", output);
+                Assert.Contains("支付失败", output);
+                Assert.Contains("微信支付失败", output);
+                Assert.DoesNotContain("GetGoldTrade", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"100\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { "ali", "wx" }, me.GoldTrades.Select(x => x.Platform));
+                    Assert.All(me.GoldTrades, x => Assert.True(x.ChargeID == 2 && x.State == 2));
+                    Assert.Equal(100, me.Player.Gold);
+                }
+            }
+        }
     }
 }
