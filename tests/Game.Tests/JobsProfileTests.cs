@@ -52,5 +52,48 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J61BindsPhoneAlipayAccountAndName()
+        {
+            using (var session = new GameSession())
+            {
+                string code = RequestCode(session);
+                string output = session.Play(
+                    "type RealConfirmView/Content/NodeNotConfirm/EditAccount farmer@example.com",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditName 张三",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditCode " + code,
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnBind", "wait 1",
+                    "show ToastView", "show RealConfirmView/Content/NodeConfirm");
+
+                Assert.Contains("ToastView/Content/Label text=\"绑定完成！\"", output);
+                Assert.Contains("NodeConfirm/LabelAccount text=\"farmer@example.com\"", output);
+                Assert.Contains("NodeConfirm/LabelTelephone text=\"13800138000\"", output);
+                Assert.Contains("NodeConfirm/LabelName text=\"张三\"", output);
+                lock (session.State)
+                {
+                    var player = session.State.Players.Values.Single().Player;
+                    Assert.Equal("13800138000", player.Mobile);
+                    Assert.Equal("farmer@example.com", player.AlipayAccount);
+                    Assert.Equal("张三", player.PlayerName);
+                    Assert.Equal(5000, player.Coin);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Opens the binding screen from the Hall, asks a code for 13800138000 and returns the code the server sent.
+        /// </summary>
+        static string RequestCode(GameSession session)
+        {
+            session.Send("wait 5", Head, "wait 2", "click UserView/Content/BtnRealConfirm", "wait 2",
+                "type RealConfirmView/Content/NodeNotConfirm/EditTelephone 13800138000",
+                "click RealConfirmView/Content/NodeNotConfirm/BtnCode", "wait 1", "show ToastView");
+            Assert.True(session.WaitFor("发送成功等待接收手机验证码！"));
+            lock (session.State)
+            {
+                return session.State.Players.Values.Single().SmsCode;
+            }
+        }
     }
 }
