@@ -70,6 +70,7 @@ namespace GameServer
             ProfileEndpoints.Map(Routes);
             RankEndpoints.Map(Routes);
             RanchEndpoints.Map(Routes);
+            IslandSingleEndpoints.Map(Routes);
         }
 
         public static object Error(int code, string message)

@@ -12,7 +12,6 @@ namespace GameServer
             r["/GameEvent/GetEvents"] = GetEvents;
             r["/Bulletin/GetBulletin"] = c => new { Result = c.State.World.Bulletin };
             r["/Shop/BusinessmanInfo"] = c => new { c.Me.Businessman };
-            r["/AdventureSingle/RoomInfo"] = c => new { };
             r["/GameTop/GetFightCoinTop"] = c => new { Result = RankEndpoints.Top(c.State.World.FightTop, c.Me, c.Me.LastFightRank) };
             r["/GameTop/GetAdventureSingleCoinTop"] = c => new { Result = RankEndpoints.Top(c.State.World.AdventureTop, c.Me, c.Me.LastAdventureRank) };
         }
