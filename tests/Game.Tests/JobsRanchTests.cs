@@ -33,5 +33,54 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J17SomeOfOneCropBecomesFeed()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "click RanchView/Content/Map/Content/Food", "wait 1",
+                    "click RanchCropAddView/Content/ScrollView/Viewport/Content/0/Content/Btn", "wait 1",
+                    "click RanchCropChooseView/Content/BtnDel", "click RanchCropChooseView/Content/BtnDel", "show RanchCropChooseView",
+                    "click RanchCropChooseView/Content/BtnOk", "wait 2", "show RanchCropAddView");
+
+                // 10 of the 12 wheat at 2 g each.
+                Assert.Contains("RanchCropChooseView/Content/Item/LabelCount text=\"10/12\"", output);
+                Assert.Contains("RanchCropChooseView/Content/FoodCount/LabelValue text=\"20\"", output);
+                Assert.Contains("RanchCropAddView/Content/FoodCount/LabelValue text=\"2020\"", output);
+                Assert.Contains("RanchCropAddView/Content/ScrollView/Viewport/Content/0/Content/LabelCount text=\"2\"", output);
+                Assert.Contains("RanchCropAddView/Content/ScrollView/Viewport/Content/1/Content/LabelCount text=\"4\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(2020, me.FeedStorage);
+                    Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+        [Fact]
+        public void J18StoredFeedSellsForTenCoinsAGram()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "click RanchView/Content/Map/Content/Food", "wait 1",
+                    "click RanchCropAddView/Content/BtnSell", "wait 1", "slide RanchFoodSellView/Content/Slider 150",
+                    "click RanchFoodSellView/Content/BtnDel", "show RanchFoodSellView", "click RanchFoodSellView/Content/BtnOk", "wait 2",
+                    "show RanchView/Content/UserInfo/Coin", "show RanchView/Content/Map/Content/Food", "show RanchCropAddView/Content/FoodCount");
+
+                Assert.Contains("RanchFoodSellView/Content/Item/LabelCount text=\"149\"", output);
+                Assert.Contains("RanchFoodSellView/Content/Cost/LabelValue text=\"1490\"", output);
+                Assert.Contains("RanchView/Content/UserInfo/Coin/TextValue text=\"6490\"", output);
+                Assert.Contains("RanchView/Content/Map/Content/Food/TextCount text=\"1851\"", output);
+                Assert.Contains("RanchCropAddView/Content/FoodCount/LabelValue text=\"1851\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1851, me.FeedStorage);
+                    Assert.Equal(6490, me.Player.Coin);
+                }
+            }
+        }
     }
 }
