@@ -81,6 +81,36 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void J62ChangesTheBindingForItsCost()
+        {
+            using (var session = new GameSession())
+            {
+                string code = RequestCode(session);
+                string output = session.Play(
+                    "type RealConfirmView/Content/NodeNotConfirm/EditAccount farmer@example.com",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditName 张三",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditCode " + code,
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnBind", "wait 1",
+                    "click RealConfirmView/Content/NodeConfirm/BtnChange", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "show RealConfirmView/Content/NodeNotConfirm",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditAccount new-farmer@example.com",
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnBind", "wait 1",
+                    "show RealConfirmView/Content/NodeConfirm", "show HallInfoView/Content/UserInfo/Coin");
+
+                Assert.Contains("是否花费5000阳光币修改信息？", output);
+                Assert.Contains("NodeNotConfirm/EditAccount input=\"farmer@example.com\"", output);
+                Assert.Contains("NodeConfirm/LabelAccount text=\"new-farmer@example.com\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"0\"", output);
+                lock (session.State)
+                {
+                    var player = session.State.Players.Values.Single().Player;
+                    Assert.Equal("new-farmer@example.com", player.AlipayAccount);
+                    Assert.Equal(0, player.Coin);
+                }
+            }
+        }
+
         /// <summary>
         /// Opens the binding screen from the Hall, asks a code for 13800138000 and returns the code the server sent.
         /// </summary>
