@@ -115,5 +115,29 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J41RedeemARechargeCard()
+        {
+            const string card = "ShopView/Content/ViewRoot/ViewRedStone/ViewRechargeCard/NodeNormal/EditBg";
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallInfoView/Content/UserInfo/RedStone", "wait 2",
+                    "click " + card + "/BtnExchange", "wait 1", "show ToastView",
+                    "type " + card + "/EditNumber 6029115033", "click " + card + "/BtnExchange", "wait 2",
+                    "show RewardView", "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.Contains("ToastView/Content/Label text=\"请输入正确的卡号！\"", output);
+                Assert.Contains("RewardView/Content/BtnClose [button]", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"160\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(160, me.Player.Gold);
+                    Assert.Equal(2, me.Player.VipLevel);
+                    Assert.True(session.State.World.RechargeCards.Single(x => x.CardID == "6029115033").Used);
+                }
+            }
+        }
     }
 }

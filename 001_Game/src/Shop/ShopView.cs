@@ -22,6 +22,7 @@ namespace Game.Shop
         /// This is never assigned in this class.
         /// </summary>
         private BuyRedStoneView _rechargeMoneyView;
+        private RechargeCardView _rechargeCardView;
 
         public ShopView(RectTransform transform) : base(transform)
         {
@@ -51,6 +52,10 @@ namespace Game.Shop
             _toggleGroupWrapper.OnValueChange = OnToggleGroupChange;
             _switchClickMode = transform.Find("Content/ViewRoot").GetComponent<UISwitchLayout>();
             _switchRedStoneView = transform.Find("Content/ViewRoot/ViewRedStone").GetComponent<UISwitchLayout>();
+            // The red-stone tab's second page: redeem a recharge card.
+            transform.Find("Content/ViewRoot/ViewRedStone/ToggleGroup").GetComponent<UIToggleGroup>().OnValueChange = OnToggleGroupRechargeChange;
+            _rechargeCardView = new RechargeCardView(transform.Find("Content/ViewRoot/ViewRedStone/ViewRechargeCard"));
+            _rechargeCardView.btnExchange.onClick.AddListener(() => presenter.OnExchangeCardClick(_rechargeCardView.editCardNumber.text));
 
         }
 
@@ -70,9 +75,6 @@ namespace Game.Shop
             presenter.OnToggleGroupChange(index);
         }
 
-        /// <summary>
-        /// This is not hooked to any toggle group in the code shown.
-        /// </summary>
         private void OnToggleGroupRechargeChange(int index)
         {
             presenter.OnToggleGroupRechargeChange(index);

@@ -200,7 +200,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A recharge card the server knows, unused, signed as the client signs it: its red stones count as VIP exp too.
+        /// A recharge card the server knows, unused, signed as the client signs it: its red stones count as VIP exp too; a new VIP level brings its gift.
         /// </summary>
         static object UseRecharge(Call c)
         {
@@ -220,7 +220,13 @@ namespace GameServer
             me.Gold += card.Gold;
             me.VIPExp += card.Gold;
             JsonNode table = JsonNode.Parse(File.ReadAllText(Path.Combine(c.State.FilesDir, "vip_level.json")));
-            me.VipLevel = table["data"].AsArray().Where(x => x["VIPExp"].GetValue<int>() <= me.VIPExp).Max(x => x["VIPLevel"].GetValue<int>());
+            int level = table["data"].AsArray().Where(x => x["VIPExp"].GetValue<int>() <= me.VIPExp).Max(x => x["VIPLevel"].GetValue<int>());
+            if (level != me.VipLevel && FindItem(c.Me, 6, level + 1) == null)
+            {
+                // The new level's gift, as the client adds it (ItemFrom 6, ItemID level + 1).
+                AddItem(c.Me, 6, level + 1, 1);
+            }
+            me.VipLevel = level;
             return new { CardID = cardId, me.Gold, me.VipLevel };
         }
 
