@@ -82,5 +82,53 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J19CatalystEndsGrowthForACoinASecondLeft()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "show RanchView/Content/Map/Content/Animal1",
+                    "click RanchView/Content/Map/Content/Animal1/Growth/BtnFeed", "wait 1", "show RanchView/Content/FeedQuickView",
+                    "click RanchView/Content/FeedQuickView/Content/BtnGroup/BtnOk", "wait 2", "show DialogView",
+                    "show RanchView/Content/UserInfo/Coin", "show RanchView/Content/Map/Content/Animal1");
+
+                Assert.Contains("RanchView/Content/Map/Content/Animal1/Growth/BtnFeed [button]", output);
+                Assert.Contains("RanchView/Content/FeedQuickView/Content/LabelContent text=\"催化需要消耗", output);
+                Assert.Contains("RanchView/Content/Map/Content/Animal1/Growth/Time/LabelValue text=\"可出栏\"", output);
+                Assert.Contains("RanchView/Content/Map/Content/Animal1/BtnGain [button]", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    // The chicken had about 3000 s to go.
+                    int cost = 5000 - me.Player.Coin;
+                    Assert.InRange(cost, 2900, 3000);
+                    Assert.Contains("DialogView/Content/LabelContent text=\"催化成功，消耗" + cost + "阳光币\"", output);
+                    Assert.Contains("RanchView/Content/UserInfo/Coin/TextValue text=\"" + me.Player.Coin + "\"", output);
+                    Assert.True(me.Stocks.Single(x => x.StockNo == 1).EndTime <= System.DateTime.Now);
+                }
+            }
+        }
+
+        [Fact]
+        public void J20GrownAnimalGoesToTheWarehouse()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "show RanchView/Content/Map/Content/Animal2",
+                    "click RanchView/Content/Map/Content/Animal2/BtnGain", "wait 2", "show RanchView/Content/Map/Content");
+
+                Assert.Contains("RanchView/Content/Map/Content/Animal2/Growth/Time/LabelValue text=\"可出栏\"", output);
+                int after = output.LastIndexOf("> show RanchView/Content/Map/Content");
+                Assert.DoesNotContain("Animal2", output.Substring(after + 10));
+                Assert.Contains("RanchView/Content/Map/Content/Animal1", output.Substring(after + 10));
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.Stocks.Single(x => x.StockNo == 2).AnimalState);
+                    Assert.Equal(6, me.Stocks.Single(x => x.StockNo == 2).Weight);
+                    Assert.Equal(0, me.Stocks.Single(x => x.StockNo == 1).AnimalState);
+                }
+            }
+        }
     }
 }
