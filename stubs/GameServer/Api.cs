@@ -70,6 +70,8 @@ namespace GameServer
             ProfileEndpoints.Map(Routes);
             RankEndpoints.Map(Routes);
             RanchEndpoints.Map(Routes);
+            MarketEndpoints.Map(Routes);
+            WarehouseEndpoints.Map(Routes);
             IslandSingleEndpoints.Map(Routes);
         }
 
