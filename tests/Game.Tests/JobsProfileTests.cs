@@ -9,6 +9,8 @@ namespace Game.Tests
     public class JobsProfileTests
     {
         const string Head = "click HallInfoView/Content/UserInfo/Head/IconMask/ImgIcon";
+        // The Hall's bottom menu shows its buttons once Home is clicked.
+        const string Menu = "click HallInfoView/Content/BottomMenu/BtnHome";
 
         [Fact]
         public void J59EditsTheProfileMessageAndBrowsesTheVipTiersToTheRecharge()
@@ -108,6 +110,39 @@ namespace Game.Tests
                     Assert.Equal("new-farmer@example.com", player.AlipayAccount);
                     Assert.Equal(0, player.Coin);
                 }
+            }
+        }
+
+        [Fact]
+        public void J63SendsFeedbackToTheService()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", "click HallInfoView/Content/BottomMenu/BtnService", "wait 2",
+                    "type ServiceView/Content/InputMessage 我的小麦成熟后收获不了，请帮忙看看",
+                    "click ServiceView/Content/BtnSend", "wait 1", "show ToastView", "show ServiceView/Content/InputMessage");
+
+                Assert.Contains("ToastView/Content/Label text=\"发送成功，客服会第一时间回复您，请关注邮件\"", output);
+                Assert.Contains("ServiceView/Content/InputMessage input=\"\"", output);
+                lock (session.State)
+                {
+                    var feedback = session.State.World.Feedbacks.Single();
+                    Assert.Equal("我的小麦成熟后收获不了，请帮忙看看", feedback.Content);
+                    Assert.Equal(session.State.Players.Keys.Single(), feedback.PlayerID);
+                }
+            }
+        }
+
+        [Fact]
+        public void J64OpensAQQChatWithEitherServiceContact()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", "click HallInfoView/Content/BottomMenu/BtnService", "wait 2",
+                    "click ServiceView/Content/BtnService1", "click ServiceView/Content/BtnService2", "wait 1");
+
+                Assert.Contains("Would open QQ chat with 10001", output);
+                Assert.Contains("Would open QQ chat with 10002", output);
             }
         }
 
