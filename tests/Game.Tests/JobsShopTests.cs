@@ -139,5 +139,27 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J42ViewRealProductOrders()
+        {
+            const string rows = "RealExchangeRecordView/Content/ScrollView/Viewport/Content";
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenShop,
+                    "click ShopView/Content/ViewRoot/ViewExchange/BtnRecord", "wait 2", "show RealExchangeRecordView",
+                    "click " + rows + "/1/Content/BtnCopy", "wait 1", "show ToastView"));
+
+                Assert.Contains(rows + "/0/Content/LabelId text=\"订单号: 2\"", output);
+                Assert.Contains(rows + "/0/Content/LabelName text=\"农场抱枕\"", output);
+                Assert.Contains(rows + "/1/Content/LabelCardNo text=\"SF1234567890\"", output);
+                Assert.Contains(rows + "/1/Content/LabelName text=\"农场水杯\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"复制成功\"", output);
+                lock (session.State)
+                {
+                    Assert.Equal(2, session.State.Players.Values.Single().RealProducts.Count);
+                }
+            }
+        }
     }
 }

@@ -306,7 +306,9 @@ namespace GameServer
         {
             int id = c.Int("ItemID");
             int count = c.Int("ItemCount");
-            Item stock = c.Me.Businessman != null ? c.Me.Businessman.GameItems.Find(x => x.ItemID == id) : null;
+            // Type 1: the merchant met on the solo island; 2: the one the daily tasks bring to the Hall.
+            BusinessmanBase merchant = c.Int("Type") == 1 ? c.Me.IslandBusinessman : c.Me.Businessman;
+            Item stock = merchant != null ? merchant.GameItems.Find(x => x.ItemID == id) : null;
             if (stock == null || count < 1 || count > stock.ItemCount)
             {
                 return Api.Error(400, "商品不足");
