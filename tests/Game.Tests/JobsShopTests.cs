@@ -161,5 +161,49 @@ namespace Game.Tests
                 }
             }
         }
+
+        static int Count(GameServer.PlayerState me, int from, int id)
+        {
+            var item = me.Items.Find(x => x.ItemFrom == from && x.ItemID == id);
+            return item != null ? item.ItemCount : 0;
+        }
+
+        [Fact]
+        public void J43BuyGoodsAndAKeyFromTheMerchantOnTheHallBoat()
+        {
+            const string rows = "ItemShopView/Content/ViewShop/ScrollView/Viewport/Content";
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", "show HallView/Map/Content/Boat");
+                Assert.True(session.WaitFor("HallView/Map/Content/Boat/BtnShopMan [button]"));
+                int ores, keys;
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    ores = Count(me, 10, 5);
+                    keys = Count(me, 8, 1);
+                }
+                string output = session.Play("click HallView/Map/Content/Boat/BtnShopMan", "wait 2", "show " + rows,
+                    "click " + rows + "/1/Content/BtnBuy", "wait 1", "click BuyItemView/Content/Count/BtnAdd", "show BuyItemView/Content/Cost",
+                    "click BuyItemView/Content/BtnBuy", "wait 2", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 1",
+                    "click " + rows + "/2/Content/BtnBuy", "wait 1", "click BuyItemView/Content/BtnBuy", "wait 2", "show DialogView",
+                    "show HallInfoView/Content/UserInfo/Coin");
+
+                Assert.Contains(rows + "/1/Content/LabelName text=\"银矿石\"", output);
+                Assert.Contains(rows + "/2/Content/LabelName text=\"铜钥匙\"", output);
+                Assert.Contains("BuyItemView/Content/Cost/LabelValue text=\"600\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"购买银矿成功。\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"购买铜钥匙成功。\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"4300\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(4300, me.Player.Coin);
+                    Assert.Equal(ores + 2, Count(me, 10, 5));
+                    Assert.Equal(keys + 1, Count(me, 8, 1));
+                    Assert.Equal(new[] { 3, 0, 1 }, me.Businessman.GameItems.Select(x => x.ItemCount));
+                }
+            }
+        }
     }
 }
