@@ -367,6 +367,10 @@ namespace UnityEngine
         private static GameObject Target(string path)
         {
             var go = Find(path);
+            // A child of a placeholder that no code has asked for yet is there for the player too, as Transform.Find makes it.
+            var slash = path.LastIndexOf('/');
+            var parent = go == null && slash > 0 ? Find(path.Substring(0, slash)) : null;
+            if (parent != null && parent.m_Open) go = parent.transform.Find(path.Substring(slash + 1)).gameObject;
             if (go == null) throw new InvalidOperationException("No object at " + path);
             if (!go.activeInHierarchy) throw new InvalidOperationException(path + " is not active");
             return go;
