@@ -13,6 +13,7 @@ namespace GameServer
     public partial class WorldState
     {
         public List<RechargeCard> RechargeCards = new List<RechargeCard>();
+        // Lots on sale, sold (RecordState 2) or taken back (-1); sales are kept for both sides' records.
         public List<AuctionSellItem> Auctions = new List<AuctionSellItem>();
         public List<AuctionSell> AuctionSales = new List<AuctionSell>();
         public int NextRecordID = 1000;
