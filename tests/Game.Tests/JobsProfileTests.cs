@@ -11,6 +11,7 @@ namespace Game.Tests
         const string Head = "click HallInfoView/Content/UserInfo/Head/IconMask/ImgIcon";
         // The Hall's bottom menu shows its buttons once Home is clicked.
         const string Menu = "click HallInfoView/Content/BottomMenu/BtnHome";
+        const string Setting = "click HallInfoView/Content/BottomMenu/BtnSetting";
 
         [Fact]
         public void J59EditsTheProfileMessageAndBrowsesTheVipTiersToTheRecharge()
@@ -143,6 +144,54 @@ namespace Game.Tests
 
                 Assert.Contains("Would open QQ chat with 10001", output);
                 Assert.Contains("Would open QQ chat with 10002", output);
+            }
+        }
+
+        [Fact]
+        public void J65AdjustsMusicAndSoundVolumeAndKeepsThem()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", Setting, "wait 2",
+                    "slide SettingView/Content/SliderBgm 0.3", "slide SettingView/Content/SliderSfx 0.6",
+                    "click SettingView/Content/BtnClose", "wait 1", Setting, "wait 1", "show SettingView/Content");
+
+                Assert.Contains("SettingView/Content/SliderBgm value=0.3", output);
+                Assert.Contains("SettingView/Content/SliderSfx value=0.6", output);
+            }
+        }
+
+        [Fact]
+        public void J67SharesTheGame()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", Setting, "wait 2", "click SettingView/Content/BtnShare", "wait 1");
+
+                Assert.Contains("WeChat would share \"【新阳光农场】\" www.farm-share.example", output);
+            }
+        }
+
+        [Fact]
+        public void J68LogsOutAndQuits()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", Menu, "wait 1", Setting, "wait 2", "show HallInfoView/Content/UserInfo/Head/TextName");
+                Assert.True(session.WaitFor("TextName text=\"农场主\""));
+                lock (session.State)
+                {
+                    Assert.Single(session.State.Sessions);
+                }
+
+                string output = session.Play("click SettingView/Content/BtnQuit", "wait 1", "show SettingView");
+
+                Assert.Contains("Application.Quit", output);
+                Assert.DoesNotContain("> show SettingView", output);
+                lock (session.State)
+                {
+                    Assert.Empty(session.State.Sessions);
+                }
             }
         }
 
