@@ -9,6 +9,7 @@ namespace Game.Tests
     public class JobsWarehouseTests
     {
         const string SeedList = "GoodsView/Content/ViewRoot/ViewBuy/ScrollViewSeed/Viewport/Content";
+        const string SellCropList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewCrop/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -65,6 +66,30 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(4868, me.Player.Coin);
                     Assert.Equal(3, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 3).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J23SellCropsAtTheMarket()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoods,
+                    "click GoodsView/Content/ToggleGroup/Toggle1", "wait 1", "click " + SellCropList + "/0/Content/BtnSell", "wait 1",
+                    "show SellItemView/Content/Cost", "type SellItemView/Content/Count/LabelValue 5", "click SellItemView/Content/BtnSell", "wait 2",
+                    "show DialogView", "show " + SellCropList, "show HallInfoView/Content/UserInfo/Coin"));
+
+                Assert.Contains("SellItemView/Content/Cost/LabelValue text=\"240\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得100阳光币。\"", output);
+                Assert.Contains(SellCropList + "/0/Content/LabelCount text=\"7\"", output);
+                Assert.Contains(SellCropList + "/1/Content/LabelCount text=\"4\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5100\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5100, me.Player.Coin);
+                    Assert.Equal(7, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
                 }
             }
         }
