@@ -1,4 +1,7 @@
+using System;
 using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading;
 using GameServer;
 using Xunit;
 
@@ -66,6 +69,54 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// Starts the Player with the commands and, as soon as its guest exists on the server (before
+        /// the Hall asks for anything), changes that player's server state.
+        /// </summary>
+        static void SendOnLogin(GameSession session, Action<PlayerState> change, params string[] commands)
+        {
+            session.Send(commands);
+            for (int i = 0; i < 60000; i++)
+            {
+                lock (session.State)
+                {
+                    PlayerState me = session.State.Players.Values.SingleOrDefault(x => x.Player.PlayerID >= 10001);
+                    if (me != null)
+                    {
+                        change(me);
+                        return;
+                    }
+                }
+                Thread.Sleep(1);
+            }
+        }
+
+        /// <summary>
+        /// Runs a server action for the player as the client's request would.
+        /// </summary>
+        static object Post(GameSession session, PlayerState me, string path, string body)
+        {
+            return Api.Routes[path](new Call { State = session.State, Me = me, Req = (JsonObject)JsonNode.Parse(body) });
+        }
+
+        [Fact]
+        public void J2ResumeAnUnfinishedSoloAdventure()
+        {
+            using (var session = Session())
+            {
+                SendOnLogin(session, me => Post(session, me, "/AdventureSingle/CreateRoom", "{\"BaseCoin\":200,\"MapID\":4,\"ModelID\":2}"),
+                    "wait 5", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 3", "show");
+                string output = session.Play();
+                string after = output.Substring(output.IndexOf("> click DialogView", StringComparison.Ordinal));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"您在冒险岛中有未完成的对局，立即进入？\"", output);
+                // The hall has handed over to the solo game with the room's model and the player's coins.
+                Assert.DoesNotContain("\nHallView", after);
+                Assert.Contains("IslandSingleGameView/Content/Player/Sprite sprite=2", after);
+                Assert.Contains("IslandSingleGameView/Content/Player/LabelCoin text=\"5000\"", after);
+            }
+        }
+
         [Fact]
         public void J3PlantSeedsByDraggingThemOntoEmptyPlots()
         {
@@ -84,6 +135,59 @@ namespace Game.Tests
                     Assert.Equal(new[] { 1, 1 }, me.Farmlands.Where(x => x.LandNo == 3 || x.LandNo == 4).Select(x => x.CropNo));
                     Assert.All(me.Farmlands.Where(x => x.LandNo == 3 || x.LandNo == 4), x => Assert.InRange(x.Gains, 4, 6));
                     Assert.Equal(8, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
+                }
+            }
+        }
+        [Fact]
+        public void J4HarvestOneRipePlotAndLevelUp()
+        {
+            using (var session = Session())
+            {
+                session.Send(Steps(OpenFarm, "show " + Land(0)));
+                Assert.True(session.WaitFor(Land(0) + "/Normal/BtnCrop"));
+                lock (session.State)
+                {
+                    Me(session).Player.Exp = 398;
+                }
+                string output = session.Play("click " + Land(0) + "/Button", "wait 1", "show FarmView", "show LevelUpView", "show RewardView");
+
+                Assert.Contains("FarmView/Content/GainLog/Content/NodeLog(Clone)/LabelCrop text=\"小麦\"", output);
+                Assert.Contains("FarmView/Content/GainLog/Content/NodeLog(Clone)/LabelCount text=\"+5\"", output);
+                Assert.Contains("LevelUpView/Content/LabelLevel text=\"4\"", output);
+                Assert.Contains("FarmView/Content/UserInfo/Head/TextLevelValue text=\"Lv4\"", output);
+                Assert.Contains("RewardView/Content/Content/Item/Content/LabelCount text=\"1\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(0, me.Farmlands[0].CropNo);
+                    Assert.Equal(17, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(11, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(4, me.Player.Level);
+                    Assert.Equal(0, me.Player.Exp);
+                }
+            }
+        }
+        [Fact]
+        public void J5HarvestAllRipePlots()
+        {
+            using (var session = Session())
+            {
+                SendOnLogin(session, me => me.Farmlands[1].EndTime = DateTime.Now.AddSeconds(-1), OpenFarm);
+                string output = session.Play("click " + Lands + "HandRoot/GainsAll", "wait 1", "show FarmView/Content/GainLog", "show RewardView", "show " + Land(1));
+
+                Assert.Contains("NodeLog(Clone)/LabelCrop text=\"小麦\"", output);
+                Assert.Contains("NodeLog(Clone)[1]/LabelCrop text=\"玉米\"", output);
+                Assert.Contains("NodeLog(Clone)[1]/LabelCount text=\"+6\"", output);
+                Assert.Contains("RewardView/Content/Content/Item/Content/Sprite sprite=200001", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)/Content/Sprite sprite=200002", output);
+                Assert.Contains(Land(1) + "/Normal/Drop", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.All(me.Farmlands, x => Assert.Equal(0, x.CropNo));
+                    Assert.Equal(17, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(10, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                    Assert.Equal(126, me.Player.Exp);
                 }
             }
         }
