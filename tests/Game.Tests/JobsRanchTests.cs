@@ -1,4 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
 using Xunit;
 
 namespace Game.Tests
@@ -129,6 +133,87 @@ namespace Game.Tests
                     Assert.Equal(0, me.Stocks.Single(x => x.StockNo == 1).AnimalState);
                 }
             }
+        }
+        [Fact]
+        public void FeedOverTheCapIsRefusedForAllCropsAndForOne()
+        {
+            using (var session = Seeded(seed => seed["FeedStorage"] = 249990))
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "click RanchView/Content/Map/Content/Food", "wait 1",
+                    "click RanchCropAddView/Content/BtnMake", "wait 1", Ok, "wait 1", "show ToastView",
+                    "click RanchCropAddView/Content/ScrollView/Viewport/Content/0/Content/Btn", "wait 1",
+                    "click RanchCropChooseView/Content/BtnOk", "wait 1", "show ToastView", "show RanchCropAddView");
+
+                // 36 g from all crops, 24 g from the 12 wheat: both go over 250000.
+                Assert.Equal(2, Count(output, "ToastView/Content/Label text=\"饲料超过上限25万\""));
+                Assert.Contains("RanchCropAddView/Content/FoodCount/LabelValue text=\"249990\"", output);
+                Assert.Contains("RanchCropAddView/Content/ScrollView/Viewport/Content/0/Content/LabelCount text=\"12\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(249990, me.FeedStorage);
+                    Assert.Equal(16, me.Items.Where(x => x.ItemFrom == 1).Sum(x => x.ItemCount));
+                }
+            }
+        }
+
+        [Fact]
+        public void FullWarehouseKeepsTheAnimalInThePen()
+        {
+            using (var session = Seeded(seed =>
+            {
+                var stocks = seed["Stocks"].AsArray();
+                int stored = stocks.Count(x => (int)x["AnimalNo"] == 2 && (int)x["AnimalState"] == 1);
+                for (int i = stored; i < 15; i++)
+                {
+                    stocks.Add(new JsonObject { ["StockNo"] = 100 + i, ["AnimalNo"] = 2, ["StartTime"] = "now-2000", ["EndTime"] = "now-1000",
+                        ["MinWeight"] = 4, ["MaxWeight"] = 8, ["Weight"] = 6, ["LastEatTime"] = "now", ["NextEatTime"] = "now", ["AnimalState"] = 1 });
+                }
+            }))
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "click RanchView/Content/Map/Content/Animal2/BtnGain", "wait 1",
+                    "show ToastView", "show RanchView/Content/Map/Content/Animal2");
+
+                Assert.Contains("ToastView/Content/Label text=\"已达到仓库上限，每种动物仓库存放数量最大为15只。\"", output);
+                Assert.Contains("RanchView/Content/Map/Content/Animal2/BtnGain [button]", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(0, me.Stocks.Single(x => x.StockNo == 2).AnimalState);
+                    Assert.Equal(15, me.Stocks.Count(x => x.AnimalNo == 2 && x.AnimalState == 1));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A session whose server starts from a changed copy of the seed.
+        /// </summary>
+        static GameSession Seeded(Action<JsonNode> edit)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+            JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "seed.json")));
+            edit(seed);
+            File.WriteAllText(Path.Combine(dir, "seed.json"), seed.ToJsonString());
+
+            var session = new GameSession(startServer: false);
+            session.Server = GameServerHost.Start(session.Url, dir);
+            session.State = GameServerHost.StateOf(session.Server);
+            return session;
+        }
+
+        static int Count(string text, string part)
+        {
+            int count = 0;
+            for (int i = text.IndexOf(part); i >= 0; i = text.IndexOf(part, i + 1))
+            {
+                count++;
+            }
+            return count;
         }
     }
 }
