@@ -10,6 +10,7 @@ namespace Game.Tests
     {
         const string SeedList = "GoodsView/Content/ViewRoot/ViewBuy/ScrollViewSeed/Viewport/Content";
         const string SellCropList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewCrop/Viewport/Content";
+        const string SellAnimalList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewAnimal/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -90,6 +91,33 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(5100, me.Player.Coin);
                     Assert.Equal(7, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J24SellAnUnderweightAnimal()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoods,
+                    "click GoodsView/Content/ToggleGroup/Toggle1", "wait 1", "click GoodsView/Content/ViewRoot/ViewSell/ToggleGroup/Toggle1", "wait 1",
+                    "show " + SellAnimalList, "click " + SellAnimalList + "/0/Content/BtnSell", "wait 1", "show SellAnimalView",
+                    "click SellAnimalView/Content/BtnSell", "wait 2", "show DialogView", "show " + SellAnimalList, "show HallInfoView/Content/UserInfo/Coin"));
+
+                // Only the chicken under its MinWeight is for sale here; the goose in the warehouse is not.
+                Assert.Contains(SellAnimalList + "/0/Content/LabelWeight text=\"1斤\"", output);
+                Assert.DoesNotContain(SellAnimalList + "/1", output);
+                Assert.Contains("SellAnimalView/Content/LabelPrice text=\"25/斤\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得25阳光币。\"", output);
+                Assert.DoesNotContain(SellAnimalList + "/0/Content/LabelWeight text=\"1斤\"", output.Substring(output.IndexOf("> show DialogView")));
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5025\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5025, me.Player.Coin);
+                    Assert.DoesNotContain(me.Stocks, x => x.StockNo == 11);
+                    Assert.Contains(me.Stocks, x => x.StockNo == 12);
                 }
             }
         }
