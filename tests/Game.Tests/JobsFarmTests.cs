@@ -191,5 +191,24 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J6UnlockTheNextPlot()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(OpenFarm, "click " + Land(4) + "/Unlock/BtnUnlock", "wait 1", "show " + Land(4), "show " + Land(5),
+                    "click " + Land(5) + "/Unlock/BtnUnlock", "show ToastView"));
+
+                Assert.Contains(Land(4) + "/Normal/Drop", output);
+                Assert.Contains(Land(5) + "/Unlock/BtnUnlock [button]", output);
+                Assert.Contains("ToastView/Content/Label text=\"达到VIP2级或者LV5后方可解锁更多土地。\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(new[] { 1, 2, 3, 4, 5 }, me.Farmlands.Select(x => x.LandNo));
+                    Assert.Equal(0, me.Farmlands[4].CropNo);
+                }
+            }
+        }
     }
 }
