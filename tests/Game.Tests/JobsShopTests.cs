@@ -205,5 +205,40 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J40BuyAGloveCardOnTheEquipTab()
+        {
+            const string rows = "ShopView/Content/ViewRoot/ViewEquip/ScrollView/Viewport/Content";
+            using (var session = new GameSession())
+            {
+                session.Send(Steps(OpenShop, "show ShopView/Content/BtnClose"));
+                Assert.True(session.WaitFor("ShopView/Content/BtnClose [button]"));
+                System.DateTime end;
+                lock (session.State)
+                {
+                    var card = session.State.Players.Values.Single().Cards.Find(x => x.CardID == 2);
+                    end = card != null && card.EndTime > System.DateTime.Now ? card.EndTime : GameServer.Json.Now();
+                }
+                string output = session.Play("click ShopView/Content/ToggleGroup/Toggle3", "wait 2", "show " + rows,
+                    "click " + rows + "/1/Content/BtnBuy", "wait 1", "click BuyGloveView/Content/ToggleGroup/Toggle1", "show BuyGloveView/Content/Cost",
+                    "click BuyGloveView/Content/BtnBuy", "wait 2", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 1",
+                    "click BuyGloveView/Content/ToggleGroup/Toggle2", "click BuyGloveView/Content/BtnBuy", "wait 2", "click DialogView/Content/BtnGroup/BtnOk", "wait 1",
+                    "click BuyGloveView/Content/BtnBuy", "wait 1", "show DialogView", "show HallInfoView/Content/UserInfo/Coin");
+
+                Assert.Contains(rows + "/0/Content/LabelName text=\"铁手套\"", output);
+                Assert.Contains(rows + "/1/Content/LabelName text=\"金手套\"", output);
+                Assert.Contains("BuyGloveView/Content/Cost/LabelValue text=\"1500\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"购买金手套成功。\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"500\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(500, me.Player.Coin);
+                    Assert.Equal(end.AddDays(37), me.Cards.Single(x => x.CardID == 2).EndTime);
+                }
+            }
+        }
     }
 }

@@ -22,6 +22,7 @@ namespace Game.Shop
     private BuyDogFoodView _buyDogFoodView;
     private BuyExchangeView _buyExchangeView;
     private BuyRedStoneView _buyRedStoneView;
+    private BuyGloveView _buyGloveView;
     private bool[] _initFlag = new bool[6];
 
     private UIGridListView<DogListItem> _listWidgetDog;
@@ -63,6 +64,10 @@ namespace Game.Shop
       _buyRedStoneView = new BuyRedStoneView(uiTransform);
       _buyRedStoneView.SetPresenter(this);
 
+      uiTransform = Manager<ViewManager>.Instance.LoadViewEntity("BuyGloveView");
+      _buyGloveView = new BuyGloveView(uiTransform);
+      _buyGloveView.BindPresenter(this);
+
       AliPayMgr.Instance.OnAliPayPayCallback += OnAliPayCallback;
       WeChatMgr.Instance.OnWeChatPayCallback += OnWeChatPayCallback;
       WeChatMgr.Instance.OnWeChatMiniCallback += OnWeChatMiniCallback;
@@ -75,6 +80,7 @@ namespace Game.Shop
       Manager<ViewManager>.Instance.UnloadViewEntity("BuyDogView");
       Manager<ViewManager>.Instance.UnloadViewEntity("BuyExchangeView");
       Manager<ViewManager>.Instance.UnloadViewEntity("BuyRedStoneView");
+      Manager<ViewManager>.Instance.UnloadViewEntity("BuyGloveView");
 
       AliPayMgr.Instance.OnAliPayPayCallback -= OnAliPayCallback;
       WeChatMgr.Instance.OnWeChatPayCallback -= OnWeChatPayCallback;
@@ -778,6 +784,9 @@ namespace Game.Shop
 
     public void OnEquipBuy(int index, ItemCardItem data)
     {
+      _buyGloveView.Show(AnimationShowType.RightToLeft, 0.35f, DG.Tweening.Ease.OutBack);
+      _buyGloveView.SetData(data);
+      _buyGloveView.SetConfirmCallback(gloveIndex => { OnGloveBuyConfirm(index, data, gloveIndex); });
     }
 
     public void OnGloveBuyConfirm(int index, ItemCardItem data, int gloveIndex)
