@@ -161,6 +161,32 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// The solo game's settings (the in-game screen a player can reach) keep the volumes but hide share and quit;
+        /// SettingView hides the auto-dice toggle in every game and shows auto-ore only in the multiplayer game.
+        /// </summary>
+        [Fact]
+        public void J66TheSoloGamesSettingsKeepTheVolumesWithoutShareQuitOrToggles()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnIsland", "wait 2", "click IslandHelpView/Content/BtnClose",
+                    "click IslandView/Content/BtnStart", "wait 3", "click IslandSingleGameView/Content/BtnSetting", "wait 2",
+                    "slide SettingView/Content/SliderSfx 0.4", "show SettingView");
+
+                string settings = output.Substring(output.LastIndexOf("> show SettingView"));
+                Assert.Contains("SettingView/Content/SliderSfx value=0.4", settings);
+                Assert.DoesNotContain("BtnShare", settings);
+                Assert.DoesNotContain("BtnQuit", settings);
+                Assert.DoesNotContain("ToggleAutoOre", settings);
+                Assert.DoesNotContain("ToggleAutoDice", settings);
+                lock (session.State)
+                {
+                    Assert.NotNull(session.State.Players.Values.Single().SingleRoom);
+                }
+            }
+        }
+
         [Fact]
         public void J67SharesTheGame()
         {
