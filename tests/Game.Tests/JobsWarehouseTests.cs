@@ -11,6 +11,7 @@ namespace Game.Tests
         const string SeedList = "GoodsView/Content/ViewRoot/ViewBuy/ScrollViewSeed/Viewport/Content";
         const string SellCropList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewCrop/Viewport/Content";
         const string SellAnimalList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewAnimal/Viewport/Content";
+        const string Smelt = "GoodsView/Content/ViewRoot/ViewSmelt/ViewUpgrade";
 
         static readonly string[] OpenGoods =
         {
@@ -118,6 +119,29 @@ namespace Game.Tests
                     Assert.Equal(5025, me.Player.Coin);
                     Assert.DoesNotContain(me.Stocks, x => x.StockNo == 11);
                     Assert.Contains(me.Stocks, x => x.StockNo == 12);
+                }
+            }
+        }
+
+        [Fact]
+        public void J25SmeltThreeKeysIntoOneOfTheNextGrade()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoods,
+                    "click GoodsView/Content/ToggleGroup/Toggle2", "wait 1", "show " + Smelt + "/NodeSmelt1",
+                    "click " + Smelt + "/NodeSmelt0/BtnSmelt", "wait 3", "show " + Smelt));
+
+                // Before: one silver key, too few to smelt into gold.
+                Assert.Contains(Smelt + "/NodeSmelt1/BtnSmeltGray", output);
+                Assert.Contains(Smelt + "/NodeSmelt0/ItemCommon/Label text=\"<color=#ff4200>0</color><color=#8aff00>/3</color>\"", output);
+                Assert.Contains(Smelt + "/NodeSmelt0/ItemUpgrade/Label text=\"<color=#fff600>2</color>\"", output);
+                Assert.Contains(Smelt + "/NodeSmelt1/ItemCommon/Label text=\"<color=#ff4200>2</color><color=#8aff00>/3</color>\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.DoesNotContain(me.Items, x => x.ItemFrom == 8 && x.ItemID == 1);
+                    Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 2).ItemCount);
                 }
             }
         }
