@@ -1,4 +1,8 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
+using GameServer;
 using Xunit;
 
 namespace Game.Tests
@@ -18,6 +22,35 @@ namespace Game.Tests
         static string[] Steps(string[] start, params string[] more)
         {
             return start.Concat(more).ToArray();
+        }
+
+        /// <summary>
+        /// Runs test against a server whose new players start as change makes the seed's player (VIP, coins).
+        /// </summary>
+        static void PlayAs(Action<JsonObject> change, Action<GameSession> test)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                Directory.CreateDirectory(dir);
+                foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
+                {
+                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+                }
+                JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "seed.json"))).AsObject();
+                change((JsonObject)seed["Player"]);
+                File.WriteAllText(Path.Combine(dir, "seed.json"), seed.ToJsonString());
+                using (var session = new GameSession(startServer: false))
+                {
+                    session.Server = GameServerHost.Start(session.Url, dir);
+                    session.State = GameServerHost.StateOf(session.Server);
+                    test(session);
+                }
+            }
+            finally
+            {
+                Directory.Delete(dir, true);
+            }
         }
 
         [Fact]
@@ -239,6 +272,38 @@ namespace Game.Tests
                     Assert.Equal(end.AddDays(37), me.Cards.Single(x => x.CardID == 2).EndTime);
                 }
             }
+        }
+
+        [Fact]
+        public void J39ExchangeCoinsForARealProductChecksQQAndMobile()
+        {
+            PlayAs(player => { player["VipLevel"] = 1; player["Coin"] = 60000; }, session =>
+            {
+                const string view = "BuyExchangeView/Content";
+                string output = session.Play(Steps(OpenShop,
+                    "click ShopView/Content/ToggleGroup/Toggle4", "wait 2", "show ShopView/Content/ViewRoot/ViewExchange",
+                    "click ShopView/Content/ViewRoot/ViewExchange/ScrollView/Viewport/Content/0/Content/BtnBuy", "wait 1",
+                    "type " + view + "/EditQQ 1234", "type " + view + "/EditPhone 13800138000", "click " + view + "/BtnConfirm", "wait 1", "show ToastView",
+                    "type " + view + "/EditQQ 123456789", "type " + view + "/EditPhone 1380013800", "click " + view + "/BtnConfirm", "wait 1", "show ToastView",
+                    "type " + view + "/EditPhone 13800138000", "click " + view + "/BtnConfirm", "wait 2", "show ToastView",
+                    "click ShopView/Content/ViewRoot/ViewExchange/BtnRecord", "wait 2", "show RealExchangeRecordView/Content/ScrollView/Viewport/Content/0"));
+
+                Assert.Contains("ShopView/Content/ViewRoot/ViewExchange/ScrollView/Viewport/Content/0/Content/LabelName text=\"农场抱枕\"", output);
+                Assert.Contains("ShopView/Content/ViewRoot/ViewExchange/ScrollView/Viewport/Content/1/Content/LabelName text=\"农场水杯\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"请正确填写QQ号码！\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"请正确填写手机号码！\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"兑换物品成功，请在“兑换记录”中查看进度!\"", output);
+                Assert.Contains("RealExchangeRecordView/Content/ScrollView/Viewport/Content/0/Content/LabelName text=\"农场抱枕\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(10000, me.Player.Coin);
+                    var order = me.RealProducts.OrderBy(x => x.RecordID).Last();
+                    Assert.Equal(1, order.ProductID);
+                    Assert.Equal("123456789", order.QQ);
+                    Assert.Equal("13800138000", order.Mobile);
+                }
+            });
         }
     }
 }
