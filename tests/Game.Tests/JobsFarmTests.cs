@@ -14,6 +14,7 @@ namespace Game.Tests
     {
         const string Lands = "FarmView/Content/Map/Content/FarmlandRoot/";
         const string Seed = "FarmView/Content/SeedView/Root/ScrollView/Viewport/Content/Item";
+        const string StealList = "StealView/Content/ScrollView/Viewport/Content";
 
         static readonly string[] OpenFarm = { "wait 5", "click HallView/Map/Content/BtnFarm", "wait 2" };
 
@@ -207,6 +208,30 @@ namespace Game.Tests
                     var me = Me(session);
                     Assert.Equal(new[] { 1, 2, 3, 4, 5 }, me.Farmlands.Select(x => x.LandNo));
                     Assert.Equal(0, me.Farmlands[4].CropNo);
+                }
+            }
+        }
+        [Fact]
+        public void J7ListThePlayersToStealFrom()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "show " + StealList,
+                    "click StealView/Content/BtnRefresh", "show StealView/Content"));
+                string refreshed = output.Substring(output.IndexOf("> click StealView/Content/BtnRefresh", StringComparison.Ordinal));
+
+                Assert.Contains(StealList + "/0/LabelName text=\"阿牛\"", output);
+                Assert.Contains(StealList + "/0/LabelLevel text=\"6\"", output);
+                Assert.Contains(StealList + "/1/LabelName text=\"小芳\"", output);
+                Assert.Contains(StealList + "/1/Sprite sprite=100002", output);
+                Assert.DoesNotContain("老王", output.Substring(output.IndexOf("> show " + StealList, StringComparison.Ordinal)));
+                // Refreshed: the button gives way to a 4 s countdown.
+                Assert.Contains("StealView/Content/LabelRefreshTime text=\"剩余4秒\"", refreshed);
+                Assert.DoesNotContain("StealView/Content/BtnRefresh", refreshed.Substring(refreshed.IndexOf("> show", StringComparison.Ordinal)));
+                lock (session.State)
+                {
+                    Assert.Equal(0, session.State.Players[9003].Farm.Steal);
+                    Assert.Equal(1, session.State.Players[9002].Farm.Steal);
                 }
             }
         }

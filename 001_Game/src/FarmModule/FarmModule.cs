@@ -1878,8 +1878,8 @@ namespace Game.FarmModule
 
                     if (countRefresh)
                     {
-                        StartCountRefresh();
                         _refreshTime = DateTime.Now.Ticks;
+                        StartCountRefresh();
                     }
                 }
                 else
