@@ -41,6 +41,7 @@ namespace Game.Hall
             m_view.OnEmailClick = OnEmailClick;
             m_view.OnIntrodutionClick = OnIntrodutionClick;
             m_view.OnPlayerMissionClick = OnPlayerMissionClick;
+            m_view.OnAuctionClick = OnAuctionClick;
 
             var player = CacheManager.GetData<Player>();
 
@@ -1029,6 +1030,11 @@ namespace Game.Hall
         public void OnShopManClick()
         {
             Module.OpenModule("ItemShop");
+        }
+
+        public void OnAuctionClick()
+        {
+            Module.OpenModule("Auction");
         }
 
         public void OnEmailClick()

@@ -26,6 +26,7 @@ namespace Game.Hall
         public Action OnEmailClick;
         public Action OnIntrodutionClick;
         public Action OnPlayerMissionClick;
+        public Action OnAuctionClick;
 
         private Button _btnFarm;
         private Button _btnPlayerMission;
@@ -102,6 +103,8 @@ namespace Game.Hall
             //Goods
             Button btnGoods = this.transform.Find("Map/Content/BtnGoods").GetComponent<Button>();
             btnGoods.onClick.AddListener(() => OnGoodsClick?.Invoke());
+            Button btnAuction = this.transform.Find("Map/Content/BtnAuction").GetComponent<Button>();
+            btnAuction.onClick.AddListener(() => OnAuctionClick?.Invoke());
 
             //Island
             Button btnIsland = this.transform.Find("Map/Content/BtnIsland").GetComponent<Button>();
