@@ -135,6 +135,34 @@ namespace Game.Tests
             }
         }
         [Fact]
+        public void RanchLinksOpenTheirScreensAndCloseGoesBackToTheHall()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2",
+                    "click RanchView/Content/BtnRule", "wait 1", "show RanchView/Content/RuleView", "click RanchView/Content/RuleView/BtnClose",
+                    "click RanchView/Content/BtnWarehouse", "wait 2", "show WarehouseView/Content/BtnClose", "click WarehouseView/Content/BtnClose",
+                    "click RanchView/Content/BtnGoods", "wait 2", "show GoodsView/Content/BtnClose", "click GoodsView/Content/BtnClose",
+                    "click RanchView/Content/UserInfo/Coin", "wait 2", "show ShopView/Content/BtnClose", "click ShopView/Content/BtnClose",
+                    "click RanchView/Content/BtnClose", "wait 2", "show RanchView", "show HallView/Map/Content/BtnPasture",
+                    Ranch, "wait 2", "show RanchView/Content/Map/Content");
+
+                Assert.Contains("RanchView/Content/RuleView/BtnClose [button]", output);
+                Assert.Contains("WarehouseView/Content/BtnClose [button]", output);
+                Assert.Contains("GoodsView/Content/BtnClose [button]", output);
+                Assert.Contains("ShopView/Content/BtnClose [button]", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/RanchView is not active", output);
+                Assert.Contains("HallView/Map/Content/BtnPasture [button]", output);
+                // Back in the ranch, the map holds each pen animal once again.
+                string map = output.Substring(output.LastIndexOf("> show RanchView/Content/Map/Content"));
+                Assert.Contains("RanchView/Content/Map/Content/Animal1/Growth/BtnFeed [button]", map);
+                Assert.DoesNotContain("Animal1[1]", map);
+                Assert.Contains("RanchView/Content/Map/Content/Animal2/BtnGain [button]", map);
+                Assert.DoesNotContain("error:", output.Replace("error: FrameworkEngine/UIRoot/RanchView is not active", ""));
+            }
+        }
+
+        [Fact]
         public void FeedOverTheCapIsRefusedForAllCropsAndForOne()
         {
             using (var session = Seeded(seed => seed["FeedStorage"] = 249990))
