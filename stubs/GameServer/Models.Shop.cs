@@ -58,7 +58,7 @@ namespace GameServer
         public DateTime RecordTime;
         public int Coin;
         public int BuyerID;
-        public int ExParam;
+        public string ExParam;
         public int RecordState;
         public string ItemName;
         public DateTime OpTime;

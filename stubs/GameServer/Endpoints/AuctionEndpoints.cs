@@ -114,7 +114,7 @@ namespace GameServer
             }
             stock.AnimalState = 6;
             AuctionSellItem lot = NewLot(c, 3, stock.AnimalNo, stock.Weight, c.Int("Coin"), animal["AnimalName"].GetValue<string>(), c.Str("Description"));
-            lot.ExParam = stock.StockNo;
+            lot.ExParam = stock.StockNo.ToString();
             return new { lot.RecordID };
         }
 
@@ -136,7 +136,7 @@ namespace GameServer
             lot.OpTime = Json.Now();
             if (lot.ItemFrom == 3)
             {
-                LiveStock stock = c.Me.Stocks.Find(x => x.StockNo == lot.ExParam);
+                LiveStock stock = c.Me.Stocks.Find(x => x.StockNo.ToString() == lot.ExParam);
                 if (stock != null)
                 {
                     stock.AnimalState = 1;
@@ -193,7 +193,8 @@ namespace GameServer
                     card = new PlayerItemCard { PlayerID = me.PlayerID, CardID = lot.ItemID, StartTime = now, EndTime = now };
                     c.Me.Cards.Add(card);
                 }
-                card.EndTime = (card.EndTime > now ? card.EndTime : now).AddDays(Math.Max(1, lot.ExParam));
+                int days;
+                card.EndTime = (card.EndTime > now ? card.EndTime : now).AddDays(int.TryParse(lot.ExParam, out days) ? days : 1);
             }
             else
             {
@@ -220,7 +221,7 @@ namespace GameServer
         /// </summary>
         static void Deliver(Call c, AuctionSellItem lot, PlayerState seller)
         {
-            LiveStock stock = seller != null ? seller.Stocks.Find(x => x.StockNo == lot.ExParam) : null;
+            LiveStock stock = seller != null ? seller.Stocks.Find(x => x.StockNo.ToString() == lot.ExParam) : null;
             if (stock != null)
             {
                 seller.Stocks.Remove(stock);
