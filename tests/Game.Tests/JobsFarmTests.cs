@@ -235,5 +235,23 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J8TurnStealingOnThenTheCooldownHoldsIt()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click StealView/Content/ToggleSteal", "show StealView/Content/LabelTime",
+                    "click StealView/Content/ToggleSteal", "show ToastView"));
+
+                Assert.Contains("StealView/Content/LabelTime text=\"剩余时间 00:29:5", output);
+                Assert.Contains("ToastView/Content/Label text=\"CD时间未到，请耐心等待。\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(1, me.Farm.Steal);
+                    Assert.InRange((me.Farm.StealFixedTime - DateTime.Now).TotalMinutes, 29, 30);
+                }
+            }
+        }
     }
 }
