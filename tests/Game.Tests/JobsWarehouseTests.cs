@@ -12,6 +12,8 @@ namespace Game.Tests
         const string SellCropList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewCrop/Viewport/Content";
         const string SellAnimalList = "GoodsView/Content/ViewRoot/ViewSell/ScrollViewAnimal/Viewport/Content";
         const string Smelt = "GoodsView/Content/ViewRoot/ViewSmelt/ViewUpgrade";
+        const string SmeltOre = "GoodsView/Content/ViewRoot/ViewSmelt/ViewSmelt/NodeSmelt0";
+        const string WareCropList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewCrop/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -21,6 +23,11 @@ namespace Game.Tests
         static readonly string[] OpenGoodsFromRanch =
         {
             "wait 5", "click HallView/Map/Content/BtnPasture", "wait 3", "click RanchView/Content/BtnGoods", "wait 2",
+        };
+
+        static readonly string[] OpenWarehouse =
+        {
+            "wait 5", "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
         };
 
         static string[] Steps(string[] start, params string[] more)
@@ -142,6 +149,56 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.DoesNotContain(me.Items, x => x.ItemFrom == 8 && x.ItemID == 1);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J26SmeltOreIntoAKey()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoods,
+                    "click GoodsView/Content/ToggleGroup/Toggle2", "wait 1", "click GoodsView/Content/ViewRoot/ViewSmelt/ToggleGroup/Toggle1", "wait 1",
+                    "click " + SmeltOre + "/BtnAdd", "click " + SmeltOre + "/BtnAdd", "show " + SmeltOre,
+                    "click " + SmeltOre + "/BtnSmelt", "wait 3", "show ToastView", "show " + SmeltOre));
+
+                // Two copper ores (the most one smelt takes) are sure to give a key.
+                Assert.Contains(SmeltOre + "/LabelPercent text=\"100%\"", output);
+                Assert.Contains(SmeltOre + "/ItemCommon/Label text=\"<color=#8aff00>2</color><color=#8aff00>/2</color>\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"熔炼成功,获得一把铜钥匙！\"", output);
+                Assert.Contains(SmeltOre + "/ItemCommon/Label text=\"<color=#ff4200>0</color><color=#8aff00>/2</color>\"", output);
+                Assert.Contains(SmeltOre + "/ItemUpgrade/Label text=\"<color=#fff600>4</color>\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.DoesNotContain(me.Items, x => x.ItemFrom == 10 && x.ItemID == 4);
+                    Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J27SellCropsFromTheWarehouse()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle1", "wait 1", "click " + WareCropList + "/1/Content/BtnSell", "wait 1",
+                    "click SellItemView/Content/Count/BtnDel", "show SellItemView/Content/Cost", "click SellItemView/Content/BtnSell", "wait 2",
+                    "show DialogView", "show " + WareCropList, "show HallInfoView/Content/UserInfo/Coin"));
+
+                // Four corn offered, one less chosen: 3 x 30.
+                Assert.Contains("SellItemView/Content/Cost/LabelValue text=\"90\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得90阳光币。\"", output);
+                Assert.Contains(WareCropList + "/0/Content/LabelCount text=\"12\"", output);
+                Assert.Contains(WareCropList + "/1/Content/LabelCount text=\"1\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5090\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5090, me.Player.Coin);
+                    Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
                 }
             }
         }
