@@ -14,6 +14,7 @@ namespace Game.Tests
         const string Smelt = "GoodsView/Content/ViewRoot/ViewSmelt/ViewUpgrade";
         const string SmeltOre = "GoodsView/Content/ViewRoot/ViewSmelt/ViewSmelt/NodeSmelt0";
         const string WareCropList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewCrop/Viewport/Content";
+        const string WareAnimalList = "WarehouseView/Content/ViewRoot/ViewAnimal/ScrollView/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -199,6 +200,34 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(5090, me.Player.Coin);
                     Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J28SellAnAnimalFromTheWarehouse()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ToggleGroup/Toggle1", "wait 1", "click " + WareAnimalList + "/1/Content/BtnDetail", "wait 1",
+                    "show DetailAnimalView", "click DetailAnimalView/Content/BtnClose", "wait 1",
+                    "click " + WareAnimalList + "/1/Content/BtnSell", "wait 1", "show SellAnimalView", "click SellAnimalView/Content/BtnSell", "wait 2",
+                    "show DialogView", "show " + WareAnimalList, "show HallInfoView/Content/UserInfo/Coin"));
+
+                Assert.Contains("DetailAnimalView/Content/LabelDes text=\"鹅，喂饱了可以出栏。\"", output);
+                // A goose of full weight sells at the whole 60 a jin.
+                Assert.Contains("SellAnimalView/Content/Cost/LabelValue text=\"360\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得360阳光币。\"", output);
+                string after = output.Substring(output.IndexOf("> show DialogView"));
+                Assert.Contains(WareAnimalList + "/0/Content/LabelName text=\"鸡\"", after);
+                Assert.DoesNotContain(WareAnimalList + "/1", after);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5360\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5360, me.Player.Coin);
+                    Assert.DoesNotContain(me.Stocks, x => x.StockNo == 12);
                 }
             }
         }
