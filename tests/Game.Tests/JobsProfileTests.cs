@@ -12,6 +12,9 @@ namespace Game.Tests
         // The Hall's bottom menu shows its buttons once Home is clicked.
         const string Menu = "click HallInfoView/Content/BottomMenu/BtnHome";
         const string Setting = "click HallInfoView/Content/BottomMenu/BtnSetting";
+        const string Rank = "click HallInfoView/Content/BottomMenu/BtnRank";
+        const string Adventure = "RankView/Content/ViewRoot/ViewAdventure/";
+        const string Animal = "RankView/Content/ViewRoot/ViewAnimal/";
 
         [Fact]
         public void J59EditsTheProfileMessageAndBrowsesTheVipTiersToTheRecharge()
@@ -217,6 +220,90 @@ namespace Game.Tests
                 lock (session.State)
                 {
                     Assert.Empty(session.State.Sessions);
+                }
+            }
+        }
+
+        [Fact]
+        public void J69OpensTheEventPageOfTheChosenNotice()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", "click HallInfoView/Content/BottomMenu/BtnMessage", "wait 3",
+                    "click NoticeView/Content/NodeView/Sprite", "click NoticeView/Content/ToggleGroup/Toggle1", "wait 2",
+                    "show NoticeView/Content/NodeView", "click NoticeView/Content/NodeView/Sprite");
+
+                Assert.Contains("Application.OpenURL https://farm.example/event/1", output);
+                Assert.Contains("NoticeView/Content/NodeView/Sprite [button]", output);
+                Assert.Contains("Application.OpenURL https://farm.example/event/2", output);
+            }
+        }
+
+        [Fact]
+        public void J69ShowsTheHelpScreenAndTheFourRankings()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", "click HallInfoView/Content/BottomMenu/BtnIntrodution", "wait 2",
+                    "show IntrodutionView/Content/BtnClose", "click IntrodutionView/Content/BtnClose", "wait 1", "show IntrodutionView",
+                    Rank, "wait 3", "show RankView/Content/ViewRoot");
+
+                Assert.Contains("IntrodutionView/Content/BtnClose [button]", output);
+                Assert.Contains("error: No object at FrameworkEngine/UIRoot/IntrodutionView", output);
+                string list = "/ScrollView/Viewport/Content/";
+                Assert.Contains("ViewWealth" + list + "0/Content/LabelName text=\"阿牛\"", output);
+                Assert.Contains("ViewWealth" + list + "1/Content/LabelName text=\"农场主\"", output);
+                Assert.Contains("ViewWealth" + list + "1/Content/LabelScore text=\"5000\"", output);
+                Assert.Contains("ViewAdventure" + list + "0/Content/LabelScore text=\"8800\"", output);
+                Assert.Contains("ViewAnimal" + list + "2/Content/LabelName text=\"老王\"", output);
+                Assert.Contains("ViewRedpackage" + list + "0/Content/LabelScore text=\"66\"", output);
+            }
+        }
+
+        [Fact]
+        public void J70ClaimsTheLastAdventureRankReward()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", Rank, "wait 3",
+                    "click " + Adventure + "BtnPre", "wait 1", "show " + Adventure + "ItemSelf",
+                    "click " + Adventure + "ItemSelf/Content/Reward/BtnReward", "wait 1", "show ToastView", "show RankView/Content/ToggleGroup");
+
+                Assert.Contains(Adventure + "ItemSelf/Content/LabelScore text=\"9500\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"奖励已发放至邮箱。\"", output);
+                string tabs = output.Substring(output.LastIndexOf("> show RankView/Content/ToggleGroup"));
+                Assert.DoesNotContain("Toggle1/Sign", tabs);
+                Assert.Contains("Toggle2/Sign", tabs);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.LastAdventureRank.IsReceive);
+                    Assert.Equal(0, me.LastFightRank.IsReceive);
+                    var mail = me.Mails.Last();
+                    Assert.Equal(3, mail.MailType);
+                    Assert.Equal(new[] { 1200, 20 }, mail.MailItems.Select(x => x.ItemCount));
+                }
+            }
+        }
+
+        [Fact]
+        public void J71ClaimsTheLastArenaRankRewardFromItsRow()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", Rank, "wait 3",
+                    "click " + Animal + "BtnPre", "wait 1", "show " + Animal + "ScrollView/Viewport/Content/0",
+                    "click " + Animal + "ScrollView/Viewport/Content/0/Content/BtnReward", "wait 1", "show ToastView", "show RankView/Content/ToggleGroup");
+
+                Assert.Contains(Animal + "ScrollView/Viewport/Content/0/Content/LabelScore text=\"45000\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"奖励已发放至邮箱。\"", output);
+                string tabs = output.Substring(output.LastIndexOf("> show RankView/Content/ToggleGroup"));
+                Assert.DoesNotContain("Toggle2/Sign", tabs);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.LastFightRank.IsReceive);
+                    Assert.Equal(new[] { 1500, 2 }, me.Mails.Last().MailItems.Select(x => x.ItemCount));
                 }
             }
         }
