@@ -305,5 +305,36 @@ namespace Game.Tests
                 }
             });
         }
+
+        const string Lots = "AuctionView/Content/ViewSell/ScrollView/Viewport/Content";
+        const string Keys = "AuctionClassicView/Content/ScrollView/Viewport/Content";
+
+        [Fact]
+        public void J80BrowsePageAndSearchAuctionLots()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", "click HallView/Map/Content/BtnAuction", "wait 2", "show " + Lots);
+                Assert.True(session.WaitFor(Lots + "/4/RootBuy/LabelName"));
+                string browse = session.Output;
+                string output = session.Play("click AuctionView/Content/BtnDown", "wait 1", "show ToastView",
+                    "click AuctionView/Content/ToggleGroup/Toggle1/BtnToggle", "wait 1", "click " + Keys + "/1", "wait 2", "show " + Lots,
+                    "click AuctionView/Content/ToggleGroup/Toggle1/BtnToggle", "wait 1", "click " + Keys + "/2", "wait 2", "show ToastView");
+
+                Assert.Contains(Lots + "/0/RootBuy/LabelName text=\"羊\"", browse);
+                Assert.Contains(Lots + "/0/RootBuy/LabelCount text=\"30斤\"", browse);
+                Assert.Contains(Lots + "/4/RootBuy/LabelName text=\"铜钥匙\"", browse);
+                Assert.Contains(Lots + "/4/RootBuy/LabelId text=\"卖家: 阿牛\"", browse);
+                Assert.Contains("ToastView/Content/Label text=\"已经是最后一页了。\"", output);
+                string search = output.Substring(output.LastIndexOf("> show " + Lots));
+                Assert.Contains(Lots + "/0/RootBuy/LabelName text=\"银钥匙\"", search);
+                Assert.DoesNotContain(Lots + "/1/RootBuy", search);
+                Assert.Contains("ToastView/Content/Label text=\"查无此物！\"", output);
+                lock (session.State)
+                {
+                    Assert.Equal(5, session.State.World.Auctions.Count(x => x.RecordState == 1));
+                }
+            }
+        }
     }
 }
