@@ -29,5 +29,30 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J45ClaimsExpVipAndRedStonesFromAMail()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Email, "wait 2", "click " + Mails + "4", "wait 1",
+                    "click EmailView/Content/NodeDetail/BtnReceive", "wait 1", "show");
+
+                Assert.Contains("RewardView/Content/Content/Item(Clone)[1]/Content/LabelCount text=\"20\"", output);
+                Assert.Contains("LevelUpView/Content/LabelLevel text=\"4\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"恭喜您，您的VIP等级提升为1级\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"120\"", output);
+                Assert.Contains("EmailView/Content/NodeDetail/BtnDel [button]", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(2, me.Mails.Single(x => x.MailID == 5).MailState);
+                    Assert.Equal(4, me.Player.Level);
+                    Assert.Equal(20, me.Player.Exp);
+                    Assert.Equal(1, me.Player.VipLevel);
+                    Assert.Equal(120, me.Player.Gold);
+                }
+            }
+        }
     }
 }
