@@ -253,5 +253,34 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J9VisitAnotherFarmThenTheNextAndComeBack()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click " + StealList + "/0/BtnSteal", "show ToastView", "wait 3",
+                    "click StealView/Content/ToggleSteal", "click " + StealList + "/0/BtnSteal", "wait 1", "show FarmView",
+                    "click FarmView/Content/BottomMenu/BtnNext", "show FarmView/Content/UserInfo", "show " + Lands + "HandRoot",
+                    "click FarmView/Content/BottomMenu/BtnNext", "show ToastView", "click FarmView/Content/BtnClose", "wait 1", "show FarmView/Content/UserInfo/Head"));
+                string first = output.Substring(output.IndexOf("> show FarmView\n", StringComparison.Ordinal));
+                string next = first.Substring(first.IndexOf("> click FarmView/Content/BottomMenu/BtnNext", StringComparison.Ordinal));
+                string back = next.Substring(next.IndexOf("> click FarmView/Content/BtnClose", StringComparison.Ordinal));
+
+                Assert.Contains("ToastView/Content/Label text=\"请先开启偷菜功能！\"", output);
+                Assert.Contains("FarmView/Content/UserInfo/Head/TextName text=\"阿牛\"", first);
+                Assert.Contains("FarmView/Content/UserInfo/Head/TextId text=\"狼狗\"", first);
+                Assert.Contains(Land(0) + "/Normal/Crop sprite=3004", first);
+                Assert.Contains(Land(1) + "/Normal/Crop sprite=1001", first);
+                Assert.Contains("FarmView/Content/BottomMenu/BtnInvestigate [button]", first);
+                Assert.Contains("FarmView/Content/UserInfo/Head/TextName text=\"小芳\"", next);
+                Assert.Contains(Lands + "HandRoot/Steal[1] [button]", next);
+                Assert.Contains("ToastView/Content/Label text=\"已经是最后一家了！\"", next);
+                Assert.Contains("FarmView/Content/UserInfo/Head/TextName text=\"农场主\"", back);
+                lock (session.State)
+                {
+                    Assert.Equal(1, Me(session).Farm.Steal);
+                }
+            }
+        }
     }
 }
