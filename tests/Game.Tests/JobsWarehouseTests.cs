@@ -15,6 +15,8 @@ namespace Game.Tests
         const string SmeltOre = "GoodsView/Content/ViewRoot/ViewSmelt/ViewSmelt/NodeSmelt0";
         const string WareCropList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewCrop/Viewport/Content";
         const string WareAnimalList = "WarehouseView/Content/ViewRoot/ViewAnimal/ScrollView/Viewport/Content";
+        const string RedpacketList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewRedpacket/Viewport/Content";
+        const string Bind = "RealConfirmView/Content/NodeNotConfirm";
 
         static readonly string[] OpenGoods =
         {
@@ -228,6 +230,42 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(5360, me.Player.Coin);
                     Assert.DoesNotContain(me.Stocks, x => x.StockNo == 12);
+                }
+            }
+        }
+
+        [Fact]
+        public void J29OpenARedPacketWithKeysAfterGivingTheRealName()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click " + RedpacketList + "/0/Content/BtnUse", "wait 1",
+                    "show DetailRedpacketView/Content/Root", "click DetailRedpacketView/Content/Root/BtnOpen", "wait 2", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "type " + Bind + "/EditTelephone 13800000000", "click " + Bind + "/BtnCode", "wait 2",
+                    "show ToastView"));
+                Assert.True(session.WaitFor("ToastView/Content/Label text=\"发送成功等待接收手机验证码！\""));
+                string code;
+                lock (session.State)
+                {
+                    code = session.State.Players.Values.Single().SmsCode;
+                }
+                string output = session.Play("type " + Bind + "/EditCode " + code, "type " + Bind + "/EditAccount farmer@example.com",
+                    "type " + Bind + "/EditName 张三", "click " + Bind + "/BtnBind", "wait 2", "click RealConfirmView/Content/BtnClose", "wait 1",
+                    "click DetailRedpacketView/Content/Root/BtnOpen", "wait 2", "show ToastView", "show " + RedpacketList);
+
+                Assert.Contains("DetailRedpacketView/Content/Root/LabelCostCount text=\"3/1\"", output);
+                Assert.Contains("DetailRedpacketView/Content/Root/LabelOpenLimit text=\"今日开启0/3\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"请先完善实名认证再开启红包！\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"打开1级红包成功，请在“兑换记录”中查看进度!\"", output);
+                Assert.DoesNotContain(RedpacketList + "/0", output.Substring(output.LastIndexOf("> show " + RedpacketList)));
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.Player.RedpacketOpenCount);
+                    Assert.DoesNotContain(me.Items, x => x.ItemFrom == 9);
+                    Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
+                    Assert.Contains(me.Treasures, x => x.TreasureID == 1 && x.RecordState == 1 && x.PayAccount == "farmer@example.com");
                 }
             }
         }
