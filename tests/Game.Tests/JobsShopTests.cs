@@ -247,7 +247,7 @@ namespace Game.Tests
             {
                 session.Send(Steps(OpenShop, "show ShopView/Content/BtnClose"));
                 Assert.True(session.WaitFor("ShopView/Content/BtnClose [button]"));
-                System.DateTime end;
+                DateTime end;
                 lock (session.State)
                 {
                     var card = session.State.Players.Values.Single().Cards.Find(x => x.CardID == 2);
@@ -333,6 +333,47 @@ namespace Game.Tests
                 lock (session.State)
                 {
                     Assert.Equal(5, session.State.World.Auctions.Count(x => x.RecordState == 1));
+                }
+            }
+        }
+
+        [Fact]
+        public void J81BuyAGloveAndAnAnimalAtTheAuction()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", "click HallView/Map/Content/BtnAuction", "wait 2", "show " + Lots);
+                Assert.True(session.WaitFor(Lots + "/4/RootBuy/LabelName"));
+                int stocks;
+                DateTime cardEnd;
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    stocks = me.Stocks.Count;
+                    var card = me.Cards.Find(x => x.CardID == 1);
+                    cardEnd = card != null && card.EndTime > DateTime.Now ? card.EndTime : Json.Now();
+                }
+                string output = session.Play("click " + Lots + "/0/RootBuy/BtnBuy", "wait 1", "show ToastView",
+                    "click " + Lots + "/1/RootBuy/BtnBuy", "wait 1", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show ToastView",
+                    "click " + Lots + "/1/RootBuy/BtnBuy", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "show " + Lots, "show HallInfoView/Content/UserInfo/Coin");
+
+                Assert.Contains("ToastView/Content/Label text=\"阳光币不足！\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"是否购买该物品？\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"购买物品成功，物品已经添加到您的背包中！\"", output);
+                string after = output.Substring(output.LastIndexOf("> show " + Lots));
+                Assert.DoesNotContain("text=\"铁手套\"", after);
+                Assert.DoesNotContain("text=\"鹅\"", after);
+                Assert.Contains(Lots + "/2/RootBuy/LabelName text=\"铜钥匙\"", after);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"3980\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3980, me.Player.Coin);
+                    Assert.Equal(stocks + 1, me.Stocks.Count);
+                    Assert.Contains(me.Stocks, x => x.AnimalNo == 2 && x.Weight == 6 && x.AnimalState == 1 && x.PlayerID == me.Player.PlayerID);
+                    Assert.Equal(cardEnd.AddDays(7), me.Cards.Single(x => x.CardID == 1).EndTime);
+                    Assert.All(session.State.World.Auctions.Where(x => x.RecordID == 903 || x.RecordID == 904), x => Assert.Equal(me.Player.PlayerID, x.BuyerID));
                 }
             }
         }
