@@ -17,6 +17,7 @@ namespace Game.Tests
         const string WareAnimalList = "WarehouseView/Content/ViewRoot/ViewAnimal/ScrollView/Viewport/Content";
         const string RedpacketList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewRedpacket/Viewport/Content";
         const string Bind = "RealConfirmView/Content/NodeNotConfirm";
+        const string KeyList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewScissors/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -266,6 +267,32 @@ namespace Game.Tests
                     Assert.DoesNotContain(me.Items, x => x.ItemFrom == 9);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                     Assert.Contains(me.Treasures, x => x.TreasureID == 1 && x.RecordState == 1 && x.PayAccount == "farmer@example.com");
+                }
+            }
+        }
+
+        [Fact]
+        public void J30SellAKey()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click WarehouseView/Content/ViewRoot/ViewRedpacket/ToggleGroup/Toggle1", "wait 1",
+                    "show " + KeyList, "click " + KeyList + "/0/Content/BtnSell", "wait 1", "click SellItemView/Content/Count/BtnDel",
+                    "show SellItemView/Content", "click SellItemView/Content/BtnSell", "wait 2", "show DialogView", "show " + KeyList,
+                    "show HallInfoView/Content/UserInfo/Coin"));
+
+                Assert.Contains(KeyList + "/1/Content/LabelCount text=\"1\"", output);
+                Assert.Contains("SellItemView/Content/Item/LabelName text=\"名称：铜钥匙\"", output);
+                Assert.Contains("SellItemView/Content/Cost/LabelValue text=\"200\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得200阳光币。\"", output);
+                Assert.Contains(KeyList + "/0/Content/LabelCount text=\"1\"", output.Substring(output.IndexOf("> show DialogView")));
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5200\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5200, me.Player.Coin);
+                    Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                 }
             }
         }
