@@ -10,6 +10,7 @@ namespace Game.Tests
     {
         const string Email = "click HallView/Map/Content/BtnEmail";
         const string Mails = "EmailView/Content/ScrollView/Viewport/Content/";
+        const string CloseReward = "click RewardView/Content/BtnClose";
 
         [Fact]
         public void J44ReadsAMailWithoutAttachments()
@@ -51,6 +52,31 @@ namespace Game.Tests
                     Assert.Equal(20, me.Player.Exp);
                     Assert.Equal(1, me.Player.VipLevel);
                     Assert.Equal(120, me.Player.Gold);
+                }
+            }
+        }
+
+        [Fact]
+        public void J46ClaimsAllMailsOneAfterAnotherAndTheMailDotGoes()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "show HallView/Map/Content", Email, "wait 2", "click " + Mails + "3", "wait 1",
+                    "click EmailView/Content/BtnOneKeyReceive", "wait 1", CloseReward, "wait 1", "show RewardView", CloseReward, "wait 1",
+                    CloseReward, "wait 1", "click EmailView/Content/BtnClose", "wait 2", "show HallView/Map/Content", "show HallInfoView");
+
+                Assert.Contains("RewardView/Content/Content/Item/Content/LabelCount text=\"1\"", output);
+                string hall = output.Substring(output.LastIndexOf("> show HallView"));
+                Assert.Contains("HallView/Map/Content/MessageEmail", output.Substring(0, output.IndexOf(Email)));
+                Assert.DoesNotContain("HallView/Map/Content/MessageEmail", hall);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5500\"", hall);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { 2, 2, 1, 1, 2 }, me.Mails.Select(x => x.MailState));
+                    Assert.Equal(5500, me.Player.Coin);
+                    Assert.Equal(15, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                 }
             }
         }
