@@ -18,6 +18,10 @@ namespace Game.Tests
 
         static readonly string[] OpenFarm = { "wait 5", "click HallView/Map/Content/BtnFarm", "wait 2" };
 
+        // Stealing turned on, then the first farm of the list (阿牛, whose dog is fed) visited.
+        static readonly string[] VisitFirst = Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click StealView/Content/ToggleSteal",
+            "click StealView/Content/ScrollView/Viewport/Content/0/BtnSteal", "wait 1");
+
         static string[] Steps(string[] start, params string[] more)
         {
             return start.Concat(more).ToArray();
@@ -279,6 +283,33 @@ namespace Game.Tests
                 lock (session.State)
                 {
                     Assert.Equal(1, Me(session).Farm.Steal);
+                }
+            }
+        }
+        [Fact]
+        public void J10StealCropsAndGetBitten()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(VisitFirst, "click " + Land(0) + "/Button", "show ToastView", "show FarmView/Content/UserInfo/Coin",
+                    "click FarmView/Content/BottomMenu/BtnNext", "click " + Land(0) + "/Button", "show FarmView/Content/Map/Content/FarmlandEffect",
+                    "click " + Land(1) + "/Button", "show " + Lands + "HandRoot"));
+
+                Assert.Contains("ToastView/Content/Label text=\"悲剧啊！他们家竟然有狗！被狗咬损失40阳光币\"", output);
+                Assert.Contains("FarmView/Content/UserInfo/Coin/TextValue text=\"4960\"", output);
+                Assert.Contains("FarmView/Content/Map/Content/FarmlandEffect/LabelExp text=\"<color=#70FF11>EXP +</color> 2\"", output);
+                Assert.DoesNotContain(Lands + "HandRoot/Steal", output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal)));
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(4960, me.Player.Coin);
+                    Assert.Equal(5040, session.State.Players[9001].Player.Coin);
+                    Assert.Equal(5, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                    Assert.Equal(13, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(123, me.Player.Exp);
+                    Assert.Equal(new[] { 1, 1 }, session.State.Players[9002].Farmlands.Take(2).Select(x => x.Stolen));
+                    Assert.Equal(new[] { "偷取", "偷取" }, session.State.Players[9002].StealLogs.Select(x => x.Description));
+                    Assert.Equal("被狗咬了", session.State.Players[9001].StealLogs.Single().Description);
                 }
             }
         }

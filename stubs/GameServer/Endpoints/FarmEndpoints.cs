@@ -212,6 +212,7 @@ namespace GameServer
                 ps.Farm.PlayerID = n.PlayerID;
                 ps.Farmlands = n.Farmlands;
                 ps.Farmlands.ForEach(x => x.PlayerID = n.PlayerID);
+                ps.StealLogs.Clear();
             }
         }
 
