@@ -73,6 +73,7 @@ namespace GameServer
             MarketEndpoints.Map(Routes);
             WarehouseEndpoints.Map(Routes);
             IslandSingleEndpoints.Map(Routes);
+            ColosseumEndpoints.Map(Routes);
         }
 
         public static object Error(int code, string message)

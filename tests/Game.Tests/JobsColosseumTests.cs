@@ -1,0 +1,126 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using System.Threading;
+using GameServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The colosseum (J72-J79). The player has reached the gate's level (FightVipLimit 5) and keeps four animals in the
+    /// warehouse, in this order: chickens 101 and 102 at full weight (5), goose 103 (6), chicken 104 (3). A contest period
+    /// runs all day for chickens unless a test says otherwise.
+    /// </summary>
+    public class JobsColosseumTests
+    {
+        const string Arena = "click ColosseumView/Content/BtnFight";
+        const string Choose = "ArenaChooseView/Content/ScrollView/Viewport/Content/";
+
+        /// <summary>
+        /// The server stand-in on a copy of its files with the player and the periods as above.
+        /// </summary>
+        sealed class Colosseum : IDisposable
+        {
+            public readonly GameSession Session = new GameSession(startServer: false);
+            readonly string _dir = Path.Combine(Path.GetTempPath(), "farm-colosseum-" + Guid.NewGuid().ToString("N"));
+
+            public Colosseum(int level = 5, bool period = true)
+            {
+                Directory.CreateDirectory(_dir);
+                foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
+                {
+                    File.Copy(file, Path.Combine(_dir, Path.GetFileName(file)));
+                }
+                JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(_dir, "seed.json")));
+                seed["Player"]["Level"] = level;
+                seed["Stocks"] = new JsonArray(Stock(101, 1, 2, 5, 5), Stock(102, 1, 2, 5, 5), Stock(103, 2, 4, 8, 6), Stock(104, 1, 2, 5, 3));
+                File.WriteAllText(Path.Combine(_dir, "seed.json"), seed.ToJsonString());
+                // Outside the periods: one period starting the next hour.
+                int start = period ? 0 : (DateTime.Now.Hour + 1) % 24;
+                File.WriteAllText(Path.Combine(_dir, "contest_period.json"),
+                    $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{start},\"EndHour\":{(period ? 24 : start + 1)},\"AnimalNo\":1}}]}}");
+                Session.Server = GameServerHost.Start(Session.Url, _dir);
+                Session.State = GameServerHost.StateOf(Session.Server);
+            }
+
+            static JsonNode Stock(int stockNo, int animalNo, int minWeight, int maxWeight, int weight)
+            {
+                return JsonNode.Parse($"{{\"StockNo\":{stockNo},\"AnimalNo\":{animalNo},\"StartTime\":\"now-3600\",\"EndTime\":\"now-60\",\"MinWeight\":{minWeight}," +
+                    $"\"MaxWeight\":{maxWeight},\"Weight\":{weight},\"LastEatTime\":\"now-3600\",\"AnimalState\":1,\"NextEatTime\":\"now-60\",\"FeedWeight\":{weight},\"NowWeight\":{weight}}}");
+            }
+
+            public PlayerState Me
+            {
+                get { return Session.State.Players.Values.Single(); }
+            }
+
+            /// <summary>
+            /// The arena fight the player's animal was matched into (as the second fighter, the waiting one is the first).
+            /// </summary>
+            public FightRecord MyFight()
+            {
+                lock (Session.State)
+                {
+                    return Session.State.World.ArenaFights.Single(x => x.Fighter2.PlayerID == Me.Player.PlayerID);
+                }
+            }
+
+            /// <summary>
+            /// Server times are wall-clock times (the game's waits are game time): sleeps until a second past the given time.
+            /// </summary>
+            public void WaitUntil(DateTime time)
+            {
+                TimeSpan left = time.AddSeconds(1) - DateTime.Now;
+                if (left > TimeSpan.Zero)
+                {
+                    Thread.Sleep(left);
+                }
+            }
+
+            public void Dispose()
+            {
+                Session.Dispose();
+                Directory.Delete(_dir, true);
+            }
+        }
+
+        static string[] ToColosseum(params string[] commands)
+        {
+            return new[] { "wait 5", "click HallView/Map/Content/BtnColosseum", "wait 2" }.Concat(commands).ToArray();
+        }
+
+        [Fact]
+        public void J72EnteredAnimalsWaitOrAreMatchedWithOneOfTheirSpeciesAndTheFightEnds()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                // Goose 103 and chicken 104; a stand-in's chicken (大壮, 4) is waiting, no goose is.
+                colosseum.Session.Send(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnFight",
+                    "click " + Choose + "2", "click " + Choose + "3", "click ArenaChooseView/Content/BtnOk", "wait 4",
+                    "show ArenaMatchView", "show ArenaView/Content/Fight0"));
+                Assert.True(colosseum.Session.WaitFor("> show ArenaView/Content/Fight0"));
+                // The fight runs on the clock: past its end the list shows it over.
+                colosseum.WaitUntil(colosseum.MyFight().EndTime);
+                string output = colosseum.Session.Play("wait 4", "show ArenaView/Content/Fight0");
+
+                Assert.Contains("ArenaMatchView/Content/ScrollView/Viewport/Content/0/LabelName text=\"鹅\"", output);
+                Assert.DoesNotContain("ArenaMatchView/Content/ScrollView/Viewport/Content/1/", output);
+                Assert.Contains("ArenaView/Content/Fight0/State/LabelFighting text=\"已参加：\"", output);
+                Assert.Contains("ArenaView/Content/Fight0/State/LabelOver", output);
+                lock (colosseum.Session.State)
+                {
+                    PlayerState me = colosseum.Me;
+                    FightRecord fight = colosseum.MyFight();
+                    Assert.Equal((9004, 104), (fight.Fighter1.PlayerID, fight.Fighter2.StockNo));
+                    Assert.Equal(2, me.Stocks.Single(x => x.StockNo == 103).AnimalState);
+                    Assert.Contains(colosseum.Session.State.World.ArenaEntries, x => x.StockNo == 103 && x.PlayerID == me.Player.PlayerID);
+                    // Decided at its end: the winner back in the warehouse, the loser dead.
+                    Assert.Equal(fight.Result == me.Player.PlayerID ? 1 : 10, me.Stocks.Single(x => x.StockNo == 104).AnimalState);
+                    Assert.Equal(fight.FightID, me.Stocks.Single(x => x.StockNo == 104).FightID);
+                }
+            }
+        }
+    }
+}
