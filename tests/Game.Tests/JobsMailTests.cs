@@ -80,5 +80,45 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J47DeletesTheSelectedMail()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Email, "wait 2", "click " + Mails + "2", "wait 1",
+                    "click EmailView/Content/NodeDetail/BtnDel", "wait 1", "show EmailView/Content");
+
+                string after = output.Substring(output.LastIndexOf("> show"));
+                Assert.DoesNotContain("客服消息", after);
+                Assert.Contains(Mails + "2/Content/LabelTitle text=\"停机维护通知\"", after);
+                Assert.Contains(Mails + "3/Content/LabelTitle text=\"成长礼包\"", after);
+                Assert.DoesNotContain(Mails + "4", after);
+                lock (session.State)
+                {
+                    Assert.Equal(new[] { 0, 1, 4, 0, 0 }, session.State.Players.Values.Single().Mails.Select(x => x.MailState));
+                }
+            }
+        }
+
+        [Fact]
+        public void J48DeletesAllReadMailButKeepsMailWithAttachments()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Email, "wait 2", "click EmailView/Content/NodeDetail/BtnReceive", "wait 1", CloseReward, "wait 1",
+                    "click EmailView/Content/BtnOneKeyDel", "wait 1", "show EmailView/Content");
+
+                string after = output.Substring(output.LastIndexOf("> show"));
+                Assert.Contains(Mails + "0/Content/LabelTitle text=\"排行榜奖励\"", after);
+                Assert.Contains(Mails + "1/Content/LabelTitle text=\"停机维护通知\"", after);
+                Assert.Contains(Mails + "2/Content/LabelTitle text=\"成长礼包\"", after);
+                Assert.DoesNotContain(Mails + "3", after);
+                lock (session.State)
+                {
+                    Assert.Equal(new[] { 4, 1, 4, 0, 0 }, session.State.Players.Values.Single().Mails.Select(x => x.MailState));
+                }
+            }
+        }
     }
 }
