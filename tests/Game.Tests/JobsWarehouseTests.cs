@@ -18,6 +18,7 @@ namespace Game.Tests
         const string RedpacketList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewRedpacket/Viewport/Content";
         const string Bind = "RealConfirmView/Content/NodeNotConfirm";
         const string KeyList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewScissors/Viewport/Content";
+        const string GloveList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewGlove/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -293,6 +294,37 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(5200, me.Player.Coin);
                     Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J31EquipAGloveCard()
+        {
+            using (var session = new GameSession())
+            {
+                // The glove tab lists the cards the shop fetched after a purchase.
+                string output = session.Play("wait 5", "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnShop",
+                    "wait 2", "click ShopView/Content/ToggleGroup/Toggle3", "wait 2", "click ShopView/Content/ViewRoot/ViewEquip/ScrollView/Viewport/Content/0/Content/BtnBuy",
+                    "wait 1", "click BuyGloveView/Content/BtnBuy", "wait 2", "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "click BuyGloveView/Content/BtnClose",
+                    "click ShopView/Content/BtnClose", "wait 2", "click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle3", "wait 1", "show " + GloveList,
+                    "press " + GloveList + "/1/Content/Bg 1", "click " + GloveList + "/1/Content/BtnUse", "wait 2", "show " + GloveList);
+
+                Assert.DoesNotContain("Exception", output);
+                string before = output.Substring(0, output.IndexOf("> press"));
+                Assert.Contains(GloveList + "/0/Content/LabelName text=\"铁手套\"", before);
+                Assert.Contains(GloveList + "/0/Content/BtnUsing", before);
+                Assert.Contains(GloveList + "/1/Content/BtnUse [button]", before);
+                string after = output.Substring(output.LastIndexOf("> show"));
+                Assert.Contains(GloveList + "/0/Content/BtnUse [button]", after);
+                Assert.Contains(GloveList + "/1/Content/LabelName text=\"金手套\"", after);
+                Assert.Contains(GloveList + "/1/Content/BtnUsing", after);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.Cards.Single(x => x.CardID == 2).Used);
+                    Assert.Equal(0, me.Cards.Single(x => x.CardID == 1).Used);
                 }
             }
         }

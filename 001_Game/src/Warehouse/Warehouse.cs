@@ -149,6 +149,13 @@ namespace Game.Warehouse
             // data through the "change.liveStocks" event.
             AnimalDataUpdater.instance.CheckUpdateOnce();
 
+            // The glove tab lists the cards the shop, mail or auction last fetched.
+            var playerItemCards = CacheManager.GetData<List<PlayerItemCard>>("PlayerItemCards");
+            if (playerItemCards != null)
+            {
+                InitGloveData(playerItemCards);
+            }
+
 
             // Refreshes the count of reward boxes opened, which OnOpenRedpacket checks against the
             // VIP unlock cap. Until this reply arrives, the check uses whatever count is already

@@ -230,8 +230,8 @@ namespace Game.Warehouse
             _switchFarm.activeIndex = index;
 
             // Index 0 clears its dot with no WareData call here; that call is made when the top
-            // tab 0 is opened.
-            if (_farmSigns[index].activeSelf)
+            // tab 0 is opened. The glove tab (3) has no dot.
+            if (index < _farmSigns.Count && _farmSigns[index].activeSelf)
             {
                 if (index == 1)
                 {
