@@ -14,6 +14,41 @@ namespace Game.Tests
     {
         const string Ranch = "click HallView/Map/Content/BtnPasture";
         const string Ok = "click DialogView/Content/BtnGroup/BtnOk";
+        const string AdoptList = "click RanchView/Content/AdoptView/Root/BtnToggle";
+        const string Chicken = "click RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/0/Button";
+        const string Goose = "click RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/1/Button";
+
+        [Fact(Skip = "adopt list rows stay hidden until UIVerticalView.Init is mended (REQUESTS.md, jobs12)")]
+        public void J15AdoptAnimalAtChosenWeight()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", AdoptList, "wait 2", "show RanchView/Content/AdoptView/Root/ScrollView",
+                    Goose, "wait 1", "click AnimalAdoptView/Content/BtnDel", "click AnimalAdoptView/Content/BtnDel", "show AnimalAdoptView",
+                    "click AnimalAdoptView/Content/BtnAdopt", "wait 2", "show RanchView/Content/UserInfo/Coin", "show RanchView/Content/Map/Content");
+
+                Assert.Contains("RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/0/LabelName text=\"鸡\"", output);
+                Assert.Contains("RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/1/LabelName text=\"鹅\"", output);
+                // Goose: 200 coins, 60 coins/kg -> 6 g of feed for each kg after the first; 8 kg down to 6.
+                Assert.Contains("AnimalAdoptView/Content/Cost/LabelValue text=\"200\"", output);
+                Assert.Contains("AnimalAdoptView/Content/LimitWeight/LabelValue text=\"6\"", output);
+                Assert.Contains("AnimalAdoptView/Content/LabelWeath text=\"30克\"", output);
+                Assert.Contains("RanchView/Content/UserInfo/Coin/TextValue text=\"4800\"", output);
+                Assert.Contains("RanchView/Content/Map/Content/Food/TextCount text=\"1970\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    var stock = me.Stocks.OrderBy(x => x.StockNo).Last();
+                    Assert.Equal(2, stock.AnimalNo);
+                    Assert.Equal(6, stock.Weight);
+                    Assert.Equal(0, stock.AnimalState);
+                    Assert.Equal(1200, (stock.EndTime - stock.StartTime).TotalSeconds);
+                    Assert.Equal(4800, me.Player.Coin);
+                    Assert.Equal(1970, me.FeedStorage);
+                    Assert.Contains("RanchView/Content/Map/Content/Animal" + stock.StockNo + "/Growth/BtnFeed [button]", output);
+                }
+            }
+        }
 
         [Fact]
         public void J16AllCropsBecomeFeed()
@@ -162,6 +197,45 @@ namespace Game.Tests
             }
         }
 
+        [Fact(Skip = "adopt list rows stay hidden until UIVerticalView.Init is mended (REQUESTS.md, jobs12)")]
+        public void AdoptingChecksFeedThenKindLimitThenCoins()
+        {
+            using (var session = Seeded(seed =>
+            {
+                seed["Player"]["Coin"] = 250;
+                seed["FeedStorage"] = 10;
+                seed["Stocks"].AsArray().Add(new JsonObject { ["StockNo"] = 200, ["AnimalNo"] = 1, ["StartTime"] = "now", ["EndTime"] = "now+600",
+                    ["MinWeight"] = 2, ["MaxWeight"] = 5, ["Weight"] = 5, ["LastEatTime"] = "now", ["NextEatTime"] = "now", ["AnimalState"] = 0 });
+            }))
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", AdoptList, "wait 2",
+                    // Two chickens in the pen; a 5 kg chicken needs 20 g of feed, 10 g stored.
+                    Chicken, "wait 1", "click AnimalAdoptView/Content/BtnAdopt", "wait 1", "show DialogView/Content/LabelContent", Ok,
+                    // At 2 kg it needs 5 g: adopted (the third chicken).
+                    "click AnimalAdoptView/Content/BtnDel", "click AnimalAdoptView/Content/BtnDel", "click AnimalAdoptView/Content/BtnDel",
+                    "click AnimalAdoptView/Content/BtnAdopt", "wait 2",
+                    // A fourth chicken is refused.
+                    Chicken, "wait 1", "click AnimalAdoptView/Content/BtnAdopt", "wait 1", "show ToastView", "click AnimalAdoptView/Content/BtnClose",
+                    // A goose costs 200 coins, 150 left: the dialog leads to the shop.
+                    Goose, "wait 1", "click AnimalAdoptView/Content/BtnAdopt", "wait 1", "show DialogView/Content/LabelContent", Ok, "wait 2",
+                    "show ShopView/Content/BtnClose");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"当前饲料已经不满足领养此动物的数量,需要继续添加10克饲料\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"您已经喂养3只该种类的动物了！\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", output);
+                Assert.Contains("ShopView/Content/BtnClose [button]", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.Stocks.Count(x => x.AnimalNo == 1 && x.AnimalState == 0));
+                    Assert.Equal(2, me.Stocks.OrderBy(x => x.StockNo).Last().Weight);
+                    Assert.DoesNotContain(me.Stocks, x => x.AnimalNo == 2 && x.AnimalState == 0 && x.StockNo != 2);
+                    Assert.Equal(150, me.Player.Coin);
+                    Assert.Equal(5, me.FeedStorage);
+                }
+            }
+        }
+
         [Fact]
         public void FeedOverTheCapIsRefusedForAllCropsAndForOne()
         {
@@ -209,6 +283,28 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(0, me.Stocks.Single(x => x.StockNo == 2).AnimalState);
                     Assert.Equal(15, me.Stocks.Count(x => x.AnimalNo == 2 && x.AnimalState == 1));
+                }
+            }
+        }
+
+        [Fact]
+        public void SpeedUpWithTooFewCoinsLeavesTheAnimalGrowing()
+        {
+            using (var session = Seeded(seed => seed["Player"]["Coin"] = 100))
+            {
+                string output = session.Play("wait 5", Ranch, "wait 2", "click RanchView/Content/Map/Content/Animal1/Growth/BtnFeed", "wait 1",
+                    "click RanchView/Content/FeedQuickView/Content/BtnGroup/BtnOk", "wait 2", "show DialogView/Content/LabelContent",
+                    "show RanchView/Content/UserInfo/Coin", "show RanchView/Content/Map/Content/Animal1");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"错误码:406,阳光币不足\"", output);
+                Assert.Contains("RanchView/Content/UserInfo/Coin/TextValue text=\"100\"", output);
+                Assert.Contains("RanchView/Content/Map/Content/Animal1/Growth/BtnFeed [button]", output);
+                Assert.DoesNotContain("RanchView/Content/Map/Content/Animal1/BtnGain", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(100, me.Player.Coin);
+                    Assert.True(me.Stocks.Single(x => x.StockNo == 1).EndTime > DateTime.Now.AddSeconds(2900));
                 }
             }
         }
