@@ -313,5 +313,25 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J11InvestigateWhatCanBeStolen()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(VisitFirst, "click FarmView/Content/BottomMenu/BtnNext", "click FarmView/Content/BottomMenu/BtnInvestigate", "show FarmTopView",
+                    "click FarmTopView/Content/BtnInvestigateCancel", "show", "show FarmView/Content/BottomMenu"));
+                string cancelled = output.Substring(output.IndexOf("> show\n", StringComparison.Ordinal));
+
+                // 小芳's two ripe plots: what is left, less the one the owner keeps.
+                Assert.Contains("FarmTopView/Content/StealItem/LabelCount text=\"可偷：<color=#FFD600>6</color>棵\"", output);
+                Assert.Contains("FarmTopView/Content/StealItem(Clone)/LabelCount text=\"可偷：<color=#FFD600>5</color>棵\"", output);
+                Assert.DoesNotContain("FarmTopView", cancelled);
+                Assert.Contains("FarmView/Content/BottomMenu/BtnInvestigate [button]", cancelled);
+                lock (session.State)
+                {
+                    Assert.All(session.State.Players[9002].Farmlands, x => Assert.Equal(0, x.Stolen));
+                }
+            }
+        }
     }
 }
