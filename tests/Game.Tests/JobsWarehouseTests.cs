@@ -19,6 +19,7 @@ namespace Game.Tests
         const string Bind = "RealConfirmView/Content/NodeNotConfirm";
         const string KeyList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewScissors/Viewport/Content";
         const string GloveList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewGlove/Viewport/Content";
+        const string DogList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewDog/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -325,6 +326,56 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(1, me.Cards.Single(x => x.CardID == 2).Used);
                     Assert.Equal(0, me.Cards.Single(x => x.CardID == 1).Used);
+                }
+            }
+        }
+
+        [Fact]
+        public void J32SwitchTheWatchdog()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle2", "wait 1", "show " + DogList, "press " + DogList + "/2/Content/Bg 1",
+                    "click " + DogList + "/2/Content/BtnUse", "wait 1", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show " + DogList));
+
+                Assert.DoesNotContain("Exception", output);
+                string before = output.Substring(0, output.IndexOf("> press"));
+                Assert.Contains(DogList + "/0/Content/LabelName text=\"狗粮\"", before);
+                Assert.Contains(DogList + "/1/Content/BtnUsing", before);
+                Assert.Contains(DogList + "/2/Content/LabelName text=\"藏獒\"", before);
+                Assert.Contains("DialogView/Content/LabelContent text=\"切换后狗将进入饥饿状态！\"", output);
+                string after = output.Substring(output.LastIndexOf("> show"));
+                Assert.Contains(DogList + "/1/Content/BtnUse [button]", after);
+                Assert.Contains(DogList + "/2/Content/BtnUsing", after);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.Farm.Dog);
+                    Assert.True(me.Farm.DogExpried <= System.DateTime.Now);
+                }
+            }
+        }
+
+        [Fact]
+        public void J33FeedTheDogFromTheWarehouse()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle2", "wait 1", "click " + DogList + "/0/Content/BtnUse", "wait 1",
+                    "show ToastView", "wait 3", "click " + DogList + "/2/Content/BtnUse", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "click " + DogList + "/0/Content/BtnUse", "wait 1", "show ToastView", "show " + DogList + "/0"));
+
+                // The dog on duty is still fed; the mastiff switched in is hungry and eats three.
+                Assert.Contains("ToastView/Content/Label text=\"您的狗已经吃饱了！\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"喂养成功！消耗3份狗粮藏獒开始工作。\"", output);
+                Assert.Contains(DogList + "/0/Content/LabelCount text=\"2\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
+                    Assert.True(me.Farm.DogExpried > System.DateTime.Now);
                 }
             }
         }
