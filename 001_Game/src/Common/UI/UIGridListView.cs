@@ -190,8 +190,9 @@ namespace Game.Common.UI
                 }
                 ele.index = i;
                 ele.transform.localPosition = this.GetItemPosition(i, rows);
-                this.adapter.OnElementUpdate(i, ele);
+                // Shown first: a row's update may start a coroutine on it (Unity refuses one on an inactive object).
                 ele.Show();
+                this.adapter.OnElementUpdate(i, ele);
             }
             this.dataCount = count;
         }
