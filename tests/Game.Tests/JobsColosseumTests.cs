@@ -122,5 +122,31 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J73AWaitingEntryIsWithdrawnFromTheMatchView()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                // Chickens 101, 102 and goose 103: the stand-in's chicken takes 101; 102 and 103 wait.
+                string output = colosseum.Session.Play(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnFight",
+                    "click " + Choose + "0", "click " + Choose + "1", "click " + Choose + "2", "click ArenaChooseView/Content/BtnOk", "wait 2",
+                    "click ArenaMatchView/Content/BtnClose", "click ArenaView/Content/BtnMatch", "show ArenaMatchView",
+                    "click ArenaMatchView/Content/ScrollView/Viewport/Content/0/BtnCancel", "wait 1", "show ArenaMatchView"));
+
+                string[] shows = output.Split("> show ArenaMatchView");
+                Assert.Contains("Content/0/LabelName text=\"鸡\"", shows[1]);
+                Assert.Contains("Content/1/LabelName text=\"鹅\"", shows[1]);
+                Assert.Contains("Content/0/LabelName text=\"鹅\"", shows[2]);
+                Assert.DoesNotContain("Content/1/", shows[2]);
+                lock (colosseum.Session.State)
+                {
+                    PlayerState me = colosseum.Me;
+                    Assert.Equal(1, me.Stocks.Single(x => x.StockNo == 102).AnimalState);
+                    Assert.Equal(2, me.Stocks.Single(x => x.StockNo == 103).AnimalState);
+                    Assert.Equal(new[] { 103 }, colosseum.Session.State.World.ArenaEntries.Where(x => x.PlayerID == me.Player.PlayerID).Select(x => x.StockNo));
+                }
+            }
+        }
     }
 }
