@@ -333,5 +333,42 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J12ReadTheStealLogFromTheBarkingDog()
+        {
+            using (var session = Session())
+            {
+                session.Send(Steps(OpenFarm, "show FarmView/Content/Menu", "click FarmView/Content/BtnClose", "wait 1", "show HallView/Map/Content/BtnFarm"));
+                Assert.True(session.WaitFor("HallView/Map/Content/BtnFarm [button]"));
+                lock (session.State)
+                {
+                    // 阿牛 steals from the player's ripe wheat and the fed dog bites him.
+                    var me = Me(session);
+                    me.Farm.Steal = 1;
+                    Post(session, me, "/Farm/ListStealable", "{\"PageNo\":1,\"PageSize\":10}");
+                    Post(session, session.State.Players[9001], "/Farm/Steal", "{\"PlayerID\":" + me.Player.PlayerID + ",\"LandNo\":1}");
+                }
+                string output = session.Play("click HallView/Map/Content/BtnFarm", "wait 2", "show FarmView/Content/Menu", "show FarmView/Content/Map/Content/DogRoot", "click FarmView/Content/Map/Content/DogRoot/DogPath/Dog/BtnNotice",
+                    "wait 1", "show StealRecordView", "show FarmView/Content/Menu");
+                string before = output.Substring(0, output.IndexOf("> click FarmView/Content/BtnClose", StringComparison.Ordinal));
+                string after = output.Substring(output.IndexOf("> click HallView/Map/Content/BtnFarm", StringComparison.Ordinal));
+                string read = after.Substring(after.IndexOf("> show StealRecordView", StringComparison.Ordinal));
+                const string Rows = "StealRecordView/Content/ScrollView/Viewport/Content/";
+
+                Assert.DoesNotContain("BtnStealRecord/Sign", before);
+                Assert.Contains("FarmView/Content/Menu/BtnStealRecord/Sign", after);
+                Assert.Contains(Rows + "0/LabelName text=\"阿牛\"", read);
+                Assert.Contains(Rows + "0/NodeFine/LabelCount text=\"20\"", read);
+                Assert.Contains(Rows + "1/LabelName text=\"小芳\"", read);
+                Assert.Contains(Rows + "1/NodeFine/LabelCount text=\"30\"", read);
+                Assert.Contains(Rows + "2/NodeSteal/LabelCount text=\"1\"", read);
+                Assert.DoesNotContain("BtnStealRecord/Sign", read.Substring(read.IndexOf("> show FarmView/Content/Menu", StringComparison.Ordinal)));
+                lock (session.State)
+                {
+                    Assert.Equal(5020, Me(session).Player.Coin);
+                    Assert.Equal(3, Me(session).StealLogs.Count);
+                }
+            }
+        }
     }
 }
