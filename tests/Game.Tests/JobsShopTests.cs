@@ -377,5 +377,41 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J82ListAKeyAndAnAnimalAtTheAuction()
+        {
+            PlayAs(player => player["VipLevel"] = 1, session =>
+            {
+                const string goods = "AuctionListView/Content/ScrollView/Viewport/Content";
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnAuction", "wait 2",
+                    "click AuctionView/Content/ToggleGroup/Toggle2/BtnToggle", "wait 2", "click " + Lots + "/0/BtnList", "wait 1", "show " + goods,
+                    "click " + goods + "/1", "click AuctionListView/Content/Info/Count/BtnAdd", "click AuctionListView/Content/Info/Price/BtnAdd",
+                    "show AuctionListView/Content/Info", "click AuctionListView/Content/BtnList", "wait 2",
+                    "click " + Lots + "/0/BtnList", "wait 1", "click " + goods + "/0", "show AuctionListView/Content/Info/Price",
+                    "click AuctionListView/Content/BtnList", "wait 2", "show " + Lots);
+
+                Assert.Contains(goods + "/0/LabelName text=\"鹅\"", output);
+                Assert.Contains(goods + "/1/LabelName text=\"铜钥匙\"", output);
+                Assert.Contains("AuctionListView/Content/Info/Count/LabelValue text=\"2\"", output);
+                Assert.Contains("AuctionListView/Content/Info/Price/LabelValue text=\"220\"", output);
+                Assert.Contains("AuctionListView/Content/Info/Price/LabelValue text=\"360\"", output);
+                string mine = output.Substring(output.LastIndexOf("> show " + Lots));
+                Assert.Contains(Lots + "/0/BtnList [button]", mine);
+                Assert.Contains(Lots + "/1/RootBuy/LabelName text=\"鹅\"", mine);
+                Assert.Contains(Lots + "/2/RootBuy/LabelName text=\"铜钥匙\"", mine);
+                Assert.Contains(Lots + "/2/RootBuy/LabelId text=\"剩余时间：23:59:", mine);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    var lots = session.State.World.Auctions.Where(x => x.PlayerID == me.Player.PlayerID).OrderBy(x => x.RecordID).ToList();
+                    Assert.Equal(new[] { 8, 3 }, lots.Select(x => x.ItemFrom));
+                    Assert.Equal(new[] { 220, 360 }, lots.Select(x => x.Coin));
+                    Assert.Equal(2, lots[0].ItemCount);
+                    Assert.Equal(1, Count(me, 8, 1));
+                    Assert.Equal(6, me.Stocks.Single(x => x.StockNo.ToString() == lots[1].ExParam).AnimalState);
+                }
+            });
+        }
     }
 }
