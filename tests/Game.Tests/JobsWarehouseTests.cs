@@ -20,6 +20,7 @@ namespace Game.Tests
         const string KeyList = "WarehouseView/Content/ViewRoot/ViewRedpacket/ScrollViewScissors/Viewport/Content";
         const string GloveList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewGlove/Viewport/Content";
         const string DogList = "WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewDog/Viewport/Content";
+        const string RecordList = "ExchangeRecordView/Content/ScrollView/Viewport/Content";
 
         static readonly string[] OpenGoods =
         {
@@ -377,6 +378,23 @@ namespace Game.Tests
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
                     Assert.True(me.Farm.DogExpried > System.DateTime.Now);
                 }
+            }
+        }
+
+        [Fact]
+        public void J34ViewTheRedPacketExchangeProgress()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click WarehouseView/Content/ViewRoot/ViewRedpacket/BtnExchangeRecord", "wait 2",
+                    "show ExchangeRecordView"));
+
+                // Newest first.
+                Assert.Contains(RecordList + "/0/Content/LabelId text=\"订单号: 4002\"", output);
+                Assert.Contains(RecordList + "/0/Content/LabelLevel text=\"2级\"", output);
+                Assert.Contains(RecordList + "/1/Content/LabelMoney text=\"1元\"", output);
+                Assert.DoesNotContain("ExchangeRecordView/Content/NodeEmpty", output);
             }
         }
     }
