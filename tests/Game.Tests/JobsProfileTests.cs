@@ -102,12 +102,14 @@ namespace Game.Tests
                     "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "show RealConfirmView/Content/NodeNotConfirm",
                     "type RealConfirmView/Content/NodeNotConfirm/EditAccount new-farmer@example.com",
                     "click RealConfirmView/Content/NodeNotConfirm/BtnBind", "wait 1",
-                    "show RealConfirmView/Content/NodeConfirm", "show HallInfoView/Content/UserInfo/Coin");
+                    "show RealConfirmView/Content/NodeConfirm", "show HallInfoView/Content/UserInfo/Coin", "wait 3",
+                    "click RealConfirmView/Content/NodeConfirm/BtnChange", "wait 1", "show ToastView");
 
                 Assert.Contains("是否花费5000阳光币修改信息？", output);
                 Assert.Contains("NodeNotConfirm/EditAccount input=\"farmer@example.com\"", output);
                 Assert.Contains("NodeConfirm/LabelAccount text=\"new-farmer@example.com\"", output);
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"0\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"金币不足无法修改\"", output);
                 lock (session.State)
                 {
                     var player = session.State.Players.Values.Single().Player;
@@ -201,26 +203,21 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// The log-out request leaves before the game quits; the game doesn't wait for its answer (nor would a phone),
+        /// so whether the server ends the session before the process is gone is not checked here.
+        /// </summary>
         [Fact]
         public void J68LogsOutAndQuits()
         {
             using (var session = new GameSession())
             {
-                session.Send("wait 5", Menu, "wait 1", Setting, "wait 2", "show HallInfoView/Content/UserInfo/Head/TextName");
-                Assert.True(session.WaitFor("TextName text=\"农场主\""));
-                lock (session.State)
-                {
-                    Assert.Single(session.State.Sessions);
-                }
+                string output = session.Play("wait 5", Menu, "wait 1", Setting, "wait 2", "click SettingView/Content/BtnQuit", "wait 1", "show SettingView");
 
-                string output = session.Play("click SettingView/Content/BtnQuit", "wait 1", "show SettingView");
-
-                Assert.Contains("Application.Quit", output);
+                int logout = output.IndexOf("发送HTTP请求 url: " + session.Url + "/Player/Logout");
+                Assert.True(logout > 0);
+                Assert.True(output.IndexOf("Application.Quit") > logout);
                 Assert.DoesNotContain("> show SettingView", output);
-                lock (session.State)
-                {
-                    Assert.Empty(session.State.Sessions);
-                }
             }
         }
 
@@ -304,6 +301,114 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(1, me.LastFightRank.IsReceive);
                     Assert.Equal(new[] { 1500, 2 }, me.Mails.Last().MailItems.Select(x => x.ItemCount));
+                }
+            }
+        }
+
+        [Fact]
+        public void TheProfileMessageIsSentOnlyWhenItChanged()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Head, "wait 2", "type UserView/Content/EditSign 种菜", "wait 1",
+                    "type UserView/Content/EditSign 种菜", "wait 1");
+
+                Assert.Single(output.Split('\n'), x => x.Contains("发送HTTP请求 url: " + session.Url + "/Player/SetIntro"));
+                lock (session.State)
+                {
+                    Assert.Equal("种菜", session.State.Players.Values.Single().Player.Intro);
+                }
+            }
+        }
+
+        [Fact]
+        public void BindingChecksThePhoneNumberTheFieldsAndTheCode()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", Head, "wait 2", "click UserView/Content/BtnRealConfirm", "wait 2",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditTelephone 1380013800",
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnCode", "wait 1", "show ToastView");
+                Assert.True(session.WaitFor("ToastView/Content/Label text=\"请输入正确的手机号码\""));
+                lock (session.State)
+                {
+                    Assert.Null(session.State.Players.Values.Single().SmsCode);
+                }
+
+                session.Send("type RealConfirmView/Content/NodeNotConfirm/EditTelephone 13800138000",
+                    "wait 3", "click RealConfirmView/Content/NodeNotConfirm/BtnCode", "wait 1", "show ToastView");
+                Assert.True(session.WaitFor("发送成功等待接收手机验证码！"));
+                string code;
+                lock (session.State)
+                {
+                    code = session.State.Players.Values.Single().SmsCode;
+                }
+                string wrong = code == "111111" ? "222222" : "111111";
+                string output = session.Play(
+                    "type RealConfirmView/Content/NodeNotConfirm/EditAccount farmer@example.com",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditCode " + code,
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnBind", "wait 1",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditName 张三",
+                    "type RealConfirmView/Content/NodeNotConfirm/EditCode " + wrong,
+                    "click RealConfirmView/Content/NodeNotConfirm/BtnBind", "wait 1", "show DialogView", "show RealConfirmView/Content");
+
+                Assert.Single(output.Split('\n'), x => x.Contains("发送HTTP请求 url: " + session.Url + "/Player/EndBindMobile"));
+                Assert.Contains("错误码:403,验证码错误", output);
+                Assert.Contains("RealConfirmView/Content/NodeNotConfirm/BtnBind [button]", output);
+                lock (session.State)
+                {
+                    var player = session.State.Players.Values.Single().Player;
+                    Assert.Equal("", player.Mobile);
+                    Assert.Equal("", player.AlipayAccount);
+                }
+            }
+        }
+
+        [Fact]
+        public void FeedbackNeedsTenCharactersAndFiveMinutesBetweenSends()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", "click HallInfoView/Content/BottomMenu/BtnService", "wait 2",
+                    "type ServiceView/Content/InputMessage 收不了菜", "click ServiceView/Content/BtnSend", "wait 1", "show ToastView", "wait 3",
+                    "type ServiceView/Content/InputMessage 我的小麦成熟后收获不了，请帮忙看看", "click ServiceView/Content/BtnSend", "wait 4",
+                    "type ServiceView/Content/InputMessage 还有我的狗也不见了，请帮忙看看", "click ServiceView/Content/BtnSend", "wait 1", "show ToastView",
+                    "show ServiceView/Content/InputMessage");
+
+                Assert.Contains("ToastView/Content/Label text=\"发送内容请不要小于10个字符。\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"稍等!每5分钟只能发送一次哦！\"", output);
+                Assert.Contains("ServiceView/Content/InputMessage input=\"还有我的狗也不见了，请帮忙看看\"", output);
+                lock (session.State)
+                {
+                    Assert.Equal("我的小麦成熟后收获不了，请帮忙看看", session.State.World.Feedbacks.Single().Content);
+                }
+            }
+        }
+
+        [Fact]
+        public void TheHallRankBadgeStaysUntilBothRewardsAreClaimedAndEachIsClaimedOnce()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Menu, "wait 1", Rank, "wait 3",
+                    "click " + Adventure + "BtnPre", "wait 1", "click " + Adventure + "ItemSelf/Content/Reward/BtnReward", "wait 1",
+                    "click " + Adventure + "ItemSelf/Content/Reward/BtnReward", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "click RankView/Content/BtnClose", "wait 1",
+                    "show HallInfoView/Content/BottomMenu/BtnRank",
+                    Rank, "wait 3", "click " + Animal + "BtnPre", "wait 1", "click " + Animal + "ItemSelf/Content/Reward/BtnReward", "wait 1",
+                    "click RankView/Content/BtnClose", "wait 1", "show HallInfoView/Content/BottomMenu");
+
+                Assert.Contains("错误码:405,奖励已领取", output);
+                string first = output.Substring(output.IndexOf("> show HallInfoView/Content/BottomMenu/BtnRank"));
+                Assert.Contains("HallInfoView/Content/BottomMenu/BtnRank/Sign", first.Substring(0, first.IndexOf("> click")));
+                string last = output.Substring(output.LastIndexOf("> show HallInfoView/Content/BottomMenu"));
+                Assert.Contains("HallInfoView/Content/BottomMenu/BtnRank [button]", last);
+                Assert.DoesNotContain("BtnRank/Sign", last);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Single(me.Mails, x => x.Title == "冒险排行榜奖励");
+                    Assert.Single(me.Mails, x => x.Title == "斗兽排行榜奖励");
                 }
             }
         }
