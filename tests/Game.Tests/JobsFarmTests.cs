@@ -15,6 +15,7 @@ namespace Game.Tests
         const string Lands = "FarmView/Content/Map/Content/FarmlandRoot/";
         const string Seed = "FarmView/Content/SeedView/Root/ScrollView/Viewport/Content/Item";
         const string StealList = "StealView/Content/ScrollView/Viewport/Content";
+        const string Dog = "FarmView/Content/Map/Content/DogRoot/DogPath/Dog";
 
         static readonly string[] OpenFarm = { "wait 5", "click HallView/Map/Content/BtnFarm", "wait 2" };
 
@@ -367,6 +368,27 @@ namespace Game.Tests
                 {
                     Assert.Equal(5020, Me(session).Player.Coin);
                     Assert.Equal(3, Me(session).StealLogs.Count);
+                }
+            }
+        }
+        [Fact]
+        public void J13FeedTheHungryWatchdog()
+        {
+            using (var session = Session())
+            {
+                SendOnLogin(session, me => me.Farm.DogExpried = DateTime.Now.AddMinutes(-1), Steps(OpenFarm, "show " + Dog, "click " + Dog + "/BtnFeed", "show ToastView", "show " + Dog));
+                string output = session.Play();
+                string fed = output.Substring(output.IndexOf("> click " + Dog + "/BtnFeed", StringComparison.Ordinal));
+
+                Assert.Contains(Dog + "/BtnFeed [button]", output);
+                Assert.Contains(Dog + "/Message", output);
+                Assert.Contains("ToastView/Content/Label text=\"喂养成功！消耗1份狗粮小黄狗开始工作。\"", fed);
+                Assert.DoesNotContain(Dog + "/BtnFeed", fed.Substring(fed.IndexOf("> show " + Dog, StringComparison.Ordinal)));
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
+                    Assert.InRange((me.Farm.DogExpried - DateTime.Now).TotalDays, 9.9, 10);
                 }
             }
         }
