@@ -413,5 +413,45 @@ namespace Game.Tests
                 }
             });
         }
+
+        [Fact]
+        public void J83MyLotsAndTakingThemBack()
+        {
+            PlayAs(player => player["VipLevel"] = 1, session =>
+            {
+                const string goods = "AuctionListView/Content/ScrollView/Viewport/Content";
+                session.Send("wait 5", "click HallView/Map/Content/BtnAuction", "wait 2",
+                    "click AuctionView/Content/ToggleGroup/Toggle2/BtnToggle", "wait 2",
+                    "click " + Lots + "/0/BtnList", "wait 1", "click " + goods + "/1", "click AuctionListView/Content/BtnList", "wait 2",
+                    "click " + Lots + "/0/BtnList", "wait 1", "click " + goods + "/0", "click AuctionListView/Content/BtnList", "wait 2",
+                    "show " + Lots);
+                Assert.True(session.WaitFor(Lots + "/2/RootBuy/BtnUnlist"));
+                int keys;
+                lock (session.State)
+                {
+                    keys = Count(session.State.Players.Values.Single(), 8, 1);
+                }
+                string output = session.Play("click " + Lots + "/1/RootBuy/BtnUnlist", "wait 2", "show " + Lots,
+                    "click " + Lots + "/1/RootBuy/BtnUnlist", "wait 2", "show " + Lots,
+                    "click AuctionView/Content/NodeMyShop/BtnBack", "wait 2", "show " + Lots);
+
+                string[] shows = output.Split("> show " + Lots);
+                Assert.Contains(Lots + "/1/RootBuy/LabelName text=\"鹅\"", shows[1]);
+                Assert.Contains(Lots + "/2/RootBuy/LabelName text=\"铜钥匙\"", shows[1]);
+                Assert.Contains(Lots + "/1/RootBuy/LabelName text=\"铜钥匙\"", shows[2]);
+                Assert.DoesNotContain(Lots + "/2/RootBuy", shows[2]);
+                Assert.Contains(Lots + "/0/BtnList [button]", shows[3]);
+                Assert.DoesNotContain(Lots + "/1/RootBuy", shows[3]);
+                Assert.DoesNotContain("卖家: 农场主", shows[4]);
+                Assert.Contains(Lots + "/4/RootBuy/LabelName text=\"铜钥匙\"", shows[4]);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.All(session.State.World.Auctions.Where(x => x.PlayerID == me.Player.PlayerID), x => Assert.Equal(-1, x.RecordState));
+                    Assert.Equal(keys + 1, Count(me, 8, 1));
+                    Assert.DoesNotContain(me.Stocks, x => x.AnimalState == 6);
+                }
+            });
+        }
     }
 }
