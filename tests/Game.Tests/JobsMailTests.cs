@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Xunit;
 
@@ -11,6 +12,7 @@ namespace Game.Tests
         const string Email = "click HallView/Map/Content/BtnEmail";
         const string Mails = "EmailView/Content/ScrollView/Viewport/Content/";
         const string CloseReward = "click RewardView/Content/BtnClose";
+        const string Sign = "click HallView/Map/Content/BtnSign";
 
         [Fact]
         public void J44ReadsAMailWithoutAttachments()
@@ -117,6 +119,30 @@ namespace Game.Tests
                 lock (session.State)
                 {
                     Assert.Equal(new[] { 4, 1, 4, 0, 0 }, session.State.Players.Values.Single().Mails.Select(x => x.MailState));
+                }
+            }
+        }
+
+        [Fact]
+        public void J49ChecksInForTheThirdDay()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Sign, "wait 2", "show SignView/Content/LabelDay",
+                    "click SignView/Content/Normal/Item2", "wait 1", "show RewardView", "show SignView/Content/Normal/Item2");
+
+                Assert.Contains("SignView/Content/LabelDay text=\"今日签到第3天\"", output);
+                Assert.Contains("RewardView/Content/Content/Item/Content/LabelCount text=\"200\"", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)/Content/LabelCount text=\"3\"", output);
+                Assert.Contains("SignView/Content/Normal/Item2 [button](disabled)", output);
+                Assert.Contains("SignView/Content/Normal/Item2/NodeSign", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.SignInfo.Num);
+                    Assert.Equal(DateTime.Today, me.SignInfo.LastTime.Date);
+                    Assert.Equal(5200, me.Player.Coin);
+                    Assert.Equal(9, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
                 }
             }
         }
