@@ -17,6 +17,10 @@ namespace Game.Tests
     {
         const string Arena = "click ColosseumView/Content/BtnFight";
         const string Choose = "ArenaChooseView/Content/ScrollView/Viewport/Content/";
+        const string Competition = "click ColosseumView/Content/BtnCompetition";
+        const string ContestChoose = "CompetitionChooseView/Content/ScrollView/Viewport/Content/";
+        const string Status = "CompetitionView/Content/ViewRoot/StatuBar";
+        const string Player = "CompetitionView/Content/ViewRoot/ViewPlayer/ScrollView/Viewport/Content/";
 
         /// <summary>
         /// The server stand-in on a copy of its files with the player and the periods as above.
@@ -145,6 +149,34 @@ namespace Game.Tests
                     Assert.Equal(1, me.Stocks.Single(x => x.StockNo == 102).AnimalState);
                     Assert.Equal(2, me.Stocks.Single(x => x.StockNo == 103).AnimalState);
                     Assert.Equal(new[] { 103 }, colosseum.Session.State.World.ArenaEntries.Where(x => x.PlayerID == me.Player.PlayerID).Select(x => x.StockNo));
+                }
+            }
+        }
+
+        [Fact]
+        public void J76AChickenAtFullWeightIsSignedUpForThePeriodsContest()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                // The choose view lists the chickens at full weight (101, 102), not goose 103 or chicken 104 (3).
+                string output = colosseum.Session.Play(ToColosseum(Competition, "wait 2", "show " + Status,
+                    "click CompetitionView/Content/ViewRoot/BtnFight", "wait 1", "show CompetitionChooseView/Content/ScrollView",
+                    "click " + ContestChoose + "1", "click CompetitionChooseView/Content/BtnOk", "wait 1",
+                    "show " + Status, "show CompetitionView/Content/ViewRoot/BtnFight", "show " + Player + "20"));
+
+                string[] shows = output.Split("> show ");
+                Assert.Contains(Status + "/ImgMatch/Text text=\"20/32\"", shows[1]);
+                Assert.Contains(ContestChoose + "1/LabelWeight text=\"5斤\"", shows[2]);
+                Assert.DoesNotContain(ContestChoose + "2", shows[2]);
+                Assert.Contains(Status + "/ImgMatch/Text text=\"21/32\"", shows[3]);
+                Assert.Contains("error: FrameworkEngine/UIRoot/CompetitionView/Content/ViewRoot/BtnFight is not active", shows[4]);
+                Assert.Contains(Player + "20/Content/LabelName text=\"农场主\"", shows[5]);
+                lock (colosseum.Session.State)
+                {
+                    PlayerState me = colosseum.Me;
+                    Assert.Equal(3, me.Stocks.Single(x => x.StockNo == 102).AnimalState);
+                    Fighter entry = colosseum.Session.State.World.Contests.Single(x => x.Drawn == false).Fighters.Last();
+                    Assert.Equal((me.Player.PlayerID, 102, 5), (entry.PlayerID, entry.StockNo, entry.Weight));
                 }
             }
         }
