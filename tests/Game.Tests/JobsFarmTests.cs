@@ -392,5 +392,26 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void J14WatchAnAdForCoinsUntilTheCardsRunOut()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(OpenFarm, "click FarmView/Content/BtnVideo", "show FarmView/Content/VideoView", "click FarmView/Content/VideoView/BtnReceive", "wait 1",
+                    "show FarmView/Content/VideoView", "show ToastView", "show FarmView/Content/UserInfo/Coin", "wait 3", "click FarmView/Content/VideoView/BtnReceive", "show ToastView"));
+
+                Assert.Contains("FarmView/Content/VideoView/Label text=\"（剩余视频券：1）\"", output);
+                Assert.Contains("FarmView/Content/VideoView/Label text=\"（剩余视频券：0）\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"获得阳光币100\"", output);
+                Assert.Contains("FarmView/Content/UserInfo/Coin/TextValue text=\"5100\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"视频券不足！\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(5100, me.Player.Coin);
+                    Assert.DoesNotContain(me.Items, x => x.ItemFrom == 10 && x.ItemID == 1);
+                }
+            }
+        }
     }
 }

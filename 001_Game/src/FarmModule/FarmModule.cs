@@ -118,6 +118,11 @@ namespace Game.FarmModule
             _userView.onUserHeadClick = OnUserHeadClick;
             _userView.onUserVipClick = OnUserVipClick;
 
+            _videoView = new VideoView();
+            _videoView.BindWidget(_view.transform.Find("Content/VideoView"));
+            _videoView.Hide();
+            _videoView.OnVideoClick = OnVideoReceiveClick;
+
             Transform dogRoot = _view.transform.Find("Content/Map/Content/DogRoot");
             _dogController = new DogController();
             _dogController.Init(dogRoot);
@@ -290,6 +295,9 @@ namespace Game.FarmModule
 
             EventManager.Register("change.level", OnLevelChange);
             EventManager.Register("change.player", OnPlayerChange);
+
+            TTAdManager.Instance.OnRewardVideoAdLoad = OnRewardVideoAdLoad;
+            TTAdManager.Instance.OnRewardVideoAdAction = OnRewardVideoAdCallback;
 
             //渲染玩家信息（这是自己的农场，出现在这里的玩家信息都是玩家自己的）
             Player player = CacheManager.GetData<Player>();
