@@ -453,5 +453,32 @@ namespace Game.Tests
                 }
             });
         }
+
+        [Fact]
+        public void J84TheSalesRecordShowsWhatThePlayerBought()
+        {
+            const string rows = "AuctionRecordView/Content/ScrollView/Viewport/Content";
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnAuction", "wait 2",
+                    "click " + Lots + "/4/RootBuy/BtnBuy", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "click " + Lots + "/3/RootBuy/BtnBuy", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "click AuctionView/Content/ToggleGroup/Toggle2/BtnToggle", "wait 2", "click AuctionView/Content/NodeMyShop/BtnRecord", "wait 2",
+                    "show " + rows);
+
+                Assert.Contains(rows + "/0/RootBuy/LabelOrderId text=\"902\"", output);
+                Assert.Contains(rows + "/0/RootBuy/LabelCost text=\"450\"", output);
+                Assert.Contains(rows + "/0/RootBuy/LabelSellState text=\"已买入\"", output);
+                Assert.Contains(rows + "/0/RootBuy/LabelBuyPlayer text=\"农场主\"", output);
+                Assert.Contains(rows + "/1/RootBuy/LabelOrderId text=\"901\"", output);
+                Assert.Contains(rows + "/1/RootBuy/LabelCount text=\"2\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5000 - 250 - 450, me.Player.Coin);
+                    Assert.Equal(new[] { 901, 902 }, session.State.World.AuctionSales.Where(x => x.BuyerID == me.Player.PlayerID).Select(x => x.RecordID).OrderBy(x => x));
+                }
+            }
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace GameServer
             r["/Auction/AddAnimal"] = AddAnimal;
             r["/Auction/Remove"] = Remove;
             r["/Auction/Buy"] = Buy;
-            r["/Auction/GetMyLastSell50"] = c => new { Result = c.State.World.AuctionSales.Where(x => x.PlayerID == c.Me.Player.PlayerID || x.BuyerID == c.Me.Player.PlayerID).OrderByDescending(x => x.OpTime).Take(50).ToList() };
+            r["/Auction/GetMyLastSell50"] = c => new { Result = c.State.World.AuctionSales.Where(x => x.PlayerID == c.Me.Player.PlayerID || x.BuyerID == c.Me.Player.PlayerID).Reverse().Take(50).ToList() };
         }
 
         /// <summary>
