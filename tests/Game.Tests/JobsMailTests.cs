@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 namespace Game.Tests
@@ -44,7 +46,7 @@ namespace Game.Tests
                 Assert.Contains("RewardView/Content/Content/Item(Clone)[1]/Content/LabelCount text=\"20\"", output);
                 Assert.Contains("LevelUpView/Content/LabelLevel text=\"4\"", output);
                 Assert.Contains("ToastView/Content/Label text=\"恭喜您，您的VIP等级提升为1级\"", output);
-                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"120\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"" + (Seed("Gold") + 20) + "\"", output);
                 Assert.Contains("EmailView/Content/NodeDetail/BtnDel [button]", output);
                 lock (session.State)
                 {
@@ -53,7 +55,7 @@ namespace Game.Tests
                     Assert.Equal(4, me.Player.Level);
                     Assert.Equal(20, me.Player.Exp);
                     Assert.Equal(1, me.Player.VipLevel);
-                    Assert.Equal(120, me.Player.Gold);
+                    Assert.Equal(Seed("Gold") + 20, me.Player.Gold);
                 }
             }
         }
@@ -71,14 +73,14 @@ namespace Game.Tests
                 string hall = output.Substring(output.LastIndexOf("> show HallView"));
                 Assert.Contains("HallView/Map/Content/MessageEmail", output.Substring(0, output.IndexOf(Email)));
                 Assert.DoesNotContain("HallView/Map/Content/MessageEmail", hall);
-                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5500\"", hall);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"" + (Seed("Coin") + 500) + "\"", hall);
                 lock (session.State)
                 {
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(new[] { 2, 2, 1, 1, 2 }, me.Mails.Select(x => x.MailState));
-                    Assert.Equal(5500, me.Player.Coin);
-                    Assert.Equal(15, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
-                    Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(Seed("Coin") + 500, me.Player.Coin);
+                    Assert.Equal(SeedItem(2, 1) + 5, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(SeedItem(8, 1) + 1, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                 }
             }
         }
@@ -141,10 +143,56 @@ namespace Game.Tests
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(3, me.SignInfo.Num);
                     Assert.Equal(DateTime.Today, me.SignInfo.LastTime.Date);
-                    Assert.Equal(5200, me.Player.Coin);
-                    Assert.Equal(9, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
+                    Assert.Equal(Seed("Coin") + 200, me.Player.Coin);
+                    Assert.Equal(SeedItem(2, 2) + 3, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
                 }
             }
+        }
+
+        [Fact]
+        public void J51UnlocksThePaidRowForRedStonesAndGetsItsRewardsSoFar()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Sign, "wait 2", "click SignView/Content/Normal/Item2", "wait 1", CloseReward, "wait 1",
+                    "click SignView/Content/High/Item2", "wait 1", "show SignToastView", "click SignToastView/Content/BtnOk", "wait 1",
+                    "show RewardView", "show SignView/Content/High", "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.Contains("SignToastView/Content/LabelContent text=\"4  进阶签到开启需要30红宝石！\"", output);
+                Assert.Contains("RewardView/Content/Content/Item/Content/LabelCount text=\"500\"", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)[2]/Content/LabelCount text=\"300\"", output);
+                Assert.Contains("SignView/Content/High/Item2/NodeSign", output);
+                Assert.DoesNotContain("SignView/Content/High/Item3/NodeSign", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"" + (Seed("Gold") - 30) + "\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.SignInfo.IsPay);
+                    Assert.Equal(3, me.SignInfo.PaySign);
+                    Assert.Equal(Seed("Gold") - 30 + 5, me.Player.Gold);
+                    Assert.Equal(Seed("Coin") + 200 + 500 + 300, me.Player.Coin);
+                    Assert.Equal(SeedItem(8, 2) + 1, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A field of the seed player (files/seed.json), the start every new player copies.
+        /// </summary>
+        static int Seed(string field)
+        {
+            return SeedFile()["Player"][field].GetValue<int>();
+        }
+
+        static int SeedItem(int from, int id)
+        {
+            JsonNode item = SeedFile()["Items"].AsArray().FirstOrDefault(x => x["ItemFrom"].GetValue<int>() == from && x["ItemID"].GetValue<int>() == id);
+            return item != null ? item["ItemCount"].GetValue<int>() : 0;
+        }
+
+        static JsonNode SeedFile()
+        {
+            return JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "files", "seed.json")));
         }
     }
 }
