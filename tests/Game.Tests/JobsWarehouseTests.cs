@@ -397,5 +397,146 @@ namespace Game.Tests
                 Assert.DoesNotContain("ExchangeRecordView/Content/NodeEmpty", output);
             }
         }
+
+        [Fact]
+        public void BuyingWithTooFewCoinsSendsNothingAndOffersTheShop()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoods,
+                    "click " + SeedList + "/0/Content/BtnBuy", "wait 1", "type BuySeedView/Content/Count/LabelValue 9999", "show BuySeedView/Content/Count",
+                    "click BuySeedView/Content/BtnBuy", "wait 2", "click DialogView/Content/BtnGroup/BtnOk", "wait 1",
+                    "click " + SeedList + "/1/Content/BtnBuy", "wait 1", "click BuySeedView/Content/BtnBuy", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0"));
+
+                // More than the coins allow is cut to what they buy (5000 / 10); one more seed is not sent at all.
+                Assert.Contains("BuySeedView/Content/Count/LabelValue input=\"500\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", output);
+                Assert.Contains("ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0", output);
+                Assert.DoesNotContain("BuyCrop, data: {\"CropNo\":2", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(0, me.Player.Coin);
+                    Assert.Equal(510, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(6, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void ARedPacketNeedsRoomUnderTheDailyCapAndEnoughKeys()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", "show HallInfoView/Content/UserInfo/Coin");
+                Assert.True(session.WaitFor("HallInfoView/Content/UserInfo/Coin/TextValue"));
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    me.Player.PlayerName = "张三";
+                    me.Player.AlipayAccount = "farmer@example.com";
+                    me.Player.RedpacketOpenCount = 3;
+                }
+                session.Send("click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
+                    "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click " + RedpacketList + "/0/Content/BtnUse", "wait 1",
+                    "show DetailRedpacketView/Content/Root/LabelOpenLimit", "click DetailRedpacketView/Content/Root/BtnOpen", "wait 1", "show ToastView",
+                    "click DetailRedpacketView/Content/BtnClose", "click WarehouseView/Content/ViewRoot/ViewRedpacket/ToggleGroup/Toggle1", "wait 1",
+                    "click " + KeyList + "/0/Content/BtnSell", "wait 1", "click SellItemView/Content/BtnSell", "wait 2", "click DialogView/Content/BtnGroup/BtnOk",
+                    "click WarehouseView/Content/BtnClose", "wait 2", "show WarehouseView");
+                Assert.True(session.WaitFor("> show WarehouseView"));
+                lock (session.State)
+                {
+                    session.State.Players.Values.Single().Player.RedpacketOpenCount = 0;
+                }
+                // The bottom menu is still unfolded.
+                string output = session.Play("click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
+                    "click WarehouseView/Content/ViewRoot/ViewRedpacket/ToggleGroup/Toggle0", "wait 1", "click " + RedpacketList + "/0/Content/BtnUse", "wait 1",
+                    "show DetailRedpacketView/Content/Root", "click DetailRedpacketView/Content/Root/BtnOpen", "wait 1", "show ToastView");
+
+                Assert.Contains("DetailRedpacketView/Content/Root/LabelOpenLimit text=\"今日开启3/3\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"已达到开启数量上限。\"", output);
+                // With no copper key left the open button is off.
+                Assert.Contains("DetailRedpacketView/Content/Root/LabelCostCount text=\"0/1\"", output);
+                Assert.Contains("DetailRedpacketView/Content/Root/BtnOpen [button](disabled)", output);
+                Assert.DoesNotContain("OpenTreasure", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Contains(me.Items, x => x.ItemFrom == 9 && x.ItemID == 1);
+                    Assert.Equal(2, me.Treasures.Count);
+                }
+            }
+        }
+
+        [Fact]
+        public void AFailedSmeltStillUsesTheOre()
+        {
+            using (var session = new GameSession())
+            {
+                session.State.SmeltOrePercent = 0;
+                string output = session.Play(Steps(OpenGoods,
+                    "click GoodsView/Content/ToggleGroup/Toggle2", "wait 1", "click GoodsView/Content/ViewRoot/ViewSmelt/ToggleGroup/Toggle1", "wait 1",
+                    "click " + SmeltOre + "/BtnDel", "show " + SmeltOre + "/LabelPercent", "click " + SmeltOre + "/BtnSmelt", "wait 3", "show ToastView",
+                    "show " + SmeltOre));
+
+                Assert.Contains(SmeltOre + "/LabelPercent text=\"50%\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"熔炼失败！\"", output);
+                Assert.Contains(SmeltOre + "/ItemCommon/Label text=\"<color=#8aff00>1</color><color=#8aff00>/1</color>\"", output);
+                Assert.Contains(SmeltOre + "/ItemUpgrade/Label text=\"<color=#fff600>3</color>\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 4).ItemCount);
+                    Assert.Equal(3, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void AHungryDogNeedsItsWholeRationOfFood()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle2", "wait 1",
+                    "click " + DogList + "/2/Content/BtnUse", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "click " + DogList + "/0/Content/BtnUse", "wait 3",
+                    "click " + DogList + "/1/Content/BtnUse", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "click " + DogList + "/2/Content/BtnUse", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "click " + DogList + "/0/Content/BtnUse", "wait 1", "show ToastView", "show " + DogList + "/0"));
+
+                // Five rations: the mastiff eats three, and after two switches is hungry again with two left.
+                Assert.Contains("ToastView/Content/Label text=\"狗粮不足！喂养藏獒需要消耗3份狗粮！狗粮请从商店购买。\"", output);
+                Assert.Contains(DogList + "/0/Content/LabelCount text=\"2\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.Farm.Dog);
+                    Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
+                    Assert.True(me.Farm.DogExpried <= System.DateTime.Now);
+                }
+            }
+        }
+
+        [Fact]
+        public void NoRedPacketOpenedShowsTheEmptyRecord()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", "show HallInfoView/Content/UserInfo/Coin");
+                Assert.True(session.WaitFor("HallInfoView/Content/UserInfo/Coin/TextValue"));
+                lock (session.State)
+                {
+                    session.State.Players.Values.Single().Treasures.Clear();
+                }
+                string output = session.Play("click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnWareHouse",
+                    "wait 2", "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click WarehouseView/Content/ViewRoot/ViewRedpacket/BtnExchangeRecord",
+                    "wait 2", "show ExchangeRecordView");
+
+                Assert.Contains("ExchangeRecordView/Content/NodeEmpty", output);
+                Assert.DoesNotContain(RecordList + "/0", output);
+            }
+        }
     }
 }
