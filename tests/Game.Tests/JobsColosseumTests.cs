@@ -180,5 +180,32 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J77ASignUpIsWithdrawnFromTheSignUpList()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                string output = colosseum.Session.Play(ToColosseum(Competition, "wait 2", "click CompetitionView/Content/ViewRoot/BtnFight",
+                    "wait 1", "click " + ContestChoose + "0", "click CompetitionChooseView/Content/BtnOk", "wait 1", "show " + Player + "19",
+                    "click " + Player + "20/Content/BtnCancel", "wait 1", "show " + Status, "show " + Player + "20",
+                    "show CompetitionView/Content/ViewRoot/BtnFight"));
+
+                string[] shows = output.Split("> show ");
+                // Only the player's own row has the button.
+                Assert.DoesNotContain(Player + "19/Content/BtnCancel", shows[1]);
+                Assert.Contains(Status + "/ImgMatch/Text text=\"20/32\"", shows[2]);
+                Assert.DoesNotContain("Content/LabelName", shows[3]);
+                Assert.Contains("CompetitionView/Content/ViewRoot/BtnFight [button]", shows[4]);
+                lock (colosseum.Session.State)
+                {
+                    PlayerState me = colosseum.Me;
+                    Assert.Equal(1, me.Stocks.Single(x => x.StockNo == 101).AnimalState);
+                    ContestRecord contest = colosseum.Session.State.World.Contests.Single(x => x.Drawn == false);
+                    Assert.Equal(20, contest.Fighters.Count);
+                    Assert.Equal(DateTime.MinValue, contest.DrawAt);
+                }
+            }
+        }
     }
 }

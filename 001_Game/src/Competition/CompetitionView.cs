@@ -608,6 +608,10 @@ public class FighterListAdapter : IUIListAdapter<FighterListItem> {
 	public FighterListItem OnElementBind(RectTransform transform) {
 		FighterListItem fighterListItem = new FighterListItem();
 		fighterListItem.Init(transform);
+		// Withdraws the row's sign-up; the button shows only on the player's own row.
+		fighterListItem.btnCancel.onClick.AddListener(delegate {
+			presenter.OnFightCancel(CacheManager.GetData<List<LiveStock>>("LiveStocks").Find((LiveStock x) => x.StockNo == _data[fighterListItem.index].StockNo));
+		});
 		return fighterListItem;
 	}
 
@@ -627,6 +631,7 @@ public class FighterListItem : UIListElement {
 	private Image _spriteAnimal;
 	private Image _spriteIcon;
 	private Text _labelWeight;
+	public Button btnCancel;
 
 	/// <summary>
 	/// A null fighter hides the row's content. The fighter's AnimalNo must exist in AnimalConfig,
@@ -643,6 +648,7 @@ public class FighterListItem : UIListElement {
 			AnimalConfig data = CacheManager.GetData<AnimalConfig>();
 			AnimalItem animalItem = data.data.Find((AnimalItem x) => x.AnimalNo == fighter.AnimalNo);
 			_labelAnimalName.text = animalItem.AnimalName;
+			((Component)btnCancel).gameObject.SetActive(fighter.PlayerID == CacheManager.GetData<Player>().PlayerID);
 			string animalIcon = IconUtil.GetAnimalIcon(fighter.AnimalNo);
 			Sprite sprite = Manager<ResManager>.Instance.Load<Sprite>(animalIcon);
 			_spriteAnimal.sprite = sprite;
@@ -665,6 +671,7 @@ public class FighterListItem : UIListElement {
 		_spriteIcon = ((Component)transform.Find("Content/Mask/Sprite")).GetComponent<Image>();
 		_spriteAnimal = ((Component)transform.Find("Content/Animal/Sprite")).GetComponent<Image>();
 		_labelAnimalName = ((Component)transform.Find("Content/Animal/LabelName")).GetComponent<Text>();
+		btnCancel = ((Component)transform.Find("Content/BtnCancel")).GetComponent<Button>();
 	}
 }
 

@@ -19,6 +19,7 @@ namespace Game.Competition
         /// </summary>
         void OnFightRecordClick(int fightGroundIndex, int fightIndex);
         void OnConfirmFight();
+        void OnFightCancel(LiveStock liveStock);
         /// <summary>
         /// Lets the view read the selected index that the presenter holds.
         /// </summary>
