@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
+using GameServer;
 using Xunit;
 
 namespace Game.Tests
@@ -176,6 +177,30 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void J50MakesUpThePaidCheckInsOfTheDaysSigned()
+        {
+            using (var session = Seeded(seed => seed["SignInfo"]["IsPay"] = 1))
+            {
+                string output = session.Play("wait 5", Sign, "wait 2", "click SignView/Content/Normal/Item2", "wait 1", CloseReward, "wait 1",
+                    "click SignView/Content/High/Item0", "wait 1", "show RewardView", "show SignView/Content/High", "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.DoesNotContain("SignToastView/Content", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)/Content/LabelCount text=\"5\"", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)[2]/Content/LabelCount text=\"300\"", output);
+                Assert.Contains("SignView/Content/High/Item0 [button](disabled)", output);
+                Assert.Contains("SignView/Content/High/Item2/NodeSign", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"" + Seed("Gold") + "\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.SignInfo.PaySign);
+                    Assert.Equal(Seed("Gold") + 5, me.Player.Gold);
+                    Assert.Equal(Seed("Coin") + 200 + 500 + 300, me.Player.Coin);
+                }
+            }
+        }
+
         /// <summary>
         /// A field of the seed player (files/seed.json), the start every new player copies.
         /// </summary>
@@ -188,6 +213,27 @@ namespace Game.Tests
         {
             JsonNode item = SeedFile()["Items"].AsArray().FirstOrDefault(x => x["ItemFrom"].GetValue<int>() == from && x["ItemID"].GetValue<int>() == id);
             return item != null ? item["ItemCount"].GetValue<int>() : 0;
+        }
+
+        /// <summary>
+        /// A session whose server seeds new players from an edited copy of files/seed.json.
+        /// </summary>
+        static GameSession Seeded(Action<JsonNode> edit)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
+            {
+                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
+            }
+            JsonNode seed = SeedFile();
+            edit(seed);
+            File.WriteAllText(Path.Combine(dir, "seed.json"), seed.ToJsonString());
+
+            var session = new GameSession(startServer: false);
+            session.Server = GameServerHost.Start(session.Url, dir);
+            session.State = GameServerHost.StateOf(session.Server);
+            return session;
         }
 
         static JsonNode SeedFile()
