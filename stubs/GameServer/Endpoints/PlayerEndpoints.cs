@@ -9,7 +9,6 @@ namespace GameServer
         public static void Map(Dictionary<string, Func<Call, object>> r)
         {
             r["/Player/Login"] = Login;
-            r["/Player/Logout"] = c => new { };
             r["/Player/GetMyInfo"] = c => new { c.Me.Player };
         }
 
