@@ -413,5 +413,77 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void GuideLeadsANewPlayerToPlantAndOnToTheIntroduction()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "show GuideView", "click GuideView/GuideHand/BtnFarm", "wait 2", "show GuideView",
+                    "drag GuideView/GuidePlant/ScrollView/Viewport/Content/Item/Button " + Land(2) + "/Button", "wait 1", "show", "click FarmView/Content/BtnClose", "wait 2",
+                    "show GuideView", "click GuideView/GuideHand/BtnIntrodution", "wait 1", "show");
+                string farm = output.Substring(output.IndexOf("> click GuideView/GuideHand/BtnFarm", StringComparison.Ordinal));
+                string planted = farm.Substring(farm.IndexOf("> show\n", StringComparison.Ordinal));
+                string back = planted.Substring(planted.IndexOf("> click FarmView/Content/BtnClose", StringComparison.Ordinal));
+                string intro = back.Substring(back.IndexOf("> show\n", StringComparison.Ordinal));
+
+                Assert.Contains("GuideView/GuideHand/BtnFarm [button]", output);
+                Assert.Contains("GuideView/GuidePlant/ScrollView/Viewport/Content/Item/LabelName text=\"小麦\"", farm);
+                Assert.DoesNotContain("GuideView", planted.Substring(0, planted.IndexOf("> click", StringComparison.Ordinal)));
+                Assert.Contains(Land(2) + "/Normal/Crop sprite=1001", planted);
+                Assert.Contains(Seed + "/LabelCount text=\"9\"", planted);
+                Assert.Contains("GuideView/GuideHand/BtnIntrodution [button]", back);
+                Assert.Contains("IntrodutionView", intro);
+                Assert.DoesNotContain("GuideView", intro);
+                Assert.Contains("HallInfoView/Content/BottomMenu/BtnIntrodution [button]", intro);
+                Assert.Contains("HallView/Map/Content/BtnFarm [button]", intro);
+                lock (session.State)
+                {
+                    Assert.Equal(1, Me(session).Farmlands[2].CropNo);
+                }
+            }
+        }
+
+        [Fact]
+        public void HallAndItsTopBarOpenTheirScreens()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnSign", "click HallView/Map/Content/BtnGoods", "click HallView/Map/Content/Boat/BtnShopMan",
+                    "click HallView/Map/Content/BtnEmail", "click HallView/Map/Content/BtnIntrodution", "click HallView/BtnPlayerMission",
+                    "click HallInfoView/Content/BottomMenu/BtnHome", "click HallInfoView/Content/BottomMenu/BtnShop", "click HallInfoView/Content/BottomMenu/BtnWareHouse",
+                    "click HallInfoView/Content/BottomMenu/BtnService", "click HallInfoView/Content/BottomMenu/BtnSetting", "click HallInfoView/Content/BottomMenu/BtnMessage",
+                    "click HallInfoView/Content/BottomMenu/BtnRank", "click HallInfoView/Content/UserInfo/Head/IconMask/ImgIcon", "click HallInfoView/Content/UserInfo/Head/ImgVip",
+                    "wait 1", "show");
+                string shown = output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+
+                foreach (string view in new[] { "SignView", "GoodsView", "ItemShopView", "EmailView", "IntrodutionView", "ShopView", "WarehouseView", "ServiceView",
+                    "SettingView", "NoticeView", "RankView", "UserView", "VipView", "HallView", "HallInfoView" })
+                {
+                    Assert.Contains("\n" + view + "\n", shown);
+                }
+            }
+        }
+
+        [Fact]
+        public void HallExitsToTheFarmRanchAndIslandAndTheyComeBack()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnPasture", "wait 2", "show", "click RanchView/Content/BtnClose", "wait 2",
+                    "click HallView/Map/Content/BtnIsland", "wait 2", "show", "click IslandView/Content/BtnClose", "wait 2",
+                    "click HallView/Map/Content/BtnFarm", "wait 2", "show", "click FarmView/Content/BtnClose", "wait 2", "show");
+                string[] shows = output.Split("> show\n").Skip(1).Select(x => "\n" + x.Substring(0, x.IndexOf("> ", StringComparison.Ordinal))).ToArray();
+
+                Assert.Equal(4, shows.Length);
+                Assert.Contains("\nRanchView\n", shows[0]);
+                Assert.DoesNotContain("\nHallView", shows[0]);
+                Assert.Contains("\nIslandView\n", shows[1]);
+                Assert.DoesNotContain("\nHallView", shows[1]);
+                Assert.Contains("\nFarmView\n", shows[2]);
+                Assert.DoesNotContain("\nHallView", shows[2]);
+                Assert.Contains("\nHallView\n", shows[3]);
+                Assert.Contains("HallInfoView/Content/BottomMenu/BtnHome [button]", shows[3]);
+            }
+        }
     }
 }
