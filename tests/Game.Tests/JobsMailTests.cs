@@ -16,6 +16,7 @@ namespace Game.Tests
         const string Mails = "EmailView/Content/ScrollView/Viewport/Content/";
         const string CloseReward = "click RewardView/Content/BtnClose";
         const string Sign = "click HallView/Map/Content/BtnSign";
+        const string Mission = "click HallView/Map/Content/Boat/BtnMission";
 
         [Fact]
         public void J44ReadsAMailWithoutAttachments()
@@ -201,6 +202,29 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void J52RefreshesTheNewDailyTasksForCoins()
+        {
+            using (var session = Seeded(NoTaskToClaim))
+            {
+                string output = session.Play("wait 5", Mission, "wait 2", "click MissionView/Content/BtnRefresh", "wait 1",
+                    "show MissionView/Content", "show HallInfoView/Content/UserInfo/Coin");
+
+                string after = output.Substring(output.LastIndexOf("> show MissionView"));
+                Assert.Contains("MissionView/Content/Item0/Content/NodeMission/Item0/LabelDescription text=\"喂养一次动物\"", after);
+                Assert.Contains("MissionView/Content/Item0/Content/BtnReceive [button]", after);
+                Assert.Contains("MissionView/Content/Item1/Content/NodeMission/Item0/LabelDescription text=\"收获一次农田\"", after);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"" + (Seed("Coin") - 10) + "\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { 1004, 1002, 1003 }, me.PlayerQuests.Select(x => x.QuestID));
+                    Assert.Equal(new[] { 1004, 1002, 1003 }, me.Quests.Select(x => x.QuestID));
+                    Assert.Equal(Seed("Coin") - 10, me.Player.Coin);
+                }
+            }
+        }
+
         /// <summary>
         /// A field of the seed player (files/seed.json), the start every new player copies.
         /// </summary>
@@ -213,6 +237,14 @@ namespace Game.Tests
         {
             JsonNode item = SeedFile()["Items"].AsArray().FirstOrDefault(x => x["ItemFrom"].GetValue<int>() == from && x["ItemID"].GetValue<int>() == id);
             return item != null ? item["ItemCount"].GetValue<int>() : 0;
+        }
+
+        /// <summary>
+        /// The seed's handed-in task already rewarded, so the Hall's boat button opens the task list.
+        /// </summary>
+        static void NoTaskToClaim(JsonNode seed)
+        {
+            seed["PlayerQuests"].AsArray().Single(x => x["State"].GetValue<int>() == 3)["State"] = 2;
         }
 
         /// <summary>
