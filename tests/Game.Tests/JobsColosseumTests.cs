@@ -207,5 +207,79 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void TheColosseumStaysClosedBelowTheLevelLimit()
+        {
+            using (var colosseum = new Colosseum(level: 4))
+            {
+                string output = colosseum.Session.Play(ToColosseum("show DialogView", "show ColosseumView"));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"等级到达5级或Vip经验到达1后开放\"", output);
+                Assert.Contains("error: No object at FrameworkEngine/UIRoot/ColosseumView", output);
+            }
+        }
+
+        [Fact]
+        public void AnArenaChoiceOfNoAnimalEntersNothing()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                string output = colosseum.Session.Play(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnFight",
+                    "click " + Choose + "0", "click " + Choose + "0", "click ArenaChooseView/Content/BtnOk", "wait 2", "show ArenaMatchView"));
+
+                Assert.Contains("error: FrameworkEngine/UIRoot/ArenaMatchView is not active", output);
+                lock (colosseum.Session.State)
+                {
+                    Assert.All(colosseum.Me.Stocks, x => Assert.Equal(1, x.AnimalState));
+                    Assert.DoesNotContain(colosseum.Session.State.World.ArenaEntries, x => x.PlayerID == colosseum.Me.Player.PlayerID);
+                }
+            }
+        }
+
+        [Fact]
+        public void AContestEntryBelowFullWeightIsRefusedAsMalnourished()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                colosseum.Session.Send(ToColosseum(Competition, "wait 2", "click CompetitionView/Content/ViewRoot/BtnFight", "wait 1",
+                    "show CompetitionChooseView/Content/ScrollView"));
+                Assert.True(colosseum.Session.WaitFor("> show CompetitionChooseView"));
+                // Listed at full weight, the chicken has lost weight since.
+                lock (colosseum.Session.State)
+                {
+                    colosseum.Me.Stocks.Single(x => x.StockNo == 101).Weight = 4;
+                }
+                string output = colosseum.Session.Play("click " + ContestChoose + "0", "click CompetitionChooseView/Content/BtnOk", "wait 1",
+                    "show ToastView", "show " + Status);
+
+                Assert.Contains("ToastView/Content/Label text=\"动物营养不良\"", output);
+                Assert.Contains(Status + "/ImgMatch/Text text=\"20/32\"", output);
+                lock (colosseum.Session.State)
+                {
+                    Assert.Equal(1, colosseum.Me.Stocks.Single(x => x.StockNo == 101).AnimalState);
+                    Assert.Equal(20, colosseum.Session.State.World.Contests.Single(x => x.Drawn == false).Fighters.Count);
+                }
+            }
+        }
+
+        [Fact]
+        public void OutsideThePeriodsTheContestCountsDownToTheNextAndHasNoRewards()
+        {
+            using (var colosseum = new Colosseum(period: false))
+            {
+                string output = colosseum.Session.Play(ToColosseum(Competition, "wait 2", "show " + Status,
+                    "show CompetitionView/Content/ViewRoot/BtnFight", "click CompetitionView/Content/ViewRoot/ViewRecord/NodeFight/RewardRoot/BtnReward0",
+                    "show ToastView"));
+
+                Assert.Matches(Status + "/LabelInfo text=\"距离下一场比赛 00:[0-5][0-9]:[0-5][0-9]\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/CompetitionView/Content/ViewRoot/BtnFight is not active", output);
+                Assert.Contains("ToastView/Content/Label text=\"该时段没有比赛\"", output);
+                lock (colosseum.Session.State)
+                {
+                    Assert.DoesNotContain(colosseum.Session.State.World.Contests, x => x.Drawn == false);
+                }
+            }
+        }
     }
 }
