@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The solo adventure island (J85, J97-J100), played from the Hall. The server's dice are seeded,
+    /// so each game walks the same squares.
+    /// </summary>
+    public class JobsIslandSingleTests
+    {
+        const string Game = "IslandSingleGameView/Content/";
+        const string Logs = Game + "EventLogView/ScrollView/Viewport/Content";
+
+        static readonly string[] OpenIsland =
+        {
+            "wait 5", "click HallView/Map/Content/BtnIsland", "wait 2", "click IslandHelpView/Content/BtnClose",
+        };
+
+        static string[] Steps(string[] start, params string[] more)
+        {
+            return start.Concat(more).ToArray();
+        }
+
+        static string[] Start(params string[] more)
+        {
+            return Steps(OpenIsland, new[] { "click IslandView/Content/BtnStart", "wait 3" }.Concat(more).ToArray());
+        }
+
+        static GameSession Seeded(int seed)
+        {
+            var session = new GameSession();
+            lock (session.State)
+            {
+                session.State.IslandRandom = new Random(seed);
+            }
+            return session;
+        }
+
+        static GameServer.PlayerState Me(GameSession session)
+        {
+            return session.State.Players.Values.Single();
+        }
+
+        static int Count(GameServer.PlayerState me, int from, int id)
+        {
+            var item = me.Items.Find(x => x.ItemFrom == from && x.ItemID == id);
+            return item != null ? item.ItemCount : 0;
+        }
+
+        [Fact]
+        public void TheStakeIsRoundedToHundredsAndMustBeCovered()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenIsland,
+                    "type IslandView/Content/LabelValue 250", "show IslandView/Content/LabelValue", "click IslandView/Content/LabelValue/BtnDel",
+                    "click IslandView/Content/LabelValue/BtnDel", "show IslandView/Content/LabelValue", "type IslandView/Content/LabelValue 5100",
+                    "click IslandView/Content/BtnStart", "wait 1", "show ToastView", "show IslandView/Content/BtnStart"));
+
+                Assert.Contains("IslandView/Content/LabelValue input=\"200\"", output);
+                Assert.Contains("IslandView/Content/LabelValue input=\"100\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"阳光币不足！\"", output);
+                Assert.Contains("IslandView/Content/BtnStart [button]", output);
+                lock (session.State)
+                {
+                    Assert.Null(Me(session).SingleRoom);
+                }
+            }
+        }
+    }
+}
