@@ -485,5 +485,104 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/BottomMenu/BtnHome [button]", shows[3]);
             }
         }
+        [Fact]
+        public void ColosseumStaysShutBelowItsLevel()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnColosseum", "wait 1", "show DialogView/Content/LabelContent", "show HallView/Map/Content/BtnColosseum");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"等级到达5级或Vip经验到达1后开放\"", output);
+                Assert.Contains("HallView/Map/Content/BtnColosseum [button]", output);
+            }
+        }
+
+        [Fact]
+        public void APlantingTheServerRefusesLeavesThePlotEmpty()
+        {
+            using (var session = Session())
+            {
+                session.Send(Steps(OpenFarm, "click FarmView/Content/SeedView/Root/BtnSeed", "wait 1", "show " + Seed));
+                Assert.True(session.WaitFor(Seed + "/LabelCount text=\"10\""));
+                lock (session.State)
+                {
+                    // The seeds went elsewhere after the bag was loaded.
+                    Me(session).Items.RemoveAll(x => x.ItemFrom == 2 && x.ItemID == 1);
+                }
+                string output = session.Play("drag " + Seed + "/Button " + Land(2) + "/Button", "wait 1", "show DialogView/Content/LabelContent", "show " + Land(2));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"错误码:406,种子不足\"", output);
+                Assert.DoesNotContain(Land(2) + "/Normal/Crop", output);
+                lock (session.State)
+                {
+                    Assert.Equal(0, Me(session).Farmlands[2].CropNo);
+                }
+            }
+        }
+
+        [Fact]
+        public void StealIsRefusedWithTooFewCoinsAndOnceTheOwnerHarvested()
+        {
+            using (var session = Session())
+            {
+                session.Send(Steps(VisitFirst, "show FarmView/Content/UserInfo/Head/TextName"));
+                Assert.True(session.WaitFor("TextName text=\"阿牛\""));
+                lock (session.State)
+                {
+                    Me(session).Player.Coin = 65;
+                }
+                session.Send("click " + Land(0) + "/Button", "show FarmView/Content/UserInfo/Coin", "click FarmView/Content/BottomMenu/BtnNext", "wait 3",
+                    "click " + Land(0) + "/Button", "show ToastView", "wait 3", "show FarmView/Content/UserInfo/Head/TextName");
+                Assert.True(session.WaitFor("TextName text=\"小芳\""));
+                lock (session.State)
+                {
+                    // 小芳 harvests her wheat before the thief gets to it.
+                    Post(session, session.State.Players[9002], "/Farm/OneGain", "{\"LandNos\":\"2\"}");
+                }
+                string output = session.Play("click " + Land(1) + "/Button", "show ToastView", "show " + Lands + "HandRoot");
+                string harvested = output.Substring(output.LastIndexOf("> click", StringComparison.Ordinal));
+
+                Assert.Contains("FarmView/Content/UserInfo/Coin/TextValue text=\"25\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"阳光币不足！\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"已被农场主收获，或被其他人捷足先登了。\"", harvested);
+                Assert.Contains(Lands + "HandRoot/Steal [button]", harvested);
+                Assert.DoesNotContain(Lands + "HandRoot/Steal[1]", harvested);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(25, me.Player.Coin);
+                    Assert.Equal(new[] { 0, 0 }, session.State.Players[9002].Farmlands.Take(2).Select(x => x.Stolen));
+                    Assert.Empty(session.State.Players[9002].StealLogs);
+                }
+            }
+        }
+
+        [Fact]
+        public void AHungryDogAsksBeforeStealingIsTurnedOnAndWantsFood()
+        {
+            using (var session = Session())
+            {
+                SendOnLogin(session, me =>
+                {
+                    me.Farm.DogExpried = DateTime.Now.AddMinutes(-1);
+                    me.Items.RemoveAll(x => x.ItemFrom == 10 && x.ItemID == 3);
+                }, Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click StealView/Content/ToggleSteal", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "click StealView/Content/BtnClose", "click " + Dog + "/BtnFeed", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show"));
+                string output = session.Play();
+                string feed = output.Substring(output.IndexOf("> click " + Dog + "/BtnFeed", StringComparison.Ordinal));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"您的狗处于饥饿状态，是否继续开启偷菜功能？\"", output);
+                Assert.Contains("DialogView/Content/BtnGroup/BtnOk/Label text=\"继续开启\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"狗粮不足！喂养小黄狗需要消耗1份狗粮！狗粮请从商店购买。\"", feed);
+                Assert.Contains("\nShopView\n", feed);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(1, me.Farm.Steal);
+                    Assert.True(me.Farm.DogExpried < DateTime.Now);
+                }
+            }
+        }
     }
 }
