@@ -74,6 +74,7 @@ namespace GameServer
             WarehouseEndpoints.Map(Routes);
             IslandSingleEndpoints.Map(Routes);
             ColosseumEndpoints.Map(Routes);
+            IslandRoomEndpoints.Map(Routes);
         }
 
         public static object Error(int code, string message)

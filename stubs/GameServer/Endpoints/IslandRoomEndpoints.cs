@@ -1,0 +1,320 @@
+// Stand-in for the game server: the multiplayer adventure island (room list, rooms of three, models, start) and its hub pushes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using Microsoft.AspNetCore.SignalR;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace GameServer
+{
+    /// <summary>
+    /// Rules: a room holds three players, each with its own model. A joiner pays the stake (BaseCoin) on
+    /// joining and gets it back on leaving before the start; the creator pays on starting. A room the
+    /// creator leaves is dissolved. Once the creator's hub connection is bound, stand-in players fill the
+    /// empty seats. Pushes go to the members' bound connections.
+    /// </summary>
+    public static class IslandRoomEndpoints
+    {
+        public const int Seats = 3;
+        public const int LastStep = 108;
+        public const int StandInIdBase = 90000;
+
+        public static void Map(Dictionary<string, Func<Call, object>> r)
+        {
+            r["/Adventure/RoomList"] = RoomList;
+            r["/Adventure/RoomInfo"] = RoomInfo;
+            r["/Adventure/CreateRoom"] = CreateRoom;
+            r["/Adventure/JoinRoom"] = JoinRoom;
+            r["/Adventure/ReadyPlayer"] = ReadyPlayer;
+            r["/Adventure/ConnectionPlayer"] = ConnectionPlayer;
+            r["/Adventure/SetModel"] = SetModel;
+            r["/Adventure/ExitRoom"] = ExitRoom;
+            r["/Adventure/StartGame"] = StartGame;
+        }
+
+        public static AdventureRoom Find(Call c, string roomId)
+        {
+            return roomId == null ? null : c.State.World.IslandRooms.Find(x => x.RoomID == roomId);
+        }
+
+        public static AdventureRoom MyRoom(Call c)
+        {
+            return Find(c, c.Me.IslandRoomID);
+        }
+
+        static AdventurePlayer Seat(AdventureRoom room, int playerId)
+        {
+            return room.Players.Find(x => x.PlayerID == playerId);
+        }
+
+        static List<int> ModelIds(Call c)
+        {
+            JsonNode models = JsonNode.Parse(File.ReadAllText(Path.Combine(c.State.FilesDir, "model_list.json")))["Models"];
+            return models.AsArray().Select(x => x["ModelID"].GetValue<int>()).ToList();
+        }
+
+        /// <summary>
+        /// Sends {"Method":method,"Data":data} to every member with a bound connection but one.
+        /// </summary>
+        public static void Push(Call c, AdventureRoom room, string method, object data, int exceptPlayerId = 0)
+        {
+            IHubContext<ChatHub> hub = c.Http.RequestServices.GetRequiredService<IHubContext<ChatHub>>();
+            foreach (AdventurePlayer p in room.Players)
+            {
+                PlayerState ps;
+                if (p.PlayerID != exceptPlayerId && c.State.Players.TryGetValue(p.PlayerID, out ps) && ps.IslandConnectionID != null)
+                {
+                    ChatHub.Push(hub, ps.IslandConnectionID, method, data);
+                }
+            }
+        }
+
+        static AdventurePlayer NewSeat(int playerId, string nickName, string avatar, int modelId)
+        {
+            return new AdventurePlayer { PlayerID = playerId, NickName = nickName, Avatar = avatar, ModelID = modelId, EndTime = Json.Now() };
+        }
+
+        static object RoomList(Call c)
+        {
+            int pageNo = Math.Max(1, c.Int("PageNo"));
+            int pageSize = c.Int("PageSize") > 0 ? c.Int("PageSize") : 4;
+            int min = c.Int("MinBaseCoin");
+            int max = c.Int("MaxBaseCoin");
+            List<AdventureRoom> rooms = c.State.World.IslandRooms
+                .Where(x => x.Status == 0 && x.IsPublic == 0 && x.BaseCoin >= min && (max <= 0 || x.BaseCoin <= max)).ToList();
+            return new { Rooms = rooms.Skip((pageNo - 1) * pageSize).Take(pageSize).ToList(), RoomsCount = rooms.Count };
+        }
+
+        /// <summary>
+        /// RoomID "" asks for the caller's own room.
+        /// </summary>
+        static object RoomInfo(Call c)
+        {
+            string id = c.Str("RoomID");
+            return new { Room = string.IsNullOrEmpty(id) ? MyRoom(c) : Find(c, id.Trim()) };
+        }
+
+        static object CreateRoom(Call c)
+        {
+            int baseCoin = c.Int("BaseCoin");
+            int mapId = c.Int("MapID");
+            int modelId = c.Int("ModelID");
+            Player p = c.Me.Player;
+            if (baseCoin < 1000 || baseCoin % 1000 != 0)
+            {
+                return Api.Error(400, "下注金额不正确");
+            }
+            if (mapId < 1 || mapId > 3)
+            {
+                return Api.Error(400, "地图不存在");
+            }
+            if (ModelIds(c).Contains(modelId) == false)
+            {
+                return Api.Error(400, "模型不存在");
+            }
+            if (MyRoom(c) != null)
+            {
+                return Api.Error(400, "已在房间中");
+            }
+            if (p.Coin < baseCoin)
+            {
+                return Api.Error(403, "阳光币不足！");
+            }
+            DateTime now = Json.Now();
+            AdventureRoom room = new AdventureRoom
+            {
+                RoomID = (c.State.NextIslandRoomId++).ToString(),
+                BaseCoin = baseCoin,
+                CreateTime = now,
+                CreatePlayerID = p.PlayerID,
+                RoundTime = now,
+                MapID = mapId,
+                IsPublic = c.Int("IsPublic") == 1 ? 1 : 0,
+            };
+            AdventurePlayer seat = NewSeat(p.PlayerID, p.NickName, p.Avatar, modelId);
+            seat.Ready = true;
+            room.Players.Add(seat);
+            c.State.World.IslandRooms.Add(room);
+            c.Me.IslandRoomID = room.RoomID;
+            return new { Room = room };
+        }
+
+        static object JoinRoom(Call c)
+        {
+            AdventureRoom room = Find(c, c.Str("RoomID"));
+            int modelId = c.Int("ModelID");
+            Player p = c.Me.Player;
+            if (room == null)
+            {
+                return Api.Error(407, "房间不存在");
+            }
+            if (room.Status != 0)
+            {
+                return Api.Error(400, "该房间已开始游戏");
+            }
+            if (room.Players.Count >= Seats)
+            {
+                return Api.Error(400, "房间人数已满");
+            }
+            if (MyRoom(c) != null)
+            {
+                return Api.Error(400, "已在房间中");
+            }
+            if (ModelIds(c).Contains(modelId) == false)
+            {
+                return Api.Error(400, "模型不存在");
+            }
+            if (room.Players.Any(x => x.ModelID == modelId))
+            {
+                return Api.Error(406, string.Join(",", room.Players.Select(x => x.ModelID)));
+            }
+            if (p.Coin < room.BaseCoin)
+            {
+                return Api.Error(403, "阳光币不足！");
+            }
+            p.Coin -= room.BaseCoin;
+            room.Players.Add(NewSeat(p.PlayerID, p.NickName, p.Avatar, modelId));
+            c.Me.IslandRoomID = room.RoomID;
+            Push(c, room, "ConnectionPlayer", new { AdventureRoom = room }, p.PlayerID);
+            return new { Room = room };
+        }
+
+        static object ReadyPlayer(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            if (room == null || room.Status != 0)
+            {
+                return Api.Error(407, "房间不存在");
+            }
+            Seat(room, c.Me.Player.PlayerID).Ready = true;
+            Push(c, room, "ConnectionPlayer", new { AdventureRoom = room });
+            return new { };
+        }
+
+        /// <summary>
+        /// Binds the hub connection to the caller, fills a waiting room of the caller's with stand-in
+        /// players, and pushes the room (the full snapshot after a reconnect) to the caller.
+        /// </summary>
+        static object ConnectionPlayer(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            if (room == null || room.Status > 1)
+            {
+                return Api.Error(407, "房间不存在");
+            }
+            c.Me.IslandConnectionID = c.Str("ConnectionID");
+            if (room.Status == 0 && room.CreatePlayerID == c.Me.Player.PlayerID)
+            {
+                List<int> models = ModelIds(c);
+                while (room.Players.Count < Seats)
+                {
+                    int id = StandInIdBase + c.State.NextIslandRoomId++;
+                    AdventurePlayer seat = NewSeat(id, "冒险者" + id % 1000, "", models.First(m => room.Players.Any(x => x.ModelID == m) == false));
+                    seat.Ready = true;
+                    room.Players.Add(seat);
+                }
+            }
+            Push(c, room, "ConnectionPlayer", new { AdventureRoom = room });
+            return new { };
+        }
+
+        static object SetModel(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            int modelId = c.Int("ModelID");
+            if (room == null || room.Status != 0)
+            {
+                return Api.Error(407, "房间不存在");
+            }
+            if (ModelIds(c).Contains(modelId) == false)
+            {
+                return Api.Error(400, "模型不存在");
+            }
+            AdventurePlayer me = Seat(room, c.Me.Player.PlayerID);
+            if (room.Players.Any(x => x != me && x.ModelID == modelId))
+            {
+                return Api.Error(406, "模型已被选择");
+            }
+            me.ModelID = modelId;
+            Push(c, room, "SetModel", new { AdventureRoom = room });
+            return new { };
+        }
+
+        static object ExitRoom(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            Player p = c.Me.Player;
+            if (room == null || room.Status != 0)
+            {
+                return Api.Error(407, "房间不存在");
+            }
+            room.Players.RemoveAll(x => x.PlayerID == p.PlayerID);
+            c.Me.IslandRoomID = null;
+            if (room.CreatePlayerID == p.PlayerID)
+            {
+                // The creator's leaving dissolves the room; a joiner's stake goes back.
+                c.State.World.IslandRooms.Remove(room);
+                foreach (AdventurePlayer seat in room.Players)
+                {
+                    PlayerState ps;
+                    if (c.State.Players.TryGetValue(seat.PlayerID, out ps))
+                    {
+                        ps.Player.Coin += room.BaseCoin;
+                        ps.IslandRoomID = null;
+                    }
+                }
+            }
+            else
+            {
+                p.Coin += room.BaseCoin;
+            }
+            Push(c, room, "ExitRoom", new { PlayerID = p.PlayerID, Type = 0 });
+            return new { Room = room };
+        }
+
+        static object StartGame(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            Player p = c.Me.Player;
+            if (room == null || room.Status != 0)
+            {
+                return Api.Error(407, "房间不存在");
+            }
+            if (room.CreatePlayerID != p.PlayerID)
+            {
+                return Api.Error(400, "只有房主可以开始游戏");
+            }
+            if (room.Players.Count != Seats)
+            {
+                return Api.Error(400, "房间人数不足");
+            }
+            if (p.Coin < room.BaseCoin)
+            {
+                return Api.Error(403, "阳光币不足！");
+            }
+            p.Coin -= room.BaseCoin;
+            room.Status = 1;
+            room.Round = 1;
+            room.NowRound = 1;
+            room.RoundTime = Json.Now();
+            for (int i = 0; i < room.Players.Count; i++)
+            {
+                AdventurePlayer seat = room.Players[i];
+                seat.Sort = i + 1;
+                seat.Status = 1;
+                seat.HP = 3;
+                seat.HPLimit = 3;
+                seat.NowRound = 1;
+                seat.StartCoin = room.BaseCoin;
+            }
+            for (int i = 0; i < LastStep; i++)
+            {
+                room.Maps.Add(new AdventureMap { Index = i, Type = 1 });
+            }
+            Push(c, room, "StartGame", new { AdventureRoom = room });
+            return new { };
+        }
+    }
+}
