@@ -225,6 +225,49 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void J53AcceptsADailyTask()
+        {
+            using (var session = Seeded(NoTaskToClaim))
+            {
+                string output = session.Play("wait 5", Mission, "wait 2", "click MissionView/Content/Item0/Content/BtnReceive", "wait 1",
+                    "show MissionView/Content/Item0");
+
+                Assert.Contains("MissionView/Content/Item0/Content/BtnDone [button]", output);
+                Assert.Contains("MissionView/Content/Item0/Content/Statu0", output);
+                Assert.DoesNotContain("MissionView/Content/Item0/Content/BtnReceive", output.Substring(output.LastIndexOf("> show")));
+                lock (session.State)
+                {
+                    Assert.Equal(new[] { 0, 0, 2 }, session.State.Players.Values.Single().PlayerQuests.Select(x => x.State));
+                }
+            }
+        }
+
+        [Fact]
+        public void J54HandsInACollectionTaskAndTheBoatSetsOut()
+        {
+            using (var session = Seeded(NoTaskToClaim))
+            {
+                string output = session.Play("wait 5", "show HallView/Map/Content/Boat", Mission, "wait 2",
+                    "click MissionView/Content/Item0/Content/BtnReceive", "wait 1", "click MissionView/Content/Item0/Content/BtnDone", "wait 2",
+                    "show MissionView", "show HallView/Map/Content/Boat", Mission, "wait 2", "show MissionView");
+
+                string before = output.Substring(0, output.IndexOf("> " + Mission));
+                string after = output.Substring(output.LastIndexOf("> show HallView"));
+                Assert.Contains("HallView/Map/Content/Boat/BtnShopMan [button]", before);
+                Assert.Contains("error: FrameworkEngine/UIRoot/MissionView is not active", after);
+                Assert.Contains("HallView/Map/Content/Boat/Goods", after);
+                Assert.DoesNotContain("HallView/Map/Content/Boat/BtnShopMan", after);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.PlayerQuests[0].State);
+                    Assert.Equal(SeedItem(1, 1) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
+                    Assert.Equal(SeedItem(1, 2) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
         /// <summary>
         /// A field of the seed player (files/seed.json), the start every new player copies.
         /// </summary>
