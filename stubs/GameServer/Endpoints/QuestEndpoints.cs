@@ -98,7 +98,7 @@ namespace GameServer
         }
 
         /// <summary>
-        /// A treasure quest (1000xx, reached at level xx) adds its reward to the red-packet sum;
+        /// A treasure quest (1000xx: level xx and its planting done) adds its reward to the red-packet sum;
         /// an invite quest (301..305, claimed in order) pays its reward from quest.json.
         /// </summary>
         static object CompleteQuest(Call c)
@@ -113,7 +113,7 @@ namespace GameServer
             PlayerQuest treasure = c.Me.TreasureQuests.Find(x => x.QuestID == id);
             if (treasure != null)
             {
-                if (treasure.State != 1 || c.Me.Player.Level < row["TargetValue"].GetValue<int>())
+                if (treasure.State != 1 || c.Me.Player.Level < id - 100000 || treasure.CurrentValue < row["TargetValue"].GetValue<int>())
                 {
                     return Api.Error(400, "任务未完成");
                 }
