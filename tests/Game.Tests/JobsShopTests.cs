@@ -480,5 +480,43 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ShopsRefuseWhatThePlayerMayNotOrCannotPayFor()
+        {
+            PlayAs(player => player["Coin"] = 250, session =>
+            {
+                string output = session.Play(Steps(OpenShop,
+                    "click " + DogList + "/1/Content/BtnBuy", "wait 1", "click BuyDogView/Content/BtnBuy", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "show ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0",
+                    "click ShopView/Content/ToggleGroup/Toggle4", "wait 2", "click ShopView/Content/ViewRoot/ViewExchange/ScrollView/Viewport/Content/0/Content/BtnBuy", "wait 1",
+                    "show ToastView", "click ShopView/Content/BtnClose", "wait 2",
+                    "click HallView/Map/Content/Boat/BtnShopMan", "wait 2", "click ItemShopView/Content/ViewShop/ScrollView/Viewport/Content/1/Content/BtnBuy", "wait 1",
+                    "click BuyItemView/Content/BtnBuy", "wait 1", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 2",
+                    "show ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/1", "click ShopView/Content/BtnClose", "wait 2",
+                    "click ItemShopView/Content/BtnClose", "wait 2",
+                    "click HallView/Map/Content/BtnAuction", "wait 2", "click AuctionView/Content/ToggleGroup/Toggle2/BtnToggle", "wait 2",
+                    "click " + Lots + "/0/BtnList", "wait 1", "show ToastView", "show AuctionListView"));
+
+                string[] dialogs = output.Split("> show DialogView");
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", dialogs[1]);
+                Assert.Contains("ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0/Content/LabelName text=\"1000阳光币\"", output);
+                Assert.Contains("ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/1/Content/LabelName text=\"5500阳光币\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"VIP等级达到1以上才可以兑换实物奖励！\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", dialogs[2]);
+                Assert.Contains("ToastView/Content/Label text=\"VIP等级达到1才可以上架商品。\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/AuctionListView is not active", output);
+                Assert.DoesNotContain("/WatchDog/BuyDog", output);
+                Assert.DoesNotContain("/RealProduct/Buy", output);
+                Assert.DoesNotContain("/Shop/BusinessmanBuy", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(250, me.Player.Coin);
+                    Assert.DoesNotContain(me.RealProducts, x => x.PlayerID == me.Player.PlayerID);
+                    Assert.DoesNotContain(session.State.World.Auctions, x => x.PlayerID == me.Player.PlayerID);
+                }
+            });
+        }
     }
 }

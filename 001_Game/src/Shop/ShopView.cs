@@ -65,8 +65,10 @@ namespace Game.Shop
         }
         public void SetToggleGroup(int index)
         {
-            // This selects a tab from code, for example to open the shop on a given page.
+            // This selects a tab from code, for example to open the shop on a given page; the page
+            // follows, as after a tab click.
             _toggleGroupWrapper.SetToggleActive(index);
+            OnToggleGroupChange(index);
         }
 
         private void OnToggleGroupChange(int index)

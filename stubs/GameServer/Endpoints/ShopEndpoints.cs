@@ -219,8 +219,12 @@ namespace GameServer
             Player me = c.Me.Player;
             me.Gold += card.Gold;
             me.VIPExp += card.Gold;
-            JsonNode table = JsonNode.Parse(File.ReadAllText(Path.Combine(c.State.FilesDir, "vip_level.json")));
-            int level = table["data"].AsArray().Where(x => x["VIPExp"].GetValue<int>() <= me.VIPExp).Max(x => x["VIPLevel"].GetValue<int>());
+            // A tier's row holds the exp that leads past it to the next tier.
+            int level = me.VipLevel;
+            while (Row(c, "vip_level.json", "VIPLevel", level) is JsonNode row && me.VIPExp >= row["VIPExp"].GetValue<int>() && Row(c, "vip_level.json", "VIPLevel", level + 1) != null)
+            {
+                level++;
+            }
             if (level != me.VipLevel && FindItem(c.Me, 6, level + 1) == null)
             {
                 // The new level's gift, as the client adds it (ItemFrom 6, ItemID level + 1).
