@@ -17,6 +17,8 @@ namespace Game.Tests
         const string CloseReward = "click RewardView/Content/BtnClose";
         const string Sign = "click HallView/Map/Content/BtnSign";
         const string Mission = "click HallView/Map/Content/Boat/BtnMission";
+        const string PlayerMission = "click HallView/BtnPlayerMission";
+        const string Novice = "PlayerMissionView/Content/";
 
         [Fact]
         public void J44ReadsAMailWithoutAttachments()
@@ -264,6 +266,29 @@ namespace Game.Tests
                     Assert.Equal(3, me.PlayerQuests[0].State);
                     Assert.Equal(SeedItem(1, 1) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
                     Assert.Equal(SeedItem(1, 2) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void J55ClaimsTheFirstDaysNoviceQuestAndFillsTheFirstRedPacket()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", PlayerMission, "wait 2", "click " + Novice + "Mission/Item0/BgRedPack/Packing", "wait 1",
+                    "show PlayerMissionView/Content");
+
+                string after = output.Substring(output.LastIndexOf("> show"));
+                Assert.Contains(Novice + "Mission/Item0/LabelDetil text=\"小麦种植1次\"", after);
+                Assert.Contains(Novice + "Mission/Item0/BgRedPack/Packed", after);
+                Assert.Contains(Novice + "RedPackProcess value=0.2", after);
+                Assert.Contains(Novice + "RedPackProcess/RedPackGroup/RedPack0/Packing [button]", after);
+                Assert.Contains(Novice + "RedPackProcess/RedPackGroup/RedPack1/Mask", after);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { 2, 1, 1, 0, 0 }, me.TreasureQuests.Select(x => x.State));
+                    Assert.Equal(10, me.Player.TreasureSum);
                 }
             }
         }
