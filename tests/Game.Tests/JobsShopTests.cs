@@ -518,5 +518,38 @@ namespace Game.Tests
                 }
             });
         }
+
+        [Fact]
+        public void ServerRefusalsShowTheirAnswerAndChangeNothing()
+        {
+            const string card = "ShopView/Content/ViewRoot/ViewRedStone/ViewRechargeCard/NodeNormal/EditBg";
+            using (var session = new GameSession())
+            {
+                session.Send("wait 5", "click HallView/Map/Content/BtnAuction", "wait 2", "show " + Lots);
+                Assert.True(session.WaitFor(Lots + "/4/RootBuy/LabelName"));
+                lock (session.State)
+                {
+                    // Another player buys the copper keys meanwhile.
+                    var lot = session.State.World.Auctions.Single(x => x.RecordID == 901);
+                    lot.RecordState = 2;
+                    lot.BuyerID = 9002;
+                }
+                string output = session.Play("click " + Lots + "/4/RootBuy/BtnBuy", "wait 1", "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show ToastView",
+                    "click AuctionView/Content/BtnClose", "wait 1", "click HallInfoView/Content/UserInfo/RedStone", "wait 2",
+                    "type " + card + "/EditNumber 6029115033", "click " + card + "/BtnExchange", "wait 2", "click RewardView/Content/BtnClose", "wait 1",
+                    "click " + card + "/BtnExchange", "wait 2", "show DialogView", "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.Contains("ToastView/Content/Label text=\"购买失败，商品已被人捷足先登。\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"错误码:400,卡号无效或已使用\"", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"160\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5000, me.Player.Coin);
+                    Assert.Equal(160, me.Player.Gold);
+                    Assert.Equal(9002, session.State.World.Auctions.Single(x => x.RecordID == 901).BuyerID);
+                }
+            }
+        }
     }
 }
