@@ -78,16 +78,8 @@ namespace Game.Common
             {
                if (hubConnection.State ==HubConnectionState.Connected)
                {
-                    // The connection id is not public, so it is read by reflection from the hub's
-                    // private state; renaming those members in the library breaks this with a null
-                    // reference.
-                    FieldInfo field = hubConnection.GetType().GetField("_connectionState", BindingFlags.Instance | BindingFlags.NonPublic);
-                    object connectionState = field.GetValue(hubConnection);
-                    
-                    PropertyInfo connectionField = connectionState.GetType().GetProperty("Connection", BindingFlags.Instance | BindingFlags.Public);
-                    object connection = connectionField.GetValue(connectionState);
-                    PropertyInfo connectionIdField = connection.GetType().GetProperty("ConnectionId");
-                    connectionId = (string)connectionIdField.GetValue(connection);
+                    // The client library exposes the negotiated id (the hub's Context.ConnectionId).
+                    connectionId = hubConnection.ConnectionId;
                     
                     Debug.Log("Net Connect Success: " + connectionId);
 
