@@ -7,6 +7,7 @@ namespace Game.Island
         void OnCloseClick();
         void OnStartClick();
         void OnJoinClick();
+        void OnCreateClick();
         void OnHelpClick();
         /// <summary>
         /// Receives the new isOn state of the never-hint toggle.

@@ -212,6 +212,13 @@ namespace Game.Island
             Module.OpenModule("IslandRoomList");
         }
         
+        public void OnCreateClick()
+        {
+            Bundle bundle = new Bundle();
+            bundle.StringValue = "create";
+            Module.OpenModule("IslandCreate", bundle);
+        }
+        
         public void OnToggleNeverHintChange(bool value)
         {
             // Stored as 1 or 0 to match the checks in OnOpen and OnHelpClick.

@@ -50,6 +50,12 @@ namespace Game.Island
             });
             
             
+            btn = transform.Find("Content/BtnJoin").GetComponent<Button>();
+            btn.onClick.AddListener(() => _presenter?.OnJoinClick());
+
+            btn = transform.Find("Content/BtnCreate").GetComponent<Button>();
+            btn.onClick.AddListener(() => _presenter?.OnCreateClick());
+
             btn = transform.Find("Content/BtnHelp").GetComponent<Button>();
             btn.onClick.AddListener(() => 
            {
