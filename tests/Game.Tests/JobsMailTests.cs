@@ -293,6 +293,26 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void J56CashesTheFilledRedPacketsWithAPhoneBound()
+        {
+            using (var session = Seeded(seed => seed["Player"]["Mobile"] = "13800138000"))
+            {
+                string output = session.Play("wait 5", PlayerMission, "wait 2", "click " + Novice + "Mission/Item0/BgRedPack/Packing", "wait 1",
+                    "click " + Novice + "RedPackProcess/RedPackGroup/RedPack0/Packing", "wait 1",
+                    "show ToastView", "show PlayerMissionView/Content/RedPackProcess");
+
+                string after = output.Substring(output.LastIndexOf("> show ToastView"));
+                Assert.Contains("ToastView/Content/Label text=\"领取成功\"", after);
+                Assert.Contains(Novice + "RedPackProcess/RedPackGroup/RedPack0/Packed", after);
+                Assert.DoesNotContain(Novice + "RedPackProcess/RedPackGroup/RedPack0/Packing", after);
+                lock (session.State)
+                {
+                    Assert.Equal(0, session.State.Players.Values.Single().Player.TreasureSum);
+                }
+            }
+        }
+
         /// <summary>
         /// A field of the seed player (files/seed.json), the start every new player copies.
         /// </summary>
