@@ -41,6 +41,11 @@ namespace Game.IslandRoom
 
             _btnWait = this.transform.Find("Content/BtnWait").GetComponent<Button>();
 
+            Button btnLeft = this.transform.Find("Content/BtnLeft").GetComponent<Button>();
+            btnLeft.onClick.AddListener(() => _presenter?.OnLeftClick());
+            Button btnRight = this.transform.Find("Content/BtnRight").GetComponent<Button>();
+            btnRight.onClick.AddListener(() => _presenter?.OnRightClick());
+
             _labelRoomId = this.transform.Find("Content/Title/LabelRoom").GetComponent<Text>();
             _labelReward = this.transform.Find("Content/Reward/LabelValue").GetComponent<Text>();
 
