@@ -79,7 +79,7 @@ namespace GameServer
 
         /// <summary>
         /// A reward to the player: currency (ItemFrom 4) 1 coins, 2 red stones, 4 exp (levels up by
-        /// level.json, Exp counting within the level), 5 VIP exp (VIP level by vip_level.json); else the bag.
+        /// level.json, Exp counting within the level), 5 VIP exp (VIP level by vip_level.json, as the recharge card climbs); else the bag.
         /// </summary>
         public static void Gain(Call c, Item item)
         {
@@ -110,7 +110,9 @@ namespace GameServer
             else if (item.ItemID == 5)
             {
                 p.VIPExp += item.ItemCount;
-                while (ShopEndpoints.Row(c, "vip_level.json", "VIPLevel", p.VipLevel + 1) is JsonNode next && p.VIPExp >= next["VIPExp"].GetValue<int>())
+                // A tier's row holds the exp that leads past it to the next tier.
+                while (ShopEndpoints.Row(c, "vip_level.json", "VIPLevel", p.VipLevel) is JsonNode row && p.VIPExp >= row["VIPExp"].GetValue<int>()
+                    && ShopEndpoints.Row(c, "vip_level.json", "VIPLevel", p.VipLevel + 1) != null)
                 {
                     p.VipLevel++;
                 }
