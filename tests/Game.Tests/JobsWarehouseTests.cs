@@ -407,13 +407,21 @@ namespace Game.Tests
                     "click " + SeedList + "/0/Content/BtnBuy", "wait 1", "type BuySeedView/Content/Count/LabelValue 9999", "show BuySeedView/Content/Count",
                     "click BuySeedView/Content/BtnBuy", "wait 2", "click DialogView/Content/BtnGroup/BtnOk", "wait 1",
                     "click " + SeedList + "/1/Content/BtnBuy", "wait 1", "click BuySeedView/Content/BtnBuy", "wait 1", "show DialogView",
-                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0"));
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0",
+                    "click ShopView/Content/BtnClose", "wait 2", "click GoodsView/Content/ViewRoot/ViewBuy/ToggleGroup/Toggle1", "wait 1",
+                    "click GoodsView/Content/ViewRoot/ViewBuy/ScrollViewCrop/Viewport/Content/2/Content/BtnBuy", "wait 1", "click BuyCropView/Content/BtnBuy",
+                    "wait 1", "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show BuyCropView"));
 
                 // More than the coins allow is cut to what they buy (5000 / 10); one more seed is not sent at all.
                 Assert.Contains("BuySeedView/Content/Count/LabelValue input=\"500\"", output);
-                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", output);
+                string[] dialogs = output.Split("> show DialogView");
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", dialogs[1]);
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足！是否前往商城购买？\"", dialogs[2]);
                 Assert.Contains("ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content/0", output);
+                // Going to the shop puts the produce dialog away too.
+                Assert.Contains("error: FrameworkEngine/UIRoot/BuyCropView is not active", output);
                 Assert.DoesNotContain("BuyCrop, data: {\"CropNo\":2", output);
+                Assert.DoesNotContain("BuyGains, data", output);
                 lock (session.State)
                 {
                     var me = session.State.Players.Values.Single();
@@ -536,6 +544,25 @@ namespace Game.Tests
 
                 Assert.Contains("ExchangeRecordView/Content/NodeEmpty", output);
                 Assert.DoesNotContain(RecordList + "/0", output);
+            }
+        }
+
+        [Fact]
+        public void WarehouseSeedDetailAndOreLeadWhereTheySay()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewSeed/Viewport/Content/1/Content/BtnDetail", "wait 1", "show DetailSeedView",
+                    "click DetailSeedView/Content/BtnClose", "wait 1", "click WarehouseView/Content/ToggleGroup/Toggle3", "wait 1",
+                    "show WarehouseView/Content/ViewRoot/ViewTool", "click WarehouseView/Content/ViewRoot/ViewTool/ScrollViewOre/Viewport/Content/0/Content/BtnUse",
+                    "wait 2", "show WarehouseView", "show " + SmeltOre));
+
+                Assert.Contains("DetailSeedView/Content/Time/LabelValue text=\"120\"", output);
+                Assert.Contains("DetailSeedView/Content/Wealth/LabelValue text=\"30\"", output);
+                Assert.Contains("WarehouseView/Content/ViewRoot/ViewTool/ScrollViewOre/Viewport/Content/0/Content/LabelCount text=\"2\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/WarehouseView is not active", output);
+                Assert.Contains(SmeltOre + "/BtnSmelt [button]", output);
             }
         }
     }

@@ -386,7 +386,7 @@ namespace Game.Goods
                 bundle1.StringValue = "阳光币不足！是否前往商城购买？";
                 bundle1.stringDict["ok"] = "前往";
                 bundle1.callbackDict["ok"] = () => {
-                    _buySeedView.Hide();
+                    _buyCropView.Hide();
                     var bundle2 = new Bundle();
                     bundle2.StringValue = "coin";
                     Module.OpenModule("Shop", bundle2);
