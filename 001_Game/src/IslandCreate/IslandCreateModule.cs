@@ -282,6 +282,12 @@ namespace Game.IslandCreate
                     Bundle bundle = new Bundle();
                     bundle.StringValue = "start";
                     bundle.ObjectValue = adventureSingleCreateRoomResp.Room;
+                    // IslandSingleGame reads these keys as the Island screen's solo start sends them.
+                    bundle.intDict["cost"] = costCount;
+                    bundle.intDict["ModelID"] = req.ModelID;
+                    bundle.intDict["MapID"] = adventureSingleCreateRoomResp.Room.MapID;
+                    bundle.intDict["isHangUp"] = 0;
+                    bundle.intDict["isAutoStop"] = 0;
                     CloseModule("Island");
                     CloseModule("IslandCreate");
                     OpenModule("IslandSingleGame", bundle);
