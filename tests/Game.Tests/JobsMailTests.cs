@@ -313,6 +313,24 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void J57InvitesFriendsThroughTheShareLink()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallInfoView/Content/UserInfo/Head/IconMask/ImgIcon", "wait 2",
+                    "click UserView/Content/BtnShare", "wait 2", "show ShareView/Content/Invite", "click ShareView/Content/BtnInvite", "wait 1");
+
+                int id;
+                lock (session.State)
+                {
+                    id = session.State.Players.Values.Single().Player.PlayerID;
+                }
+                Assert.Contains("ShareView/Content/Invite/LabelInvite text=\"<color=#FFFAE9>成功邀请：</color><color=#F9E300>3人</color>\"", output);
+                Assert.Contains("WeChat would share \"【新阳光农场】\" https://login.farm-invite.example:1443/wxgz/share?referee=" + id + " (", output);
+            }
+        }
+
         /// <summary>
         /// A field of the seed player (files/seed.json), the start every new player copies.
         /// </summary>
