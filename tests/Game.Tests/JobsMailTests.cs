@@ -294,18 +294,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J56CashesTheFilledRedPacketsWithAPhoneBound()
+        public void J56CashesTheFilledRedPacketsWithAPhoneBoundAndTheMissionDotGoes()
         {
-            using (var session = Seeded(seed => seed["Player"]["Mobile"] = "13800138000"))
+            // A level 1 player: only the first day's quest counts for the Hall's dot.
+            using (var session = Seeded(seed => { seed["Player"]["Mobile"] = "13800138000"; seed["Player"]["Level"] = 1; }))
             {
-                string output = session.Play("wait 5", PlayerMission, "wait 2", "click " + Novice + "Mission/Item0/BgRedPack/Packing", "wait 1",
+                string output = session.Play("wait 5", "show HallView/BtnPlayerMission", PlayerMission, "wait 2",
+                    "click " + Novice + "Mission/Item0/BgRedPack/Packing", "wait 1",
                     "click " + Novice + "RedPackProcess/RedPackGroup/RedPack0/Packing", "wait 1",
-                    "show ToastView", "show PlayerMissionView/Content/RedPackProcess");
+                    "show ToastView", "show PlayerMissionView/Content/RedPackProcess", "click " + Novice + "BtnClose", "wait 1",
+                    "show HallView/BtnPlayerMission");
 
                 string after = output.Substring(output.LastIndexOf("> show ToastView"));
+                Assert.Contains("HallView/BtnPlayerMission/Message", output.Substring(0, output.IndexOf("> " + PlayerMission)));
                 Assert.Contains("ToastView/Content/Label text=\"领取成功\"", after);
                 Assert.Contains(Novice + "RedPackProcess/RedPackGroup/RedPack0/Packed", after);
                 Assert.DoesNotContain(Novice + "RedPackProcess/RedPackGroup/RedPack0/Packing", after);
+                Assert.Contains("HallView/BtnPlayerMission [button]", after);
+                Assert.DoesNotContain("HallView/BtnPlayerMission/Message", after);
                 lock (session.State)
                 {
                     Assert.Equal(0, session.State.Players.Values.Single().Player.TreasureSum);
