@@ -1,0 +1,227 @@
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The multiplayer adventure island (J86-J92), played from the Hall. The seed holds rooms of stand-in
+    /// players: 1001 (1000 coins, models 1 and 3), 1002 (2000 coins, model 2), 1003 (full), 1004 (started),
+    /// 1005 (private). The room screen's hub connection takes real time, hence the long waits.
+    /// </summary>
+    public class JobsIslandRoomTests
+    {
+        const string List = "IslandRoomListView/Content/";
+        const string Rows = List + "ScrollView/Viewport/Content/";
+        const string Create = "IslandCreateView/Content/";
+        const string Room = "IslandRoomView/Content/";
+
+        static readonly string[] OpenIsland =
+        {
+            "wait 5", "click HallView/Map/Content/BtnIsland", "wait 2", "click IslandHelpView/Content/BtnClose",
+        };
+
+        static string[] Steps(params string[] more)
+        {
+            return OpenIsland.Concat(more).ToArray();
+        }
+
+        // Picks room 1002 from the list with the third model (ModelID 3) and joins it.
+        static readonly string[] JoinRoom1002 =
+        {
+            "click IslandView/Content/BtnJoin", "wait 2", "click " + Rows + "1/Normal/BtnJoin", "wait 1",
+            "click " + Create + "ToggleGroupHead/Toggle2", "click " + Create + "NodeMultiple/BtnCreate", "wait 90",
+        };
+
+        // Creates a room (1000 coins, first map, first model) in the create screen's group mode.
+        static readonly string[] CreateRoom =
+        {
+            "click IslandView/Content/BtnCreate", "wait 2", "click " + Create + "BtnMode",
+            "click " + Create + "NodeMultiple/BtnCreate", "wait 90",
+        };
+
+        static GameServer.PlayerState Me(GameSession session)
+        {
+            return session.State.Players.Values.Single();
+        }
+
+        static GameServer.AdventureRoom RoomOf(GameSession session, string id)
+        {
+            return session.State.World.IslandRooms.Find(x => x.RoomID == id);
+        }
+
+        [Fact]
+        public void J86SearchARoomByItsId()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnJoin", "wait 2",
+                    "click " + List + "BtnFind", "wait 1", "show ToastView",
+                    "type " + List + "LabelValue 1002", "click " + List + "BtnFind", "wait 2", "show IslandCreateView"));
+
+                Assert.Contains("ToastView/Content/Label text=\"请输入房间号\"", output);
+                Assert.Contains(Create + "LabelValue input=\"2000\"", output);
+                Assert.Contains(Create + "NodeMultiple/BtnCreate [button]", output);
+                Assert.Contains(Create + "BtnMode [button](disabled)", output);
+                lock (session.State)
+                {
+                    Assert.Null(Me(session).IslandRoomID);
+                    Assert.Single(RoomOf(session, "1002").Players);
+                }
+            }
+        }
+
+        [Fact]
+        public void J87PickARoomFromTheList()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnJoin", "wait 2", "show " + Rows,
+                    "click " + Rows + "0/Normal/BtnJoin", "wait 2", "show IslandCreateView"));
+
+                Assert.Contains(Rows + "0/Normal/LabelRoom text=\"房间号：1001\"", output);
+                Assert.Contains(Rows + "0/Normal/LabelCount text=\"2/3\"", output);
+                Assert.Contains(Rows + "1/Normal/LabelCost text=\"门票：2000\"", output);
+                Assert.Contains(Rows + "2/Normal/LabelCount text=\"3/3\"", output);
+                Assert.Contains(Rows + "3/Empty", output);
+                Assert.DoesNotContain("1004", output.Substring(output.IndexOf("> show " + Rows)));
+                Assert.Contains(Create + "LabelValue input=\"1000\"", output);
+                Assert.Contains(Create + "NodeMultiple/BtnCreate [button]", output);
+                lock (session.State)
+                {
+                    Assert.Null(Me(session).IslandRoomID);
+                }
+            }
+        }
+
+        [Fact]
+        public void J88JoinARoomWithAModel()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(JoinRoom1002.Concat(new[] { "show IslandRoomView" }).ToArray()));
+
+                Assert.Contains(Room + "Title/LabelRoom text=\"房间号： 1002\"", output);
+                Assert.Contains(Room + "Player0/LabelName text=\"老王\"", output);
+                Assert.Contains(Room + "Player1/LabelName text=\"农场主\"", output);
+                Assert.Contains(Room + "Player1/Player2(Clone)", output);
+                Assert.Contains(Room + "Player2/LabelName text=\"等待加入\"", output);
+                Assert.Contains(Room + "Reward/LabelValue text=\"5400\"", output);
+                Assert.DoesNotContain(Room + "BtnStart", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var seat = RoomOf(session, "1002").Players.Single(x => x.PlayerID == me.Player.PlayerID);
+                    Assert.Equal(3, seat.ModelID);
+                    Assert.True(seat.Ready);
+                    Assert.Equal("1002", me.IslandRoomID);
+                    Assert.NotNull(me.IslandConnectionID);
+                    Assert.Equal(3000, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
+        public void J89CreateARoomThatStandInPlayersFill()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(new[] { "show IslandRoomView" }).ToArray()));
+
+                Assert.Contains(Room + "Player0/LabelName text=\"农场主\"", output);
+                Assert.Contains(Room + "Player0/NodeOwner", output);
+                Assert.Contains(Room + "Player1/LabelName text=\"冒险者", output);
+                Assert.Contains(Room + "Player2/LabelName text=\"冒险者", output);
+                Assert.Contains(Room + "BtnStart [button]", output);
+                Assert.Contains(Room + "Reward/LabelValue text=\"2700\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var room = RoomOf(session, me.IslandRoomID);
+                    Assert.Contains(Room + "Title/LabelRoom text=\"房间号： " + room.RoomID + "\"", output);
+                    Assert.Equal(me.Player.PlayerID, room.CreatePlayerID);
+                    Assert.Equal(1000, room.BaseCoin);
+                    Assert.Equal(1, room.MapID);
+                    Assert.Equal(new[] { 1, 2, 3 }, room.Players.Select(x => x.ModelID));
+                    Assert.Equal(0, room.Status);
+                    Assert.Equal(5000, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
+        public void J90StartSoloFromTheCreateScreen()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnCreate", "wait 2",
+                    "click " + Create + "LabelValue/BtnAdd", "click " + Create + "ToggleGroupHead/Toggle1",
+                    "click " + Create + "NodeSingle/BtnStart", "wait 3", "show IslandSingleGameView/Content/Player", "show IslandCreateView"));
+
+                Assert.Contains("IslandSingleGameView/Content/Player/LabelCoin text=\"5000\"", output);
+                Assert.Contains("IslandSingleGameView/Content/Player/Sprite sprite=2", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/IslandCreateView is not active", output);
+                lock (session.State)
+                {
+                    var room = Me(session).SingleRoom;
+                    Assert.Equal(200, room.BaseCoin);
+                    Assert.Equal(2, room.Player.ModelID);
+                    Assert.Equal(4800, room.Player.StartCoin);
+                }
+            }
+        }
+
+        [Fact]
+        public void J91StartTheGameAsTheCreator()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(new[]
+                {
+                    "click " + Room + "BtnStart", "wait 90", "show IslandGameView/Content/Player0", "show IslandGameView/Content/Player2", "show IslandRoomView",
+                }).ToArray()));
+
+                Assert.Contains("\"Method\":\"StartGame\"", output);
+                Assert.Contains("IslandGameView/Content/Player0/LabelName text=\"农场主\"", output);
+                Assert.Contains("IslandGameView/Content/Player0/LabelHp text=\"3/3\"", output);
+                Assert.Contains("IslandGameView/Content/Player2/LabelName text=\"冒险者", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/IslandRoomView is not active", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var room = RoomOf(session, me.IslandRoomID);
+                    Assert.Equal(1, room.Status);
+                    Assert.Equal(new[] { 1, 2, 3 }, room.Players.Select(x => x.Sort));
+                    Assert.Equal(108, room.Maps.Count);
+                    Assert.Equal(4000, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
+        public void J92ChangeTheModelThenLeaveTheRoom()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send(Steps(JoinRoom1002.Concat(new[] { "click " + Room + "BtnRight", "wait 30" }).ToArray()));
+                Assert.True(session.WaitFor("\"Method\":\"SetModel\""));
+                lock (session.State)
+                {
+                    Assert.Equal(4, RoomOf(session, "1002").Players.Single(x => x.PlayerID == Me(session).Player.PlayerID).ModelID);
+                }
+                string output = session.Play("show " + Room + "Player1",
+                    "click " + Room + "BtnClose", "wait 5", "show IslandView/Content/BtnJoin", "show IslandRoomView");
+
+                Assert.Contains(Room + "Player1/Player3(Clone)", output);
+                Assert.Contains("IslandView/Content/BtnJoin [button]", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/IslandRoomView is not active", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Null(me.IslandRoomID);
+                    Assert.Equal(new[] { 9003 }, RoomOf(session, "1002").Players.Select(x => x.PlayerID));
+                    Assert.Equal(5000, me.Player.Coin);
+                }
+            }
+        }
+    }
+}
