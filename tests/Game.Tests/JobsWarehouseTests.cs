@@ -565,5 +565,18 @@ namespace Game.Tests
                 Assert.Contains(SmeltOre + "/BtnSmelt [button]", output);
             }
         }
+
+        [Fact]
+        public void TheRanchOpensTheWarehouseOnItsAnimals()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallView/Map/Content/BtnPasture", "wait 3", "click RanchView/Content/BtnWarehouse", "wait 2",
+                    "show " + WareAnimalList);
+
+                Assert.Contains(WareAnimalList + "/0/Content/LabelName text=\"鸡\"", output);
+                Assert.Contains(WareAnimalList + "/1/Content/LabelWeight text=\"6斤\"", output);
+            }
+        }
     }
 }

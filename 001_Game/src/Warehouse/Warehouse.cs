@@ -181,9 +181,7 @@ namespace Game.Warehouse
              }, _wareHouseView);
 
             // With no bundle the screen opens on the first tab and first sub-tab. A "seed" bundle
-            // does the same, "dog" selects sub-tab 2 of tab 0, and "animal" selects tab 1. Setters
-            // run only when the index differs, presumably so the change callback does not fire a
-            // second time.
+            // does the same, "dog" selects sub-tab 2 of tab 0, and "animal" selects tab 1.
             if (bundle == null)
             {
                 if (_wareHouseView.GetToggleGroupIndex() != 0)
@@ -226,6 +224,8 @@ namespace Game.Warehouse
                 {
                     _wareHouseView.SetToggleGroupCropIndex(2);
                 }
+                // Selecting a tab from code raises no change, so its list is built here.
+                InitDog();
 
                 WareData.Instance.SetSingleData(6);
             }
@@ -235,6 +235,7 @@ namespace Game.Warehouse
                 {
                     _wareHouseView.SetToggleGroupIndex(1);
                 }
+                InitAnimal();
 
                 WareData.Instance.SetSingleData(3);
             }
