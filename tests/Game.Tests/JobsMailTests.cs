@@ -337,6 +337,84 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void ThePaidRowNeedsTodaysCheckInFirstAndEnoughRedStones()
+        {
+            using (var session = Seeded(seed => seed["Player"]["Gold"] = 10))
+            {
+                string output = session.Play("wait 5", Sign, "wait 2", "click SignView/Content/High/Item0", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "click SignView/Content/Normal/Item2", "wait 1", CloseReward, "wait 1",
+                    "click SignView/Content/High/Item2", "wait 1", "click SignToastView/Content/BtnOk", "wait 1", "show DialogView");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"请先完成普通签到！\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"元宝不足请充值！\"", output.Substring(output.LastIndexOf("> show DialogView")));
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(0, me.SignInfo.IsPay);
+                    Assert.Equal(0, me.SignInfo.PaySign);
+                    Assert.Equal(10, me.Player.Gold);
+                }
+            }
+        }
+
+        [Fact]
+        public void ARefreshNeedsItsCoins()
+        {
+            using (var session = Seeded(seed => { NoTaskToClaim(seed); seed["Player"]["Coin"] = 5; }))
+            {
+                string output = session.Play("wait 5", Mission, "wait 2", "click MissionView/Content/BtnRefresh", "wait 1", "show ToastView");
+
+                Assert.Contains("ToastView/Content/Label text=\"刷新失败,需要10阳光币！\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(5, me.Player.Coin);
+                    Assert.Equal(new[] { 1001, 1002, 1003 }, me.PlayerQuests.Select(x => x.QuestID));
+                }
+            }
+        }
+
+        [Fact]
+        public void NoRefreshWhileEveryTaskIsTakenAndAnUnfinishedTaskIsRefused()
+        {
+            using (var session = Seeded(NoTaskToClaim))
+            {
+                string output = session.Play("wait 5", Mission, "wait 2", "click MissionView/Content/Item0/Content/BtnReceive", "wait 1",
+                    "click MissionView/Content/BtnRefresh", "wait 1", "show ToastView",
+                    "click MissionView/Content/Item1/Content/BtnDone", "wait 1", "show DialogView", "show MissionView/Content/Item1/Content");
+
+                Assert.Contains("ToastView/Content/Label text=\"任务已接满，请先完成任务！\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"任务还未完成\"", output);
+                Assert.Contains("MissionView/Content/Item1/Content/BtnDone [button]", output.Substring(output.LastIndexOf("> show MissionView")));
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { 0, 0, 2 }, me.PlayerQuests.Select(x => x.State));
+                    Assert.Equal(new[] { 1001, 1002, 1003 }, me.PlayerQuests.Select(x => x.QuestID));
+                    Assert.Equal(Seed("Coin"), me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
+        public void ARedPacketNeedsARealNameFirst()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", PlayerMission, "wait 2", "click " + Novice + "Mission/Item0/BgRedPack/Packing", "wait 1",
+                    "click " + Novice + "RedPackProcess/RedPackGroup/RedPack0/Packing", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show RealConfirmView/Content");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"完成实名认证即可领取红包\"", output);
+                Assert.Contains("RealConfirmView/Content/NodeNotConfirm/BtnBind [button]", output);
+                lock (session.State)
+                {
+                    Assert.Equal(10, session.State.Players.Values.Single().Player.TreasureSum);
+                }
+            }
+        }
+
         /// <summary>
         /// A field of the seed player (files/seed.json), the start every new player copies.
         /// </summary>
