@@ -155,13 +155,18 @@ namespace Game.Tests
                 {
                     Me(session).Player.Exp = 398;
                 }
-                string output = session.Play("click " + Land(0) + "/Button", "wait 1", "show FarmView", "show LevelUpView", "show RewardView");
+                string output = session.Play("click " + Land(0) + "/Button", "wait 1", "show FarmView", "show LevelUpView", "show RewardView",
+                    "click LevelUpView/Content/BtnClose", "click RewardView/Content/BtnClose", "show");
 
                 Assert.Contains("FarmView/Content/GainLog/Content/NodeLog(Clone)/LabelCrop text=\"小麦\"", output);
                 Assert.Contains("FarmView/Content/GainLog/Content/NodeLog(Clone)/LabelCount text=\"+5\"", output);
                 Assert.Contains("LevelUpView/Content/LabelLevel text=\"4\"", output);
                 Assert.Contains("FarmView/Content/UserInfo/Head/TextLevelValue text=\"Lv4\"", output);
                 Assert.Contains("RewardView/Content/Content/Item/Content/LabelCount text=\"1\"", output);
+                string closed = output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+                Assert.DoesNotContain("LevelUpView", closed);
+                Assert.DoesNotContain("RewardView", closed);
+                Assert.Contains(Seed + "/LabelCount text=\"11\"", closed);
                 lock (session.State)
                 {
                     var me = Me(session);
