@@ -223,5 +223,93 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void SearchAndListRefuseFullStartedAndMissingRooms()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnJoin", "wait 2",
+                    "type " + List + "LabelValue 1003", "click " + List + "BtnFind", "wait 1", "show ToastView", "wait 5",
+                    "type " + List + "LabelValue 1004", "click " + List + "BtnFind", "wait 1", "show ToastView", "wait 5",
+                    "type " + List + "LabelValue 9999", "click " + List + "BtnFind", "wait 1", "show ToastView", "wait 5",
+                    "click " + Rows + "2/Normal/BtnJoin", "wait 1", "show ToastView", "show IslandCreateView"));
+
+                Assert.Contains("ToastView/Content/Label text=\"房间人数已满\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"该房间已开始游戏\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"房间不存在\"", output);
+                Assert.Contains("error: No object at FrameworkEngine/UIRoot/IslandCreateView", output);
+                lock (session.State)
+                {
+                    Assert.Null(Me(session).IslandRoomID);
+                    Assert.Equal(3, RoomOf(session, "1003").Players.Count);
+                }
+            }
+        }
+
+        [Fact]
+        public void JoiningWithAModelTakenMeanwhileIsRefusedAndCostsNothing()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send(Steps("click IslandView/Content/BtnJoin", "wait 2", "click " + Rows + "1/Normal/BtnJoin", "wait 1",
+                    "click " + Create + "ToggleGroupHead/Toggle2", "show " + Create + "ModelRoot"));
+                Assert.True(session.WaitFor(Create + "ModelRoot/Player2(Clone)"));
+                lock (session.State)
+                {
+                    RoomOf(session, "1002").Players[0].ModelID = 3;
+                }
+                string output = session.Play("click " + Create + "NodeMultiple/BtnCreate", "wait 2", "show DialogView/Content/LabelContent");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"模型已被选择，请重新选择。\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Null(me.IslandRoomID);
+                    Assert.Single(RoomOf(session, "1002").Players);
+                    Assert.Equal(5000, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
+        public void CreatingARoomNeedsTheStakeInCoins()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnCreate", "wait 2", "click " + Create + "BtnMode",
+                    "click " + Create + "LabelValue/BtnAdd", "click " + Create + "LabelValue/BtnAdd", "click " + Create + "LabelValue/BtnAdd",
+                    "click " + Create + "LabelValue/BtnAdd", "click " + Create + "LabelValue/BtnAdd", "show " + Create + "LabelValue",
+                    "click " + Create + "NodeMultiple/BtnCreate", "wait 1", "show ToastView", "show IslandRoomView"));
+
+                Assert.Contains(Create + "LabelValue input=\"6000\"", output);
+                Assert.Contains("ToastView/Content/Label text=\"阳光币不足！\"", output);
+                Assert.Contains("error: No object at FrameworkEngine/UIRoot/IslandRoomView", output);
+                lock (session.State)
+                {
+                    Assert.Null(Me(session).IslandRoomID);
+                    Assert.Equal(5, session.State.World.IslandRooms.Count);
+                }
+            }
+        }
+
+        [Fact]
+        public void AModelChangeTheServerRefusesMovesOnToTheNextModel()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnJoin", "wait 2", "click " + Rows + "1/Normal/BtnJoin", "wait 1",
+                    "click " + Create + "ToggleGroupHead/Toggle0", "click " + Create + "NodeMultiple/BtnCreate", "wait 90",
+                    "click " + Room + "BtnLeft", "wait 30", "show " + Room + "Player1"));
+
+                Assert.Contains("/Adventure/SetModel, data: {\"ModelID\":0}", output);
+                Assert.Contains("/Adventure/SetModel, data: {\"ModelID\":4}", output);
+                Assert.Contains(Room + "Player1/Player3(Clone)", output);
+                lock (session.State)
+                {
+                    Assert.Equal(4, RoomOf(session, "1002").Players.Single(x => x.PlayerID == Me(session).Player.PlayerID).ModelID);
+                }
+            }
+        }
     }
 }
