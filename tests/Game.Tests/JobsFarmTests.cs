@@ -589,5 +589,20 @@ namespace Game.Tests
                 }
             }
         }
+        [Fact]
+        public void FarmOpensItsScreens()
+        {
+            using (var session = Session())
+            {
+                string output = session.Play(Steps(OpenFarm, "click FarmView/Content/Menu/BtnWarehouse", "click FarmView/Content/SeedView/Root/BtnToggle",
+                    "click FarmView/Content/UserInfo/Head/IconMask/ImgIcon", "click FarmView/Content/UserInfo/Head/ImgVip", "click FarmView/Content/UserInfo/Coin", "wait 1", "show"));
+                string shown = output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+
+                foreach (string view in new[] { "FarmView", "WarehouseView", "GoodsView", "UserView", "VipView", "ShopView" })
+                {
+                    Assert.Contains("\n" + view + "\n", shown);
+                }
+            }
+        }
     }
 }
