@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
 using GameServer;
@@ -21,6 +23,7 @@ namespace Game.Tests
         const string ContestChoose = "CompetitionChooseView/Content/ScrollView/Viewport/Content/";
         const string Status = "CompetitionView/Content/ViewRoot/StatuBar";
         const string Player = "CompetitionView/Content/ViewRoot/ViewPlayer/ScrollView/Viewport/Content/";
+        const string Bracket = "CompetitionView/Content/ViewRoot/ViewRecord/NodeFight";
 
         /// <summary>
         /// The server stand-in on a copy of its files with the player and the periods as above.
@@ -280,6 +283,46 @@ namespace Game.Tests
                     Assert.DoesNotContain(colosseum.Session.State.World.Contests, x => x.Drawn == false);
                 }
             }
+        }
+
+        [Fact]
+        public void ASpectatorWatchesTheBracketAnotherPlayersSignUpStarted()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                colosseum.Session.Send(ToColosseum(Competition, "wait 2", "show " + Status));
+                Assert.True(colosseum.Session.WaitFor("> show " + Status));
+                // Another player signs a chicken up; the stand-ins fill the bracket after ContestDrawSeconds.
+                DateTime drawAt;
+                using (var http = new HttpClient())
+                {
+                    string login = Put(http, colosseum.Session.Url + "/Player/Login", "{\"PlayerID\":0}", null);
+                    string session = JsonNode.Parse(login)["SessionID"].GetValue<string>();
+                    Assert.Contains("\"ErrorCode\":0", Put(http, colosseum.Session.Url + "/Contest/JoinContest", "{\"StockNo\":101}", session));
+                }
+                lock (colosseum.Session.State)
+                {
+                    drawAt = colosseum.Session.State.World.Contests.Single(x => x.Drawn == false).DrawAt;
+                }
+                colosseum.WaitUntil(drawAt);
+                string output = colosseum.Session.Play("wait 8", "show " + Bracket, "show " + Status);
+
+                Assert.Contains(Status + "/ImgMatch/Text text=\"20/32\"", output);
+                Assert.DoesNotContain("Exception", output);
+                Assert.Contains(Bracket + "/LabelMessage text=\"32进16\"", output);
+                Assert.Contains(Bracket + "/NodeFighters/Head32-20/LabelName text=\"农场主\"", output);
+                Assert.Contains(Status + "/LabelMessage text=\"\"", output);
+            }
+        }
+
+        static string Put(HttpClient http, string url, string body, string session)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Put, url) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
+            if (session != null)
+            {
+                request.Headers.Add("X-Session", session);
+            }
+            return http.Send(request).Content.ReadAsStringAsync().GetAwaiter().GetResult();
         }
     }
 }

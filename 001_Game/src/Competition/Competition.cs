@@ -696,9 +696,9 @@ namespace Game.Competition
 				{
 					if (getMyContestResp.ContestState == (int)ContestState.Join || getMyContestResp.ContestState == (int)ContestState.NotJoin)
 					{
-						// _isJoin is set to true when the reply state is NotJoin. The sign-up
-						// button is likewise shown only for NotJoin.
-						_isJoin = (getMyContestResp.ContestState == (int)ContestState.NotJoin);
+						// _isJoin is set while the player is signed up. The sign-up button is
+						// shown only for NotJoin.
+						_isJoin = (getMyContestResp.ContestState == (int)ContestState.Join);
 						_view.ShowRecordFightingActive(false);
 						_view.SetBtnFightActive(getMyContestResp.ContestState == (int)ContestState.NotJoin);
 						_view.ShowRecordFight();
