@@ -1,4 +1,5 @@
 // Stand-in for Unity's engine (see README): AssetBundle; no art exists, so every asset is a blank placeholder named after the request.
+// A bundle file that exists holds the plainest form of a view: its children's paths, one a line, each optionally with its local x y.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,6 +9,7 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         private readonly Dictionary<(string, Type), Object> m_Assets = new Dictionary<(string, Type), Object>();
+        private string[] m_Shape = new string[0];
 
         private AssetBundle()
         {
@@ -15,7 +17,9 @@ namespace UnityEngine
 
         public static AssetBundle LoadFromFile(string path)
         {
-            return new AssetBundle { name = Path.GetFileName(path) };
+            var bundle = new AssetBundle { name = Path.GetFileName(path) };
+            if (File.Exists(path)) bundle.m_Shape = File.ReadAllLines(path);
+            return bundle;
         }
 
         public T LoadAsset<T>(string name) where T : Object
@@ -30,6 +34,14 @@ namespace UnityEngine
             if (!m_Assets.TryGetValue(key, out var asset) || IsNull(asset))
             {
                 asset = Placeholder(name, type);
+                var root = asset as GameObject ?? (asset as Component)?.gameObject;
+                foreach (var line in m_Shape)
+                {
+                    var parts = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                    if (root == null || parts.Length == 0) continue;
+                    var child = root.transform.Find(parts[0]);
+                    if (parts.Length == 3) child.localPosition = new Vector3(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture));
+                }
                 m_Assets[key] = asset;
             }
             return asset;
