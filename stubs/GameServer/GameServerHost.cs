@@ -18,7 +18,8 @@ namespace GameServer
         {
             WebApplicationBuilder builder = WebApplication.CreateBuilder(new WebApplicationOptions
             {
-                Args = args,
+                // No file watchers for the config: tests start many servers in one process.
+                Args = args.Append("--hostBuilder:reloadConfigOnChange=false").ToArray(),
                 ApplicationName = typeof(GameServerHost).Assembly.GetName().Name,
                 ContentRootPath = AppContext.BaseDirectory,
             });
