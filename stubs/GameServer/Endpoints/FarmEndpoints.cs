@@ -21,7 +21,7 @@ namespace GameServer
             r["/Farm/ListStealable"] = ListStealable;
             r["/Farm/NextStealable"] = NextStealable;
             r["/Farm/Steal"] = Steal;
-            r["/Farm/ListStealLog"] = c => new { List = c.Me.StealLogs.AsEnumerable().Reverse().Take(Math.Max(1, c.Int("PageSize"))).ToList() };
+            r["/Farm/ListStealLog"] = c => new { List = Page(c, c.Me.StealLogs.AsEnumerable().Reverse()) };
             r["/WatchDog/FeedDog"] = FeedDog;
             r["/Shop/GetAdvertising"] = GetAdvertising;
         }
@@ -236,9 +236,14 @@ namespace GameServer
 
         static object ListStealable(Call c)
         {
+            return new { List = Page(c, Stealable(c)) };
+        }
+
+        static List<T> Page<T>(Call c, IEnumerable<T> all)
+        {
             int size = Math.Max(1, c.Int("PageSize"));
             int page = Math.Max(1, c.Int("PageNo"));
-            return new { List = Stealable(c).Skip((page - 1) * size).Take(size).ToList() };
+            return all.Skip((page - 1) * size).Take(size).ToList();
         }
 
         /// <summary>
