@@ -6,14 +6,13 @@ namespace Spine.Unity
 {
     public class SkeletonGraphic : MaskableGraphic
     {
-        // No art: the starting animation is "animation".
+        // No art: the starting animation is "animation", and it loops, as the skeletons' art does.
         public string startingAnimation = "animation";
-        public bool startingLoop;
+        public bool startingLoop = true;
 
         private SkeletonDataAsset skeletonDataAsset;
         private Skeleton skeleton;
         private AnimationState state;
-        private bool startPending;
 
         public AnimationState AnimationState
         {
@@ -55,30 +54,21 @@ namespace Spine.Unity
             state = new AnimationState(SkeletonDataAsset.GetSkeletonData(false));
         }
 
+        /// <summary>
+        /// The starting animation plays when the skeleton is enabled, with startingLoop as it is
+        /// then (as Spine sets it up when the object is activated); the tracks advance by the
+        /// frame time.
+        /// </summary>
         private void OnEnable()
         {
-            startPending = true;
-            if (state != null)
+            if (!string.IsNullOrEmpty(startingAnimation))
             {
-                state.Touched = false;
+                AnimationState.SetAnimation(0, startingAnimation, startingLoop);
             }
         }
 
-        /// <summary>
-        /// On the first frame after being enabled the starting animation plays (with startingLoop
-        /// as it is then), unless the code has set or cleared a track since; then the tracks
-        /// advance by the frame time.
-        /// </summary>
         private void Update()
         {
-            if (startPending)
-            {
-                startPending = false;
-                if (!AnimationState.Touched && !string.IsNullOrEmpty(startingAnimation))
-                {
-                    state.SetAnimation(0, startingAnimation, startingLoop);
-                }
-            }
             AnimationState.Update(Time.deltaTime);
         }
     }
