@@ -1,6 +1,7 @@
 // Stand-in for the game server: the multiplayer adventure island's wire shapes (client's FarmData/Adventure.cs and FarmNetData names).
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Serialization;
 
 namespace GameServer
 {
@@ -18,6 +19,10 @@ namespace GameServer
         public List<AdventureMap> Maps = new List<AdventureMap>();
         public int MapID;
         public int IsPublic;
+        // Server side only: rolls made, the roll the turn last moved on after, when the mover's turn began.
+        [JsonIgnore] public int Turn;
+        [JsonIgnore] public int AdvancedTurn;
+        [JsonIgnore] public DateTime MoverSince;
     }
 
     public class AdventurePlayer
@@ -51,5 +56,16 @@ namespace GameServer
         public int TempEnum;
         public int TempCount;
         public string Content;
+    }
+
+    public class EventLog
+    {
+        public int PlayerID;
+        public int HP;
+        public int Step;
+        public int Type;
+        public int Enum;
+        public string Content;
+        public List<Buff> Buff = new List<Buff>();
     }
 }

@@ -1,5 +1,7 @@
 // Stand-in for the game server: the multiplayer adventure island's state (rooms, the hub connection of each player).
 using System.Collections.Generic;
+using System.Threading;
+using Microsoft.AspNetCore.SignalR;
 
 namespace GameServer
 {
@@ -20,5 +22,8 @@ namespace GameServer
     public partial class ServerState
     {
         public int NextIslandRoomId = 2001;
+        // The hub, kept from the last request for the pushes the clock makes (auto-play).
+        public IHubContext<ChatHub> IslandHub;
+        public Timer IslandClock;
     }
 }

@@ -32,6 +32,11 @@ namespace GameServer
             r["/Adventure/SetModel"] = SetModel;
             r["/Adventure/ExitRoom"] = ExitRoom;
             r["/Adventure/StartGame"] = StartGame;
+            r["/Adventure/LeaveGame"] = LeaveGame;
+            r["/Adventure/RunStep"] = RunStep;
+            r["/Adventure/NextStep"] = NextStep;
+            r["/Adventure/Mining"] = Mining;
+            r["/Adventure/CancelAuto"] = CancelAuto;
         }
 
         public static AdventureRoom Find(Call c, string roomId)
@@ -60,13 +65,18 @@ namespace GameServer
         /// </summary>
         public static void Push(Call c, AdventureRoom room, string method, object data, int exceptPlayerId = 0)
         {
-            IHubContext<ChatHub> hub = c.Http.RequestServices.GetRequiredService<IHubContext<ChatHub>>();
+            c.State.IslandHub = c.Http.RequestServices.GetRequiredService<IHubContext<ChatHub>>();
+            Push(c.State, room, method, data, exceptPlayerId);
+        }
+
+        static void Push(ServerState state, AdventureRoom room, string method, object data, int exceptPlayerId = 0)
+        {
             foreach (AdventurePlayer p in room.Players)
             {
                 PlayerState ps;
-                if (p.PlayerID != exceptPlayerId && c.State.Players.TryGetValue(p.PlayerID, out ps) && ps.IslandConnectionID != null)
+                if (p.PlayerID != exceptPlayerId && state.Players.TryGetValue(p.PlayerID, out ps) && ps.IslandConnectionID != null)
                 {
-                    ChatHub.Push(hub, ps.IslandConnectionID, method, data);
+                    ChatHub.Push(state.IslandHub, ps.IslandConnectionID, method, data);
                 }
             }
         }
@@ -311,10 +321,214 @@ namespace GameServer
             }
             for (int i = 0; i < LastStep; i++)
             {
-                room.Maps.Add(new AdventureMap { Index = i, Type = 1 });
+                // Every fifth square from the third holds two copper ores (goods 4).
+                bool ore = i % 5 == 2;
+                room.Maps.Add(new AdventureMap { Index = i, Type = 1, TempType = ore ? 2 : 0, TempEnum = ore ? 4 : 0, TempCount = ore ? 2 : 0 });
             }
+            room.MoverSince = DateTime.Now;
             Push(c, room, "StartGame", new { AdventureRoom = room });
+            if (c.State.IslandClock == null)
+            {
+                ServerState state = c.State;
+                c.State.IslandClock = new System.Threading.Timer(_ => Tick(state), null, 1000, 1000);
+            }
             return new { };
+        }
+
+        /// <summary>
+        /// Quitting a running game gives it up (the stake stays lost); a game with no real player left ends.
+        /// </summary>
+        static object LeaveGame(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            Player p = c.Me.Player;
+            if (room == null || room.Status != 1)
+            {
+                return Api.Error(407, "游戏不存在");
+            }
+            AdventurePlayer seat = Seat(room, p.PlayerID);
+            seat.HP = 0;
+            seat.End = 1;
+            seat.Auto = 0;
+            c.Me.IslandRoomID = null;
+            Push(c, room, "LeaveGame", new { }, p.PlayerID);
+            c.Me.IslandConnectionID = null;
+            if (room.Players.All(x => x.End == 1 || c.State.Players.ContainsKey(x.PlayerID) == false))
+            {
+                room.Status = 2;
+            }
+            return new { };
+        }
+
+        static bool Real(ServerState state, AdventurePlayer p)
+        {
+            return state.Players.ContainsKey(p.PlayerID);
+        }
+
+        /// <summary>
+        /// The player to move: alive, not at the last square, not gone, lowest Sort.
+        /// </summary>
+        public static AdventurePlayer Mover(AdventureRoom room)
+        {
+            return room.Players.Where(x => x.HP > 0 && x.Step < LastStep && x.End == 0).OrderBy(x => x.Sort).FirstOrDefault();
+        }
+
+        /// <summary>
+        /// One turn: a die of 1..6 moves the player (up to the last square), who then queues behind the others.
+        /// The game ends when someone reaches the last square or one player is left.
+        /// </summary>
+        static void Roll(ServerState state, AdventureRoom room, AdventurePlayer p)
+        {
+            int die = state.IslandRandom.Next(1, 7);
+            p.Dice = new List<int> { die };
+            p.Step = Math.Min(LastStep, p.Step + die);
+            p.NowRound++;
+            p.Sort += Seats;
+            room.Turn++;
+            room.MoverSince = DateTime.Now;
+            Push(state, room, "ReceivePlayer", new { ReceivePlayer = new { Player = p, Logs = new List<EventLog>() } });
+            if (p.Step == LastStep || room.Players.Count(x => x.HP > 0 && x.End == 0) < 2)
+            {
+                Settle(state, room);
+            }
+        }
+
+        /// <summary>
+        /// The winner (alive, furthest, then most HP) takes the three stakes less the recycled share, and exp.
+        /// </summary>
+        static void Settle(ServerState state, AdventureRoom room)
+        {
+            room.Status = 2;
+            AdventurePlayer winner = room.Players.Where(x => x.HP > 0).OrderByDescending(x => x.Step).ThenByDescending(x => x.HP).First();
+            PlayerState ps;
+            if (state.Players.TryGetValue(winner.PlayerID, out ps))
+            {
+                ps.Player.Coin += (int)Math.Floor(winner.StartCoin * 3 * 0.9);
+                ps.Player.Exp += (int)(room.BaseCoin * 4.5);
+            }
+            winner.Rank = 1;
+            Push(state, room, "Settlement", new { });
+            foreach (AdventurePlayer p in room.Players)
+            {
+                if (state.Players.TryGetValue(p.PlayerID, out ps) && ps.IslandRoomID == room.RoomID)
+                {
+                    ps.IslandRoomID = null;
+                }
+            }
+        }
+
+        static AdventureRoom MyGame(Call c)
+        {
+            AdventureRoom room = MyRoom(c);
+            return room != null && room.Status == 1 ? room : null;
+        }
+
+        static object RunStep(Call c)
+        {
+            AdventureRoom room = MyGame(c);
+            if (room == null)
+            {
+                return Api.Error(407, "游戏不存在");
+            }
+            AdventurePlayer mover = Mover(room);
+            if (mover == null || mover.PlayerID != c.Me.Player.PlayerID)
+            {
+                return Api.Error(405, "还没轮到你");
+            }
+            c.State.IslandHub = c.Http.RequestServices.GetRequiredService<IHubContext<ChatHub>>();
+            Roll(c.State, room, mover);
+            return new { };
+        }
+
+        /// <summary>
+        /// A client has shown the last turn: the first such call moves the turn on; a stand-in or auto-playing
+        /// mover rolls at once.
+        /// </summary>
+        static object NextStep(Call c)
+        {
+            AdventureRoom room = MyGame(c);
+            if (room == null || room.AdvancedTurn == room.Turn)
+            {
+                return new { };
+            }
+            room.AdvancedTurn = room.Turn;
+            room.MoverSince = DateTime.Now;
+            AdventurePlayer mover = Mover(room);
+            if (mover != null && (Real(c.State, mover) == false || mover.Auto == 1))
+            {
+                c.State.IslandHub = c.Http.RequestServices.GetRequiredService<IHubContext<ChatHub>>();
+                Roll(c.State, room, mover);
+            }
+            return new { };
+        }
+
+        /// <summary>
+        /// A real mover who lets the 15 s dice timer run out is rolled for and set to auto-play.
+        /// </summary>
+        static void Tick(ServerState state)
+        {
+            lock (state)
+            {
+                foreach (AdventureRoom room in state.World.IslandRooms.Where(x => x.Status == 1 && x.AdvancedTurn == x.Turn).ToList())
+                {
+                    AdventurePlayer mover = Mover(room);
+                    if (mover != null && Real(state, mover) && state.IslandHub != null && (DateTime.Now - room.MoverSince).TotalSeconds > 15)
+                    {
+                        mover.Auto = 1;
+                        Roll(state, room, mover);
+                    }
+                }
+            }
+        }
+
+        static object CancelAuto(Call c)
+        {
+            AdventureRoom room = MyGame(c);
+            if (room == null)
+            {
+                return Api.Error(407, "游戏不存在");
+            }
+            Seat(room, c.Me.Player.PlayerID).Auto = 0;
+            Push(c, room, "CancelAuto", new { AdventurePlayer = new { PlayerID = c.Me.Player.PlayerID } });
+            return new { };
+        }
+
+        /// <summary>
+        /// Mines the ore on the caller's square for goods price x count coins; the ore goes to the bag.
+        /// </summary>
+        static object Mining(Call c)
+        {
+            AdventureRoom room = MyGame(c);
+            if (room == null)
+            {
+                return Api.Error(407, "游戏不存在");
+            }
+            AdventurePlayer me = Seat(room, c.Me.Player.PlayerID);
+            AdventureMap map = me.Step > 0 ? room.Maps[me.Step - 1] : null;
+            if (map == null || map.TempType != 2)
+            {
+                return Api.Error(407, "这里没有矿");
+            }
+            JsonNode goods = JsonNode.Parse(File.ReadAllText(Path.Combine(c.State.FilesDir, "junk.json")))["data"];
+            int cost = goods.AsArray().First(x => x["ItemID"].GetValue<int>() == map.TempEnum)["Coin"].GetValue<int>() * map.TempCount;
+            if (c.Me.Player.Coin < cost)
+            {
+                return Api.Error(403, "金币不足，无法挖矿");
+            }
+            c.Me.Player.Coin -= cost;
+            Item drop = new Item { ItemFrom = 10, ItemID = map.TempEnum, ItemCount = map.TempCount };
+            Item held = c.Me.Items.Find(x => x.ItemFrom == drop.ItemFrom && x.ItemID == drop.ItemID);
+            if (held != null)
+            {
+                held.ItemCount += drop.ItemCount;
+            }
+            else
+            {
+                c.Me.Items.Add(new Item { ItemFrom = drop.ItemFrom, ItemID = drop.ItemID, ItemCount = drop.ItemCount });
+            }
+            map.TempType = 0;
+            Push(c, room, "Mining", new { EventLog = new EventLog { PlayerID = me.PlayerID, HP = me.HP, Step = me.Step, Type = 3 } });
+            return new { Drops = new List<Item> { drop } };
         }
     }
 }
