@@ -94,10 +94,11 @@ namespace Game.Tests
                 string output = session.Play(Steps(OpenGoods,
                     "click GoodsView/Content/ToggleGroup/Toggle1", "wait 1", "click " + SellCropList + "/0/Content/BtnSell", "wait 1",
                     "show SellItemView/Content/Cost", "type SellItemView/Content/Count/LabelValue 5", "click SellItemView/Content/BtnSell", "wait 2",
-                    "show DialogView", "show " + SellCropList, "show HallInfoView/Content/UserInfo/Coin"));
+                    "show DialogView", "show SellItemView", "show " + SellCropList, "show HallInfoView/Content/UserInfo/Coin"));
 
                 Assert.Contains("SellItemView/Content/Cost/LabelValue text=\"240\"", output);
                 Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得100阳光币。\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/SellItemView is not active", output);
                 Assert.Contains(SellCropList + "/0/Content/LabelCount text=\"7\"", output);
                 Assert.Contains(SellCropList + "/1/Content/LabelCount text=\"4\"", output);
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5100\"", output);
@@ -118,13 +119,15 @@ namespace Game.Tests
                 string output = session.Play(Steps(OpenGoods,
                     "click GoodsView/Content/ToggleGroup/Toggle1", "wait 1", "click GoodsView/Content/ViewRoot/ViewSell/ToggleGroup/Toggle1", "wait 1",
                     "show " + SellAnimalList, "click " + SellAnimalList + "/0/Content/BtnSell", "wait 1", "show SellAnimalView",
-                    "click SellAnimalView/Content/BtnSell", "wait 2", "show DialogView", "show " + SellAnimalList, "show HallInfoView/Content/UserInfo/Coin"));
+                    "click SellAnimalView/Content/BtnSell", "wait 2", "show DialogView", "show SellAnimalView", "show " + SellAnimalList,
+                    "show HallInfoView/Content/UserInfo/Coin"));
 
                 // Only the chicken under its MinWeight is for sale here; the goose in the warehouse is not.
                 Assert.Contains(SellAnimalList + "/0/Content/LabelWeight text=\"1斤\"", output);
                 Assert.DoesNotContain(SellAnimalList + "/1", output);
                 Assert.Contains("SellAnimalView/Content/LabelPrice text=\"25/斤\"", output);
                 Assert.Contains("DialogView/Content/LabelContent text=\"出售成功,获得25阳光币。\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/SellAnimalView is not active", output);
                 Assert.DoesNotContain(SellAnimalList + "/0/Content/LabelWeight text=\"1斤\"", output.Substring(output.IndexOf("> show DialogView")));
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5025\"", output);
                 lock (session.State)
