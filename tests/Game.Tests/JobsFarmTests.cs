@@ -246,23 +246,26 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J8TurnStealingOnThenTheCooldownHoldsIt()
+        public void J8TurnStealingOffThenTheCooldownHoldsIt()
         {
             using (var session = Session())
             {
-                string output = session.Play(Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click StealView/Content/ToggleSteal", "show StealView/Content/LabelTime",
-                    "click StealView/Content/ToggleSteal", "show ToastView"));
+                // Stealing was turned on long ago (turning it on is in J9).
+                SendOnLogin(session, me => me.Farm.Steal = 1, Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click StealView/Content/ToggleSteal",
+                    "show StealView/Content/LabelTime", "click StealView/Content/ToggleSteal", "show ToastView"));
+                string output = session.Play();
 
                 Assert.Contains("StealView/Content/LabelTime text=\"剩余时间 00:29:5", output);
                 Assert.Contains("ToastView/Content/Label text=\"CD时间未到，请耐心等待。\"", output);
                 lock (session.State)
                 {
                     var me = Me(session);
-                    Assert.Equal(1, me.Farm.Steal);
+                    Assert.Equal(0, me.Farm.Steal);
                     Assert.InRange((me.Farm.StealFixedTime - DateTime.Now).TotalMinutes, 29, 30);
                 }
             }
         }
+
         [Fact]
         public void J9VisitAnotherFarmThenTheNextAndComeBack()
         {
@@ -289,6 +292,7 @@ namespace Game.Tests
                 lock (session.State)
                 {
                     Assert.Equal(1, Me(session).Farm.Steal);
+                    Assert.InRange((Me(session).Farm.StealFixedTime - DateTime.Now).TotalMinutes, 29, 30);
                 }
             }
         }
