@@ -50,6 +50,36 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J85StartASoloAdventureWithAStakeAndAModel()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenIsland,
+                    "click IslandView/Content/LabelValue/BtnAdd", "click IslandView/Content/ModelRoot/Item(Clone)[2]/Btn", "wait 1",
+                    "show IslandView/Content/LabelValue", "click IslandView/Content/BtnStart", "wait 3", "show " + Game + "Player", "show " + Logs,
+                    "show IslandView"));
+
+                Assert.Contains("IslandView/Content/LabelValue input=\"200\"", output);
+                Assert.Contains(Game + "Player/LabelCoin text=\"5000\"", output);
+                Assert.Contains(Game + "Player/LabelStep text=\"0\"", output);
+                Assert.Contains(Game + "Player/Sprite sprite=2", output);
+                Assert.Contains(Logs + "/0 text=\"<color=white>游戏开始,</color>\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/IslandView is not active", output);
+                lock (session.State)
+                {
+                    var room = Me(session).SingleRoom;
+                    Assert.Equal(1, room.Status);
+                    Assert.Equal(200, room.BaseCoin);
+                    Assert.Equal(4, room.MapID);
+                    Assert.Equal(2, room.Player.ModelID);
+                    Assert.Equal(5000, room.Player.NowCoin);
+                    Assert.Equal(4800, room.Player.StartCoin);
+                    Assert.Equal(108, room.Maps.Count);
+                }
+            }
+        }
+
+        [Fact]
         public void TheStakeIsRoundedToHundredsAndMustBeCovered()
         {
             using (var session = new GameSession())
