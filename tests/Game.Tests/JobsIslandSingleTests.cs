@@ -80,6 +80,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J97RollTheDiceWinAFightAndLoseOne()
+        {
+            using (var session = Seeded(47))
+            {
+                session.Send(OpenIsland);
+                Assert.True(session.WaitFor("> click IslandHelpView/Content/BtnClose"));
+                int ores, exp;
+                lock (session.State)
+                {
+                    ores = Count(Me(session), 10, 5);
+                    exp = Me(session).Player.Exp;
+                }
+                string output = session.Play("click IslandView/Content/BtnStart", "wait 3",
+                    "click " + Game + "DiceRoot/Dice/BtnDice", "wait 8", "show " + Game + "Player",
+                    "click " + Game + "DiceRoot/Dice/BtnDice", "wait 8", "show " + Game + "Player", "show " + Logs);
+
+                Assert.Contains(Game + "Player/LabelStep text=\"2\"", output);
+                Assert.Contains(Game + "Player/LabelCoin text=\"5020\"", output);
+                Assert.Contains(Game + "Player/LabelStep text=\"5\"", output);
+                Assert.Contains(Game + "Player/LabelCoin text=\"5000\"", output);
+                Assert.Contains("<color=white>:移动至2</color>", output);
+                Assert.Contains(":攻击木乃伊丧尸2次，获得阳光币+20、经验x10、银矿石x1</color>", output);
+                Assert.Contains(":被尖角长臂猿攻击2次</color>", output);
+                Assert.Contains("损失阳光币-20，经验x5</color>", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(5, me.SingleRoom.Player.Step);
+                    Assert.Equal(2, me.SingleRoom.Player.NowRound);
+                    Assert.Equal(5000, me.Player.Coin);
+                    Assert.Equal(ores + 1, Count(me, 10, 5));
+                    Assert.Equal(exp + 10 + 5, me.Player.Exp);
+                }
+            }
+        }
+
+        [Fact]
         public void TheStakeIsRoundedToHundredsAndMustBeCovered()
         {
             using (var session = new GameSession())
