@@ -117,6 +117,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J98AutoPlayThreeRounds()
+        {
+            using (var session = Seeded(1))
+            {
+                string output = session.Play(Start(
+                    "click " + Game + "DiceRoot/AutoDice", "wait 1", "click " + Game + "HangUpView/Content/ToggleGroup/Toggle1",
+                    "click " + Game + "HangUpView/BtnConfirm", "wait 2", "show " + Game + "CancelRoot", "wait 900",
+                    "show " + Game + "WinView", "show " + Game + "Player"));
+
+                Assert.Contains(Game + "CancelRoot/BtnCancelAuto [button]", output);
+                Assert.Equal(3, output.Split("/AdventureSingle/CreateRoom, data：").Length - 1);
+                Assert.Contains(Game + "Player/LabelStep text=\"108\"", output);
+                Assert.Contains(Game + "WinView/LabelCount text=\"100\"", output);
+                Assert.Contains(Game + "WinView/BgBoard/GainBoard/SliverStone/Text text=\"1\"", output);
+                Assert.Contains("s后自动退出\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal("S3", me.SingleRoom.RoomID);
+                    Assert.Equal(2, me.SingleRoom.Status);
+                    Assert.Equal(108, me.SingleRoom.Player.Step);
+                    Assert.Contains(Game + "Player/LabelCoin text=\"" + me.Player.Coin + "\"", output);
+                }
+            }
+        }
+
+        [Fact]
         public void TheStakeIsRoundedToHundredsAndMustBeCovered()
         {
             using (var session = new GameSession())
