@@ -144,6 +144,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J99LeaveTheAdventure()
+        {
+            using (var session = Seeded(47))
+            {
+                string output = session.Play(Start(
+                    "click " + Game + "DiceRoot/Dice/BtnDice", "wait 8", "click " + Game + "BtnClose", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show IslandView/Content/BtnStart", "click IslandView/Content/BtnClose",
+                    "wait 2", "show HallInfoView/Content/UserInfo/Coin"));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"是否退出冒险岛？\"", output);
+                Assert.Contains("IslandView/Content/BtnStart [button]", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5020\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(2, me.SingleRoom.Status);
+                    Assert.Equal(5020, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
         public void TheStakeIsRoundedToHundredsAndMustBeCovered()
         {
             using (var session = new GameSession())
