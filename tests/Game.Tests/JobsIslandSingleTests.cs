@@ -166,6 +166,39 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J100BuyFromTheMerchantAfterAWin()
+        {
+            const string rows = "ItemShopView/Content/ViewShop/ScrollView/Viewport/Content";
+            using (var session = Seeded(1))
+            {
+                session.Send(Start(
+                    "click " + Game + "DiceRoot/AutoDice", "wait 1", "toggle " + Game + "HangUpView/Content/ToggleStop",
+                    "click " + Game + "HangUpView/BtnConfirm", "wait 300", "show " + Game + "WinView/BtnShopMan", "show " + rows));
+                Assert.True(session.WaitFor(rows + "/2/Content/LabelName", 150));
+                int gold, coin;
+                lock (session.State)
+                {
+                    gold = Count(Me(session), 10, 6);
+                    coin = Me(session).Player.Coin;
+                }
+                string output = session.Play("click " + rows + "/0/Content/BtnBuy", "wait 1", "click BuyItemView/Content/BtnBuy", "wait 2",
+                    "show DialogView");
+
+                Assert.Contains(Game + "WinView/BtnShopMan [button]", output);
+                Assert.Contains(rows + "/0/Content/LabelName text=\"金矿石\"", output);
+                Assert.Contains(rows + "/1/Content/LabelName text=\"银钥匙\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"购买金矿成功。\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(new[] { 1, 3, 4 }, me.IslandBusinessman.GameItems.Select(x => x.ItemCount));
+                    Assert.Equal(gold + 1, Count(me, 10, 6));
+                    Assert.Equal(coin - 800, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
         public void TheStakeIsRoundedToHundredsAndMustBeCovered()
         {
             using (var session = new GameSession())
