@@ -218,5 +218,49 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void LeavingIsRefusedWhileABuffIsOn()
+        {
+            using (var session = Seeded(77))
+            {
+                string output = session.Play(Start(
+                    "click " + Game + "DiceRoot/Dice/BtnDice", "wait 8", "click " + Game + "DiceRoot/Dice/BtnDice", "wait 8",
+                    "click " + Game + "DiceRoot/Dice/BtnDice", "wait 8", "show " + Logs + "/0", "click " + Game + "BtnClose", "wait 1",
+                    "show DialogView", "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "show " + Game + "Player/LabelStep"));
+
+                Assert.Contains(Logs + "/0 text=\"<color=#FFAD00>农场主</color><color=white>:力量强化</color>\"", output);
+                Assert.Contains("DialogView/Content/LabelContent text=\"玩家身上存在Buff，禁止退出冒险岛。\"", output);
+                Assert.Contains(Game + "Player/LabelStep text=\"13\"", output);
+                lock (session.State)
+                {
+                    var room = Me(session).SingleRoom;
+                    Assert.Equal(1, room.Status);
+                    Assert.Equal(2, room.Player.Buff.Single().Buff.Enum);
+                }
+            }
+        }
+
+        [Fact]
+        public void LosingMoreThanTheStakeEndsTheGame()
+        {
+            using (var session = Seeded(2004))
+            {
+                string output = session.Play(Start(
+                    "click " + Game + "DiceRoot/AutoDice", "wait 1", "click " + Game + "HangUpView/BtnConfirm", "wait 60", "show DialogView",
+                    "show " + Logs + "/0", "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show IslandView/Content/BtnStart"));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"阳光币不足，游戏结束，请退出游戏。\"", output);
+                Assert.Contains(Logs + "/0 text=\"<color=white>玩家阳光币不足基数，游戏结束。</color>\"", output);
+                Assert.Contains("IslandView/Content/BtnStart [button]", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(2, me.SingleRoom.Status);
+                    Assert.True(me.SingleRoom.Player.NowCoin < 4900);
+                    Assert.Equal(me.SingleRoom.Player.NowCoin, me.Player.Coin);
+                }
+            }
+        }
     }
 }
