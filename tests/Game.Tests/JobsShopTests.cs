@@ -25,9 +25,10 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Runs test against a server whose new players start as change makes the seed's player (VIP, coins).
+        /// Runs test against a server whose new players start as change makes the seed's player (VIP, coins);
+        /// files may change the other tables in the server's files folder.
         /// </summary>
-        static void PlayAs(Action<JsonObject> change, Action<GameSession> test)
+        static void PlayAs(Action<JsonObject> change, Action<GameSession> test, Action<string> files = null)
         {
             string dir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
             try
@@ -40,6 +41,7 @@ namespace Game.Tests
                 JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "seed.json"))).AsObject();
                 change((JsonObject)seed["Player"]);
                 File.WriteAllText(Path.Combine(dir, "seed.json"), seed.ToJsonString());
+                files?.Invoke(dir);
                 using (var session = new GameSession(startServer: false))
                 {
                     session.Server = GameServerHost.Start(session.Url, dir);
@@ -550,6 +552,34 @@ namespace Game.Tests
                     Assert.Equal(9002, session.State.World.Auctions.Single(x => x.RecordID == 901).BuyerID);
                 }
             }
+        }
+
+        [Fact]
+        public void J38RechargeThroughTheWeChatMiniProgramOpensItWithTheOrder()
+        {
+            PlayAs(player => { }, session =>
+            {
+                string output = session.Play("wait 5", "click HallInfoView/Content/UserInfo/RedStone", "wait 2",
+                    "click ShopView/Content/ViewRoot/ViewRedStone/ScrollView/Viewport/Content/0/Content/BtnBuy", "wait 1", "show BuyRedStoneView/Content/BtnGroup",
+                    "click BuyRedStoneView/Content/BtnGroup/BtnWechatMiniPay", "wait 2", "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.Contains("BuyRedStoneView/Content/BtnGroup/BtnWechatMiniPay [button]", output);
+                Assert.DoesNotContain("BuyRedStoneView/Content/BtnGroup/BtnWechatPay [button]", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"100\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    var trade = me.GoldTrades.Single();
+                    Assert.Equal("OtherWX", trade.Platform);
+                    Assert.Equal(2, trade.State);
+                    Assert.Contains("WeChat would open mini program YOUR_MINI_PROGRAM_ID at pages/pay?trade=" + trade.TradeNo, output);
+                    Assert.Equal(100, me.Player.Gold);
+                }
+            }, dir =>
+            {
+                string file = Path.Combine(dir, "game_parameters.json");
+                File.WriteAllText(file, File.ReadAllText(file).Replace("\"ParamName\":\"WxPayPlatform\",\"ParamValue\":\"0\"", "\"ParamName\":\"WxPayPlatform\",\"ParamValue\":\"1\""));
+            });
         }
     }
 }
