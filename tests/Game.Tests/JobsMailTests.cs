@@ -338,6 +338,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheSystemTabListsSystemMailAlsoAfterDeletingReadMail()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", Email, "wait 2", "click EmailView/Content/ToggleGroup/Toggle1", "wait 1", "show " + Mails,
+                    "click EmailView/Content/BtnOneKeyDel", "wait 1", "show " + Mails);
+
+                foreach (string list in output.Split("> show " + Mails).Skip(1))
+                {
+                    Assert.Contains(Mails + "0/Content/LabelTitle text=\"欢迎来到农场\"", list);
+                    Assert.Contains(Mails + "1/Content/LabelTitle text=\"停机维护通知\"", list);
+                    Assert.DoesNotContain(Mails + "2", list);
+                }
+                lock (session.State)
+                {
+                    Assert.Equal(4, session.State.Players.Values.Single().Mails.Single(x => x.MailID == 3).MailState);
+                }
+            }
+        }
+
+        [Fact]
         public void ThePaidRowNeedsTodaysCheckInFirstAndEnoughRedStones()
         {
             using (var session = Seeded(seed => seed["Player"]["Gold"] = 10))

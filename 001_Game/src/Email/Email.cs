@@ -245,7 +245,7 @@ namespace Game.Email
                 for (int i = 0; i < _allMailData.Count; i++)
                 {
                     var mail = _allMailData[i];
-                    if (mail.MailType > 6)
+                    if (mail.MailType == MailType.System)
                     {
                         _mailData.Add(mail);
                     }
@@ -256,7 +256,7 @@ namespace Game.Email
                 for (int i = 0; i < _allMailData.Count; i++)
                 {
                     var mail = _allMailData[i];
-                    if (mail.MailType == MailType.System)
+                    if (mail.MailType > 6)
                     {
                         _mailData.Add(mail);
                     }
