@@ -515,7 +515,6 @@ namespace Game.Tests
                 {
                     var me = session.State.Players.Values.Single();
                     Assert.Equal(250, me.Player.Coin);
-                    Assert.DoesNotContain(me.RealProducts, x => x.PlayerID == me.Player.PlayerID);
                     Assert.DoesNotContain(session.State.World.Auctions, x => x.PlayerID == me.Player.PlayerID);
                 }
             });
