@@ -311,5 +311,101 @@ namespace Game.Tests
                 }
             }
         }
+
+        // The board needs the map art's 108 square points (Ground{MapID} children); a placeholder has none, so
+        // IslandGameModule.OnOpen stops in InitMapEffect and no turn is ever shown. See REQUESTS.md (jobs18).
+        const string NoBoard = "blocked: the placeholder Ground1 prefab has no square points (REQUESTS.md, jobs18)";
+        const string Game = "IslandGameView/Content/";
+
+        static GameSession Seeded(int seed)
+        {
+            var session = new GameSession();
+            lock (session.State)
+            {
+                session.State.IslandRandom = new System.Random(seed);
+            }
+            return session;
+        }
+
+        // Seed 5 rolls 3 for the player (onto the ore of square 3), then 2 and 2 for the stand-ins.
+        static readonly string[] StartAndRoll =
+        {
+            "click " + Room + "BtnStart", "wait 90", "click " + Game + "DiceRoot/Dice/BtnDice", "wait 60",
+        };
+
+        [Fact(Skip = NoBoard)]
+        public void J93RollTheDiceAndTheStandInsFollow()
+        {
+            using (var session = Seeded(5))
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(StartAndRoll).Concat(new[]
+                {
+                    "show " + Game + "Player0/LabelStep", "show " + Game + "Player1/LabelStep", "show " + Game + "Player2/LabelStep",
+                    "show " + Game + "EventLogView/ScrollView/Viewport/Content", "show " + Game + "DiceRoot/Dice",
+                }).ToArray()));
+
+                Assert.Contains(Game + "Player0/LabelStep text=\"3\"", output);
+                Assert.Contains(Game + "Player1/LabelStep text=\"2\"", output);
+                Assert.Contains(Game + "Player2/LabelStep text=\"2\"", output);
+                Assert.Contains("<color=#FFAD00>农场主</color><color=white>:移动至3</color>", output);
+                Assert.Contains(Game + "DiceRoot/Dice/BtnDice [button]", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var room = RoomOf(session, me.IslandRoomID);
+                    Assert.Equal(new[] { 3, 2, 2 }, room.Players.Select(x => x.Step));
+                    Assert.Equal(3, room.Turn);
+                    Assert.Equal(me.Player.PlayerID, GameServer.IslandRoomEndpoints.Mover(room).PlayerID);
+                }
+            }
+        }
+
+        [Fact(Skip = NoBoard)]
+        public void J94MineTheOreUnderThePiece()
+        {
+            using (var session = Seeded(5))
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(StartAndRoll).Concat(new[]
+                {
+                    "show " + Game + "OreView/Content/LabelContent", "click " + Game + "OreView/Content/BtnOk", "wait 10",
+                    "show " + Game + "Coin", "show " + Game + "OreView",
+                }).ToArray()));
+
+                Assert.Contains(Game + "OreView/Content/LabelContent text=\"需消耗200阳光币雇佣劳工开采\"", output);
+                Assert.Contains("\"Method\":\"Mining\"", output);
+                Assert.Contains(Game + "Coin/LabelValue text=\"3800\"", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/" + Game + "OreView is not active", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(3800, me.Player.Coin);
+                    Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 4).ItemCount);
+                    Assert.Equal(0, RoomOf(session, me.IslandRoomID).Maps[2].TempType);
+                }
+            }
+        }
+
+        [Fact(Skip = NoBoard)]
+        public void J95CancelAutoPlayAfterTheDiceTimerRanOut()
+        {
+            using (var session = Seeded(5))
+            {
+                session.Send(Steps(CreateRoom.Concat(new[] { "click " + Room + "BtnStart", "wait 90" }).ToArray()));
+                Assert.True(session.WaitFor("\"Auto\":1", 90));
+                string output = session.Play("wait 60", "show " + Game + "CancelRoot", "click " + Game + "CancelRoot/BtnCancelAuto", "wait 5",
+                    "show " + Game + "CancelRoot");
+
+                Assert.Contains(Game + "CancelRoot/BtnCancelAuto [button]", output);
+                Assert.Contains("/Adventure/CancelAuto", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/" + Game + "CancelRoot is not active", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var room = RoomOf(session, me.IslandRoomID);
+                    Assert.Equal(0, room.Players.Single(x => x.PlayerID == me.Player.PlayerID).Auto);
+                    Assert.True(room.Turn >= 1);
+                }
+            }
+        }
     }
 }
