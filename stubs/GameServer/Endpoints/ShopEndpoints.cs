@@ -16,7 +16,7 @@ namespace GameServer
         {
             r["/WatchDog/BuyDog"] = BuyDog;
             r["/WatchDog/BuyDogFood"] = BuyDogFood;
-            r.TryAdd("/Farm/ChangeDog", ChangeDog);
+            r["/Farm/ChangeDog"] = ChangeDog;
             r["/Shop/BuyCoin"] = BuyCoin;
             r["/Shop/CreateGoldTrade"] = CreateGoldTrade;
             r["/Shop/GetGoldTrade"] = GetGoldTrade;
