@@ -19,6 +19,7 @@ namespace Game.Tests
         const string Mission = "click HallView/Map/Content/Boat/BtnMission";
         const string PlayerMission = "click HallView/BtnPlayerMission";
         const string Novice = "PlayerMissionView/Content/";
+        const string Rewards = "ShareView/Content/Reward/";
 
         [Fact]
         public void J44ReadsAMailWithoutAttachments()
@@ -334,6 +335,30 @@ namespace Game.Tests
                 }
                 Assert.Contains("ShareView/Content/Invite/LabelInvite text=\"<color=#FFFAE9>成功邀请：</color><color=#F9E300>3人</color>\"", output);
                 Assert.Contains("WeChat would share \"【新阳光农场】\" https://login.farm-invite.example:1443/wxgz/share?referee=" + id + " (", output);
+            }
+        }
+
+        [Fact]
+        public void J58ClaimsTheReachedInviteRewardsInTurnButNotALockedOne()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click HallInfoView/Content/UserInfo/Head/IconMask/ImgIcon", "wait 2",
+                    "click UserView/Content/BtnShare", "wait 2", "click " + Rewards + "Reward1", "wait 1", "show ToastView",
+                    "click " + Rewards + "Reward2", "wait 1", "click " + Rewards + "Reward4", "wait 1", "show " + Rewards);
+
+                string after = output.Substring(output.LastIndexOf("> show " + Rewards));
+                Assert.Contains("ToastView/Content/Label text=\"领取成功，奖励已发至仓库！\"", output);
+                Assert.Contains(Rewards + "Reward1/LabelPersonCount text=\"已领取\"", after);
+                Assert.Contains(Rewards + "Reward2/LabelPersonCount text=\"已领取\"", after);
+                Assert.Contains(Rewards + "Reward3/LabelPersonCount text=\"可领取\"", after);
+                Assert.Contains(Rewards + "Reward4/LabelPersonCount text=\"4人\"", after);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(2, me.ShareClaimed);
+                    Assert.Equal(Seed("Coin") + 100 + 200, me.Player.Coin);
+                }
             }
         }
 
