@@ -581,5 +581,32 @@ namespace Game.Tests
                 Assert.Contains(WareAnimalList + "/1/Content/LabelWeight text=\"6斤\"", output);
             }
         }
+
+        [Fact]
+        public void AHungryDogOnTheFarmLeadsToTheWarehouseDogsToFeedIt()
+        {
+            using (var session = new GameSession())
+            {
+                session.State.NewGuestIsNew = false;
+                string output = session.Play(Steps(OpenWarehouse,
+                    "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle2", "wait 1", "click " + DogList + "/2/Content/BtnUse", "wait 1",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "click WarehouseView/Content/BtnClose", "wait 2",
+                    "click HallView/Map/Content/BtnFarm", "wait 3", "click FarmView/Content/Menu/BtnSteal", "wait 2", "click StealView/Content/ToggleSteal",
+                    "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnCancel", "wait 2", "show " + DogList, "click " + DogList + "/0/Content/BtnUse", "wait 1",
+                    "show ToastView"));
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"您的狗处于饥饿状态，是否继续开启偷菜功能？\"", output);
+                string dogs = output.Substring(output.LastIndexOf("> show " + DogList));
+                Assert.Contains(DogList + "/2/Content/BtnUsing", dogs);
+                Assert.Contains("ToastView/Content/Label text=\"喂养成功！消耗3份狗粮藏獒开始工作。\"", output);
+                lock (session.State)
+                {
+                    // The steal list brings the neighbours' farms in as players too.
+                    var me = session.State.Players.Values.Single(x => x.Player.PlayerID >= 10001);
+                    Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
+                }
+            }
+        }
     }
 }
