@@ -12,8 +12,8 @@ namespace Game.Tests
 {
     /// <summary>
     /// The colosseum (J72-J79). The player has reached the gate's level (FightVipLimit 5) and keeps four animals in the
-    /// warehouse, in this order: chickens 101 and 102 at full weight (5), goose 103 (6), chicken 104 (3). A contest period
-    /// runs all day for chickens unless a test says otherwise.
+    /// warehouse, in this order: chickens 101 and 102 at full weight (5), goose 103 (6), chicken 104 (3). Contest periods
+    /// for chickens run all day unless a test says otherwise.
     /// </summary>
     public class JobsColosseumTests
     {
@@ -44,10 +44,11 @@ namespace Game.Tests
                 seed["Player"]["Level"] = level;
                 seed["Stocks"] = new JsonArray(Stock(101, 1, 2, 5, 5), Stock(102, 1, 2, 5, 5), Stock(103, 2, 4, 8, 6), Stock(104, 1, 2, 5, 3));
                 File.WriteAllText(Path.Combine(_dir, "seed.json"), seed.ToJsonString());
-                // Outside the periods: one period starting the next hour.
-                int start = period ? 0 : (DateTime.Now.Hour + 1) % 24;
-                File.WriteAllText(Path.Combine(_dir, "contest_period.json"),
-                    $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{start},\"EndHour\":{(period ? 24 : start + 1)},\"AnimalNo\":1}}]}}");
+                // Two periods for chickens round the clock, or outside the periods: one starting the next hour.
+                int next = (DateTime.Now.Hour + 1) % 24;
+                File.WriteAllText(Path.Combine(_dir, "contest_period.json"), period
+                    ? "{\"data\":[{\"PeriodID\":1,\"StartHour\":0,\"EndHour\":3,\"AnimalNo\":1},{\"PeriodID\":2,\"StartHour\":3,\"EndHour\":24,\"AnimalNo\":1}]}"
+                    : $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{next},\"EndHour\":{next + 1},\"AnimalNo\":1}}]}}");
                 Session.Server = GameServerHost.Start(Session.Url, _dir);
                 Session.State = GameServerHost.StateOf(Session.Server);
             }
@@ -103,7 +104,7 @@ namespace Game.Tests
         {
             using (var colosseum = new Colosseum())
             {
-                // Goose 103 and chicken 104; a stand-in's chicken (大壮, 4) is waiting, no goose is.
+                // Goose 103 and chicken 104; a stand-in's chicken (小芳, 4) is waiting, no goose is.
                 colosseum.Session.Send(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnFight",
                     "click " + Choose + "2", "click " + Choose + "3", "click ArenaChooseView/Content/BtnOk", "wait 4",
                     "show ArenaMatchView", "show ArenaView/Content/Fight0"));
@@ -120,7 +121,7 @@ namespace Game.Tests
                 {
                     PlayerState me = colosseum.Me;
                     FightRecord fight = colosseum.MyFight();
-                    Assert.Equal((9004, 104), (fight.Fighter1.PlayerID, fight.Fighter2.StockNo));
+                    Assert.Equal((9002, 104), (fight.Fighter1.PlayerID, fight.Fighter2.StockNo));
                     Assert.Equal(2, me.Stocks.Single(x => x.StockNo == 103).AnimalState);
                     Assert.Contains(colosseum.Session.State.World.ArenaEntries, x => x.StockNo == 103 && x.PlayerID == me.Player.PlayerID);
                     // Decided at its end: the winner back in the warehouse, the loser dead.

@@ -447,16 +447,19 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Yesterday's contests of the first two periods, for the record list.
+        /// The contests of the first two periods on the two days before, for the record list.
         /// </summary>
         static void PastContests(ServerState s, DateTime now)
         {
             JsonNode table = JsonNode.Parse(System.IO.File.ReadAllText(System.IO.Path.Combine(s.FilesDir, "contest_period.json")));
-            foreach (JsonNode period in table["data"].AsArray().Take(2))
+            for (int days = 2; days >= 1; days--)
             {
-                DateTime day = now.Date.AddDays(-1);
-                ContestRecord k = NewContest(s, period["PeriodID"].GetValue<int>(), period["AnimalNo"].GetValue<int>(), day);
-                Draw(s, k, day.AddHours(period["StartHour"].GetValue<int>()));
+                foreach (JsonNode period in table["data"].AsArray().Take(2))
+                {
+                    DateTime day = now.Date.AddDays(-days);
+                    ContestRecord k = NewContest(s, period["PeriodID"].GetValue<int>(), period["AnimalNo"].GetValue<int>(), day);
+                    Draw(s, k, day.AddHours(period["StartHour"].GetValue<int>()));
+                }
             }
         }
 
