@@ -155,6 +155,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J50MakesUpThePaidCheckInsOfTheDaysSigned()
+        {
+            using (var session = Seeded(seed => seed["SignInfo"]["IsPay"] = 1))
+            {
+                string output = session.Play("wait 5", Sign, "wait 2", "click SignView/Content/Normal/Item2", "wait 1", CloseReward, "wait 1",
+                    "click SignView/Content/High/Item0", "wait 1", "show RewardView", "show SignView/Content/High", "show HallInfoView/Content/UserInfo/RedStone");
+
+                Assert.DoesNotContain("SignToastView/Content", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)/Content/LabelCount text=\"5\"", output);
+                Assert.Contains("RewardView/Content/Content/Item(Clone)[2]/Content/LabelCount text=\"300\"", output);
+                Assert.Contains("SignView/Content/High/Item0 [button](disabled)", output);
+                Assert.Contains("SignView/Content/High/Item2/NodeSign", output);
+                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"" + Seed("Gold") + "\"", output);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(3, me.SignInfo.PaySign);
+                    Assert.Equal(Seed("Gold") + 5, me.Player.Gold);
+                    Assert.Equal(Seed("Coin") + 200 + 500 + 300, me.Player.Coin);
+                }
+            }
+        }
+
+        [Fact]
         public void J51UnlocksThePaidRowForRedStonesAndGetsItsRewardsSoFar()
         {
             using (var session = new GameSession())
@@ -177,30 +201,6 @@ namespace Game.Tests
                     Assert.Equal(Seed("Gold") - 30 + 5, me.Player.Gold);
                     Assert.Equal(Seed("Coin") + 200 + 500 + 300, me.Player.Coin);
                     Assert.Equal(SeedItem(8, 2) + 1, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 2).ItemCount);
-                }
-            }
-        }
-
-        [Fact]
-        public void J50MakesUpThePaidCheckInsOfTheDaysSigned()
-        {
-            using (var session = Seeded(seed => seed["SignInfo"]["IsPay"] = 1))
-            {
-                string output = session.Play("wait 5", Sign, "wait 2", "click SignView/Content/Normal/Item2", "wait 1", CloseReward, "wait 1",
-                    "click SignView/Content/High/Item0", "wait 1", "show RewardView", "show SignView/Content/High", "show HallInfoView/Content/UserInfo/RedStone");
-
-                Assert.DoesNotContain("SignToastView/Content", output);
-                Assert.Contains("RewardView/Content/Content/Item(Clone)/Content/LabelCount text=\"5\"", output);
-                Assert.Contains("RewardView/Content/Content/Item(Clone)[2]/Content/LabelCount text=\"300\"", output);
-                Assert.Contains("SignView/Content/High/Item0 [button](disabled)", output);
-                Assert.Contains("SignView/Content/High/Item2/NodeSign", output);
-                Assert.Contains("HallInfoView/Content/UserInfo/RedStone/TextValue text=\"" + Seed("Gold") + "\"", output);
-                lock (session.State)
-                {
-                    var me = session.State.Players.Values.Single();
-                    Assert.Equal(3, me.SignInfo.PaySign);
-                    Assert.Equal(Seed("Gold") + 5, me.Player.Gold);
-                    Assert.Equal(Seed("Coin") + 200 + 500 + 300, me.Player.Coin);
                 }
             }
         }
