@@ -262,5 +262,29 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ARoomLeftAloneTooLongIsDissolved()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send(Start("show " + Game + "Player/LabelStep"));
+                Assert.True(session.WaitFor(Game + "Player/LabelStep text=\"0\""));
+                lock (session.State)
+                {
+                    // Five minutes and more without a roll or a heartbeat.
+                    Me(session).SingleRoom.RoundTime = DateTime.Now.AddMinutes(-6);
+                }
+                string output = session.Play("click " + Game + "DiceRoot/Dice/BtnDice", "wait 1", "show DialogView",
+                    "click DialogView/Content/BtnGroup/BtnOk", "wait 2", "show IslandView/Content/BtnStart");
+
+                Assert.Contains("DialogView/Content/LabelContent text=\"房间已被解散或结束，立即退出？\"", output);
+                Assert.Contains("IslandView/Content/BtnStart [button]", output);
+                lock (session.State)
+                {
+                    Assert.Equal(2, Me(session).SingleRoom.Status);
+                }
+            }
+        }
     }
 }

@@ -17,6 +17,7 @@ namespace GameServer
     public static class IslandSingleEndpoints
     {
         public const int LastStep = 108;
+        public static readonly TimeSpan RoomTimeout = TimeSpan.FromMinutes(5);
 
         public static void Map(Dictionary<string, Func<Call, object>> r)
         {
@@ -34,9 +35,16 @@ namespace GameServer
             return JsonNode.Parse(text)["data"].Deserialize<List<SingleMapRow>>(Json.Options);
         }
 
+        /// <summary>
+        /// The caller's unfinished room; one left without a roll or heartbeat for RoomTimeout is dissolved.
+        /// </summary>
         static AdventureSingleRoom Open(Call c)
         {
             AdventureSingleRoom room = c.Me.SingleRoom;
+            if (room != null && room.Status == 1 && room.RoundTime < Json.Now() - RoomTimeout)
+            {
+                End(room);
+            }
             return room != null && room.Status == 1 ? room : null;
         }
 
