@@ -242,6 +242,27 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheArenaListShowsThePlayersOwnFightsBySettingAndStopsAtTheLastPage()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                // Chicken 104 is matched; the three seeded fights are not the player's. All four fit on page 1.
+                string output = colosseum.Session.Play(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnRight", "show ToastView",
+                    "click ArenaView/Content/BtnFight", "click " + Choose + "3", "click ArenaChooseView/Content/BtnOk", "wait 2",
+                    "click ArenaMatchView/Content/BtnClose", "wait 3", "show ArenaView/Content/Fight3",
+                    "click ArenaView/Content/BtnSetting", "click ArenaSettingView/Content/ToggleGroup/Toggle1", "click ArenaSettingView/Content/BtnOk",
+                    "wait 2", "show ArenaView/Content"));
+
+                string[] shows = output.Split("> show ");
+                Assert.Contains("ToastView/Content/Label text=\"已经是最后一页了!\"", shows[1]);
+                Assert.Contains("ArenaView/Content/Fight3/State/LabelOver", shows[2]);
+                Assert.Contains("ArenaView/Content/Fight0/State/LabelFighting text=\"已参加：\"", shows[3]);
+                Assert.DoesNotContain("ArenaView/Content/Fight1/Player0/HeadIcon", shows[3]);
+                Assert.DoesNotContain("ArenaView/Content/BtnLeft", shows[3]);
+            }
+        }
+
+        [Fact]
         public void AContestEntryBelowFullWeightIsRefusedAsMalnourished()
         {
             using (var colosseum = new Colosseum())
