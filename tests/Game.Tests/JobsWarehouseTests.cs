@@ -37,6 +37,14 @@ namespace Game.Tests
             "wait 5", "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
         };
 
+        /// <summary>
+        /// The guest playing (the neighbours' farms are players too, from 9001).
+        /// </summary>
+        static GameServer.PlayerState Me(GameSession session)
+        {
+            return session.State.Players.Values.Single(x => x.Player.PlayerID >= 10001);
+        }
+
         static string[] Steps(string[] start, params string[] more)
         {
             return start.Concat(more).ToArray();
@@ -57,7 +65,7 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"4940\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(4940, me.Player.Coin);
                     Assert.Equal(10, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
                 }
@@ -79,7 +87,7 @@ namespace Game.Tests
                 Assert.Contains("RanchView/Content/UserInfo/Coin/TextValue text=\"4868\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(4868, me.Player.Coin);
                     Assert.Equal(3, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 3).ItemCount);
                 }
@@ -104,7 +112,7 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5100\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(5100, me.Player.Coin);
                     Assert.Equal(7, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
                 }
@@ -132,7 +140,7 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5025\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(5025, me.Player.Coin);
                     Assert.DoesNotContain(me.Stocks, x => x.StockNo == 11);
                     Assert.Contains(me.Stocks, x => x.StockNo == 12);
@@ -156,7 +164,7 @@ namespace Game.Tests
                 Assert.Contains(Smelt + "/NodeSmelt1/ItemCommon/Label text=\"<color=#ff4200>2</color><color=#8aff00>/3</color>\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.DoesNotContain(me.Items, x => x.ItemFrom == 8 && x.ItemID == 1);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 2).ItemCount);
                 }
@@ -181,7 +189,7 @@ namespace Game.Tests
                 Assert.Contains(SmeltOre + "/ItemUpgrade/Label text=\"<color=#fff600>4</color>\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.DoesNotContain(me.Items, x => x.ItemFrom == 10 && x.ItemID == 4);
                     Assert.Equal(4, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                 }
@@ -206,7 +214,7 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5090\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(5090, me.Player.Coin);
                     Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
                 }
@@ -234,7 +242,7 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5360\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(5360, me.Player.Coin);
                     Assert.DoesNotContain(me.Stocks, x => x.StockNo == 12);
                 }
@@ -255,7 +263,7 @@ namespace Game.Tests
                 string code;
                 lock (session.State)
                 {
-                    code = session.State.Players.Values.Single().SmsCode;
+                    code = Me(session).SmsCode;
                 }
                 string output = session.Play("type " + Bind + "/EditCode " + code, "type " + Bind + "/EditAccount farmer@example.com",
                     "type " + Bind + "/EditName 张三", "click " + Bind + "/BtnBind", "wait 2", "click RealConfirmView/Content/BtnClose", "wait 1",
@@ -268,7 +276,7 @@ namespace Game.Tests
                 Assert.DoesNotContain(RedpacketList + "/0", output.Substring(output.LastIndexOf("> show " + RedpacketList)));
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(1, me.Player.RedpacketOpenCount);
                     Assert.DoesNotContain(me.Items, x => x.ItemFrom == 9);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
@@ -296,7 +304,7 @@ namespace Game.Tests
                 Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"5200\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(5200, me.Player.Coin);
                     Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                 }
@@ -327,7 +335,7 @@ namespace Game.Tests
                 Assert.Contains(GloveList + "/1/Content/BtnUsing", after);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(1, me.Cards.Single(x => x.CardID == 2).Used);
                     Assert.Equal(0, me.Cards.Single(x => x.CardID == 1).Used);
                 }
@@ -354,7 +362,7 @@ namespace Game.Tests
                 Assert.Contains(DogList + "/2/Content/BtnUsing", after);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(3, me.Farm.Dog);
                     Assert.True(me.Farm.DogExpried <= System.DateTime.Now);
                 }
@@ -377,7 +385,7 @@ namespace Game.Tests
                 Assert.Contains(DogList + "/0/Content/LabelCount text=\"2\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
                     Assert.True(me.Farm.DogExpried > System.DateTime.Now);
                 }
@@ -427,7 +435,7 @@ namespace Game.Tests
                 Assert.DoesNotContain("BuyGains, data", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(0, me.Player.Coin);
                     Assert.Equal(510, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 1).ItemCount);
                     Assert.Equal(6, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
@@ -444,7 +452,7 @@ namespace Game.Tests
                 Assert.True(session.WaitFor("HallInfoView/Content/UserInfo/Coin/TextValue"));
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     me.Player.PlayerName = "张三";
                     me.Player.AlipayAccount = "farmer@example.com";
                     me.Player.RedpacketOpenCount = 3;
@@ -458,7 +466,7 @@ namespace Game.Tests
                 Assert.True(session.WaitFor("> show WarehouseView"));
                 lock (session.State)
                 {
-                    session.State.Players.Values.Single().Player.RedpacketOpenCount = 0;
+                    Me(session).Player.RedpacketOpenCount = 0;
                 }
                 // The bottom menu is still unfolded.
                 string output = session.Play("click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
@@ -473,7 +481,7 @@ namespace Game.Tests
                 Assert.DoesNotContain("OpenTreasure", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Contains(me.Items, x => x.ItemFrom == 9 && x.ItemID == 1);
                     Assert.Equal(2, me.Treasures.Count);
                 }
@@ -497,7 +505,7 @@ namespace Game.Tests
                 Assert.Contains(SmeltOre + "/ItemUpgrade/Label text=\"<color=#fff600>3</color>\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(1, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 4).ItemCount);
                     Assert.Equal(3, me.Items.Single(x => x.ItemFrom == 8 && x.ItemID == 1).ItemCount);
                 }
@@ -522,7 +530,7 @@ namespace Game.Tests
                 Assert.Contains(DogList + "/0/Content/LabelCount text=\"2\"", output);
                 lock (session.State)
                 {
-                    var me = session.State.Players.Values.Single();
+                    var me = Me(session);
                     Assert.Equal(3, me.Farm.Dog);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
                     Assert.True(me.Farm.DogExpried <= System.DateTime.Now);
@@ -539,7 +547,7 @@ namespace Game.Tests
                 Assert.True(session.WaitFor("HallInfoView/Content/UserInfo/Coin/TextValue"));
                 lock (session.State)
                 {
-                    session.State.Players.Values.Single().Treasures.Clear();
+                    Me(session).Treasures.Clear();
                 }
                 string output = session.Play("click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnWareHouse",
                     "wait 2", "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click WarehouseView/Content/ViewRoot/ViewRedpacket/BtnExchangeRecord",
@@ -602,8 +610,7 @@ namespace Game.Tests
                 Assert.Contains("ToastView/Content/Label text=\"喂养成功！消耗3份狗粮藏獒开始工作。\"", output);
                 lock (session.State)
                 {
-                    // The steal list brings the neighbours' farms in as players too.
-                    var me = session.State.Players.Values.Single(x => x.Player.PlayerID >= 10001);
+                    var me = Me(session);
                     Assert.Equal(2, me.Items.Single(x => x.ItemFrom == 10 && x.ItemID == 3).ItemCount);
                 }
             }
