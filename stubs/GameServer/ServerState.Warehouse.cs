@@ -1,4 +1,5 @@
 // Stand-in for the game server: the market's and the warehouse's state (red-packet records, the smelting odds).
+using System;
 using System.Collections.Generic;
 
 namespace GameServer
@@ -6,6 +7,8 @@ namespace GameServer
     public partial class PlayerState
     {
         public List<PlayerTreasure> Treasures = new List<PlayerTreasure>();
+        // The day Player.RedpacketOpenCount counts the opens of; it starts again from 0 on a new day.
+        public DateTime RedpacketOpenDay;
     }
 
     public partial class ServerState

@@ -456,6 +456,7 @@ namespace Game.Tests
                     me.Player.PlayerName = "张三";
                     me.Player.AlipayAccount = "farmer@example.com";
                     me.Player.RedpacketOpenCount = 3;
+                    me.RedpacketOpenDay = System.DateTime.Today;
                 }
                 session.Send("click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
                     "click WarehouseView/Content/ToggleGroup/Toggle2", "wait 1", "click " + RedpacketList + "/0/Content/BtnUse", "wait 1",
@@ -466,7 +467,8 @@ namespace Game.Tests
                 Assert.True(session.WaitFor("> show WarehouseView"));
                 lock (session.State)
                 {
-                    Me(session).Player.RedpacketOpenCount = 0;
+                    // The next day the count starts again.
+                    Me(session).RedpacketOpenDay = System.DateTime.Today.AddDays(-1);
                 }
                 // The bottom menu is still unfolded.
                 string output = session.Play("click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
@@ -475,6 +477,7 @@ namespace Game.Tests
 
                 Assert.Contains("DetailRedpacketView/Content/Root/LabelOpenLimit text=\"今日开启3/3\"", output);
                 Assert.Contains("ToastView/Content/Label text=\"已达到开启数量上限。\"", output);
+                Assert.Contains("DetailRedpacketView/Content/Root/LabelOpenLimit text=\"今日开启0/3\"", output);
                 // With no copper key left the open button is off.
                 Assert.Contains("DetailRedpacketView/Content/Root/LabelCostCount text=\"0/1\"", output);
                 Assert.Contains("DetailRedpacketView/Content/Root/BtnOpen [button](disabled)", output);

@@ -13,7 +13,7 @@ namespace GameServer
 
         public static void Map(Dictionary<string, Func<Call, object>> r)
         {
-            r["/Treasure/GetOpenedCount"] = c => new { OpenCount = c.Me.Player.RedpacketOpenCount };
+            r["/Treasure/GetOpenedCount"] = c => new { OpenCount = OpenedToday(c.Me) };
             r["/Treasure/OpenTreasure"] = OpenTreasure;
             r["/Treasure/SellKey"] = SellKey;
             r["/Treasure/GetMyList"] = c => new { Result = c.Me.Treasures.OrderByDescending(x => x.RecordID).Skip((c.Int("PageNo") - 1) * c.Int("PageSize")).Take(c.Int("PageSize")).ToList() };
@@ -21,7 +21,20 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Needs the real name (bound with the phone), the VIP level's UnlockMax not reached and KeyCount keys of KeyID;
+        /// Red packets opened today (the count starts again each day).
+        /// </summary>
+        static int OpenedToday(PlayerState ps)
+        {
+            if (ps.RedpacketOpenDay != DateTime.Today)
+            {
+                ps.RedpacketOpenDay = DateTime.Today;
+                ps.Player.RedpacketOpenCount = 0;
+            }
+            return ps.Player.RedpacketOpenCount;
+        }
+
+        /// <summary>
+        /// Needs the real name (bound with the phone), the VIP level's UnlockMax of today's opens not reached and KeyCount keys of KeyID;
         /// takes the packet and the keys and records a payout of TreasureID yuan, being paid (state 1).
         /// </summary>
         static object OpenTreasure(Call c)
@@ -37,7 +50,7 @@ namespace GameServer
             {
                 return Api.Error(NoRealName, "请先完善实名认证");
             }
-            if (player.RedpacketOpenCount >= ShopEndpoints.Row(c, "treasure_unlock.json", "VipLevel", player.VipLevel)["UnlockMax"].GetValue<int>())
+            if (OpenedToday(c.Me) >= ShopEndpoints.Row(c, "treasure_unlock.json", "VipLevel", player.VipLevel)["UnlockMax"].GetValue<int>())
             {
                 return Api.Error(407, "已达到开启数量上限");
             }
