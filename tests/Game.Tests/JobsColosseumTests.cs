@@ -158,6 +158,63 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J74ThePlayersOwnFightIsWatchedToItsWinner()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                // Chicken 104 (3) meets the stand-in's chicken (小芳, 4).
+                colosseum.Session.Send(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnFight", "click " + Choose + "3",
+                    "click ArenaChooseView/Content/BtnOk", "wait 2", "click ArenaMatchView/Content/BtnClose", "wait 3",
+                    "click ArenaView/Content/Fight0/State", "wait 1", "show FightView/Content/Player1/LabelName"));
+                Assert.True(colosseum.Session.WaitFor("> show FightView/Content/Player1/LabelName"));
+                // Betting runs to the fight's end, then a 6 s countdown (from when the game sees the end), then the rounds.
+                FightRecord fight = colosseum.MyFight();
+                colosseum.WaitUntil(fight.EndTime);
+                colosseum.Session.Send("wait 1", "show FightView/Content/FightEffect");
+                Assert.True(colosseum.Session.WaitFor("> show FightView/Content/FightEffect"));
+                colosseum.WaitUntil(DateTime.Now.AddSeconds(6));
+                string output = colosseum.Session.Play("wait 60", "show FightView/Content/WinView", "click FightView/Content/WinView", "wait 1", "show FightView");
+
+                Assert.Contains("FightView/Content/Player1/LabelName text=\"农场主\"", output);
+                // The winner's face: the player's (TX_0001) or 小芳's (TX_0003).
+                bool won = fight.Result == fight.Fighter2.PlayerID;
+                Assert.Contains("FightView/Content/WinView/Head/Image sprite=TX_000" + (won ? 1 : 3), output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/FightView is not active", output);
+                lock (colosseum.Session.State)
+                {
+                    Assert.Equal(won ? 1 : 10, colosseum.Me.Stocks.Single(x => x.StockNo == 104).AnimalState);
+                }
+            }
+        }
+
+        [Fact]
+        public void J75BackingAFighterTakesTheStakeAndRaisesItsBackersAndPayout()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                // The open fight of 阿牛 (goose, 7) and 大壮 (goose, 6); 阿牛's odds are 1.67. The second stake (5000) is more than is left.
+                string output = colosseum.Session.Play(ToColosseum(Arena, "wait 2", "click ArenaView/Content/Fight0/State", "wait 1",
+                    "click FightView/Content/Player0/BtnSupport", "click FightView/Content/NodeBet0/Bet0", "wait 2", "show FightView",
+                    "click FightView/Content/NodeBet0/Bet1", "show ToastView"));
+
+                string fight = output.Substring(output.IndexOf("> show FightView", StringComparison.Ordinal));
+                Assert.Contains("FightView/Content/Info/BgCoin/LabelCoin text=\"4500\"", fight);
+                Assert.Contains("FightView/Content/Player0/RewardInfo/SupportAll/LabelSupportAll text=\"500\"", fight);
+                Assert.Contains("FightView/Content/Player0/RewardInfo/Reward/LabelReward text=\"835\"", fight);
+                Assert.Contains("FightView/Content/Info/BgCoinBet0/LabelBet text=\"500\"", fight);
+                Assert.Contains("FightView/Content/Player1/BtnSupportDisable", fight);
+                Assert.DoesNotContain("FightView/Content/Player1/BtnSupport [button]", fight);
+                Assert.Contains("ToastView/Content/Label text=\"阳光币不足!\"", fight);
+                lock (colosseum.Session.State)
+                {
+                    Assert.Equal(4500, colosseum.Me.Player.Coin);
+                    FightBet bet = colosseum.Session.State.World.ArenaFights.Single(x => x.FightID == 3).Bets.Single();
+                    Assert.Equal((colosseum.Me.Player.PlayerID, 9001, 500), (bet.PlayerID, bet.Backed, bet.Coin));
+                }
+            }
+        }
+
+        [Fact]
         public void J76AChickenAtFullWeightIsSignedUpForThePeriodsContest()
         {
             using (var colosseum = new Colosseum())
@@ -259,6 +316,25 @@ namespace Game.Tests
                 Assert.Contains("ArenaView/Content/Fight0/State/LabelFighting text=\"已参加：\"", shows[3]);
                 Assert.DoesNotContain("ArenaView/Content/Fight1/Player0/HeadIcon", shows[3]);
                 Assert.DoesNotContain("ArenaView/Content/BtnLeft", shows[3]);
+            }
+        }
+
+        [Fact]
+        public void AFightTakesFiveStakesFromAPlayerAtMost()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                string[] stakes = Enumerable.Repeat(new[] { "click FightView/Content/NodeBet0/Bet0", "wait 1" }, 6).SelectMany(x => x).ToArray();
+                string output = colosseum.Session.Play(ToColosseum(new[] { Arena, "wait 2", "click ArenaView/Content/Fight0/State", "wait 1",
+                    "click FightView/Content/Player0/BtnSupport" }.Concat(stakes).Concat(new[] { "show ToastView", "show FightView/Content/Info/BgCoin" }).ToArray()));
+
+                Assert.Contains("ToastView/Content/Label text=\"您本场支持的次数已经达到上限\"", output);
+                Assert.Contains("FightView/Content/Info/BgCoin/LabelCoin text=\"2500\"", output);
+                lock (colosseum.Session.State)
+                {
+                    Assert.Equal(2500, colosseum.Me.Player.Coin);
+                    Assert.Equal(5, colosseum.Session.State.World.ArenaFights.Single(x => x.FightID == 3).Bets.Count);
+                }
             }
         }
 
