@@ -162,10 +162,11 @@ namespace Game.Tests
         {
             using (var colosseum = new Colosseum())
             {
-                // Chicken 104 (3) meets the stand-in's chicken (小芳, 4).
+                // Chicken 104 (3) meets the stand-in's chicken (小芳, 4); the player backs himself with 500.
                 colosseum.Session.Send(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnFight", "click " + Choose + "3",
                     "click ArenaChooseView/Content/BtnOk", "wait 2", "click ArenaMatchView/Content/BtnClose", "wait 3",
-                    "click ArenaView/Content/Fight0/State", "wait 1", "show FightView/Content/Player1/LabelName"));
+                    "click ArenaView/Content/Fight0/State", "wait 1", "click FightView/Content/Player1/BtnSupport",
+                    "click FightView/Content/NodeBet1/Bet0", "wait 1", "show FightView/Content/Player1/LabelName"));
                 Assert.True(colosseum.Session.WaitFor("> show FightView/Content/Player1/LabelName"));
                 // Betting runs to the fight's end, then a 6 s countdown (from when the game sees the end), then the rounds.
                 FightRecord fight = colosseum.MyFight();
@@ -183,6 +184,10 @@ namespace Game.Tests
                 lock (colosseum.Session.State)
                 {
                     Assert.Equal(won ? 1 : 10, colosseum.Me.Stocks.Single(x => x.StockNo == 104).AnimalState);
+                    // A won stake comes back times the odds by mail.
+                    PlayerMail mail = colosseum.Me.Mails.SingleOrDefault(x => x.MailType == 1);
+                    Assert.Equal(won ? (int)Math.Floor(fight.Fighter2.Odds * 500) : -1, mail != null ? mail.MailItems.Single().ItemCount : -1);
+                    Assert.Equal(4500, colosseum.Me.Player.Coin);
                 }
             }
         }
