@@ -173,7 +173,8 @@ namespace Game.Tests
             {
                 session.Send(Start(
                     "click " + Game + "DiceRoot/AutoDice", "wait 1", "toggle " + Game + "HangUpView/Content/ToggleStop",
-                    "click " + Game + "HangUpView/BtnConfirm", "wait 300", "show " + Game + "WinView/BtnShopMan", "show " + rows));
+                    "click " + Game + "HangUpView/BtnConfirm", "wait 300", "show ItemShopView/Content/BtnClose", "click ItemShopView/Content/BtnClose",
+                    "wait 1", "show " + Game + "WinView/BtnShopMan", "click " + Game + "WinView/BtnShopMan", "wait 1", "show " + rows));
                 Assert.True(session.WaitFor(rows + "/2/Content/LabelName", 150));
                 int gold, coin;
                 lock (session.State)
@@ -184,6 +185,7 @@ namespace Game.Tests
                 string output = session.Play("click " + rows + "/0/Content/BtnBuy", "wait 1", "click BuyItemView/Content/BtnBuy", "wait 2",
                     "show DialogView");
 
+                Assert.Contains("ItemShopView/Content/BtnClose [button]", output);
                 Assert.Contains(Game + "WinView/BtnShopMan [button]", output);
                 Assert.Contains(rows + "/0/Content/LabelName text=\"金矿石\"", output);
                 Assert.Contains(rows + "/1/Content/LabelName text=\"银钥匙\"", output);
