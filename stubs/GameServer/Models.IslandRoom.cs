@@ -56,6 +56,16 @@ namespace GameServer
         public int TempEnum;
         public int TempCount;
         public string Content;
+        public int EventDetailID;
+        public EventDetails EventDetails;
+    }
+
+    public class EventDetails
+    {
+        public int Type;
+        public int Enum;
+        public string Content;
+        public string Description;
     }
 
     public class EventLog

@@ -392,7 +392,7 @@ namespace Game.Tests
             {
                 session.Send(Steps(CreateRoom.Concat(new[] { "click " + Room + "BtnStart", "wait 90" }).ToArray()));
                 Assert.True(session.WaitFor("\"Auto\":1", 90));
-                string output = session.Play("wait 60", "show " + Game + "CancelRoot", "click " + Game + "CancelRoot/BtnCancelAuto", "wait 5",
+                string output = session.Play("wait 5", "show " + Game + "CancelRoot", "click " + Game + "CancelRoot/BtnCancelAuto", "wait 5",
                     "show " + Game + "CancelRoot");
 
                 Assert.Contains(Game + "CancelRoot/BtnCancelAuto [button]", output);
@@ -404,6 +404,33 @@ namespace Game.Tests
                     var room = RoomOf(session, me.IslandRoomID);
                     Assert.Equal(0, room.Players.Single(x => x.PlayerID == me.Player.PlayerID).Auto);
                     Assert.True(room.Turn >= 1);
+                }
+            }
+        }
+
+        [Fact(Skip = NoBoard)]
+        public void J96LeaveTheGameAfterFallingIntoATrap()
+        {
+            // Seed 10 rolls 6 for the player: the trap on square 6 takes all 3 HP; the stand-ins play on.
+            using (var session = Seeded(10))
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(new[]
+                {
+                    "click " + Room + "BtnStart", "wait 90", "click " + Game + "DiceRoot/Dice/BtnDice", "wait 15",
+                    "show " + Game + "Player0", "show " + Game + "LoseView", "click " + Game + "BtnClose", "wait 5", "show IslandView/Content/BtnJoin",
+                }).ToArray()));
+
+                Assert.Contains(Game + "Player0/LabelHp text=\"0/3\"", output);
+                Assert.Contains("/Adventure/LeaveGame", output);
+                Assert.Contains("IslandView/Content/BtnJoin [button]", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var room = session.State.World.IslandRooms.Single(x => x.CreatePlayerID == me.Player.PlayerID);
+                    Assert.Null(me.IslandRoomID);
+                    Assert.Equal(2, room.Status);
+                    Assert.Equal(1, room.Players.Single(x => x.PlayerID == me.Player.PlayerID).End);
+                    Assert.Equal(4000, me.Player.Coin);
                 }
             }
         }

@@ -321,9 +321,16 @@ namespace GameServer
             }
             for (int i = 0; i < LastStep; i++)
             {
-                // Every fifth square from the third holds two copper ores (goods 4).
+                // Every fifth square from the third holds two copper ores (goods 4); every seventh from the
+                // sixth is a trap that takes all 3 HP.
                 bool ore = i % 5 == 2;
-                room.Maps.Add(new AdventureMap { Index = i, Type = 1, TempType = ore ? 2 : 0, TempEnum = ore ? 4 : 0, TempCount = ore ? 2 : 0 });
+                AdventureMap map = new AdventureMap { Index = i, Type = 1, TempType = ore ? 2 : 0, TempEnum = ore ? 4 : 0, TempCount = ore ? 2 : 0 };
+                if (ore == false && i % 7 == 5)
+                {
+                    map.Type = 2;
+                    map.EventDetails = new EventDetails { Type = 2, Content = "踩中陷阱", Description = "陷阱：失去3点生命" };
+                }
+                room.Maps.Add(map);
             }
             room.MoverSince = DateTime.Now;
             Push(c, room, "StartGame", new { AdventureRoom = room });
@@ -386,7 +393,14 @@ namespace GameServer
             p.Sort += Seats;
             room.Turn++;
             room.MoverSince = DateTime.Now;
-            Push(state, room, "ReceivePlayer", new { ReceivePlayer = new { Player = p, Logs = new List<EventLog>() } });
+            List<EventLog> logs = new List<EventLog>();
+            AdventureMap map = room.Maps[p.Step - 1];
+            if (map.Type == 2)
+            {
+                p.HP = Math.Max(0, p.HP - 3);
+                logs.Add(new EventLog { PlayerID = p.PlayerID, HP = -3, Step = 0, Type = 1, Content = map.EventDetails.Content });
+            }
+            Push(state, room, "ReceivePlayer", new { ReceivePlayer = new { Player = p, Logs = logs } });
             if (p.Step == LastStep || room.Players.Count(x => x.HP > 0 && x.End == 0) < 2)
             {
                 Settle(state, room);
