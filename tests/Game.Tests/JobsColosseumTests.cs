@@ -418,6 +418,41 @@ namespace Game.Tests
             }
         }
 
+        [Fact]
+        public void ThePlayersBracketFightOpensWhenHisRoundStarts()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                colosseum.Session.Send(ToColosseum(Competition, "wait 2", "click CompetitionView/Content/ViewRoot/BtnFight", "wait 1",
+                    "click " + ContestChoose + "0", "click CompetitionChooseView/Content/BtnOk", "wait 1", "show " + Status));
+                Assert.True(colosseum.Session.WaitFor("> show " + Status));
+                ContestRecord contest;
+                lock (colosseum.Session.State)
+                {
+                    contest = colosseum.Session.State.World.Contests.Single(x => x.Drawn == false);
+                }
+                // Drawn after ContestDrawSeconds; the round's 10 s of changing places run on the game's clock from when it sees the bracket.
+                colosseum.WaitUntil(contest.DrawAt);
+                colosseum.Session.Send("wait 8", "show " + Bracket + "/NodeFighters/Head32-20");
+                Assert.True(colosseum.Session.WaitFor("> show " + Bracket + "/NodeFighters/Head32-20"));
+                colosseum.WaitUntil(DateTime.Now.AddSeconds(10));
+                colosseum.Session.Send("wait 2", "show FightView/Content/Player0/LabelName");
+                Assert.True(colosseum.Session.WaitFor("> show FightView/Content/Player0/LabelName"));
+                colosseum.WaitUntil(DateTime.Now.AddSeconds(6));
+                string output = colosseum.Session.Play(Enumerable.Repeat(new[] { "wait 1", "show FightView/Content/WinView/Head" }, 40).SelectMany(x => x).ToArray());
+
+                Assert.Contains(Bracket + "/NodeFighters/Head32-20/LabelName text=\"<color=yellow>农场主</color>\"", output);
+                Assert.Contains("FightView/Content/Player0/LabelName text=\"农场主\"", output);
+                lock (colosseum.Session.State)
+                {
+                    FightRecord fight = contest.Fights.Single(x => x.Fighter1.PlayerID == colosseum.Me.Player.PlayerID && x.StartTime == contest.StartTime);
+                    Fighter winner = fight.Result == fight.Fighter1.PlayerID ? fight.Fighter1 : fight.Fighter2;
+                    Assert.Contains("FightView/Content/WinView/Head/Image sprite=TX_000" + winner.Avatar, output);
+                    Assert.Equal(4, colosseum.Me.Stocks.Single(x => x.StockNo == 101).AnimalState);
+                }
+            }
+        }
+
         static string Put(HttpClient http, string url, string body, string session)
         {
             var request = new HttpRequestMessage(HttpMethod.Put, url) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
