@@ -434,5 +434,34 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact(Skip = NoBoard)]
+        public void TheLastPlayerStandingWinsTheStakes()
+        {
+            // Seed 89 rolls 2 for the player, then 6 and 6: both stand-ins fall into the trap on square 6.
+            using (var session = Seeded(89))
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(new[]
+                {
+                    "click " + Room + "BtnStart", "wait 90", "click " + Game + "DiceRoot/Dice/BtnDice", "wait 30",
+                    "show " + Game + "WinView", "click " + Game + "WinView/BtnQuit", "wait 5", "show IslandView/Content/BtnJoin",
+                }).ToArray()));
+
+                Assert.Contains("\"Method\":\"Settlement\"", output);
+                Assert.Contains(Game + "WinView/LabelCoin text=\"2700\"", output);
+                Assert.Contains(Game + "WinView/LabelExp text=\"4500\"", output);
+                Assert.Contains("IslandView/Content/BtnJoin [button]", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    var room = session.State.World.IslandRooms.Single(x => x.CreatePlayerID == me.Player.PlayerID);
+                    Assert.Equal(2, room.Status);
+                    Assert.Equal(new[] { 3, 0, 0 }, room.Players.Select(x => x.HP));
+                    Assert.Null(me.IslandRoomID);
+                    Assert.Equal(6700, me.Player.Coin);
+                    Assert.Equal(4620, me.Player.Exp);
+                }
+            }
+        }
     }
 }

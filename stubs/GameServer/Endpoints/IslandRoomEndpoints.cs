@@ -417,7 +417,10 @@ namespace GameServer
             PlayerState ps;
             if (state.Players.TryGetValue(winner.PlayerID, out ps))
             {
-                ps.Player.Coin += (int)Math.Floor(winner.StartCoin * 3 * 0.9);
+                JsonNode param = JsonNode.Parse(File.ReadAllText(Path.Combine(state.FilesDir, "game_parameters.json")))["data"].AsArray()
+                    .First(x => x["ParamName"].GetValue<string>() == "AdventureSunRecyle");
+                double recycle = double.Parse(param["ParamValue"].GetValue<string>(), System.Globalization.CultureInfo.InvariantCulture);
+                ps.Player.Coin += (int)Math.Floor(winner.StartCoin * 3 * (1 - recycle));
                 ps.Player.Exp += (int)(room.BaseCoin * 4.5);
             }
             winner.Rank = 1;
