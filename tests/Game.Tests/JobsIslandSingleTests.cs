@@ -288,5 +288,29 @@ namespace Game.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ARollNotMadeInFifteenSecondsIsMadeForThePlayerUntilCancelled()
+        {
+            using (var session = Seeded(47))
+            {
+                session.Send(Start("show " + Game + "DiceRoot/Dice/BtnDice"));
+                Assert.True(session.WaitFor(Game + "DiceRoot/Dice/BtnDice [button]"));
+                // The roll's countdown runs on the wall clock.
+                System.Threading.Thread.Sleep(16000);
+                string output = session.Play("wait 1", "show " + Game + "CancelRoot", "click " + Game + "CancelRoot/BtnCancelAuto", "wait 8",
+                    "show " + Game + "Player/LabelStep", "show " + Game + "DiceRoot", "show " + Game + "CancelRoot");
+
+                Assert.Contains(Game + "CancelRoot/BtnCancelAuto [button]", output);
+                Assert.Contains(Game + "Player/LabelStep text=\"2\"", output);
+                Assert.Contains(Game + "DiceRoot/Dice/BtnDice [button]", output);
+                Assert.Contains("error: FrameworkEngine/UIRoot/" + Game + "CancelRoot is not active", output);
+                lock (session.State)
+                {
+                    Assert.Equal(1, Me(session).SingleRoom.Player.NowRound);
+                    Assert.Equal(2, Me(session).SingleRoom.Player.Step);
+                }
+            }
+        }
     }
 }
