@@ -177,9 +177,10 @@ namespace Game.Common.UI
             size.y = dataCount * itemHeight + (dataCount - 1) * spacing + top + bottom;
             this.content.sizeDelta = size;
 
-            var pos = this.content.position;
+            var pos = Vector3.zero;
             pos.y = pos.y - this.content.rect.height * 0.5f;
             this.content.localPosition = pos;
+            lastContentPosY = pos.y;
 
             //第0个数据的位置设置为rectransform顶部
             for (var i = 0; i < currentSpawnCount; i++)
