@@ -18,7 +18,7 @@ namespace Game.Tests
         const string Chicken = "click RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/0/Button";
         const string Goose = "click RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/1/Button";
 
-        [Fact(Skip = "adopt list rows stay hidden until UIVerticalView.Init is mended (REQUESTS.md, jobs12)")]
+        [Fact]
         public void J15AdoptAnimalAtChosenWeight()
         {
             using (var session = new GameSession())
@@ -197,7 +197,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact(Skip = "adopt list rows stay hidden until UIVerticalView.Init is mended (REQUESTS.md, jobs12)")]
+        [Fact]
         public void AdoptingChecksFeedThenKindLimitThenCoins()
         {
             using (var session = Seeded(seed =>
