@@ -24,6 +24,7 @@ namespace Game.Tests
         const string Status = "CompetitionView/Content/ViewRoot/StatuBar";
         const string Player = "CompetitionView/Content/ViewRoot/ViewPlayer/ScrollView/Viewport/Content/";
         const string Bracket = "CompetitionView/Content/ViewRoot/ViewRecord/NodeFight";
+        const string Record = "CompetitionView/Content/RecordView/ScrollView/Viewport/Content/";
 
         /// <summary>
         /// The server stand-in on a copy of its files with the player and the periods as above.
@@ -275,6 +276,62 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J78PastContestsAreListedAndOneIsReplayed()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                string output = colosseum.Session.Play(ToColosseum(Competition, "wait 2", "click CompetitionView/Content/ViewRoot/BtnRecord", "wait 2",
+                    "show CompetitionView/Content/RecordView", "click " + Record + "1/BtnView", "wait 3", "show " + Bracket));
+
+                string[] shows = output.Split("> show ");
+                lock (colosseum.Session.State)
+                {
+                    // Newest first: the two periods of the day before, then of the day before that.
+                    ContestRecord[] past = colosseum.Session.State.World.Contests.Where(x => x.Drawn).OrderByDescending(x => x.StartTime).ToArray();
+                    Assert.Equal(4, past.Length);
+                    Assert.Contains(Record + "0/LabelID text=\"" + past[0].ContestID + "\"", shows[1]);
+                    Assert.Contains(Record + "1/LabelID text=\"" + past[1].ContestID + "\"", shows[1]);
+                    ContestRecord contest = past[1];
+                    FightRecord final = contest.Fights.Last();
+                    int won = final.Result == final.Fighter1.PlayerID ? 0 : 1;
+                    Assert.Contains(Bracket + "/NodeFighters/Head32-0/LabelName text=\"" + contest.Fighters[0].NickName + "\"", shows[2]);
+                    // The final: both names, the line on the winner's side, the winner's face in the champion's place.
+                    Assert.Contains(Bracket + "/NodeFighters/Head2-0/LabelName text=\"" + final.Fighter1.NickName + "\"", shows[2]);
+                    Assert.Contains(Bracket + "/NodeFighters/Head2-1/LabelName text=\"" + final.Fighter2.NickName + "\"", shows[2]);
+                    Assert.Contains(Bracket + "/NodeFighters/Head2-" + won + "/Line\n", shows[2]);
+                    Assert.DoesNotContain(Bracket + "/NodeFighters/Head2-" + (1 - won) + "/Line\n", shows[2]);
+                    Assert.Contains(Bracket + "/NodeFighters/Head1-0/Mask/Sprite sprite=TX_000" + (won == 0 ? final.Fighter1 : final.Fighter2).Avatar, shows[2]);
+                    Assert.Contains(Bracket + "/LabelTitle text=\"已结束\"", shows[2]);
+                }
+            }
+        }
+
+        [Fact]
+        public void J79ABracketFightIsWatchedToItsWinner()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                colosseum.Session.Send(ToColosseum(Competition, "wait 2", "click CompetitionView/Content/ViewRoot/BtnRecord", "wait 2",
+                    "click " + Record + "1/BtnView", "wait 3", "click " + Bracket + "/NodeFighters/Record16-0/BtnLight", "wait 1",
+                    "show FightView/Content/Player0/LabelName"));
+                Assert.True(colosseum.Session.WaitFor("> show FightView/Content/Player0/LabelName"));
+                // The fight is over: the 6 s countdown, then the rounds; the result closes itself 2 s after it shows.
+                colosseum.WaitUntil(DateTime.Now.AddSeconds(6));
+                string output = colosseum.Session.Play(Enumerable.Repeat(new[] { "wait 1", "show FightView/Content/WinView/Head" }, 40).SelectMany(x => x)
+                    .Concat(new[] { "wait 3", "show FightView" }).ToArray());
+
+                lock (colosseum.Session.State)
+                {
+                    FightRecord fight = colosseum.Session.State.World.Contests.Where(x => x.Drawn).OrderByDescending(x => x.StartTime).ElementAt(1).Fights[0];
+                    Fighter winner = fight.Result == fight.Fighter1.PlayerID ? fight.Fighter1 : fight.Fighter2;
+                    Assert.Contains("FightView/Content/Player0/LabelName text=\"" + fight.Fighter1.NickName + "\"", output);
+                    Assert.Contains("FightView/Content/WinView/Head/Image sprite=TX_000" + winner.Avatar, output);
+                }
+                Assert.Contains("error: FrameworkEngine/UIRoot/FightView is not active", output);
+            }
+        }
+
+        [Fact]
         public void TheColosseumStaysClosedBelowTheLevelLimit()
         {
             using (var colosseum = new Colosseum(level: 4))
@@ -340,6 +397,26 @@ namespace Game.Tests
                     Assert.Equal(2500, colosseum.Me.Player.Coin);
                     Assert.Equal(5, colosseum.Session.State.World.ArenaFights.Single(x => x.FightID == 3).Bets.Count);
                 }
+            }
+        }
+
+        [Fact]
+        public void TheHandbookPeriodsAndRankRewardsComeFromTheTables()
+        {
+            using (var colosseum = new Colosseum())
+            {
+                string output = colosseum.Session.Play(ToColosseum(Arena, "wait 2", "click ArenaView/Content/BtnHandBook", "wait 1",
+                    "show ArenaView/HandBook", "click ArenaView/HandBook/BtnClose", "click ArenaView/Content/BtnClose", "wait 1",
+                    Competition, "wait 2", "click CompetitionView/Content/ViewRoot/BtnPeriod", "wait 1",
+                    "show CompetitionView/PeriodView", "click CompetitionView/PeriodView/BtnClose",
+                    "click " + Bracket + "/RewardRoot/BtnReward1", "wait 1", "show CompetitionView/RewardView"));
+
+                Assert.Contains("ArenaView/HandBook/Content/ScrollView/Viewport/Content/0/Sprite0 sprite=300001", output);
+                Assert.Contains("ArenaView/HandBook/Content/ScrollView/Viewport/Content/1/Sprite0 sprite=300002", output);
+                Assert.Contains("CompetitionView/PeriodView/Content/ScrollView/Viewport/Content/0/LabelTime text=\"0点-3点\"", output);
+                Assert.Contains("CompetitionView/PeriodView/Content/ScrollView/Viewport/Content/1/LabelTime text=\"3点-24点\"", output);
+                Assert.Contains("CompetitionView/RewardView/Text text=\"亚军\"", output);
+                Assert.Contains("CompetitionView/RewardView/Content/Item/LabelCount text=\"3000\"", output);
             }
         }
 
