@@ -34,7 +34,7 @@ namespace Game.Tests
             public readonly GameSession Session = new GameSession(startServer: false);
             readonly string _dir = Path.Combine(Path.GetTempPath(), "farm-colosseum-" + Guid.NewGuid().ToString("N"));
 
-            public Colosseum(int level = 5, bool period = true)
+            public Colosseum(int level = 5, bool period = true, int vipExp = 0)
             {
                 Directory.CreateDirectory(_dir);
                 foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
@@ -43,6 +43,7 @@ namespace Game.Tests
                 }
                 JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(_dir, "seed.json")));
                 seed["Player"]["Level"] = level;
+                seed["Player"]["VIPExp"] = vipExp;
                 seed["Stocks"] = new JsonArray(Stock(101, 1, 2, 5, 5), Stock(102, 1, 2, 5, 5), Stock(103, 2, 4, 8, 6), Stock(104, 1, 2, 5, 3));
                 File.WriteAllText(Path.Combine(_dir, "seed.json"), seed.ToJsonString());
                 // Two periods for chickens round the clock, or outside the periods: one starting the next hour.
@@ -332,14 +333,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheColosseumStaysClosedBelowTheLevelLimit()
+        public void VipExperienceOpensTheColosseumBelowTheLevelLimit()
         {
-            using (var colosseum = new Colosseum(level: 4))
+            // The Hall's gate: level 5 (FightVipLimit) or any VIP experience; below the level (jobs10's test) it stays shut.
+            using (var colosseum = new Colosseum(level: 3, vipExp: 1))
             {
-                string output = colosseum.Session.Play(ToColosseum("show DialogView", "show ColosseumView"));
+                string output = colosseum.Session.Play(ToColosseum("show ColosseumView", "show DialogView"));
 
-                Assert.Contains("DialogView/Content/LabelContent text=\"等级到达5级或Vip经验到达1后开放\"", output);
-                Assert.Contains("error: No object at FrameworkEngine/UIRoot/ColosseumView", output);
+                Assert.Contains("ColosseumView/Content/BtnFight [button]", output);
+                Assert.DoesNotContain("DialogView/Content/LabelContent text=\"等级到达", output);
             }
         }
 
