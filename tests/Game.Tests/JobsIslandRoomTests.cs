@@ -314,7 +314,6 @@ namespace Game.Tests
 
         // The board needs the map art's 108 square points (Ground{MapID} children); a placeholder has none, so
         // IslandGameModule.OnOpen stops in InitMapEffect and no turn is ever shown. See REQUESTS.md (jobs18).
-        const string NoBoard = "blocked: the placeholder Ground1 prefab has no square points (REQUESTS.md, jobs18)";
         const string Game = "IslandGameView/Content/";
 
         static GameSession Seeded(int seed)
@@ -333,7 +332,7 @@ namespace Game.Tests
             "click " + Room + "BtnStart", "wait 90", "click " + Game + "DiceRoot/Dice/BtnDice", "wait 60",
         };
 
-        [Fact(Skip = NoBoard)]
+        [Fact]
         public void J93RollTheDiceAndTheStandInsFollow()
         {
             using (var session = Seeded(5))
@@ -360,7 +359,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact(Skip = NoBoard)]
+        [Fact]
         public void J94MineTheOreUnderThePiece()
         {
             using (var session = Seeded(5))
@@ -385,7 +384,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact(Skip = NoBoard)]
+        [Fact]
         public void J95CancelAutoPlayAfterTheDiceTimerRanOut()
         {
             using (var session = Seeded(5))
@@ -408,7 +407,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact(Skip = NoBoard)]
+        [Fact]
         public void J96LeaveTheGameAfterFallingIntoATrap()
         {
             // Seed 10 rolls 6 for the player: the trap on square 6 takes all 3 HP; the stand-ins play on.
@@ -435,7 +434,7 @@ namespace Game.Tests
             }
         }
 
-        [Fact(Skip = NoBoard)]
+        [Fact]
         public void TheLastPlayerStandingWinsTheStakes()
         {
             // Seed 89 rolls 2 for the player, then 6 and 6: both stand-ins fall into the trap on square 6.
