@@ -312,9 +312,28 @@ namespace Game.Tests
             }
         }
 
-        // The board needs the map art's 108 square points (Ground{MapID} children); a placeholder has none, so
-        // IslandGameModule.OnOpen stops in InitMapEffect and no turn is ever shown. See REQUESTS.md (jobs18).
+        // The board's 108 square points come from the map's plainest form (001_Game/Assets/PrefabsMap/Ground{MapID}).
         const string Game = "IslandGameView/Content/";
+
+        [Fact]
+        public void J66AutoOreIsToggledInTheGamesSettingAndKept()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(CreateRoom.Concat(new[]
+                {
+                    "click " + Room + "BtnStart", "wait 90", "click " + Game + "BtnSetting", "wait 1", "show SettingView/Content",
+                    "toggle SettingView/Content/ToggleAutoOre", "click SettingView/Content/BtnClose", "wait 1",
+                    "click " + Game + "BtnSetting", "wait 1", "show SettingView/Content/ToggleAutoOre",
+                }).ToArray()));
+
+                string first = output.Substring(output.IndexOf("> show SettingView/Content"));
+                Assert.Contains("SettingView/Content/ToggleAutoOre isOn=false", first);
+                Assert.DoesNotContain("SettingView/Content/ToggleAutoDice", first);
+                Assert.DoesNotContain("SettingView/Content/BtnQuit", first);
+                Assert.Contains("SettingView/Content/ToggleAutoOre isOn=true", output.Substring(output.LastIndexOf("> show SettingView")));
+            }
+        }
 
         static GameSession Seeded(int seed)
         {
