@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json.Nodes;
 using System.Threading;
 using GameServer;
 using Microsoft.AspNetCore.Builder;
@@ -21,6 +22,7 @@ namespace Game.Tests
         public readonly string Url = "http://127.0.0.1:" + FreePort();
         readonly string _dataDir = Path.Combine(Path.GetTempPath(), "farm-test-" + Guid.NewGuid().ToString("N"));
         readonly StringBuilder _output = new StringBuilder();
+        string _filesDir;
         Process _player;
 
         public GameSession(bool startServer = true)
@@ -31,9 +33,28 @@ namespace Game.Tests
             }
         }
 
+        /// <summary>
+        /// The server starts on a copy of its files: seed edits files/seed.json, files may change the other tables.
+        /// </summary>
+        public GameSession(Action<JsonNode> seed, Action<string> files = null)
+        {
+            _filesDir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(_filesDir);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
+            {
+                File.Copy(file, Path.Combine(_filesDir, Path.GetFileName(file)));
+            }
+            string seedFile = Path.Combine(_filesDir, "seed.json");
+            JsonNode node = JsonNode.Parse(File.ReadAllText(seedFile));
+            seed(node);
+            File.WriteAllText(seedFile, node.ToJsonString());
+            files?.Invoke(_filesDir);
+            StartServer();
+        }
+
         public void StartServer()
         {
-            Server = GameServerHost.Start(Url);
+            Server = GameServerHost.Start(Url, _filesDir);
             State = GameServerHost.StateOf(Server);
         }
 
@@ -127,9 +148,12 @@ namespace Game.Tests
                 _player.Kill(true);
             }
             Server?.StopAsync().GetAwaiter().GetResult();
-            if (Directory.Exists(_dataDir))
+            foreach (string dir in new[] { _dataDir, _filesDir })
             {
-                Directory.Delete(_dataDir, true);
+                if (dir != null && Directory.Exists(dir))
+                {
+                    Directory.Delete(dir, true);
+                }
             }
         }
     }

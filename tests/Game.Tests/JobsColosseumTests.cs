@@ -31,28 +31,20 @@ namespace Game.Tests
         /// </summary>
         sealed class Colosseum : IDisposable
         {
-            public readonly GameSession Session = new GameSession(startServer: false);
-            readonly string _dir = Path.Combine(Path.GetTempPath(), "farm-colosseum-" + Guid.NewGuid().ToString("N"));
+            public readonly GameSession Session;
 
             public Colosseum(int level = 5, bool period = true, int vipExp = 0)
             {
-                Directory.CreateDirectory(_dir);
-                foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
-                {
-                    File.Copy(file, Path.Combine(_dir, Path.GetFileName(file)));
-                }
-                JsonNode seed = JsonNode.Parse(File.ReadAllText(Path.Combine(_dir, "seed.json")));
-                seed["Player"]["Level"] = level;
-                seed["Player"]["VIPExp"] = vipExp;
-                seed["Stocks"] = new JsonArray(Stock(101, 1, 2, 5, 5), Stock(102, 1, 2, 5, 5), Stock(103, 2, 4, 8, 6), Stock(104, 1, 2, 5, 3));
-                File.WriteAllText(Path.Combine(_dir, "seed.json"), seed.ToJsonString());
                 // Two periods for chickens round the clock, or outside the periods: one starting the next hour.
                 int next = (DateTime.Now.Hour + 1) % 24;
-                File.WriteAllText(Path.Combine(_dir, "contest_period.json"), period
+                Session = new GameSession(seed =>
+                {
+                    seed["Player"]["Level"] = level;
+                    seed["Player"]["VIPExp"] = vipExp;
+                    seed["Stocks"] = new JsonArray(Stock(101, 1, 2, 5, 5), Stock(102, 1, 2, 5, 5), Stock(103, 2, 4, 8, 6), Stock(104, 1, 2, 5, 3));
+                }, dir => File.WriteAllText(Path.Combine(dir, "contest_period.json"), period
                     ? "{\"data\":[{\"PeriodID\":1,\"StartHour\":0,\"EndHour\":3,\"AnimalNo\":1},{\"PeriodID\":2,\"StartHour\":3,\"EndHour\":24,\"AnimalNo\":1}]}"
-                    : $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{next},\"EndHour\":{next + 1},\"AnimalNo\":1}}]}}");
-                Session.Server = GameServerHost.Start(Session.Url, _dir);
-                Session.State = GameServerHost.StateOf(Session.Server);
+                    : $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{next},\"EndHour\":{next + 1},\"AnimalNo\":1}}]}}"));
             }
 
             static JsonNode Stock(int stockNo, int animalNo, int minWeight, int maxWeight, int weight)
@@ -92,7 +84,6 @@ namespace Game.Tests
             public void Dispose()
             {
                 Session.Dispose();
-                Directory.Delete(_dir, true);
             }
         }
 

@@ -488,20 +488,7 @@ namespace Game.Tests
         /// </summary>
         static GameSession Seeded(Action<JsonNode> edit)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
-            {
-                File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-            }
-            JsonNode seed = SeedFile();
-            edit(seed);
-            File.WriteAllText(Path.Combine(dir, "seed.json"), seed.ToJsonString());
-
-            var session = new GameSession(startServer: false);
-            session.Server = GameServerHost.Start(session.Url, dir);
-            session.State = GameServerHost.StateOf(session.Server);
-            return session;
+            return new GameSession(edit);
         }
 
         static JsonNode SeedFile()

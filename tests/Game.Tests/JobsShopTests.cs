@@ -30,28 +30,9 @@ namespace Game.Tests
         /// </summary>
         static void PlayAs(Action<JsonObject> change, Action<GameSession> test, Action<string> files = null)
         {
-            string dir = Path.Combine(Path.GetTempPath(), "farm-files-" + Guid.NewGuid().ToString("N"));
-            try
+            using (var session = new GameSession(seed => change((JsonObject)seed["Player"]), files))
             {
-                Directory.CreateDirectory(dir);
-                foreach (string file in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "files")))
-                {
-                    File.Copy(file, Path.Combine(dir, Path.GetFileName(file)));
-                }
-                JsonObject seed = JsonNode.Parse(File.ReadAllText(Path.Combine(dir, "seed.json"))).AsObject();
-                change((JsonObject)seed["Player"]);
-                File.WriteAllText(Path.Combine(dir, "seed.json"), seed.ToJsonString());
-                files?.Invoke(dir);
-                using (var session = new GameSession(startServer: false))
-                {
-                    session.Server = GameServerHost.Start(session.Url, dir);
-                    session.State = GameServerHost.StateOf(session.Server);
-                    test(session);
-                }
-            }
-            finally
-            {
-                Directory.Delete(dir, true);
+                test(session);
             }
         }
 
