@@ -1,4 +1,6 @@
 // Stand-in for the game server: the SignalR hub at /chathub (multiplayer island).
+using System;
+using System.Collections.Concurrent;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.SignalR;
@@ -12,6 +14,30 @@ namespace GameServer
     /// </summary>
     public class ChatHub : Hub
     {
+        // Open connections, so that the server can drop one (the client then reconnects).
+        static readonly ConcurrentDictionary<string, HubCallerContext> Connections = new ConcurrentDictionary<string, HubCallerContext>();
+
+        public override Task OnConnectedAsync()
+        {
+            Connections[Context.ConnectionId] = Context;
+            return base.OnConnectedAsync();
+        }
+
+        public override Task OnDisconnectedAsync(Exception exception)
+        {
+            Connections.TryRemove(Context.ConnectionId, out _);
+            return base.OnDisconnectedAsync(exception);
+        }
+
+        public static void Drop(string connectionId)
+        {
+            HubCallerContext context;
+            if (Connections.TryGetValue(connectionId, out context))
+            {
+                context.Abort();
+            }
+        }
+
         public static Task Push(IHubContext<ChatHub> hub, string connectionId, string method, object data)
         {
             string text = JsonSerializer.Serialize(new { Method = method, Data = data ?? new object() }, Json.Options);

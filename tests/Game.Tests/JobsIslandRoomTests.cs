@@ -198,6 +198,34 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ADroppedConnectionReconnectsAndTheGameGoesOn()
+        {
+            using (var session = new GameSession())
+            {
+                session.Send(Steps(CreateRoom.Concat(new[] { "click " + Room + "BtnStart", "wait 90", "show IslandGameView/Content/Player0" }).ToArray()));
+                Assert.True(session.WaitFor("IslandGameView/Content/Player0/LabelName", 120));
+                int before = session.Output.Split("/Adventure/ConnectionPlayer, data:").Length;
+                string first;
+                lock (session.State)
+                {
+                    first = Me(session).IslandConnectionID;
+                }
+
+                GameServer.ChatHub.Drop(first);
+                string output = session.Play("wait 5", "show IslandGameView/Content/Player0", "show IslandGameView/Content/Player2");
+
+                Assert.Equal(before + 1, output.Split("/Adventure/ConnectionPlayer, data:").Length);
+                Assert.Contains("IslandGameView/Content/Player0/LabelName text=\"农场主\"", output.Substring(output.LastIndexOf("> show IslandGameView/Content/Player0")));
+                Assert.Contains("IslandGameView/Content/Player2/LabelName text=\"冒险者", output.Substring(output.LastIndexOf("> show")));
+                lock (session.State)
+                {
+                    Assert.NotEqual(first, Me(session).IslandConnectionID);
+                    Assert.NotNull(Me(session).IslandConnectionID);
+                }
+            }
+        }
+
+        [Fact]
         public void J92ChangeTheModelThenLeaveTheRoom()
         {
             using (var session = new GameSession())
