@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using Framework.Core;
+using Framework.Core.MonoBehaviourAdapter;
 using GameServer;
 using UnityEngine;
 using Xunit;
@@ -14,7 +15,7 @@ namespace Game.Tests
     public class ModuleTests
     {
         [Fact]
-        public void ModulesOpenByNameAndToastShowsOnItsEventThenHides()
+        public void ModulesOpenByNameAndByEventAndAPressAndHoldPopupShowsWhileHeld()
         {
             Assert.NotNull(typeof(Game.Main).Assembly);
             var server = GameServerHost.Start();
@@ -36,6 +37,18 @@ namespace Game.Tests
                 Assert.Contains("ToastView/Content/Label text=\"种子不足\"", Engine.Show("FrameworkEngine/UIRoot/ToastView", "FrameworkEngine/UIRoot"));
                 Engine.Run(3);
                 Assert.False(FrameworkEngine.Instance.UIRoot.Find("ToastView").gameObject.activeSelf);
+
+                // A press-and-hold popup is seen only while the finger is down, which the Player's
+                // commands can't show: the warehouse dog's detail opens on pointer down, closes on up.
+                Module.OpenModule("Warehouse", new Bundle { StringValue = "dog" });
+                Engine.Run(1);
+                var dog = FrameworkEngine.Instance.UIRoot.Find("WarehouseView/Content/ViewRoot/ViewCrop/ScrollViewDog/Viewport/Content/2/Content/Bg").GetComponent<PointerDownUpAdapter>();
+                dog.OnPointerDown(null);
+                Engine.Run(0.5f);
+                Assert.Contains("DetailDogView/Content/Item/LabelName text=\"藏獒\"", Engine.Show("FrameworkEngine/UIRoot/DetailDogView", "FrameworkEngine/UIRoot"));
+                dog.OnPointerUp(null);
+                Engine.Run(0.5f);
+                Assert.False(FrameworkEngine.Instance.UIRoot.Find("DetailDogView").gameObject.activeSelf);
             }
             finally
             {
