@@ -316,23 +316,22 @@ namespace Game.Tests
         {
             using (var session = new GameSession())
             {
-                // The glove tab lists the cards the shop fetched after a purchase.
-                string output = session.Play("wait 5", "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallInfoView/Content/BottomMenu/BtnShop",
-                    "wait 2", "click ShopView/Content/ToggleGroup/Toggle3", "wait 2", "click ShopView/Content/ViewRoot/ViewEquip/ScrollView/Viewport/Content/0/Content/BtnBuy",
-                    "wait 1", "click BuyGloveView/Content/BtnBuy", "wait 2", "click DialogView/Content/BtnGroup/BtnOk", "wait 1", "click BuyGloveView/Content/BtnClose",
-                    "click ShopView/Content/BtnClose", "wait 2", "click HallInfoView/Content/BottomMenu/BtnWareHouse", "wait 2",
+                // The glove tab lists the seeded cards the start fetched (card 1 in use); the User screen shows the glove in use.
+                string output = session.Play(Steps(OpenWarehouse,
                     "click WarehouseView/Content/ViewRoot/ViewCrop/ToggleGroup/Toggle3", "wait 1", "show " + GloveList,
-                    "press " + GloveList + "/1/Content/Bg 1", "click " + GloveList + "/1/Content/BtnUse", "wait 2", "show " + GloveList);
+                    "press " + GloveList + "/1/Content/Bg 1", "click " + GloveList + "/1/Content/BtnUse", "wait 2", "show " + GloveList,
+                    "click WarehouseView/Content/BtnClose", "wait 1", "click HallInfoView/Content/UserInfo/Head/IconMask/ImgIcon", "wait 2", "show UserView/Content"));
 
                 Assert.DoesNotContain("Exception", output);
                 string before = output.Substring(0, output.IndexOf("> press"));
                 Assert.Contains(GloveList + "/0/Content/LabelName text=\"铁手套\"", before);
                 Assert.Contains(GloveList + "/0/Content/BtnUsing", before);
                 Assert.Contains(GloveList + "/1/Content/BtnUse [button]", before);
-                string after = output.Substring(output.LastIndexOf("> show"));
+                string after = output.Substring(output.IndexOf("> show " + GloveList, output.IndexOf("> press")));
                 Assert.Contains(GloveList + "/0/Content/BtnUse [button]", after);
                 Assert.Contains(GloveList + "/1/Content/LabelName text=\"金手套\"", after);
                 Assert.Contains(GloveList + "/1/Content/BtnUsing", after);
+                Assert.Contains("UserView/Content/NodeGlove", output.Substring(output.LastIndexOf("> show")));
                 lock (session.State)
                 {
                     var me = Me(session);

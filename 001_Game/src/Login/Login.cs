@@ -117,6 +117,14 @@ namespace Game.Login
                         return;
                     }
                     CacheManager.SetData<Player>(playerResp.Player);
+                    // The warehouse's glove tab and the User screen read the player's glove cards.
+                    FarmHttp.PostData<GetMyCardsResp>(FarmUrl.GetMyCards, new GetMyCardsReq(), (cardsErr, cardsResp) =>
+                    {
+                        if (cardsErr == null && cardsResp.ErrorCode == 0)
+                        {
+                            CacheManager.SetData("PlayerItemCards", cardsResp.Result);
+                        }
+                    });
                     FarmConfigManager.GetAllConfig();
                     StartCoroutine(OpenHallWhenConfigLoaded());
                 });

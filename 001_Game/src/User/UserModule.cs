@@ -98,6 +98,7 @@ namespace Game.User
             // Runs even when there is no player, and expects the Farm cache to be present.
             Farm farmCache = CacheManager.GetData<Farm>();
             _userView.SetDog(farmCache.Dog);
+            InitGlove();
         }
 
         public override void OnClose(Bundle bundle)
