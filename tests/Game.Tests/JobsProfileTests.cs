@@ -227,9 +227,12 @@ namespace Game.Tests
             using (var session = new GameSession())
             {
                 string output = session.Play("wait 5", Menu, "wait 1", "click HallInfoView/Content/BottomMenu/BtnMessage", "wait 3",
-                    "click NoticeView/Content/NodeView/Sprite", "click NoticeView/Content/ToggleGroup/Toggle1", "wait 2",
+                    "show NoticeView/Content/ToggleGroup", "click NoticeView/Content/NodeView/Sprite", "click NoticeView/Content/ToggleGroup/Toggle1", "wait 2",
                     "show NoticeView/Content/NodeView", "click NoticeView/Content/NodeView/Sprite");
 
+                // A tab per event, with its name.
+                Assert.Contains("NoticeView/Content/ToggleGroup/Toggle0/Label text=\"开服活动\"", output);
+                Assert.Contains("NoticeView/Content/ToggleGroup/Toggle1/Label text=\"丰收周\"", output);
                 Assert.Contains("Application.OpenURL https://farm.example/event/1", output);
                 Assert.Contains("NoticeView/Content/NodeView/Sprite [button]", output);
                 Assert.Contains("Application.OpenURL https://farm.example/event/2", output);
