@@ -120,6 +120,9 @@ namespace GameServer
         public string Description;
         public List<Item> RewardItems = new List<Item>();
         public List<Item> ConditionItems = new List<Item>();
+        // The stand-in's own: what the player does to move the task on ("harvest", "plant", "feed",
+        // "steal"; none for a collection task). The client's LitJson skips a field its Quest lacks.
+        public string Action;
     }
 
     public class BusinessmanBase

@@ -59,11 +59,12 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Starts a fresh Player process and sends it the commands (one a line).
+        /// Starts a fresh Player process (again, on the same saved data, once the last one quit) and
+        /// sends it the commands (one a line).
         /// </summary>
         public void Send(params string[] commands)
         {
-            if (_player == null)
+            if (_player == null || _player.HasExited)
             {
                 var info = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false };
                 info.ArgumentList.Add(PlayerDll());

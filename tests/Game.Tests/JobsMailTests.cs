@@ -249,7 +249,8 @@ namespace Game.Tests
         [Fact]
         public void J54HandsInACollectionTaskAndTheBoatSetsOut()
         {
-            using (var session = Seeded(NoTaskToClaim))
+            // The harvest task (1002) is new, to be accepted later.
+            using (var session = Seeded(seed => { NoTaskToClaim(seed); seed["PlayerQuests"][1]["State"] = 1; }))
             {
                 string output = session.Play("wait 5", "show HallView/Map/Content/Boat", Mission, "wait 2",
                     "click MissionView/Content/Item0/Content/BtnReceive", "wait 1", "click MissionView/Content/Item0/Content/BtnDone", "wait 2",
@@ -267,6 +268,38 @@ namespace Game.Tests
                     Assert.Equal(3, me.PlayerQuests[0].State);
                     Assert.Equal(SeedItem(1, 1) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 1).ItemCount);
                     Assert.Equal(SeedItem(1, 2) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
+                }
+
+                // Back in the game (the boat home): the first click claims the collection task's reward as J1 does;
+                // then the harvest task is accepted, the ripe first plot (the last sibling) harvested and the task handed in.
+                string harvest = session.Play("wait 5", Mission, "wait 2", CloseReward, "wait 1", Mission, "wait 2",
+                    "click MissionView/Content/Item1/Content/BtnReceive", "wait 1", "click MissionView/Content/BtnClose", "wait 1",
+                    "click HallView/Map/Content/BtnFarm", "wait 2", "click FarmView/Content/Map/Content/FarmlandRoot/Ground(Clone)[8]/Button", "wait 1",
+                    "show FarmView/Content/GainLog", CloseReward, "click FarmView/Content/BtnClose", "wait 2", Mission, "wait 2", "click MissionView/Content/Item1/Content/BtnDone",
+                    "wait 2", "show MissionView", "show HallView/Map/Content/Boat").Substring(output.Length);
+
+                Assert.Contains("FarmView/Content/GainLog/Content/NodeLog(Clone)/LabelCrop text=\"小麦\"", harvest);
+                after = harvest.Substring(harvest.LastIndexOf("> show MissionView"));
+                Assert.Contains("error: FrameworkEngine/UIRoot/MissionView is not active", after);
+                Assert.Contains("HallView/Map/Content/Boat/Goods", after);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { 2, 3, 2 }, me.PlayerQuests.Select(x => x.State));
+                    Assert.Equal(1, me.PlayerQuests[1].CurrentValue);
+                }
+
+                // Back again: the first click claims the harvest task's reward.
+                string claim = session.Play("wait 5", Mission, "wait 2", "show RewardView", "show HallInfoView/Content/UserInfo/Coin")
+                    .Substring(output.Length + harvest.Length);
+
+                Assert.Contains("RewardView/Content/Content/Item/Content/LabelCount text=\"100\"", claim);
+                Assert.Contains("HallInfoView/Content/UserInfo/Coin/TextValue text=\"" + (Seed("Coin") + 300) + "\"", claim);
+                lock (session.State)
+                {
+                    var me = session.State.Players.Values.Single();
+                    Assert.Equal(new[] { 2, 2, 2 }, me.PlayerQuests.Select(x => x.State));
+                    Assert.Equal(Seed("Coin") + 300, me.Player.Coin);
                 }
             }
         }

@@ -119,6 +119,7 @@ namespace GameServer
                 land.Stole = false;
                 c.Me.LandThieves.Remove(land.LandNo);
             }
+            QuestEndpoints.Progress(c, "plant", lands.Count, cropNo);
             return new { Farmlands = lands };
         }
 
@@ -153,6 +154,7 @@ namespace GameServer
                 c.Me.LandThieves.Remove(land.LandNo);
             }
             drops.ForEach(x => ShopEndpoints.AddItem(c.Me, x.ItemFrom, x.ItemID, x.ItemCount));
+            QuestEndpoints.Progress(c, "harvest", lands.Count);
             Player p = c.Me.Player;
             return new { OneGains = gains, Gains = gains.Sum(x => x.Gains), Stolen = 0, p.Exp, p.WinGains, p.Level, Drops = drops };
         }
@@ -310,6 +312,7 @@ namespace GameServer
             log.Description = "偷取";
             log.CropCount = stolen;
             log.Remain = land.Gains - land.Stolen;
+            QuestEndpoints.Progress(c, "steal", 1);
             return new { Fines = 0, Balance = thief.Coin, land.CropNo, Stolen = stolen, Player = thief };
         }
 

@@ -68,8 +68,8 @@ namespace GameServer
 
         /// <summary>
         /// Hands in an accepted task: a collection task (MainQuestID 10001) takes its items from
-        /// the bag; any other needs CurrentValue at TargetValue. 405 when not done. The merchant's
-        /// boat then brings his goods.
+        /// the bag; any other needs CurrentValue at TargetValue (raised by Progress). 405 when not
+        /// done. The merchant's boat then brings his goods.
         /// </summary>
         static object DeliverTaskDaily(Call c)
         {
@@ -95,6 +95,39 @@ namespace GameServer
             playerQuest.State = 3;
             playerQuest.FinishTime = Json.Now();
             return new { c.Me.Businessman };
+        }
+
+        /// <summary>
+        /// The player did an action count times (cropNo: the crop planted): each accepted (State 0)
+        /// daily task whose Action it is, and each unfinished novice quest whose quest.json row names
+        /// it (and the crop, where the row names one), moves on up to its TargetValue; a novice quest
+        /// that reaches it can be claimed (State 1).
+        /// </summary>
+        public static void Progress(Call c, string action, int count, int cropNo = 0)
+        {
+            for (int i = 0; i < c.Me.PlayerQuests.Count; i++)
+            {
+                PlayerQuest playerQuest = c.Me.PlayerQuests[i];
+                Quest quest = c.Me.Quests[i];
+                if (playerQuest.State == 0 && quest.Action == action)
+                {
+                    playerQuest.CurrentValue = Math.Min(quest.TargetValue, playerQuest.CurrentValue + count);
+                }
+            }
+            foreach (PlayerQuest treasure in c.Me.TreasureQuests.Where(x => x.State == 0))
+            {
+                JsonNode row = ShopEndpoints.Row(c, "quest.json", "QuestID", treasure.QuestID);
+                if (row == null || (string)row["Action"] != action || (row["CropNo"] != null && row["CropNo"].GetValue<int>() != cropNo))
+                {
+                    continue;
+                }
+                int target = row["TargetValue"].GetValue<int>();
+                treasure.CurrentValue = Math.Min(target, treasure.CurrentValue + count);
+                if (treasure.CurrentValue >= target)
+                {
+                    treasure.State = 1;
+                }
+            }
         }
 
         /// <summary>

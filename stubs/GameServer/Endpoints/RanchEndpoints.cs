@@ -127,6 +127,7 @@ namespace GameServer
             c.Me.Stocks.Add(stock);
             c.Me.Player.Coin -= babyCoin;
             c.Me.FeedStorage -= feed;
+            QuestEndpoints.Progress(c, "feed", 1);
             return new { Stock = stock };
         }
 
