@@ -59,7 +59,7 @@ namespace Game.Tests
         }
 
         /// <summary>
-        /// Starts a fresh Player process and sends it the commands (one a line).
+        /// Starts a fresh Player process when none runs (a restart keeps the saved data) and sends it the commands (one a line).
         /// </summary>
         public void Send(params string[] commands)
         {
@@ -110,6 +110,7 @@ namespace Game.Tests
                 _player.Kill(true);
             }
             _player.WaitForExit();
+            _player = null;
             return Output;
         }
 

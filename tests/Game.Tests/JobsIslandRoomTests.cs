@@ -226,6 +226,29 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ARestartedGameGoesBackIntoTheRoomAndItsGame()
+        {
+            using (var session = Seeded(5))
+            {
+                session.Play(Steps(CreateRoom));
+                string output = session.Play("wait 90", "show IslandRoomView", "click " + Room + "BtnStart", "wait 90");
+                string room = output.Substring(output.LastIndexOf("> show IslandRoomView"));
+                output = session.Play("wait 90", "click " + Game + "DiceRoot/Dice/BtnDice", "wait 60", "show " + Game + "Player0");
+
+                Assert.Contains(Room + "Player0/LabelName text=\"农场主\"", room);
+                Assert.Contains(Room + "Player2/LabelName text=\"冒险者", room);
+                Assert.Contains(Room + "BtnStart [button]", room);
+                Assert.Contains(Game + "Player0/LabelName text=\"农场主\"", output.Substring(output.LastIndexOf("> show")));
+                lock (session.State)
+                {
+                    var game = session.State.World.IslandRooms.Single(x => x.CreatePlayerID == Me(session).Player.PlayerID);
+                    Assert.Contains(Room + "Title/LabelRoom text=\"房间号： " + game.RoomID + "\"", room);
+                    Assert.True(game.Turn >= 3);
+                }
+            }
+        }
+
+        [Fact]
         public void J92ChangeTheModelThenLeaveTheRoom()
         {
             using (var session = new GameSession())

@@ -160,6 +160,29 @@ namespace Game.Login
 
             CloseModule("Login");
             OpenModule("Hall", new Bundle { StringValue = "login" });
+            RejoinRoom();
+        }
+
+        /// <summary>
+        /// A player still seated in a multiplayer room (waiting or playing) goes back into it through Island.
+        /// </summary>
+        void RejoinRoom()
+        {
+            FarmHttp.PostData<AdventurePlayerGameResp>(FarmUrl.AdventurePlayerGame, new AdventurePlayerGameReq(), (err, resp) =>
+            {
+                if (err != null || resp.ErrorCode != 0 || string.IsNullOrEmpty(resp.RoomID))
+                {
+                    return;
+                }
+                FarmHttp.PostData<AdventureRoomInfoResp>(FarmUrl.AdventureRoomInfo, new AdventureRoomInfoReq { RoomID = resp.RoomID }, (roomErr, roomResp) =>
+                {
+                    if (roomErr != null || roomResp.ErrorCode != 0 || roomResp.Room == null)
+                    {
+                        return;
+                    }
+                    OpenModule("Island", new Bundle { StringValue = resp.RoomID, ObjectValue = roomResp.Room });
+                });
+            });
         }
 
         void ShowRetry(string err)

@@ -25,6 +25,7 @@ namespace GameServer
         {
             r["/Adventure/RoomList"] = RoomList;
             r["/Adventure/RoomInfo"] = RoomInfo;
+            r["/Adventure/PlayerGame"] = PlayerGame;
             r["/Adventure/CreateRoom"] = CreateRoom;
             r["/Adventure/JoinRoom"] = JoinRoom;
             r["/Adventure/ReadyPlayer"] = ReadyPlayer;
@@ -104,6 +105,14 @@ namespace GameServer
         {
             string id = c.Str("RoomID");
             return new { Room = string.IsNullOrEmpty(id) ? MyRoom(c) : Find(c, id.Trim()) };
+        }
+
+        /// <summary>
+        /// The room the caller sits in, waiting or playing, for a restarted client to rejoin; "" when none.
+        /// </summary>
+        static object PlayerGame(Call c)
+        {
+            return new { RoomID = c.Me.IslandRoomID ?? "" };
         }
 
         static object CreateRoom(Call c)
@@ -227,6 +236,8 @@ namespace GameServer
                 }
             }
             Push(c, room, "ConnectionPlayer", new { AdventureRoom = room });
+            // The snapshot shows a running game's last turn, also one made while the caller's game was closed.
+            NextStep(c);
             return new { };
         }
 
