@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using Spine.Unity;
 using Framework.Core;
@@ -73,15 +74,16 @@ namespace Game.Auction
 
             _view.ResetToggleGroup();
             _view.SetLeftBtnActive(false);
+            _view.SetRightBtnActive(true);
             _view.SetMyShopBtnActive(false);
 
             GetAucitioning(_currentPage);
 
             GameParamConfig paramConfig = CacheManager.GetData<GameParamConfig>();
             // The auction tax comes from the config entry "AuctionTax" and is parsed as a float
-            // with the current culture settings.
+            // with invariant culture settings.
             GameParamItem gpi = paramConfig.data.Find((x) => x.ParamName == "AuctionTax");
-            _view.SetTax(float.Parse(gpi.ParamValue));
+            _view.SetTax(float.Parse(gpi.ParamValue, CultureInfo.InvariantCulture));
         }
 
         public override void OnClose(Bundle bundle)
