@@ -134,20 +134,22 @@ namespace Game.Auction {
         }
 
         /// <summary>
-        /// The tab handlers below use presenter without a null check, unlike the buttons above.
+        /// The tab handlers below check presenter for null, like the buttons above.
         /// </summary>
         private void OnAnimalClick() {
             for (var i = 0; i < _toggles.Length; i++) {
                 _toggles[i].SetActive(i == 0);
             }
-            presenter.OnAnimalClick();
+            if (presenter != null)
+                presenter.OnAnimalClick();
         }
 
         private void OnScissorsClick() {
             for (var i = 0; i < _toggles.Length; i++) {
                 _toggles[i].SetActive(i == 1);
             }
-            presenter.OnScissorsClick();
+            if (presenter != null)
+                presenter.OnScissorsClick();
         }
 
         /// <summary>
@@ -160,7 +162,8 @@ namespace Game.Auction {
                 _toggles[i].gameObject.SetActive(i == 2);
             }
             _nodeMyShop.gameObject.SetActive(true);
-            presenter.OnMyShopClick();
+            if (presenter != null)
+                presenter.OnMyShopClick();
         }
 
         #region 拍卖列表
