@@ -32,6 +32,8 @@ namespace UnityEngine
 
         public bool isDone { get { return m_IsDone; } }
 
+        public string error { get { return m_Error; } }
+
         public Texture2D texture
         {
             get

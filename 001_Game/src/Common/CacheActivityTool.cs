@@ -111,7 +111,7 @@ namespace Game.Common
                 yield return null;
             }
 
-            Texture2D tex = www.texture;
+            Texture2D tex = string.IsNullOrEmpty(www.error) ? www.texture : null;
             www.Dispose();
             Debug.Log("Loaded texture");
             if (tex == null)
