@@ -124,10 +124,19 @@ namespace Game.Common
             string spriteID = PlayerPrefs.GetString(spriteName);
             if (spriteID==string.Empty||spriteID==null||spriteID!=url)
             {//保存后更改并从网上下载
-                // The URL is recorded before the download finishes, so a failed download still
-                // counts as cached next time.
-                PlayerPrefs.SetString(spriteName, url);
-                GetActivityNetSprite(spriteName, url, onCompleted);
+                // The URL is recorded only once the download yields a sprite, so a failed or
+                // interrupted download is retried next time.
+                GetActivityNetSprite(spriteName, url, sprite =>
+                {
+                    if (sprite != null)
+                    {
+                        PlayerPrefs.SetString(spriteName, url);
+                    }
+                    if (onCompleted != null)
+                    {
+                        onCompleted(sprite);
+                    }
+                });
             }
             else
             {//直接读取本地
