@@ -122,6 +122,11 @@ namespace Game.Common.UI
             if (adapter == null) return;
             currentSpawnCount = GetSpawnCount();
             var listItemCount = adapter.GetElementCount();
+            foreach (var oldItem in items)
+            {
+                GameObject.Destroy(oldItem.transform.gameObject);
+            }
+            items.Clear();
             var size = content.sizeDelta;
             // Content width is rows plus the gaps between them plus padding. Example: 10 entries,
             // width 100, spacing 10, padding 20 and 20 give 1000 + 90 + 40 = 1130.
@@ -216,11 +221,14 @@ namespace Game.Common.UI
                 var size = content.sizeDelta;
                 size.x = listItemCount * itemWidth + (listItemCount - 1) * spacing + left + right;
                 content.sizeDelta = size;
+                ScrollView.StopMovement();
                 content.localPosition = new Vector3(-viewport.rect.width * 0.5f + 0.001f, 0);
+                lastContentPosX = content.localPosition.x;
 
                 for (int i = 0; i < items.Count; i++)
                 {
                     var item = items[i];
+                    item.index = i;
                     var dataIndex = item.index;
                     //设置位置
                     item.transform.localPosition = GetItemPosition(dataIndex);
