@@ -129,7 +129,7 @@ namespace Game.Competition
             _imgAnimal.sprite = sprite;
             _labelId.text = contestInfo.ContestID.ToString();
             // Only the time of day is shown; the date part of StartTime is dropped.
-            _labelTime.text = contestInfo.StartTime.ToString(@"hh\:mm\:ss");
+            _labelTime.text = contestInfo.StartTime.ToString(@"HH\:mm\:ss");
             _nodeJoin.gameObject.SetActive(contestInfo.IsJoin);
             _imgState.activeIndex = (CheckOver(contestInfo.StartTime) ? 0 : 1);
             _btnView.onClick.RemoveAllListeners();
