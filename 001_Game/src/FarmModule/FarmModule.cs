@@ -1045,9 +1045,9 @@ namespace Game.FarmModule
                 long leftTime = stealFixedTime - nowTime;
                 if (leftTime >= 0)
                 {
-                    DateTime temp = new DateTime(leftTime);
-                    DateTime convertTemp = temp.AddHours(temp.Hour);
-                    _stealView.SetStealLeftTime(string.Format("剩余时间 {0}", convertTemp.ToString("HH:mm:ss")));
+                    TimeSpan temp = new TimeSpan(leftTime);
+                    string convertTemp = string.Format("{0:D2}:{1:D2}:{2:D2}", (int)temp.TotalHours, temp.Minutes, temp.Seconds);
+                    _stealView.SetStealLeftTime(string.Format("剩余时间 {0}", convertTemp));
                 }
                 else
                 {
@@ -1648,7 +1648,7 @@ namespace Game.FarmModule
         /// <param name="index"></param>
         private void OnOtherFarmlandClick(int index)
         {
-            FarmLand farmland = _currentFarmlands[index];
+            FarmLand farmland = index < _currentFarmlands.Count ? _currentFarmlands[index] : null;
             if (farmland == null)
             {
                 return;
