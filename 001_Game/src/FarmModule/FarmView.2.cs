@@ -469,7 +469,7 @@ namespace Game.FarmModule
         public void UpdateMoveSeedPosition(Vector3 worldPosition)
         {
             // The result is applied as a local position of the drag image under the move root.
-            var localPosition = _nodeMoveRoot.InverseTransformVector(worldPosition);
+            var localPosition = _nodeMoveRoot.InverseTransformPoint(worldPosition);
             _spriteSeedMove.transform.localPosition = localPosition;
         }
     }
