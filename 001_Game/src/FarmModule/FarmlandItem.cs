@@ -46,6 +46,8 @@ namespace Game.FarmModule
         private Sequence _cropSequence;
         //种子掉落动画
         private Sequence _dropSequence;
+        //当前显示的是否为他人农场
+        private bool _isOther;
 
         /// <summary>
         /// Caches child nodes by fixed path names, so renaming or moving a child in the plot prefab
@@ -126,6 +128,7 @@ namespace Game.FarmModule
         //已解锁并已开垦
         public void UpdateFarmlandNorml(FarmLand farmLand, bool isOther = false)
         {
+            _isOther = isOther;
             nodeLock.gameObject.SetActive(false);
             nodeUnlock.gameObject.SetActive(false);
             nodeNormal.gameObject.SetActive(true);
@@ -201,8 +204,8 @@ namespace Game.FarmModule
 
         /// <summary>
         /// Runs once per frame until it is stopped. On reaching the God state it stops its own
-        /// coroutine, starts the ripe pulse and shows the gains hint. This hint is not gated by
-        /// isOther.
+        /// coroutine, starts the ripe pulse and shows the gains hint on the player's own farm, or
+        /// the steal button on another player's farm.
         /// </summary>
         IEnumerator UpdateState(FarmLand farmLand, int state)
         {
@@ -228,11 +231,19 @@ namespace Game.FarmModule
                     _cropSequence.Append(this.spriteCrop.transform.DOScale(1.02f * cropScale, 1f));
                     _cropSequence.Append(this.spriteCrop.transform.DOScale(1f * cropScale, 1f));
                     _cropSequence.SetLoops(-1);
-                    if (!viewPresenter.CheckIsShowGains())
+                    if (!viewPresenter.CheckIsShowGains() && !_isOther)
                     {
                         ShowGainsHand();
                     }
                     btnCrop.transform.gameObject.SetActive(true);
+                    if (_isOther && !farmLand.Stole && (farmLand.Gains - farmLand.Stolen) >= 2)
+                    {
+                        btnSteal.transform.gameObject.SetActive(true);
+                    }
+                    else
+                    {
+                        btnSteal.transform.gameObject.SetActive(false);
+                    }
                 }
                 // The sprite is reloaded only when the state changes, which avoids a resource load
                 // every frame.
