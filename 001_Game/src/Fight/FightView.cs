@@ -764,6 +764,7 @@ namespace Game.Fight
             sequence.Insert(0, _labelHpEffectLeft.DOFade(0, 1));
             sequence.Insert(0, _labelHpEffectRight.transform.DOLocalMove(end1, 1f));
             sequence.Insert(0, _labelHpEffectRight.DOFade(0, 1));
+            sequence.SetTarget(_labelHpEffectLeft.transform);
         }
     }
 }
