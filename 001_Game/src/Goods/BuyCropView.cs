@@ -171,10 +171,10 @@ namespace Game.Goods
         {
             // The cost is rounded down once for the whole total. For example, 3 × 10 × 1.15 = 34.5
             // gives 34, not 3 × 11.
-            _cost = Mathf.FloorToInt(_count * _unitCost * (1 + _repoTax));
+            _cost = Mathf.FloorToInt(_count * (float)_unitCost * (1 + _repoTax));
             Common.FarmData.Player player = CacheManager.GetData<Common.FarmData.Player>();
             // A count of 1 is never capped, so a single item can cost more than the player has.
-            if (_count > 1 && _cost > player.Coin)
+            if (_count > 1 && Mathf.Floor(_count * (float)_unitCost * (1 + _repoTax)) > player.Coin)
             {
                 // Shrinks the count to what the coins can cover. With 100 coins at 11.5 each, the
                 // count becomes 8 and the cost 92. If the coins are under one unit, the count
