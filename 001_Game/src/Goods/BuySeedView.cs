@@ -90,8 +90,6 @@ namespace Game.Goods
         public void SetConfirmCallback(System.Action<int, int> callback)
         {
             _count = 1;
-            // Integer multiplication. A very large count can overflow int and wrap to a negative
-            // cost.
             _cost = _count * _unitCost;
             _labelCost.text = _cost.ToString();
             _labelCount.text = _count.ToString();
@@ -143,7 +141,8 @@ namespace Game.Goods
 
         private void OnCountChange()
         {
-            _cost = _count * _unitCost;
+            long total = (long)_count * _unitCost;
+            _cost = total > int.MaxValue ? int.MaxValue : (int)total;
             Common.FarmData.Player player = CacheManager.GetData<Common.FarmData.Player>();
             // A single seed is never capped, even when the player cannot afford it.
             if (_count > 1 && _cost > player.Coin)
