@@ -242,8 +242,8 @@ namespace Game.Goods
                 _listWidgetSellCrop.SetListAdapter(_sellCropListAdapter);
                 _sellCropListAdapter.SetPresenter(this);
                 // Hands over the list reference itself, so removals from _dataCrop in the sell
-                // handler show up on Refresh; InitItems swaps in a new list, which a widget built
-                // earlier does not see.
+                // handler show up on Refresh; InitItems swaps in a new list and hands it to a
+                // widget built earlier.
                 if (_dataCrop != null) {
                     _sellCropListAdapter.SetData(_dataCrop);
                 }
@@ -276,6 +276,10 @@ namespace Game.Goods
         /// </summary>
         private void InitItems() {
             _dataCrop = PlayerInfo.GetItems((int)ItemType.Crop);
+            if (_listWidgetSellCrop != null && _dataCrop != null) {
+                _sellCropListAdapter.SetData(_dataCrop);
+                _listWidgetSellCrop.Refresh();
+            }
         }
 
         private void InitAnimalData(List<LiveStock> stocks) {
