@@ -11,6 +11,13 @@ namespace Game.Guide
         private Transform _nodeHandView;
         private Transform _nodePlantView;
         private Transform _nodeHand;
+
+        private Transform _plantNode;
+        private Transform _plantParent;
+        private int _plantIndex;
+        private Transform _handNode;
+        private Transform _handParent;
+        private int _handIndex;
         
         /// <summary>
         /// The close listener is wired once here; it does nothing until BindPresenter has been
@@ -42,12 +49,21 @@ namespace Game.Guide
             _nodePlantView.gameObject.SetActive(true);
             // The target is moved into the frame as the second child, so it draws above the first
             // child and below the rest.
+            _plantNode = guideNode;
+            _plantParent = guideNode.parent;
+            _plantIndex = guideNode.GetSiblingIndex();
             guideNode.SetParent(_nodePlantView);
             guideNode.SetSiblingIndex(1);
         }
 
         public void HidePlant()
         {
+            if (_plantNode != null)
+            {
+                _plantNode.SetParent(_plantParent);
+                _plantNode.SetSiblingIndex(_plantIndex);
+                _plantNode = null;
+            }
             _nodePlantView.gameObject.SetActive(false);
         }
 
@@ -59,6 +75,9 @@ namespace Game.Guide
             // on screen; reversing these steps would move the target.
             Vector3 worldPosition = guideNode.TransformPoint(Vector3.zero);
             Vector3 localPos = _nodeHandView.InverseTransformPoint(worldPosition);
+            _handNode = guideNode;
+            _handParent = guideNode.parent;
+            _handIndex = guideNode.GetSiblingIndex();
             guideNode.SetParent(_nodeHandView);
             guideNode.localPosition = localPos;
             _nodeHand.localPosition = localPos;
@@ -68,6 +87,12 @@ namespace Game.Guide
 
         public void HideHand()
         {
+            if (_handNode != null)
+            {
+                _handNode.SetParent(_handParent);
+                _handNode.SetSiblingIndex(_handIndex);
+                _handNode = null;
+            }
             _nodeHandView.gameObject.SetActive(false);
         }
     }
