@@ -449,7 +449,7 @@ namespace Game.Hall
                 index++;
             }
 
-            for (int i = 0; i < (index + 1); i++)
+            for (int i = 0; i < (index + 1) && i < redPackStates.Count; i++)
             {
                 redPackStates[i] = RedPackState.Packed;
             }
