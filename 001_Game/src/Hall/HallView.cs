@@ -266,6 +266,7 @@ namespace Game.Hall
 
                 _boatState = BoatState.Idle;
 
+                _spineBoat.Skeleton.SetToSetupPose();
                 _spineBoat.AnimationState.ClearTracks();
                 _spineBoat.AnimationState.SetAnimation(0, "ting", true);
 
