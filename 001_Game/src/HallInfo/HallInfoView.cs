@@ -369,6 +369,10 @@ namespace Game.HallInfo
             _btnNotice.gameObject.SetActive(false);
             _btnShop.gameObject.SetActive(false);
             _btnWareHouse.gameObject.SetActive(false);
+            _btnRank.gameObject.SetActive(false);
+            _btnService.gameObject.SetActive(false);
+            _btnSetting.gameObject.SetActive(false);
+            _btnIntrodution.gameObject.SetActive(false);
             _isBottomMenuTweening = false;
         }
 
@@ -385,6 +389,13 @@ namespace Game.HallInfo
             _btnSetting.gameObject.SetActive(true);
             _btnIntrodution.gameObject.SetActive(true);
             _btnRank.gameObject.SetActive(true);
+            _btnNotice.transform.localScale = Vector3.one;
+            _btnShop.transform.localScale = Vector3.one;
+            _btnWareHouse.transform.localScale = Vector3.one;
+            _btnService.transform.localScale = Vector3.one;
+            _btnSetting.transform.localScale = Vector3.one;
+            _btnIntrodution.transform.localScale = Vector3.one;
+            _btnRank.transform.localScale = Vector3.one;
             return _btnIntrodution.transform;
         }
 
