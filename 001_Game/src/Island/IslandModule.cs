@@ -147,9 +147,14 @@ namespace Game.Island
         {
             ModelListConfig modelConfig = CacheManager.GetData<ModelListConfig>();
             
-            // Only the first map ID is used for a solo run; if the list has not arrived yet this
-            // read has nothing to index.
+            // Only the first map ID is used for a solo run; if the list has not arrived yet it is
+            // requested again and this press is ignored.
             var mapIDs = CacheManager.GetData<List<int>>("SingleMapIDs");
+            if (mapIDs == null || mapIDs.Count == 0)
+            {
+                InitMapList();
+                return;
+            }
 
             int cost = _view.GetCost();
             
