@@ -264,6 +264,12 @@ namespace Game.IslandCreate
             }
 
 
+            if (mapList == null || mapList.Count == 0)
+            {
+                initMapList();
+                return;
+            }
+
             // Solo start always sends the first cached solo map ID, not the map toggle the player
             // picked.
             AdventureSingleCreateRoomReq req = new AdventureSingleCreateRoomReq()
