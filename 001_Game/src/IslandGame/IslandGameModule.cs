@@ -146,8 +146,8 @@ namespace Game.IslandGame
 
             _view.SetLogViewVisible(true);
             ResetView();
-            // Queued protocols are held back until the board is built. They are re-enabled only on
-            // the non-reconnect path below.
+            // Queued protocols are held back until the board is built. They are re-enabled on the
+            // non-reconnect path below, or by ResetView once OnConnectionPlayer has the reconnect snapshot.
             ProtocolExecuter.Disable();
             // InitGround must run before InitMapEffect, because that fills the positions list
             // which InitMapEffect indexes.
