@@ -315,7 +315,7 @@ namespace Game.IslandGame
         //dice
         public void StartDice(List<int> dice,Action callback)
         {
-            if (_nodeDice.gameObject.activeSelf)
+            if (_nodeDice.gameObject.activeSelf || _nodeDice2.gameObject.activeSelf)
             {
                 // Restarting while a die is showing cancels the pending hide, so the earlier
                 // callback never fires.
