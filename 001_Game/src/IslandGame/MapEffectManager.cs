@@ -29,8 +29,7 @@ namespace Game.IslandGame
         }
 
         /// <summary>
-        /// When the child is missing, no entry is added, so GetEffect's dictionary lookup that
-        /// follows will throw.
+        /// When the child is missing, no entry is added, so GetEffect returns null.
         /// </summary>
         private void InitEffect(string effectType)
         {
@@ -56,7 +55,11 @@ namespace Game.IslandGame
             {
                 this.InitEffect(effectType);
             }
-            var effects = this._effectDict[effectType];
+            List<MapEffect> effects;
+            if (!this._effectDict.TryGetValue(effectType, out effects))
+            {
+                return null;
+            }
             for (int i = 0; i < effects.Count; i++)
             {
                 var effect = effects[i];
@@ -148,6 +151,10 @@ namespace Game.IslandGame
 
         public void RevertSortingOrder()
         {
+            if (this._meshRendererSpine == null)
+            {
+                return;
+            }
             this._meshRendererSpine.sortingOrder = 0;
         }
         public void SetEffectType(string effectType)
