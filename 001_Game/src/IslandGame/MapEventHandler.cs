@@ -179,9 +179,15 @@ namespace Game.IslandGame
         {
             if (eff != null)
             {
-                // Find may return null for a type with no show config, and config is read below
-                // without a check.
+                // Find may return null for a type with no show config, and play then continues
+                // without an effect.
                 var config = IslandGameConst.effectShowTypeConfigs.Find(x => { return x.type == eff; });
+                if (config == null)
+                {
+                    Debug.Log(eff);
+                    complete?.Invoke();
+                    return;
+                }
                 var mapEff = gameModule.effManager.GetEffect(eff);
                 if (mapEff != null)
                 {
