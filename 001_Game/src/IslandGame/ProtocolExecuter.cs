@@ -11,6 +11,7 @@ namespace Game.IslandGame
     {
         private static bool isEnable = true;
         private static bool isExecuting = false;
+        private static int generation = 0;
 
         //协议队列
         private static List<ProtocolItem> protocolItems = new List<ProtocolItem>();
@@ -65,11 +66,13 @@ namespace Game.IslandGame
         {
             isEnable = true;
             isExecuting = false;
+            generation++;
             protocolItems.Clear();
         }
 
         private static void ExecuteItem(ProtocolItem item)
         {
+            item.generation = generation;
             Framework.Core.FrameworkEngine.Instance.RunOnMain(item.invoke);
         }
 
@@ -98,8 +101,13 @@ namespace Game.IslandGame
         public class ProtocolItem
         {
             public Action invoke;
+            internal int generation;
             public void OnComplete()
             {
+                if (generation != ProtocolExecuter.generation)
+                {
+                    return;
+                }
                 //执行队列中的下一个协议
                 ProtocolExecuter.OnComplete();
             }
