@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Framework.Core;
 using UnityEngine;
 
@@ -388,11 +389,11 @@ namespace Game.IslandRoom
             Common.FarmConfigData.GameParamConfig gameParamConfig = Common.CacheManager.GetData<Common.FarmConfigData.GameParamConfig>();
             // Find returns null when the parameter is absent, and the next line then throws.
             Common.FarmConfigData.GameParamItem gameParamItem = gameParamConfig.data.Find((x) => { return x.ParamName == "AdventureSunRecyle";});
-            float sunRate = float.Parse(gameParamItem.ParamValue);
+            float sunRate = float.Parse(gameParamItem.ParamValue, CultureInfo.InvariantCulture);
             // Shared reward for the three seats, less the fraction from the "AdventureSunRecyle"
             // parameter, rounded down. With BaseCoin 100 and a rate of 0.2 this is FloorToInt(100
-            // * 3 * 0.8) = 240. float.Parse uses the current culture, so a value written with a
-            // decimal point depends on the device locale.
+            // * 3 * 0.8) = 240. float.Parse uses the invariant culture, so a value written with a
+            // decimal point does not depend on the device locale.
             int reward = Mathf.FloorToInt(roomInfo.BaseCoin * 3 * (1 - sunRate));
             _view.SetReward(reward);
 
@@ -515,11 +516,7 @@ namespace Game.IslandRoom
                 // Steps backwards from the current model, skipping any taken by another player.
                 // Going below 0 wraps to 4, so from model 1 the order tried is 0, 4, 3, 2. The
                 // player's own current model also counts as taken.
-                model = adventurePlayer.ModelID - i - 1;
-                if (model < 0)
-                {
-                    model = 4;
-                }
+                model = (adventurePlayer.ModelID - i - 1 + 5) % 5;
 
                 Common.FarmData.AdventurePlayer item = _roomInfo.Players.Find((x) => { return x.ModelID == model; });
                 if (item != null)
@@ -546,11 +543,7 @@ namespace Game.IslandRoom
                 // Steps forward from the current model, skipping taken ones. Going above 4 wraps
                 // to 0, so from model 3 the order tried is 4, 0, 1, 2. Only four candidates are
                 // tried, so with every other model taken nothing is sent.
-                model = adventurePlayer.ModelID + i + 1;
-                if (model > 4)
-                {
-                    model = 0;
-                }
+                model = (adventurePlayer.ModelID + i + 1) % 5;
 
                 Common.FarmData.AdventurePlayer item = _roomInfo.Players.Find((x) => { return x.ModelID == model; });
                 if (item != null)
