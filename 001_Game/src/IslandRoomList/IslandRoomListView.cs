@@ -177,16 +177,28 @@ namespace Game.IslandRoomList
         }
 
         /// <summary>
-        /// int.Parse throws on empty or non-numeric text, so the fee fields must always hold
-        /// digits.
+        /// Empty or non-numeric text falls back to the starting value of that field, which is
+        /// written back into it.
         /// </summary>
         public int GetMinCoin()
         {
-            return int.Parse(_editMin.text);
+            int value;
+            if (!int.TryParse(_editMin.text, out value))
+            {
+                value = _minValues[0];
+                _editMin.text = value.ToString();
+            }
+            return value;
         }
         public int GetMaxCoin()
         {
-            return int.Parse(_editMax.text);
+            int value;
+            if (!int.TryParse(_editMax.text, out value))
+            {
+                value = _maxValues[_maxValues.Count - 1];
+                _editMax.text = value.ToString();
+            }
+            return value;
         }
         /// <summary>
         /// Only a changed value triggers a reload; picking the value already shown just closes the
