@@ -103,11 +103,11 @@ namespace Game.IslandSingleGame
                 if (++this.nowPlayerCount == this.playCount)
                 {
                     this.DoIdle();
+                    this._spineAnimComplete = null;
                     if (callback != null)
                     {
                         callback();
                     }
-                    this._spineAnimComplete = null;
                 }
             };
         }
@@ -178,7 +178,10 @@ namespace Game.IslandSingleGame
         /// </summary>
         public void OnRelease()
         {
-            RevertSortingOrder();
+            if (_meshRendererSpine != null)
+            {
+                RevertSortingOrder();
+            }
 
             _spineAnimComplete = null;
             if (_waitToShowRoutine != null)
