@@ -74,6 +74,7 @@ namespace Game.IslandSingleGame
             if (node)
             {
                 var monster = new MapMonster(node);
+                monster.SetPoolManager(this);
                 monster.SetType(monsterType);
                 var list = new List<MapMonster>();
                 list.Add(monster);
