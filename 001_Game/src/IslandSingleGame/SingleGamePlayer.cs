@@ -191,10 +191,9 @@ namespace Game.IslandSingleGame
         public void AddBuffIcon(PlayerBuff buff, Vector2 worldPosition)
         {
             string buffEffectType = GetBuffEffectType(buff);
-            // The indexer throws for an unknown key, and GetBuffEffectType returns null for an
-            // unmapped buff, which also throws, so the null check below never catches a missing
-            // icon.
-            BuffItem buffItem = buffIcons[buffEffectType];
+            // The indexer throws for an unknown key; GetBuffEffectType returns null for an
+            // unmapped buff, which is left as a null item so the check below skips it.
+            BuffItem buffItem = buffEffectType != null ? buffIcons[buffEffectType] : null;
             if (buffItem != null)
             {
                 if (showBuffIcons.Contains(buffItem))
@@ -252,7 +251,7 @@ namespace Game.IslandSingleGame
             {
                 PlayerBuff buff = buffs[i];
                 string buffEffectType = GetBuffEffectType(buff);
-                BuffItem buffItem = buffIcons[buffEffectType];
+                BuffItem buffItem = buffEffectType != null ? buffIcons[buffEffectType] : null;
                 if (buffItem != null)
                 {
                     showBuffIcons.Add(buffItem);
