@@ -41,6 +41,7 @@ namespace Game.IslandSingleGame
                 var effect = list[i];
                 if (!effect.isInUse)
                 {
+                    effect.SetEffectType(effectType);
                     effect.isInUse = true;
                     return effect;
                 }
@@ -52,6 +53,7 @@ namespace Game.IslandSingleGame
             newChild.SetParent(_effectNode);
 
             SingleMapEffect mapEffect = new SingleMapEffect(newChild);
+            mapEffect.SetEffectType(effectType);
             mapEffect.SetPoolManager(this);
             // Clones get their pool manager set; the seed instance from InitMapEffect does not.
             mapEffect.isInUse = true;
