@@ -110,6 +110,8 @@ namespace Game.IslandSingleGame
                     var effect = list[i];
                     DOTween.Kill(effect.transform);
 
+                    effect.transform.SetParent(_effectNode);
+                    effect.transform.localScale = Vector3.one;
                     effect.isInUse = false;
                     effect.transform.gameObject.SetActive(false);
                 }
