@@ -148,9 +148,13 @@ namespace Game.IslandSingleGame
                     // Only the text after the first Chinese comma goes to the separate line. For
                     // example, "A，B，C" gives mes1 "B" and mesage "A". This needs at least one
                     // comma, which is there only if a step or AddStep clause was appended. If not,
-                    // [1] throws.
-                    mes1 = mesage.Split('，')[1];
-                    mesage = mesage.Split('，')[0];
+                    // the message is left whole.
+                    string[] parts = mesage.Split('，');
+                    if (parts.Length > 1)
+                    {
+                        mes1 = parts[1];
+                        mesage = parts[0];
+                    }
                 
                 }
                 if (eventLog.Coin != 0)
