@@ -75,9 +75,10 @@ namespace Game.Mission
                 _nodeMission.gameObject.SetActive(false);
 
                 var crop = CacheManager.GetData<CropConfig>();
-                // Runs once per bound slot (two), so the quest must list at least two
-                // ConditionItems; extra conditions are not shown.
-                for (int i = 0; i < _labelBuyCounts.Count; i++)
+                // Runs once per bound slot (two), limited to the ConditionItems the quest lists;
+                // extra conditions are not shown.
+                int slotCount = Mathf.Min(_labelBuyCounts.Count, data.quest.ConditionItems.Count);
+                for (int i = 0; i < slotCount; i++)
                 { 
                     var itemCondition = data.quest.ConditionItems[i];
                     var item = PlayerInfo.GetItem(itemCondition.ItemFrom, itemCondition.ItemID);
