@@ -110,9 +110,8 @@ namespace Game.Notice
             //第一张图片需要正常初始化
             if (_availableEvents.Count > 0)
             {
-                var eventInfo = _availableEvents[0];
-                // Always loads the first event's picture even though SetEvents may have selected
-                // another tab.
+                var eventInfo = _availableEvents[_view.GetToggleIndex()];
+                // Loads the picture of the tab that SetEvents selected.
                 FarmTool.GetActivitySprite(eventInfo.EventID, eventInfo.IcoUrl, spriteFrame =>
                 {
 
@@ -140,7 +139,7 @@ namespace Game.Notice
             {
                 leftEvents.Add(eventItem);
             }
-            // The first event was already loaded by InitEvent; a copy is taken so later changes to
+            // The first event is skipped here; a copy is taken so later changes to
             // _availableEvents don't affect this loop.
             leftEvents.RemoveAt(0);
             // Waits a second so the preloads start after the first picture.
