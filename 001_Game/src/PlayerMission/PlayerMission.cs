@@ -451,7 +451,7 @@ namespace Game.PlayerMission
 
         /// <summary>
         /// _canDeliver blocks another cash-out while a request is still pending; every path that
-        /// reaches the server result resets it, except error 503.
+        /// reaches the server result resets it.
         /// </summary>
         public void DeliverRedPack(int index)
         {
@@ -494,7 +494,7 @@ namespace Game.PlayerMission
             receiveTreasureReq.Money = money;
             FarmHttp.PostData<ReceiveTreasureResp>(FarmUrl.ReceiveTreasure, receiveTreasureReq, (string err, ReceiveTreasureResp receiveTreasureResp) =>
             {
-                if (err != null) { return; }
+                if (err != null) { _canDeliver = true; return; }
                 if (receiveTreasureResp.ErrorCode == 0)
                 {
                     ChangePlayer(money);
@@ -508,7 +508,7 @@ namespace Game.PlayerMission
                         EventManager.Post("Toast", bundle);
                     }
                 }
-                else if (receiveTreasureResp.ErrorCode == 503) { return; }
+                else if (receiveTreasureResp.ErrorCode == 503) { _canDeliver = true; return; }
                 else
                 {
                     FarmHttp.ShowError(receiveTreasureResp);
