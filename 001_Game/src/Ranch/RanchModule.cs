@@ -153,6 +153,8 @@ namespace Game.Ranch
                     // The food-change hook is attached before the view check, so the cache keeps
                     // notifying even if the screen has closed. OnClose clears it again.
                     ranchInfo.FoodCount.OnDataChange = OnFoodChange;
+                    if (_view != null && _view.transform != null)
+                        _view.SetFood(ranchInfo.FoodCount.Value);
                     
                     if (_view == null || _view.transform == null)
                         return;
