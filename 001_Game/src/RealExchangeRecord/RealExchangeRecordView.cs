@@ -103,6 +103,10 @@ namespace Game.RealExchangeRecord
             // Find returns null when no exchange config entry matches ProductID, and the ImgUrl
             // read below needs a match.
             var configItem = config.data.Find(x => x.ProductID == data.ProductID);
+            if (configItem == null)
+            {
+                return;
+            }
             // The image arrives asynchronously, so a null or failed sprite leaves the previous
             // image in place, and a recycled row can still show the old product's picture.
             Game.Common.FarmTool.GetNetSprite(configItem.ImgUrl, (sprite) =>
