@@ -25,7 +25,7 @@ namespace Game.Shop
         private Transform _nodeBuyDisable;
 
         /// <summary>
-        /// This is stored but not read in the code shown.
+        /// The item the row currently shows.
         /// </summary>
         private RealProductExchangeItem _data;
         private Transform _nodeContent;
@@ -58,7 +58,7 @@ namespace Game.Shop
                 FarmTool.GetNetSprite(data.ImgUrl, (Sprite sprite) =>
                 {
                     // A missing or failed sprite leaves the current icon in place.
-                    if (sprite)
+                    if (sprite && _data == data)
                     {
                         _spriteIcon.sprite = sprite;
                     }
