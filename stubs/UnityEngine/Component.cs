@@ -24,6 +24,12 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
+        public T GetComponentInChildren<T>()
+        {
+            T[] found = GetComponentsInChildren<T>();
+            return found.Length > 0 ? found[0] : GetComponent<T>();
+        }
+
         public T[] GetComponentsInChildren<T>()
         {
             var result = new List<T>();

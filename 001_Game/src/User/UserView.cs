@@ -174,6 +174,7 @@ namespace Game.User
             nodeGloveDetail.gameObject.SetActive(true);
             var icon = IconUtil.GetEquipIcon(glove);
             var sprite = ResManager.Instance.Load<Sprite>(icon);
+            nodeGloveDetail.GetComponentInChildren<Image>().sprite = sprite;
         }
 
         public void SetEidtSignEnable(bool enable)
