@@ -54,6 +54,7 @@ namespace Game.Vip
 				{
 					int currentLevel = player.VipLevel;
 					VipItem item = vipConfig.data[currentLevel];
+					_currentVipLevel = player.VipLevel;
 					_view.SetVipLevel(true, currentLevel, player.VIPExp, item.VIPExp);
 				}
 				else
@@ -63,8 +64,7 @@ namespace Game.Vip
 					// target to reach nextLevel; e.g. at tier 2 the bar reads exp / data[2].VIPExp
 					// toward VIP3.
 					VipItem item = vipConfig.data[nextLevel - 1];
-					// Browsing starts on the player's own tier; on the max-tier branch it is left
-					// at its earlier value.
+					// Browsing starts on the player's own tier on both branches.
 					_currentVipLevel = player.VipLevel;
 					_view.SetVipLevel(false, nextLevel, player.VIPExp, item.VIPExp);
 				}
@@ -142,10 +142,10 @@ namespace Game.Vip
 					_view.SetCurrentVipDes2(true, treasureItem.UnlockMax);// 每日开启限制
 				}
 				_view.SetCurrentVipDes3(GetVipFarmLandUnlockCount(_currentVipLevel));// 解锁土地
-				var missions = CacheManager.GetData<MissionConfig>().data;
+				var missions = CacheManager.GetData<MissionConfig>()?.data;
 				// The gift mission for a tier has quest id tier + 100; without one, dog id 1 is
 				// used.
-				var mission = missions.Find(x => x.QuestID == _currentVipLevel + 100);
+				var mission = missions?.Find(x => x.QuestID == _currentVipLevel + 100);
 				var dogId = (mission == null) ? 1 : mission.RewardItems[0].ItemID;
 				// Dog ids start at 1, hence the -1 into the icon list.
 				var dogIcon = Manager<ResManager>.Instance.Load<Sprite>(IconUtil.dogIcons[dogId - 1]);
