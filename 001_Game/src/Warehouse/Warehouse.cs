@@ -111,9 +111,8 @@ namespace Game.Warehouse
                      if (showMyBagResp.ErrorCode == ErrorCode.Success)
                      {
                          PlayerInfo.InitItems(showMyBagResp.Items);
-                         // InitItems replaces _dataSeed, _dataCrop, _dataRedpacket and
-                         // _dataScissors with new list references. Presenters already built keep
-                         // the lists they were given at build time.
+                         // InitItems refills _dataSeed, _dataCrop, _dataRedpacket and
+                         // _dataScissors in place, so presenters already built see the new items.
                          InitItems();
                          InitSeed();
                      }
@@ -297,10 +296,10 @@ namespace Game.Warehouse
         /// </summary>
         private void InitItems()
         {
-            _dataSeed = PlayerInfo.GetItems(ItemFrom.种子);
-            _dataCrop = PlayerInfo.GetItems(ItemFrom.作物);
-            _dataRedpacket = PlayerInfo.GetItems(ItemFrom.宝箱);
-            _dataScissors = PlayerInfo.GetItems(ItemFrom.钥匙);
+            CopyItems(_dataSeed, PlayerInfo.GetItems(ItemFrom.种子));
+            CopyItems(_dataCrop, PlayerInfo.GetItems(ItemFrom.作物));
+            CopyItems(_dataRedpacket, PlayerInfo.GetItems(ItemFrom.宝箱));
+            CopyItems(_dataScissors, PlayerInfo.GetItems(ItemFrom.钥匙));
             var ores = PlayerInfo.GetItems(ItemFrom.宝石);
             _dataOre.Clear();
             for (int i = 0; ores != null && i < ores.Count; i++)
@@ -327,6 +326,15 @@ namespace Game.Warehouse
             for (int i = 0; i < doglists.Count; i++)
             {
                 _dataDog.Add(doglists[i]);
+            }
+        }
+
+        private static void CopyItems(List<Item> target, List<Item> source)
+        {
+            target.Clear();
+            if (source != null)
+            {
+                target.AddRange(source);
             }
         }
 
@@ -611,6 +619,7 @@ namespace Game.Warehouse
                      if (data.ItemCount == 0)
                      {
                          this._dataCrop.Remove(data);
+                         PlayerInfo.GetItems(ItemFrom.作物).Remove(data);
                      }
                      Bundle bundle2 = new Bundle();
                      bundle2.StringValue = $"出售成功,获得{sellGainsResp.Coin}阳光币。";
@@ -761,12 +770,13 @@ namespace Game.Warehouse
                      player.RedpacketOpenCount = openTreasureResp.OpenCount;
 
                      data.ItemCount--;
-                     // Removes the item from the list held by PlayerInfo. _dataRedpacket holds the
-                     // list returned by the same call in InitItems.
+                     // Removes the item from the list held by PlayerInfo and from the copy in
+                     // _dataRedpacket that InitItems filled.
                      var dataRedpacket = PlayerInfo.GetItems(ItemFrom.宝箱);
                      if (data.ItemCount == 0)
                      {
                          dataRedpacket.Remove(data);
+                         self._dataRedpacket.Remove(data);
                      }
 
                      var keys = PlayerInfo.GetItems(ItemFrom.钥匙);
@@ -777,6 +787,7 @@ namespace Game.Warehouse
                      if (keyItem.ItemCount <= 0)
                      {
                          keys.Remove(keyItem);
+                         self._dataScissors.Remove(keyItem);
                      }
                      self._listWidgetRedpacket.Refresh();
 
@@ -840,6 +851,7 @@ namespace Game.Warehouse
                      if (data.ItemCount == 0)
                      {
                          this._dataScissors.Remove(data);
+                         PlayerInfo.GetItems(ItemFrom.钥匙).Remove(data);
                      }
 
                      Bundle bundle2 = new Bundle();
