@@ -5,6 +5,8 @@ namespace UnityEngine
 {
     public struct Mathf
     {
+        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
         public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int value) { return Math.Abs(value); }

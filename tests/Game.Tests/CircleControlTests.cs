@@ -6,10 +6,10 @@ namespace Game.Tests
     public class CircleControlTests
     {
         [Fact]
-        public void CalculateAngleIsSineAndNegativeIsShiftedBy360()
+        public void CalculateAngleIsDegreesAndNegativeIsShiftedBy360()
         {
-            Assert.Equal(0.8f, CircleControl.calculateAngle(3f, 4f), 4);
-            Assert.Equal(359.2f, CircleControl.calculateAngle(3f, -4f), 3);
+            Assert.Equal(53.1301f, CircleControl.calculateAngle(3f, 4f), 3);
+            Assert.Equal(306.8699f, CircleControl.calculateAngle(3f, -4f), 3);
         }
     }
 }

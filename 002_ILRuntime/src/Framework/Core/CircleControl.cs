@@ -9,9 +9,9 @@ namespace Framework.Core
 	{
 		public static float calculateAngle(float x, float y)
 		{
-			// Divides y by the distance from the origin, sqrt(x² + y²). For (3, 4) this gives 4 /
-			// 5 = 0.8. At (0, 0) it divides 0 by 0 and yields NaN.
-			var sin = y / Mathf.Pow(Mathf.Pow(x, 2) + Mathf.Pow(y, 2), 0.5f);
+			// Angle of the point from the positive x axis, in degrees. For (3, 4) this gives about
+			// 53.13. At (0, 0) it yields 0.
+			var sin = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
 			sin = sin < 0 ? sin + 360f : sin; //防止 0 ~360  为负数
 			return sin;
 		}
