@@ -40,7 +40,17 @@ namespace Framework.Net
             hubConnection.On<string>("Send", OnReceiveData);
 
             Debug.Log("Net Connect Start");
-            await hubConnection.StartAsync();
+            var hub = hubConnection;
+            try
+            {
+                await hub.StartAsync();
+            }
+            catch (Exception e)
+            {
+                Debug.LogError(e.ToString());
+                if (hubConnection == hub) hubConnection = null;
+                return;
+            }
 
             // Reads the id through the non-public "_connectionState" field. This runs after
             // StartAsync so the id belongs to the started connection.
