@@ -7,6 +7,7 @@ using Game.Common.FarmData;
 using Game.Common.UI;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -375,7 +376,7 @@ namespace Game.Goods
             var gameParam = gameParamConfig.data.Find((x) => {
                 return x.ParamName == "CropTax";
             });
-            _repoTax = float.Parse(gameParam.ParamValue);
+            _repoTax = float.Parse(gameParam.ParamValue, CultureInfo.InvariantCulture);
 
             _buyCropView.SetData(data, _repoTax);
             _buyCropView.SetConfirmCallback((count, cost) => {

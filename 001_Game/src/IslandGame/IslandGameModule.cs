@@ -6,6 +6,7 @@ using Game.Common.FarmNetData;
 using LitJson;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
@@ -1713,7 +1714,7 @@ namespace Game.IslandGame
             //根据环境参数资源回收百分比计算获胜者获得的阳光币
             GameParamConfig config = CacheManager.GetData<GameParamConfig>();
             GameParamItem item = config.data.Find(x => x.ParamName == "AdventureSunRecyle");
-            float percent = float.Parse(item.ParamValue);
+            float percent = float.Parse(item.ParamValue, CultureInfo.InvariantCulture);
             // The reward is three times the winner's start coin minus the recycle share. For
             // example, StartCoin 100 and percent 0.1 give floor(100 × 3 × 0.9) = 270.
             int coin = Mathf.FloorToInt(top.StartCoin * 3 * (1 - percent));

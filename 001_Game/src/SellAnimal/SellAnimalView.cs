@@ -2,6 +2,7 @@ using Game.Common;
 using Game.Common.FarmConfigData;
 using Game.Common.FarmData;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -71,7 +72,7 @@ namespace Game.SellAnimal
                 {
                     // float.Parse throws on text that is not a number, which stops the rest of
                     // SetData from running.
-                    coinPercent = float.Parse(config.ParamValue);
+                    coinPercent = float.Parse(config.ParamValue, CultureInfo.InvariantCulture);
                 }
             }
 
