@@ -126,9 +126,8 @@ namespace Game.Shop
 
         private void OnCountChange()
         {
-            // The product is unchecked int arithmetic, so a very large count overflows rather than
-            // throwing.
-            _cost = _count * _unitCost;
+            long total = (long)_count * _unitCost;
+            _cost = total > int.MaxValue ? int.MaxValue : (int)total;
             _labelCost.text = _cost.ToString();
             _labelCount.text = _count.ToString();
         }
