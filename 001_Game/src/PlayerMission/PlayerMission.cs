@@ -188,7 +188,7 @@ namespace Game.PlayerMission
                 }
                 treasureSumIndex++;
             }
-            for (int i = 0; i < treasureSumIndex + 1; i++)
+            for (int i = 0; i < treasureSumIndex + 1 && i < _allRedPackState.Count; i++)
             {
                 _allRedPackState[i] = RedPackState.Packed;
             }
