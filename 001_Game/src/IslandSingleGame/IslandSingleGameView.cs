@@ -303,9 +303,9 @@ namespace Game.IslandSingleGame
         /// and the result has been shown for showTime seconds.
         /// </summary>
         public void StartDice(List<int> dice, Action callback) { 
-            // Only the single-die node is checked here, but StopDice also resets the two-dice
-            // node.
-            if (_nodeDice.gameObject.activeSelf) {
+            // Restarting while either die is showing cancels the pending hide, so the earlier
+            // callback never fires.
+            if (_nodeDice.gameObject.activeSelf || _nodeDice2.gameObject.activeSelf) {
                 StopDice();
             }
             var showTime = 1f;
