@@ -238,8 +238,8 @@ namespace Game.Common.UI
             {
                 //第0个数据的位置设置为rectransform顶部
                 var item = items[i];
-                // Repaint resets rows to indices 0..n-1 from the top. InternalRepaint keeps each
-                // row's current index.
+                // Repaint resets rows to indices 0..n-1 from the top, as InternalRepaint does when
+                // the count changes.
                 item.index = i;
                 var index = item.index;
                 item.transform.localPosition = this.GetItemPosition(index);
@@ -287,14 +287,16 @@ namespace Game.Common.UI
             size.x = viewport.rect.width;
             this.content.sizeDelta = size;
 
+            ScrollView.StopMovement();
             this.content.localPosition = new Vector3(0, -size.y * 0.5f);
+            lastContentPosY = this.content.localPosition.y;
 
             for (var i = 0; i < currentSpawnCount; i++)
             {
                 var item = this.items[i];
+                // Rows go back to indices 0..n-1 from the top, matching the content reset above.
+                item.index = i;
                 var index = item.index;
-                // Rows keep their index; only their position is recomputed for the new content
-                // height.
                 item.transform.localPosition = this.GetItemPosition(index);
                 if (dataCount == 0)
                 {
