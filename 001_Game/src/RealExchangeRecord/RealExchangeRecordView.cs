@@ -72,6 +72,8 @@ namespace Game.RealExchangeRecord
 
         UnityEngine.UI.Text _textName;
 
+        Game.Common.FarmData.PlayerRealProduct _data;
+
         public RecordListItem()
         {
         }
@@ -82,6 +84,7 @@ namespace Game.RealExchangeRecord
         /// </summary>
         public override void UpdateData(Game.Common.FarmData.PlayerRealProduct data)
         {
+            this._data = data;
             this._labelCardNo.text = string.Format("{0}", data.Note);
             this._labelTime.text = string.Format("{0}", data.RecordTime.ToString("yyyy/MM/dd  HH:mm:ss"));
             this._labelId.text = string.Format("订单号: {0}", data.RecordID);
@@ -108,10 +111,10 @@ namespace Game.RealExchangeRecord
                 return;
             }
             // The image arrives asynchronously, so a null or failed sprite leaves the previous
-            // image in place, and a recycled row can still show the old product's picture.
+            // image in place, and a picture arriving after the row was recycled is ignored.
             Game.Common.FarmTool.GetNetSprite(configItem.ImgUrl, (sprite) =>
             {
-                if (sprite)
+                if (sprite && this._data == data)
                 {
                     this._sprite.sprite = sprite;
                 }
