@@ -137,6 +137,7 @@ namespace Game.IslandSingleGame
                 if (++this.nowPlayerCount == this.playCount)
                 {
                     this.DoIdle();
+                    this._spineAnimComplete = null;
                     // The monster is hidden, then shown again by WaitToShow five seconds later;
                     // the routine is kept so OnRelease can stop it.
                     spine.gameObject.SetActive(false);
@@ -147,8 +148,6 @@ namespace Game.IslandSingleGame
                     {
                         callback();
                     }
-
-                    this._spineAnimComplete = null;
                 }
             };
         }
