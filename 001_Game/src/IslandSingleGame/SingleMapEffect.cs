@@ -102,14 +102,13 @@ namespace Game.IslandSingleGame
             this.spine.AnimationState.SetAnimation(0, this.spine.AnimationName, true);
             _animCompleteCallback = () =>
             {
+                // The callback clears itself, so it fires on the first completion only even though
+                // the clip keeps looping.
+                _animCompleteCallback = null;
                 if (callback != null)
                 {
                     callback();
                 }
-
-                // The callback clears itself, so it fires on the first completion only even though
-                // the clip keeps looping.
-                _animCompleteCallback = null;
             };
         }
 
