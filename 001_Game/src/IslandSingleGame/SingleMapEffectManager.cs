@@ -28,14 +28,17 @@ namespace Game.IslandSingleGame
 
         public SingleMapEffect GetEffect(string effectType)
         {
-            // If the prefab fails to load only a warning is logged, and the dictionary lookup
-            // below then throws.
+            // If the prefab fails to load only a warning is logged, and null is returned.
             if (!_effectDict.ContainsKey(effectType))
             {
                 InitMapEffect(effectType);
             }
 
-            var list = _effectDict[effectType];
+            List<SingleMapEffect> list;
+            if (!_effectDict.TryGetValue(effectType, out list))
+            {
+                return null;
+            }
             for (int i = 0; i < list.Count; i++)
             {
                 var effect = list[i];
