@@ -316,6 +316,12 @@ namespace Game.IslandSingleGame
             if (eff != null)
             {
                 var effConfig = IslandSingleGameConst.singleEffectShowTypeConfigs.Find(x => x.type == eff);
+                if (effConfig == null)
+                {
+                    UnityEngine.Debug.LogWarning(eff);
+                    complete?.Invoke();
+                    return;
+                }
                 SingleMapEffect singleMapEffect = gameModule.effManager.GetEffect(eff);
                 if (singleMapEffect != null)
                 {
