@@ -559,7 +559,7 @@ namespace Game.IslandGame
                             EffectShowTypeConfig effC = IslandGameConst.effectShowTypeConfigs.Find(x => x.type == effectType);
                             // showType 1 draws the effect in front of players (z -1). Other show
                             // types draw it behind them (z 1).
-                            if (effC.showType == 1)
+                            if (effC != null && effC.showType == 1)
                             {
                                 posDebuffTemp.z = -1;
                                 mapEff.node.localPosition = posDebuffTemp;

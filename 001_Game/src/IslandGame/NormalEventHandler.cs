@@ -285,7 +285,7 @@ namespace Game.IslandGame
                 
                 var effectShowConfig = IslandGameConst.effectShowTypeConfigs.Find(x => { return x.type == eff;});
                 var offset = pos.transform.localPosition;
-                if (effectShowConfig.showType == 1)
+                if (effectShowConfig != null && effectShowConfig.showType == 1)
                 {
                     offset.z = -1;
                     mapEff.node.localPosition = offset;
@@ -496,7 +496,7 @@ namespace Game.IslandGame
                 var start = pos.transform.localPosition;
                 var end = pos.transform.localPosition;
                 var effShowType = IslandGameConst.effectShowTypeConfigs.Find(x => { return x.type == eff;});
-                if (effShowType.showType == 1)
+                if (effShowType != null && effShowType.showType == 1)
                 {
                     // The effect sweeps from one unit left to one unit right of the tile over 0.3
                     // seconds, then snaps back to the tile centre.
