@@ -251,6 +251,10 @@ namespace Game.IslandSingleGame
 					if (playerBuff.Buff.Enum > 0)
 					{
 						string buffType = GetBuffEffectType(playerBuff);
+						if (buffType == null)
+						{
+							continue;
+						}
 						SingleMapEffect buffEffect = buffManger.GetEffect(buffType);
 						buffEffect.transform.gameObject.SetActive(true);
 						buffEffect.transform.SetParent(gamePlayer.transform);
@@ -859,7 +863,7 @@ namespace Game.IslandSingleGame
 				if (buffServer == null)
 				{
 					string buffType = GetBuffEffectType(buff);
-					if (gamePlayer.buffEffects.ContainsKey(buffType))
+					if (buffType != null && gamePlayer.buffEffects.ContainsKey(buffType))
 					{
 						SingleMapEffect buffEffect = gamePlayer.buffEffects[buffType];
 						gamePlayer.buffEffects.Remove(buffType);

@@ -110,7 +110,7 @@ namespace Game.IslandSingleGame
                                 string c = gameModule.GetBuffEffectType(playerBuff);
                                 // A buff effect already attached to the player is not stacked a
                                 // second time.
-                                if (gamePlayer.buffEffects.ContainsKey(c))
+                                if (c == null || gamePlayer.buffEffects.ContainsKey(c))
                                 {
                                     continue;
                                 }
