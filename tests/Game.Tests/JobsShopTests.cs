@@ -302,7 +302,9 @@ namespace Game.Tests
                 string browse = session.Output;
                 string output = session.Play("click AuctionView/Content/BtnDown", "wait 1", "show ToastView",
                     "click AuctionView/Content/ToggleGroup/Toggle1/BtnToggle", "wait 1", "click " + Keys + "/1", "wait 2", "show " + Lots,
-                    "click AuctionView/Content/ToggleGroup/Toggle1/BtnToggle", "wait 1", "click " + Keys + "/2", "wait 2", "show ToastView");
+                    "click AuctionView/Content/ToggleGroup/Toggle1/BtnToggle", "wait 1", "click " + Keys + "/2", "wait 2", "show ToastView",
+                    "click AuctionView/Content/ToggleGroup/Toggle2/BtnToggle", "wait 2", "click AuctionView/Content/BtnClose", "wait 1",
+                    "click HallView/Map/Content/BtnAuction", "wait 2", "show AuctionView/Content/BtnDown");
 
                 Assert.Contains(Lots + "/0/RootBuy/LabelName text=\"羊\"", browse);
                 Assert.Contains(Lots + "/0/RootBuy/LabelCount text=\"30斤\"", browse);
@@ -313,6 +315,7 @@ namespace Game.Tests
                 Assert.Contains(Lots + "/0/RootBuy/LabelName text=\"银钥匙\"", search);
                 Assert.DoesNotContain(Lots + "/1/RootBuy", search);
                 Assert.Contains("ToastView/Content/Label text=\"查无此物！\"", output);
+                Assert.Contains("AuctionView/Content/BtnDown [button]", output);
                 lock (session.State)
                 {
                     Assert.Equal(5, session.State.World.Auctions.Count(x => x.RecordState == 1));

@@ -73,6 +73,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AHugeTypedSeedCountIsCappedToWhatTheCoinsBuy()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoods,
+                    "click " + SeedList + "/1/Content/BtnBuy", "wait 1", "type BuySeedView/Content/Count/LabelValue 200000000",
+                    "show BuySeedView/Content/Count", "show BuySeedView/Content/Cost", "click BuySeedView/Content/BtnBuy", "wait 2"));
+
+                Assert.Contains("BuySeedView/Content/Count/LabelValue input=\"333\"", output);
+                Assert.Contains("BuySeedView/Content/Cost/LabelValue text=\"4995\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(5, me.Player.Coin);
+                    Assert.Equal(339, me.Items.Single(x => x.ItemFrom == 2 && x.ItemID == 2).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
         public void J22BuyProduceWithTheCropTax()
         {
             using (var session = new GameSession())
@@ -90,6 +110,27 @@ namespace Game.Tests
                     var me = Me(session);
                     Assert.Equal(4868, me.Player.Coin);
                     Assert.Equal(3, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 3).ItemCount);
+                }
+            }
+        }
+
+        [Fact]
+        public void AHugeTypedProduceCountIsCappedToWhatTheCoinsBuy()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps(OpenGoodsFromRanch,
+                    "click GoodsView/Content/ViewRoot/ViewBuy/ScrollViewCrop/Viewport/Content/2/Content/BtnBuy", "wait 1",
+                    "type BuyCropView/Content/Count/LabelValue 200000000", "show BuyCropView/Content/Count", "show BuyCropView/Content/Cost",
+                    "click BuyCropView/Content/BtnBuy", "wait 2"));
+
+                Assert.Contains("BuyCropView/Content/Count/LabelValue input=\"113\"", output);
+                Assert.Contains("BuyCropView/Content/Cost/LabelValue text=\"4972\"", output);
+                lock (session.State)
+                {
+                    var me = Me(session);
+                    Assert.Equal(28, me.Player.Coin);
+                    Assert.Equal(113, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 3).ItemCount);
                 }
             }
         }
