@@ -267,6 +267,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StealViewShowsTwoHoursOfCooldownAsTwoHours()
+        {
+            using (var session = Session())
+            {
+                SendOnLogin(session, me => me.Farm.StealFixedTime = DateTime.Now.AddHours(2), Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1",
+                    "show StealView/Content/LabelTime"));
+                string output = session.Play();
+
+                Assert.Contains("StealView/Content/LabelTime text=\"剩余时间 01:59:", output);
+            }
+        }
+
+        [Fact]
         public void J9VisitAnotherFarmThenTheNextAndComeBack()
         {
             using (var session = Session())
@@ -302,13 +315,16 @@ namespace Game.Tests
             using (var session = Session())
             {
                 string output = session.Play(Steps(VisitFirst, "click " + Land(0) + "/Button", "show ToastView", "show FarmView/Content/UserInfo/Coin",
-                    "click FarmView/Content/BottomMenu/BtnNext", "click " + Land(0) + "/Button", "show FarmView/Content/Map/Content/FarmlandEffect",
+                    "click " + Land(3) + "/Button", "show " + Land(3), "click FarmView/Content/BottomMenu/BtnNext", "click " + Land(0) + "/Button", "show FarmView/Content/Map/Content/FarmlandEffect",
                     "click " + Land(1) + "/Button", "show " + Lands + "HandRoot"));
 
                 Assert.Contains("ToastView/Content/Label text=\"悲剧啊！他们家竟然有狗！被狗咬损失40阳光币\"", output);
                 Assert.Contains("FarmView/Content/UserInfo/Coin/TextValue text=\"4960\"", output);
                 Assert.Contains("FarmView/Content/Map/Content/FarmlandEffect/LabelExp text=\"<color=#70FF11>EXP +</color> 2\"", output);
                 Assert.DoesNotContain(Lands + "HandRoot/Steal", output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal)));
+                // 阿牛 has two plots: tapping his third, locked one does nothing.
+                Assert.Contains(Land(3) + "/Lock", output);
+                Assert.DoesNotContain("Exception", output);
                 lock (session.State)
                 {
                     var me = Me(session);
@@ -453,6 +469,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TappingThePlantGuideLeavesTheSeedListOnTheFarm()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play("wait 5", "click GuideView/GuideHand/BtnFarm", "wait 2", "click GuideView/GuidePlant/GuideNode", "wait 1", "show");
+                string shown = output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
+
+                Assert.DoesNotContain("GuideView", shown);
+                Assert.Contains(Seed + "/LabelName text=\"小麦\"", shown);
+            }
+        }
+
+        [Fact]
         public void HallAndItsTopBarOpenTheirScreens()
         {
             using (var session = Session())
@@ -478,9 +507,11 @@ namespace Game.Tests
         {
             using (var session = Session())
             {
-                string output = session.Play("wait 5", "click HallView/Map/Content/BtnPasture", "wait 2", "show", "click RanchView/Content/BtnClose", "wait 2",
-                    "click HallView/Map/Content/BtnIsland", "wait 2", "show", "click IslandView/Content/BtnClose", "wait 2",
-                    "click HallView/Map/Content/BtnFarm", "wait 2", "show", "click FarmView/Content/BtnClose", "wait 2", "show");
+                string output = session.Play("wait 5", "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "click HallView/Map/Content/BtnPasture", "wait 2", "show",
+                    "click RanchView/Content/BtnClose", "wait 2", "click HallView/Map/Content/BtnIsland", "wait 2", "show", "click IslandView/Content/BtnClose", "wait 2",
+                    "click HallView/Map/Content/BtnFarm", "wait 2", "show", "click FarmView/Content/BtnClose", "wait 2", "show",
+                    "click HallInfoView/Content/BottomMenu/BtnHome", "wait 1", "show HallInfoView/Content/BottomMenu");
+                string unfolded = output.Substring(output.LastIndexOf("> show", StringComparison.Ordinal));
                 string[] shows = output.Split("> show\n").Skip(1).Select(x => "\n" + x.Substring(0, x.IndexOf("> ", StringComparison.Ordinal))).ToArray();
 
                 Assert.Equal(4, shows.Length);
@@ -492,6 +523,12 @@ namespace Game.Tests
                 Assert.DoesNotContain("\nHallView", shows[2]);
                 Assert.Contains("\nHallView\n", shows[3]);
                 Assert.Contains("HallInfoView/Content/BottomMenu/BtnHome [button]", shows[3]);
+                // The menu unfolded before leaving comes back folded, all of it.
+                foreach (string button in new[] { "BtnRank", "BtnService", "BtnSetting", "BtnIntrodution" })
+                {
+                    Assert.DoesNotContain("BottomMenu/" + button, shows[3]);
+                    Assert.Contains("HallInfoView/Content/BottomMenu/" + button + " [button]", unfolded);
+                }
             }
         }
         [Fact]
