@@ -283,6 +283,9 @@ namespace Game.Tests
                     Assert.Equal(4, past.Length);
                     Assert.Contains(Record + "0/LabelID text=\"" + past[0].ContestID + "\"", shows[1]);
                     Assert.Contains(Record + "1/LabelID text=\"" + past[1].ContestID + "\"", shows[1]);
+                    // The start time of day on a 24-hour clock: the periods start at 03:00 and at midnight (not "12:00:00").
+                    Assert.Contains(Record + "0/LabelTime text=\"03:00:00\"", shows[1]);
+                    Assert.Contains(Record + "1/LabelTime text=\"00:00:00\"", shows[1]);
                     ContestRecord contest = past[1];
                     FightRecord final = contest.Fights.Last();
                     int won = final.Result == final.Fighter1.PlayerID ? 0 : 1;

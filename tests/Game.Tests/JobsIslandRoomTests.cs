@@ -94,6 +94,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LettersInTheFeeFieldFallBackToItsStartingValueOnTheRefresh()
+        {
+            using (var session = new GameSession())
+            {
+                string output = session.Play(Steps("click IslandView/Content/BtnJoin", "wait 2", "type " + List + "LabelMin abc",
+                    "wait 6", "show " + List + "LabelMin", "show " + Rows + "1/Normal/LabelRoom"));
+
+                Assert.Contains(List + "LabelMin input=\"1000\"", output);
+                Assert.Contains(Rows + "1/Normal/LabelRoom text=\"房间号：1002\"", output);
+                Assert.DoesNotContain("Exception", output);
+            }
+        }
+
+        [Fact]
         public void J88JoinARoomWithAModel()
         {
             using (var session = new GameSession())

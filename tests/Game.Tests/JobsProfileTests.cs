@@ -38,6 +38,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMaxTierPlayerOpensTheVipScreenOnTheMaxTier()
+        {
+            // VIP5 is the last row of vip_level.json.
+            using (var session = new GameSession(seed => { seed["Player"]["VipLevel"] = 5; seed["Player"]["VIPExp"] = 1000; }))
+            {
+                string output = session.Play("wait 5", Head, "wait 2", "click UserView/Content/Vip", "wait 2", "show VipView/Content");
+
+                Assert.Contains("VipView/Content/VipTitle/LabelVip text=\"VIP5礼包\"", output);
+                Assert.Contains("VipView/Content/Description0/LabelValue text=\"财富值上限为  <color=red>50000</color>。\"", output);
+                Assert.Contains("VipView/Content/Description2/LabelValue text=\"每日可开启 <color=yellow>20</color>个红包。\"", output);
+            }
+        }
+
+        [Fact]
         public void J60RequestsAnSmsCodeAndStartsTheCooldown()
         {
             using (var session = new GameSession())
