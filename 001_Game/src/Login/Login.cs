@@ -93,7 +93,7 @@ namespace Game.Login
             LoadModule("DialogQuit");
             LoadModule("Toast");
             LoadModule("Loading");
-            ILRuntineDelegateManager.Instance.AddDelegate();
+            ILRuntimeDelegateManager.Instance.AddDelegate();
 
             PlayerInfo.loginType = LoginType.Guest;
             FarmHttp.Login((err, loginResp) =>

@@ -10,10 +10,10 @@ namespace Game.Common
     /// Gives hot-updated script code the delegate types it needs. It reads the AppDomain from the
     /// hotfix manager, so OnInit must run before AddDelegate.
     /// </summary>
-    public class ILRuntineDelegateManager : MonoAdapterManager<ILRuntineDelegateManager>
+    public class ILRuntimeDelegateManager : MonoAdapterManager<ILRuntimeDelegateManager>
     {
         AppDomain appDomain;
-        public ILRuntineDelegateManager()
+        public ILRuntimeDelegateManager()
         {
         }
 
