@@ -3,16 +3,6 @@ using Framework.Core;
 
 namespace Game.Colosseum
 {
-    /// <summary>
-    /// Button handlers the view calls; the view only knows this interface, not the module.
-    /// </summary>
-    public interface IColosseumPresenter
-    {
-        void OnCloseClick();
-        void OnFightClick();
-        void OnCompetitionClick();
-    }
-
     public class Colosseum : Module, IColosseumPresenter
     {
         private ColosseumView _view;
