@@ -11,9 +11,9 @@ namespace Framework.Core
 		{
 			// Angle of the point from the positive x axis, in degrees. For (3, 4) this gives about
 			// 53.13. At (0, 0) it yields 0.
-			var sin = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
-			sin = sin < 0 ? sin + 360f : sin; //防止 0 ~360  为负数
-			return sin;
+			var angle = Mathf.Atan2(y, x) * Mathf.Rad2Deg;
+			angle = angle < 0 ? angle + 360f : angle; //防止 0 ~360  为负数
+			return angle;
 		}
 	}
 }
