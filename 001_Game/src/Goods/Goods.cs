@@ -163,13 +163,13 @@ namespace Game.Goods
             // Row i trades three keys of ID i+1 for one key of ID i+2, so row 0 covers keys 1 to 2
             // and row 1 covers keys 2 to 3; the 3 is the cost per smelt.
             for (int i = 0; i < 2; i++) {
-                int sixKey = i + 1;
-                int sevenKey = i + 2;
-                var item6 = PlayerInfo.GetItem((int)ItemType.Key, sixKey);
-                var item7 = PlayerInfo.GetItem((int)ItemType.Key, sevenKey);
-                var count6 = item6 != null ? item6.ItemCount : 0;
-                var count7 = item7 != null ? item7.ItemCount : 0;
-                _smeltView.SetCount(i, count6, count7, 3);
+                int inputKeyId = i + 1;
+                int outputKeyId = i + 2;
+                var inputKeyItem = PlayerInfo.GetItem((int)ItemType.Key, inputKeyId);
+                var outputKeyItem = PlayerInfo.GetItem((int)ItemType.Key, outputKeyId);
+                var inputKeyCount = inputKeyItem != null ? inputKeyItem.ItemCount : 0;
+                var outputKeyCount = outputKeyItem != null ? outputKeyItem.ItemCount : 0;
+                _smeltView.SetCount(i, inputKeyCount, outputKeyCount, 3);
             }
         }
 
@@ -178,14 +178,14 @@ namespace Game.Goods
         /// </summary>
         private void UpdateSmeltOre() {
             for (int i = 0; i < 3; i++) {
-                var item6 = PlayerInfo.GetItem((int)ItemType.Key, i + 1);
-                var count6 = item6 != null ? item6.ItemCount : 0;
-                var item10 = PlayerInfo.GetItem((int)ItemType.Ore, 4 + i);
-                var count10 = item10 != null ? item10.ItemCount : 0;
+                var keyItem = PlayerInfo.GetItem((int)ItemType.Key, i + 1);
+                var keyCount = keyItem != null ? keyItem.ItemCount : 0;
+                var oreItem = PlayerInfo.GetItem((int)ItemType.Ore, 4 + i);
+                var oreCount = oreItem != null ? oreItem.ItemCount : 0;
                 // Opening or switching tabs resets every ore row's chosen amount back to 1.
                 var eachCount = 1;
                 _smeltCounts[i] = eachCount;
-                _smeltOreView.SetCount(i, eachCount, count10, count6);
+                _smeltOreView.SetCount(i, eachCount, oreCount, keyCount);
             }
         }
 
@@ -557,14 +557,14 @@ namespace Game.Goods
                 if (swapKeysResp.ErrorCode == 0) {
                     PlayerInfo.DelItemData((int)ItemType.Key, index + 1, 3);
                     PlayerInfo.AddItemData((int)ItemType.Key, index + 2, 1);
-                    var sixKeyItem = PlayerInfo.GetItem((int)ItemType.Key, 1);
-                    var sevenKeyItem = PlayerInfo.GetItem((int)ItemType.Key, 2);
-                    var eightKeyItem = PlayerInfo.GetItem((int)ItemType.Key, 3);
+                    var key1Item = PlayerInfo.GetItem((int)ItemType.Key, 1);
+                    var key2Item = PlayerInfo.GetItem((int)ItemType.Key, 2);
+                    var key3Item = PlayerInfo.GetItem((int)ItemType.Key, 3);
                     // Both rows are refreshed, because key 2 is the output of row 0 and also the
                     // input of row 1.
-                    var count0 = sixKeyItem != null ? sixKeyItem.ItemCount : 0;
-                    var count1 = sevenKeyItem != null ? sevenKeyItem.ItemCount : 0;
-                    var count2 = eightKeyItem != null ? eightKeyItem.ItemCount : 0;
+                    var count0 = key1Item != null ? key1Item.ItemCount : 0;
+                    var count1 = key2Item != null ? key2Item.ItemCount : 0;
+                    var count2 = key3Item != null ? key3Item.ItemCount : 0;
                     _smeltView.ShowSmeltEffect(index, () => {
                         _smeltView.SetCount(0, count0, count1, 3);
                         _smeltView.SetCount(1, count1, count2, 3);
@@ -583,11 +583,11 @@ namespace Game.Goods
             }
             smeltCount += 1;
             _smeltCounts[index] = smeltCount;
-            var item6 = PlayerInfo.GetItem((int)ItemType.Key, index + 1);
-            var count6 = item6 != null ? item6.ItemCount : 0;
-            var item10 = PlayerInfo.GetItem((int)ItemType.Ore, 4 + index);
-            var count10 = item10 != null ? item10.ItemCount : 0;
-            _smeltOreView.SetCount(index, smeltCount, count10, count6);
+            var keyItem = PlayerInfo.GetItem((int)ItemType.Key, index + 1);
+            var keyCount = keyItem != null ? keyItem.ItemCount : 0;
+            var oreItem = PlayerInfo.GetItem((int)ItemType.Ore, 4 + index);
+            var oreCount = oreItem != null ? oreItem.ItemCount : 0;
+            _smeltOreView.SetCount(index, smeltCount, oreCount, keyCount);
         }
 
         public void OnSmeltOreDelClick(int index) {
@@ -597,11 +597,11 @@ namespace Game.Goods
             }
             smeltCount -= 1;
             _smeltCounts[index] = smeltCount;
-            var item6 = PlayerInfo.GetItem((int)ItemType.Key, index + 1);
-            var count6 = item6 != null ? item6.ItemCount : 0;
-            var item10 = PlayerInfo.GetItem((int)ItemType.Ore, 4 + index);
-            var count10 = item10 != null ? item10.ItemCount : 0;
-            _smeltOreView.SetCount(index, smeltCount, count10, count6);
+            var keyItem = PlayerInfo.GetItem((int)ItemType.Key, index + 1);
+            var keyCount = keyItem != null ? keyItem.ItemCount : 0;
+            var oreItem = PlayerInfo.GetItem((int)ItemType.Ore, 4 + index);
+            var oreCount = oreItem != null ? oreItem.ItemCount : 0;
+            _smeltOreView.SetCount(index, smeltCount, oreCount, keyCount);
         }
 
         public void OnSmeltOreClick(int index) {
