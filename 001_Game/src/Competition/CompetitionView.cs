@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Game.Competition;
@@ -64,60 +63,60 @@ internal class CompetitionView : UIView {
 
 	public CompetitionView(RectTransform transform)
 		: base(transform) {
-		_btnPeriod = ((Component)this.transform.Find("Content/ViewRoot/BtnPeriod")).GetComponent<Button>();
-		((UnityEvent)(object)_btnPeriod.onClick).AddListener((UnityAction)delegate {
+		_btnPeriod = this.transform.Find("Content/ViewRoot/BtnPeriod").GetComponent<Button>();
+		_btnPeriod.onClick.AddListener(delegate {
 			if (presenter != null) {
 				presenter.OnPeriodClick();
 			}
 		});
-		_btnRecord = ((Component)this.transform.Find("Content/ViewRoot/BtnRecord")).GetComponent<Button>();
-		((UnityEvent)(object)_btnRecord.onClick).AddListener((UnityAction)delegate {
+		_btnRecord = this.transform.Find("Content/ViewRoot/BtnRecord").GetComponent<Button>();
+		_btnRecord.onClick.AddListener(delegate {
 			if (presenter != null) {
 				presenter.OnRecordClick();
 			}
 		});
-		_btnClose = ((Component)this.transform.Find("Content/ViewRoot/BtnClose")).GetComponent<Button>();
-		((UnityEvent)(object)_btnClose.onClick).AddListener((UnityAction)delegate {
+		_btnClose = this.transform.Find("Content/ViewRoot/BtnClose").GetComponent<Button>();
+		_btnClose.onClick.AddListener(delegate {
 			if (presenter != null) {
 				presenter.OnCloseClick();
 			}
 		});
-		_btnBack = ((Component)this.transform.Find("Content/ViewRoot/BtnBack")).GetComponent<Button>();
-		((UnityEvent)(object)_btnBack.onClick).AddListener((UnityAction)delegate {
+		_btnBack = this.transform.Find("Content/ViewRoot/BtnBack").GetComponent<Button>();
+		_btnBack.onClick.AddListener(delegate {
 			if (presenter != null) {
 				presenter.OnCloseClick();
 			}
 		});
-		Transform transform2 = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/RewardRoot");
+		Transform rewardRoot = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/RewardRoot");
 		for (int i = 0; i < 4; i++) {
 			int index = i;
-			Button component = ((Component)transform2.Find("BtnReward" + i)).GetComponent<Button>();
-			((UnityEvent)(object)component.onClick).AddListener((UnityAction)delegate {
+			Button component = rewardRoot.Find("BtnReward" + i).GetComponent<Button>();
+			component.onClick.AddListener(delegate {
 				if (presenter != null) {
 					presenter.OnRewardClick(index);
 				}
 			});
 		}
-		MonoBehaviourAdapter mono = ((Component)this.transform.Find("Content/ViewRoot/ViewPlayer/ScrollView")).gameObject.AddComponent<MonoBehaviourAdapter>();
+		MonoBehaviourAdapter mono = this.transform.Find("Content/ViewRoot/ViewPlayer/ScrollView").gameObject.AddComponent<MonoBehaviourAdapter>();
 		_listWidgetFighter = new UIGridListView<FighterListItem>();
 		_listWidgetFighter.InitMonoAdapter(mono);
 		_fighterListAdapter = new FighterListAdapter();
 
-		_roundState = ((Component)this.transform.Find("Content/ViewRoot/StatuBar/Image")).GetComponent<UISwitchLayout>();
-		_labelStatu = ((Component)this.transform.Find("Content/ViewRoot/StatuBar/LabelInfo")).GetComponent<Text>();
-		_labelStatuTime = ((Component)this.transform.Find("Content/ViewRoot/StatuBar/Image/LabelInfo")).GetComponent<Text>();
-		_labelStatuMessage = ((Component)this.transform.Find("Content/ViewRoot/StatuBar/LabelMessage")).GetComponent<Text>();
-		_labelMatching = ((Component)this.transform.Find("Content/ViewRoot/StatuBar/ImgMatch/Text")).GetComponent<Text>();
+		_roundState = this.transform.Find("Content/ViewRoot/StatuBar/Image").GetComponent<UISwitchLayout>();
+		_labelStatu = this.transform.Find("Content/ViewRoot/StatuBar/LabelInfo").GetComponent<Text>();
+		_labelStatuTime = this.transform.Find("Content/ViewRoot/StatuBar/Image/LabelInfo").GetComponent<Text>();
+		_labelStatuMessage = this.transform.Find("Content/ViewRoot/StatuBar/LabelMessage").GetComponent<Text>();
+		_labelMatching = this.transform.Find("Content/ViewRoot/StatuBar/ImgMatch/Text").GetComponent<Text>();
 		_nodeStatu = this.transform.Find("Content/ViewRoot/StatuBar");
-		_btnFight = ((Component)this.transform.Find("Content/ViewRoot/BtnFight")).GetComponent<Button>();
-		((UnityEvent)(object)_btnFight.onClick).AddListener((UnityAction)delegate {
+		_btnFight = this.transform.Find("Content/ViewRoot/BtnFight").GetComponent<Button>();
+		_btnFight.onClick.AddListener(delegate {
 			if (presenter != null) {
 				presenter.OnFightClick();
 			}
 		});
-		Transform transform3 = this.transform.Find("Content/ViewRoot/ViewReward");
+		Transform viewReward = this.transform.Find("Content/ViewRoot/ViewReward");
 		for (int j = 0; j < 4; j++) {
-			Transform child = transform3.GetChild(j);
+			Transform child = viewReward.GetChild(j);
 			_rewardRankItems.Add(new RewardRankItem(child));
 		}
 		_nodeViewRoot = this.transform.Find("Content/ViewRoot");
@@ -125,46 +124,46 @@ internal class CompetitionView : UIView {
 		_nodeRecordFight = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight");
 		_nodeRecordFighters = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/NodeFighters");
 		_nodeFightRoot = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/FightRoot");
-		_labelMesage = ((Component)this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelMessage")).GetComponent<Text>();
-		_labelMesageGaming = ((Component)this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelMessageGaming")).GetComponent<Text>();
-		_labelProgress = ((Component)this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelProgress")).GetComponent<Text>();
-		_labelTitle = ((Component)this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelTitle")).GetComponent<Text>();
+		_labelMesage = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelMessage").GetComponent<Text>();
+		_labelMesageGaming = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelMessageGaming").GetComponent<Text>();
+		_labelProgress = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelProgress").GetComponent<Text>();
+		_labelTitle = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/LabelTitle").GetComponent<Text>();
 		// Matches per round, first round to final: 16+8+4+2+1 = 31 matches. SetFights and
 		// SetFightInMatch walk the same table in the same order, so _fightGroupItems and
 		// _fightRecords line up with the fights list by match index.
-		int[] array = new int[5] { 16, 8, 4, 2, 1 };
-		for (int k = 0; k < array.Length; k++) {
+		int[] matchesPerRound = new int[5] { 16, 8, 4, 2, 1 };
+		for (int k = 0; k < matchesPerRound.Length; k++) {
 			int fightGroupIndex = k;
-			int num = array[fightGroupIndex];
-			int num2 = num * 2;
-			for (int l = 0; l < num; l++) {
+			int matchCount = matchesPerRound[fightGroupIndex];
+			int slotCount = matchCount * 2;
+			for (int l = 0; l < matchCount; l++) {
 				int index = l;
 				// Head nodes are named by the number of slots in that round and the slot index:
 				// match l of the 16-match round uses Head32-(2l) and Head32-(2l+1), match 0 of the
 				// final uses Head2-0 and Head2-1.
-				Transform transform4 = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Head{num2}-{l * 2}");
-				Transform transform5 = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Head{num2}-{l * 2 + 1}");
+				Transform firstHead = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Head{slotCount}-{l * 2}");
+				Transform secondHead = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Head{slotCount}-{l * 2 + 1}");
 				// A missing node still adds a null entry, so that match n's two heads always sit
 				// at 2n and 2n+1 and the indexes of later rounds do not shift.
-				if ((bool)transform4) {
-					FightGroupItem item = new FightGroupItem(transform4);
-					_fightGroupItems.Add(item);
+				if (firstHead != null) {
+					FightGroupItem firstItem = new FightGroupItem(firstHead);
+					_fightGroupItems.Add(firstItem);
 				} else {
 					_fightGroupItems.Add(null);
 				}
-				if ((bool)transform5) {
-					FightGroupItem item2 = new FightGroupItem(transform5);
-					_fightGroupItems.Add(item2);
+				if (secondHead != null) {
+					FightGroupItem secondItem = new FightGroupItem(secondHead);
+					_fightGroupItems.Add(secondItem);
 				} else {
 					_fightGroupItems.Add(null);
 				}
 				// Record nodes are named by the match count of the round, unlike the Head nodes,
 				// e.g. Record16-3 for match 3 of the first round.
-				Transform transform6 = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Record{num}-{l}");
-				if ((bool)transform6) {
-					FightRecordItem item3 = new FightRecordItem(transform6);
-					_fightRecords.Add(item3);
-					((UnityEvent)(object)item3.btnLight.onClick).AddListener((UnityAction)delegate {
+				Transform recordNode = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Record{matchCount}-{l}");
+				if (recordNode != null) {
+					FightRecordItem recordItem = new FightRecordItem(recordNode);
+					_fightRecords.Add(recordItem);
+					recordItem.btnLight.onClick.AddListener(delegate {
 						if (presenter != null) {
 							presenter.OnFightRecordClick(fightGroupIndex, index);
 						}
@@ -177,8 +176,8 @@ internal class CompetitionView : UIView {
 		// After the 31 pairs (62 entries) comes a 63rd entry, Head1-0, the winner's slot.
 		// SetFights and SetFightInMatch read it as the last element of _fightGroupItems, so
 		// nothing may be appended after it.
-		Transform transform7 = this.transform.Find($"Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Head{1}-{0}");
-		_fightGroupItems.Add(new FightGroupItem(transform7));
+		Transform winnerHead = this.transform.Find("Content/ViewRoot/ViewRecord/NodeFight/NodeFighters/Head1-0");
+		_fightGroupItems.Add(new FightGroupItem(winnerHead));
 
 		MatchSceen();
 	}
@@ -190,15 +189,15 @@ internal class CompetitionView : UIView {
 	/// only once, in the constructor.
 	/// </summary>
 	private void MatchSceen() {
-		float num = (float)Screen.width / (float)Screen.height;
-		float num2 = num / _standRate;
+		float aspect = (float)Screen.width / (float)Screen.height;
+		float stretch = aspect / _standRate;
 		Transform nodeRecordFighters = _nodeRecordFighters;
-		nodeRecordFighters.localScale = new Vector3(num2, 1f, 1f);
+		nodeRecordFighters.localScale = new Vector3(stretch, 1f, 1f);
 		for (int i = 0; i < nodeRecordFighters.childCount; i++) {
 			Transform child = nodeRecordFighters.GetChild(i);
 			Transform transform = child.Find("LabelName");
-			if (!(transform == null)) {
-				transform.localScale = new Vector3(1f / num2, 1f, 1f);
+			if (transform != null) {
+				transform.localScale = new Vector3(1f / stretch, 1f, 1f);
 			}
 		}
 	}
@@ -210,8 +209,8 @@ internal class CompetitionView : UIView {
 	}
 
 	public void SetBtnBackActive(bool active) {
-		((Component)_btnBack).gameObject.SetActive(active);
-		((Component)_btnClose).gameObject.SetActive(!active);
+		_btnBack.gameObject.SetActive(active);
+		_btnClose.gameObject.SetActive(!active);
 	}
 
 	/// <summary>
@@ -222,21 +221,21 @@ internal class CompetitionView : UIView {
 	public void InitFight(int animalNo) {
 		string path = $"PrefabsAnimalFight/Animal{animalNo}";
 		Transform original = Manager<ResManager>.Instance.Load<GameObject>(path).transform;
-		if ((bool)_nodeFightEntity) {
-			UnityEngine.Object.Destroy(((Component)_nodeFightEntity).gameObject);
+		if (_nodeFightEntity != null) {
+			UnityEngine.Object.Destroy(_nodeFightEntity.gameObject);
 		}
 		Transform transform = UnityEngine.Object.Instantiate(original);
 		transform.SetParent(_nodeFightRoot);
-		((Component)transform).transform.localPosition = new Vector3(0f, 0f, 0f);
-		((Component)transform).transform.localScale = Vector3.one * 0.8f;
-		((Component)transform).transform.localRotation = Quaternion.identity;
+		transform.localPosition = new Vector3(0f, 0f, 0f);
+		transform.localScale = Vector3.one * 0.8f;
+		transform.localRotation = Quaternion.identity;
 		_nodeFightEntity = transform;
-		((Component)_nodeFightEntity).gameObject.SetActive(value: true);
+		_nodeFightEntity.gameObject.SetActive(true);
 
-		_idleSkeleton = ((Component)transform.Find("Idle")).GetComponent<SkeletonGraphic>();
-		_fightSkeleton = ((Component)transform.Find("Fight")).GetComponent<SkeletonGraphic>();
-		_leftWinSkeleton = ((Component)transform.Find("LeftWin")).GetComponent<SkeletonGraphic>();
-		_rightWinSkeleton = ((Component)transform.Find("RightWin")).GetComponent<SkeletonGraphic>();
+		_idleSkeleton = transform.Find("Idle").GetComponent<SkeletonGraphic>();
+		_fightSkeleton = transform.Find("Fight").GetComponent<SkeletonGraphic>();
+		_leftWinSkeleton = transform.Find("LeftWin").GetComponent<SkeletonGraphic>();
+		_rightWinSkeleton = transform.Find("RightWin").GetComponent<SkeletonGraphic>();
 
 		InitFightAnim();
 	}
@@ -253,64 +252,64 @@ internal class CompetitionView : UIView {
 			return;
 		}
 		int playerID = CacheManager.GetData<Player>().PlayerID;
-		int[] array = new int[5] { 16, 8, 4, 2, 1 };
-		int num = 0;
+		int[] matchesPerRound = new int[5] { 16, 8, 4, 2, 1 };
+		int matchIndex = 0;
 		FightInfo fightInfo = null;
-		for (int i = 0; i < array.Length; i++) {
-			int num2 = array[i];
-			for (int j = 0; j < num2; j++) {
-				FightGroupItem fightGroupItem = _fightGroupItems[num * 2];
-				FightGroupItem fightGroupItem2 = _fightGroupItems[num * 2 + 1];
-				FightInfo fightInfo2 = fights[num];
-				FightRecordItem fightRecordItem = _fightRecords[num];
-				num++;
+		for (int i = 0; i < matchesPerRound.Length; i++) {
+			int matchCount = matchesPerRound[i];
+			for (int j = 0; j < matchCount; j++) {
+				FightGroupItem fightGroupItem = _fightGroupItems[matchIndex * 2];
+				FightGroupItem fightGroupItem2 = _fightGroupItems[matchIndex * 2 + 1];
+				FightInfo fightInfo2 = fights[matchIndex];
+				FightRecordItem fightRecordItem = _fightRecords[matchIndex];
+				matchIndex++;
 				// The index has already advanced, so skipping a null head keeps later matches
 				// aligned.
 				if (fightGroupItem == null) {
 					continue;
 				}
 				if (i < round - 1) {
-					((Component)fightGroupItem.nodeLine).gameObject.SetActive(fightInfo2.Fighter1.PlayerID == fightInfo2.Winner);
+					fightGroupItem.nodeLine.gameObject.SetActive(fightInfo2.Fighter1.PlayerID == fightInfo2.Winner);
 					if (fightInfo2.Fighter1.PlayerID == playerID) {
 						fightGroupItem.labelName.text = $"<color=yellow>{fightInfo2.Fighter1.NickName}</color>";
 					} else {
 						fightGroupItem.labelName.text = fightInfo2.Fighter1.NickName;
 					}
-					((Component)fightGroupItem2.nodeLine).gameObject.SetActive(fightInfo2.Fighter2.PlayerID == fightInfo2.Winner);
+					fightGroupItem2.nodeLine.gameObject.SetActive(fightInfo2.Fighter2.PlayerID == fightInfo2.Winner);
 					if (fightInfo2.Fighter2.PlayerID == playerID) {
 						fightGroupItem2.labelName.text = $"<color=yellow>{fightInfo2.Fighter2.NickName}</color>";
 					} else {
 						fightGroupItem2.labelName.text = fightInfo2.Fighter2.NickName;
 					}
-					((Component)fightRecordItem.btnLight).gameObject.SetActive(value: true);
-					((Component)fightRecordItem.btnGray).gameObject.SetActive(value: false);
+					fightRecordItem.btnLight.gameObject.SetActive(true);
+					fightRecordItem.btnGray.gameObject.SetActive(false);
 				} else if (i == round - 1) {
-					((Component)fightGroupItem.nodeLine).gameObject.SetActive(value: false);
+					fightGroupItem.nodeLine.gameObject.SetActive(false);
 					if (fightInfo2.Fighter1.PlayerID == playerID) {
 						fightGroupItem.labelName.text = $"<color=yellow>{fightInfo2.Fighter1.NickName}</color>";
 					} else {
 						fightGroupItem.labelName.text = fightInfo2.Fighter1.NickName;
 					}
-					((Component)fightGroupItem2.nodeLine).gameObject.SetActive(value: false);
-					((Component)fightGroupItem2.nodeLine).gameObject.SetActive(fightInfo2.Fighter2.PlayerID == fightInfo2.Winner);
+					fightGroupItem2.nodeLine.gameObject.SetActive(false);
+					fightGroupItem2.nodeLine.gameObject.SetActive(fightInfo2.Fighter2.PlayerID == fightInfo2.Winner);
 					if (fightInfo2.Fighter2.PlayerID == playerID) {
 						fightGroupItem2.labelName.text = $"<color=yellow>{fightInfo2.Fighter2.NickName}</color>";
 					} else {
 						fightGroupItem2.labelName.text = fightInfo2.Fighter2.NickName;
 					}
-					((Component)fightRecordItem.btnLight).gameObject.SetActive(value: false);
-					((Component)fightRecordItem.btnGray).gameObject.SetActive(value: true);
+					fightRecordItem.btnLight.gameObject.SetActive(false);
+					fightRecordItem.btnGray.gameObject.SetActive(true);
 				} else {
-					((Component)fightGroupItem.nodeLine).gameObject.SetActive(value: false);
+					fightGroupItem.nodeLine.gameObject.SetActive(false);
 					fightGroupItem.labelName.text = string.Empty;
-					((Component)fightGroupItem2.nodeLine).gameObject.SetActive(value: false);
+					fightGroupItem2.nodeLine.gameObject.SetActive(false);
 					fightGroupItem2.labelName.text = string.Empty;
-					((Component)fightRecordItem.btnLight).gameObject.SetActive(value: false);
-					((Component)fightRecordItem.btnGray).gameObject.SetActive(value: true);
+					fightRecordItem.btnLight.gameObject.SetActive(false);
+					fightRecordItem.btnGray.gameObject.SetActive(true);
 				}
 				// Remembers the final, the last match of the last round, for the champion slot
 				// below.
-				if (i == array.Length - 1 && j == num2 - 1) {
+				if (i == matchesPerRound.Length - 1 && j == matchCount - 1) {
 					fightInfo = fightInfo2;
 				}
 			}
@@ -318,28 +317,28 @@ internal class CompetitionView : UIView {
 		if (fightInfo == null) {
 			return;
 		}
-		if (round == array.Length + 1) {
+		if (round == matchesPerRound.Length + 1) {
 			// Any Winner id not equal to Fighter1's is taken as Fighter2.
 			Fighter fighter = ((fightInfo.Winner == fightInfo.Fighter1.PlayerID) ? fightInfo.Fighter1 : fightInfo.Fighter2);
 			FightGroupItem winItem = _fightGroupItems[_fightGroupItems.Count - 1];
 			// The icon loads through a callback, so the champion slot is captured in winItem for
 			// when the sprite arrives.
 			FarmTool.LoadHeadIcon(fighter.Avatar, delegate(Sprite spriteFrame) {
-				Image component3 = ((Component)winItem.transform.Find("Mask/Sprite")).GetComponent<Image>();
+				Image component3 = winItem.transform.Find("Mask/Sprite").GetComponent<Image>();
 				component3.sprite = spriteFrame;
-				((Component)component3).gameObject.SetActive(true);
+				component3.gameObject.SetActive(true);
 			});
 		} else {
 			FightGroupItem fightGroupItem3 = _fightGroupItems[_fightGroupItems.Count - 1];
-			Image component = ((Component)fightGroupItem3.transform.Find("Mask/Sprite")).GetComponent<Image>();
+			Image component = fightGroupItem3.transform.Find("Mask/Sprite").GetComponent<Image>();
 			component.sprite = null;
-			((Component)component).gameObject.SetActive(false);
+			component.gameObject.SetActive(false);
 		}
 	}
 
 	public void SetBtnRecordActive(bool active) {
-		((Component)_btnRecord).gameObject.SetActive(active);
-		((Component)_btnPeriod).gameObject.SetActive(active);
+		_btnRecord.gameObject.SetActive(active);
+		_btnPeriod.gameObject.SetActive(active);
 	}
 
 	/// <summary>
@@ -352,16 +351,16 @@ internal class CompetitionView : UIView {
 			return;
 		}
 		int playerID = CacheManager.GetData<Player>().PlayerID;
-		int[] array = new int[5] { 16, 8, 4, 2, 1 };
-		int num = 0;
-		for (int i = 0; i < array.Length; i++) {
-			int num2 = array[i];
-			for (int j = 0; j < num2; j++) {
-				FightGroupItem fightGroupItem = _fightGroupItems[num * 2];
-				FightGroupItem fightGroupItem2 = _fightGroupItems[num * 2 + 1];
-				FightInfo fightInfo = fights[num];
-				FightRecordItem fightRecordItem = _fightRecords[num];
-				num++;
+		int[] matchesPerRound = new int[5] { 16, 8, 4, 2, 1 };
+		int matchIndex = 0;
+		for (int i = 0; i < matchesPerRound.Length; i++) {
+			int matchCount = matchesPerRound[i];
+			for (int j = 0; j < matchCount; j++) {
+				FightGroupItem fightGroupItem = _fightGroupItems[matchIndex * 2];
+				FightGroupItem fightGroupItem2 = _fightGroupItems[matchIndex * 2 + 1];
+				FightInfo fightInfo = fights[matchIndex];
+				FightRecordItem fightRecordItem = _fightRecords[matchIndex];
+				matchIndex++;
 				if (fightGroupItem == null) {
 					continue;
 				}
@@ -375,26 +374,26 @@ internal class CompetitionView : UIView {
 						value2 = fightInfo.Fighter2.NickName;
 					}
 				}
-				((Component)fightGroupItem.nodeLine).gameObject.SetActive(value: false);
+				fightGroupItem.nodeLine.gameObject.SetActive(false);
 				if (fightInfo != null && fightInfo.Fighter1 != null && fightInfo.Fighter1.PlayerID == playerID) {
 					fightGroupItem.labelName.text = $"<color=yellow>{value}</color>";
 				} else {
 					fightGroupItem.labelName.text = value;
 				}
-				((Component)fightGroupItem2.nodeLine).gameObject.SetActive(value: false);
+				fightGroupItem2.nodeLine.gameObject.SetActive(false);
 				if (fightInfo != null && fightInfo.Fighter2 != null && fightInfo.Fighter2.PlayerID == playerID) {
 					fightGroupItem2.labelName.text = $"<color=yellow>{value2}</color>";
 				} else {
 					fightGroupItem2.labelName.text = value2;
 				}
-				((Component)fightRecordItem.btnLight).gameObject.SetActive(value: false);
-				((Component)fightRecordItem.btnGray).gameObject.SetActive(value: true);
+				fightRecordItem.btnLight.gameObject.SetActive(false);
+				fightRecordItem.btnGray.gameObject.SetActive(true);
 			}
 		}
 		FightGroupItem fightGroupItem3 = _fightGroupItems[_fightGroupItems.Count - 1];
-		Image component = ((Component)fightGroupItem3.transform.Find("Mask/Sprite")).GetComponent<Image>();
+		Image component = fightGroupItem3.transform.Find("Mask/Sprite").GetComponent<Image>();
 		component.sprite = null;
-		((Component)component).gameObject.SetActive(false);
+		component.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -415,12 +414,12 @@ internal class CompetitionView : UIView {
 	}
 
 	public void ShowView(Action action = null) {
-		((Component)_nodeViewRoot).gameObject.SetActive(value: true);
+		_nodeViewRoot.gameObject.SetActive(true);
 		action?.Invoke();
 	}
 
 	public void HideView(Action action = null) {
-		((Component)_nodeViewRoot).gameObject.SetActive(value: false);
+		_nodeViewRoot.gameObject.SetActive(false);
 		action?.Invoke();
 	}
 
@@ -439,12 +438,12 @@ internal class CompetitionView : UIView {
 	public void SetStatuInfo(string value) {
 		_labelStatu.text = value;
 		if (string.IsNullOrEmpty(value)) {
-			((Component)_labelStatu).gameObject.SetActive(value: false);
-			((Component)((Component)_labelStatuTime).transform.parent).gameObject.SetActive(value: false);
+			_labelStatu.gameObject.SetActive(false);
+			_labelStatuTime.transform.parent.gameObject.SetActive(false);
 		} else {
-			((Component)_labelStatu).gameObject.SetActive(value: true);
-			((Component)((Component)_labelMatching).transform.parent).gameObject.SetActive(value: false);
-			((Component)((Component)_labelStatuTime).transform.parent).gameObject.SetActive(value: false);
+			_labelStatu.gameObject.SetActive(true);
+			_labelMatching.transform.parent.gameObject.SetActive(false);
+			_labelStatuTime.transform.parent.gameObject.SetActive(false);
 		}
 	}
 
@@ -453,7 +452,7 @@ internal class CompetitionView : UIView {
 	/// </summary>
 	public void SetMatchingInfo(string value) {
 		_labelMatching.text = value;
-		((Component)((Component)_labelMatching).transform.parent).gameObject.SetActive(!string.IsNullOrEmpty(value));
+		_labelMatching.transform.parent.gameObject.SetActive(!string.IsNullOrEmpty(value));
 	}
 
 	public void SetStatuMessage(string value) {
@@ -466,30 +465,30 @@ internal class CompetitionView : UIView {
 	/// 8→2, 4→1, 2→0. Non-powers of two truncate, and 1 or lower gives a negative index.
 	/// </summary>
 	public void SetStatuInfoTime(int round, string value) {
-		((Component)_labelStatu).gameObject.SetActive(value: false);
-		((Component)((Component)_labelStatuTime).transform.parent).gameObject.SetActive(value: true);
+		_labelStatu.gameObject.SetActive(false);
+		_labelStatuTime.transform.parent.gameObject.SetActive(true);
 		_roundState.activeIndex = (int)(Math.Log(round, 2.0) - 1.0);
 		_labelStatuTime.text = value;
 	}
 
 	public void SetBtnFightActive(bool active) {
-		((Component)((Component)_btnFight).transform).gameObject.SetActive(active);
+		_btnFight.transform.gameObject.SetActive(active);
 	}
 
 	public void ShowRecordEmpty() {
-		((Component)_nodeRecordEmpty).gameObject.SetActive(value: true);
-		((Component)_nodeRecordFighters).gameObject.SetActive(value: false);
-		((Component)_nodeRecordFight).gameObject.SetActive(value: false);
+		_nodeRecordEmpty.gameObject.SetActive(true);
+		_nodeRecordFighters.gameObject.SetActive(false);
+		_nodeRecordFight.gameObject.SetActive(false);
 	}
 
 	public void ShowRecordFight() {
-		((Component)_nodeRecordEmpty).gameObject.SetActive(value: false);
-		((Component)_nodeRecordFighters).gameObject.SetActive(value: true);
-		((Component)_nodeRecordFight).gameObject.SetActive(value: true);
+		_nodeRecordEmpty.gameObject.SetActive(false);
+		_nodeRecordFighters.gameObject.SetActive(true);
+		_nodeRecordFight.gameObject.SetActive(true);
 	}
 
 	public void ShowRecordFighterActive(bool active) {
-		((Component)_nodeRecordFighters).gameObject.SetActive(active);
+		_nodeRecordFighters.gameObject.SetActive(active);
 	}
 
 	/// <summary>
@@ -497,19 +496,19 @@ internal class CompetitionView : UIView {
 	/// starting animation is set by name, so the skeleton data must have one called "animation".
 	/// </summary>
 	private void InitFightAnim() {
-		((Component)((Component)_idleSkeleton).transform).gameObject.SetActive(value: false);
-		((Component)((Component)_fightSkeleton).transform).gameObject.SetActive(value: true);
-		((Component)((Component)_leftWinSkeleton).transform).gameObject.SetActive(value: false);
-		((Component)((Component)_rightWinSkeleton).transform).gameObject.SetActive(value: false);
+		_idleSkeleton.transform.gameObject.SetActive(false);
+		_fightSkeleton.transform.gameObject.SetActive(true);
+		_leftWinSkeleton.transform.gameObject.SetActive(false);
+		_rightWinSkeleton.transform.gameObject.SetActive(false);
 		_fightSkeleton.startingAnimation = "animation";
 		_fightSkeleton.startingLoop = true;
 	}
 
 	public void ShowRecordFightingActive(bool active) {
 		if (active) {
-			((Component)_nodeFightRoot).gameObject.SetActive(value: true);
+			_nodeFightRoot.gameObject.SetActive(true);
 		} else {
-			((Component)_nodeFightRoot).gameObject.SetActive(value: false);
+			_nodeFightRoot.gameObject.SetActive(false);
 		}
 	}
 
@@ -547,25 +546,25 @@ public class RewardRankItem {
 
 	public void SetReward(ColosseumRewardItem rankReward) {
 		if (rankReward != null) {
-			((Component)transform).gameObject.SetActive(value: true);
+			transform.gameObject.SetActive(true);
 			// Shows as many slots as the rank has items, up to three; slots beyond the item count
 			// are hidden and items past the third are not shown.
 			for (int i = 0; i < rewardItems.Count; i++) {
 				RewardItem rewardItem = rewardItems[i];
 				if (i < rankReward.RewardItems.Count) {
 					Item item = rankReward.RewardItems[i];
-					((Component)rewardItem.transform).gameObject.SetActive(value: true);
+					rewardItem.transform.gameObject.SetActive(true);
 					rewardItem.labelCount.text = item.ItemCount.ToString();
 					string itemIconPath = IconUtil.GetItemIconPath(item.ItemFrom, item.ItemID);
 					Sprite sprite = Manager<ResManager>.Instance.Load<Sprite>(itemIconPath);
 					rewardItem.spriteIcon.sprite = sprite;
 					((Graphic)rewardItem.spriteIcon).SetNativeSize();
 				} else {
-					((Component)rewardItem.transform).gameObject.SetActive(value: false);
+					rewardItem.transform.gameObject.SetActive(false);
 				}
 			}
 		} else {
-			((Component)transform).gameObject.SetActive(value: false);
+			transform.gameObject.SetActive(false);
 		}
 	}
 }
@@ -577,8 +576,8 @@ public class RewardItem {
 
 	public RewardItem(Transform node) {
 		transform = node;
-		labelCount = ((Component)transform.Find("LabelCount")).GetComponent<Text>();
-		spriteIcon = ((Component)transform.Find("Sprite")).GetComponent<Image>();
+		labelCount = transform.Find("LabelCount").GetComponent<Text>();
+		spriteIcon = transform.Find("Sprite").GetComponent<Image>();
 	}
 }
 
@@ -639,7 +638,7 @@ public class FighterListItem : UIListElement {
 	/// </summary>
 	public void UpdateData(Fighter fighter) {
 		if (fighter != null) {
-			((Component)_nodeContent).gameObject.SetActive(value: true);
+			_nodeContent.gameObject.SetActive(true);
 			_labelName.text = fighter.NickName;
 			_labelLevel.text = $"LV.{fighter.Level}";
 			_labelWeight.text = $"重量:<color=#ff4e00>{fighter.Weight}</color>斤";
@@ -648,7 +647,7 @@ public class FighterListItem : UIListElement {
 			AnimalConfig data = CacheManager.GetData<AnimalConfig>();
 			AnimalItem animalItem = data.data.Find((AnimalItem x) => x.AnimalNo == fighter.AnimalNo);
 			_labelAnimalName.text = animalItem.AnimalName;
-			((Component)btnCancel).gameObject.SetActive(fighter.PlayerID == CacheManager.GetData<Player>().PlayerID);
+			btnCancel.gameObject.SetActive(fighter.PlayerID == CacheManager.GetData<Player>().PlayerID);
 			string animalIcon = IconUtil.GetAnimalIcon(fighter.AnimalNo);
 			Sprite sprite = Manager<ResManager>.Instance.Load<Sprite>(animalIcon);
 			_spriteAnimal.sprite = sprite;
@@ -658,20 +657,20 @@ public class FighterListItem : UIListElement {
 				_spriteIcon.sprite = spriteFrame;
 			});
 		} else {
-			((Component)_nodeContent).gameObject.SetActive(value: false);
+			_nodeContent.gameObject.SetActive(false);
 		}
 	}
 
 	protected override void OnBind() {
 		_nodeContent = transform.Find("Content");
-		_labelName = ((Component)transform.Find("Content/LabelName")).GetComponent<Text>();
-		_labelLevel = ((Component)transform.Find("Content/LabelLevel")).GetComponent<Text>();
-		_labelWeight = ((Component)transform.Find("Content/LabelWeight")).GetComponent<Text>();
-		_imageVipLevel = ((Component)transform.Find("Content/ImageVipLevel")).GetComponent<Image>();
-		_spriteIcon = ((Component)transform.Find("Content/Mask/Sprite")).GetComponent<Image>();
-		_spriteAnimal = ((Component)transform.Find("Content/Animal/Sprite")).GetComponent<Image>();
-		_labelAnimalName = ((Component)transform.Find("Content/Animal/LabelName")).GetComponent<Text>();
-		btnCancel = ((Component)transform.Find("Content/BtnCancel")).GetComponent<Button>();
+		_labelName = transform.Find("Content/LabelName").GetComponent<Text>();
+		_labelLevel = transform.Find("Content/LabelLevel").GetComponent<Text>();
+		_labelWeight = transform.Find("Content/LabelWeight").GetComponent<Text>();
+		_imageVipLevel = transform.Find("Content/ImageVipLevel").GetComponent<Image>();
+		_spriteIcon = transform.Find("Content/Mask/Sprite").GetComponent<Image>();
+		_spriteAnimal = transform.Find("Content/Animal/Sprite").GetComponent<Image>();
+		_labelAnimalName = transform.Find("Content/Animal/LabelName").GetComponent<Text>();
+		btnCancel = transform.Find("Content/BtnCancel").GetComponent<Button>();
 	}
 }
 
@@ -686,7 +685,7 @@ public class FightGroupItem {
 	public FightGroupItem(Transform node) {
 		transform = node;
 		nodeLine = transform.Find("Line");
-		labelName = ((Component)transform.Find("LabelName")).GetComponent<Text>();
+		labelName = transform.Find("LabelName").GetComponent<Text>();
 	}
 }
 
@@ -702,6 +701,6 @@ public class FightRecordItem {
 	public FightRecordItem(Transform node) {
 		transform = node;
 		btnGray = transform.Find("BtnGray");
-		btnLight = ((Component)transform.Find("BtnLight")).GetComponent<Button>();
+		btnLight = transform.Find("BtnLight").GetComponent<Button>();
 	}
 }
