@@ -199,7 +199,7 @@ namespace Game.Arena {
                     return;
                 }
                 // ErrorCode 400 is ignored silently. Other non-zero codes show an error.
-                if(getFightListResp.ErrorCode == 0) {
+                if(getFightListResp.ErrorCode == ErrorCode.Success) {
                     // The screen may have closed while the request was in flight.
                     if (!_view.gameObject.activeSelf)
                     {
@@ -223,7 +223,7 @@ namespace Game.Arena {
                 if (err != null) {
                     return;
                 }
-                if (getMyFightsResp.ErrorCode == 0) {
+                if (getMyFightsResp.ErrorCode == ErrorCode.Success) {
                     if (!_view.gameObject.activeSelf)
                     {
                         return;
@@ -246,7 +246,7 @@ namespace Game.Arena {
                 if (err != null) {
                     return;
                 }
-                if (getMyFollowFightsResp.ErrorCode == 0) {
+                if (getMyFollowFightsResp.ErrorCode == ErrorCode.Success) {
                     if (!_view.gameObject.activeSelf)
                     {
                         return;
@@ -404,7 +404,7 @@ namespace Game.Arena {
                         return;
                     }
 
-                    if (joinFightResp.ErrorCode == 0)
+                    if (joinFightResp.ErrorCode == ErrorCode.Success)
                     {
                         // Marks the animal entered locally so it appears in the match list without
                         // waiting for OnAnimalDateChange.
@@ -447,7 +447,7 @@ namespace Game.Arena {
                 }
 
                 // Only the local match list changes here, and only after the server accepts.
-                if (getMyFollowFightsResp.ErrorCode == 0)
+                if (getMyFollowFightsResp.ErrorCode == ErrorCode.Success)
                 {
                     // Contains guards against a second reply for an animal already removed.
                     if (_matchAniamls.Contains(liveStock))

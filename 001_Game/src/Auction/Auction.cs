@@ -145,7 +145,7 @@ namespace Game.Auction
                     {
                         return;
                     }
-                    if (auctionBuyResp.ErrorCode == 0)
+                    if (auctionBuyResp.ErrorCode == ErrorCode.Success)
                     {
                         // The bought row is removed by reference, not by index, so it still works
                         // if the list shifted while the request was pending.
@@ -198,7 +198,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (getMyCardResp.ErrorCode == 0)
+                if (getMyCardResp.ErrorCode == ErrorCode.Success)
                 {
                     CacheManager.SetData("PlayerItemCards", getMyCardResp.Result);
                 }
@@ -215,7 +215,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (getRanchResp.ErrorCode == 0)
+                if (getRanchResp.ErrorCode == ErrorCode.Success)
                 {
                     List<LiveStock> originLiveStocks = CacheManager.GetData<List<LiveStock>>("LiveStocks");
                     if (originLiveStocks == null)
@@ -256,7 +256,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (auctionRemoveResp.ErrorCode == 0)
+                if (auctionRemoveResp.ErrorCode == ErrorCode.Success)
                 {
                     // Taking back an animal reloads the ranch instead of adding an item, so its
                     // state reverts from the listed state set in OnListShopAnimal.
@@ -321,7 +321,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (getMyAuctioningResp.ErrorCode == 0)
+                if (getMyAuctioningResp.ErrorCode == ErrorCode.Success)
                 {
                     _listData.Clear();
                     // A placeholder with RecordID -1 is always inserted at index 0 of the seller's
@@ -373,7 +373,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (getMyLastSell50Resp.ErrorCode == 0)
+                if (getMyLastSell50Resp.ErrorCode == ErrorCode.Success)
                 {
                     _recordView.SetListData(getMyLastSell50Resp.Result);
                 }
@@ -415,7 +415,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (getAuctioningResp.ErrorCode == 0)
+                if (getAuctioningResp.ErrorCode == ErrorCode.Success)
                 {
                     // The filter and page are captured when the request is sent; a reply for a
                     // category the user has since left is dropped so it cannot overwrite the
@@ -666,7 +666,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (getMyAuctioningResp.ErrorCode == 0)
+                if (getMyAuctioningResp.ErrorCode == ErrorCode.Success)
                 {
                     // The local stack shrinks by the listed count only after success; an emptied
                     // stack is removed from its source list so it no longer appears for sale.
@@ -699,7 +699,7 @@ namespace Game.Auction
                     return;
                 }
 
-                if (addAnimalResp.ErrorCode == 0)
+                if (addAnimalResp.ErrorCode == ErrorCode.Success)
                 {
                     // The local animal gets state 6, which the filter in OnListShopClassicClick
                     // skips, so the same animal cannot be listed twice before the ranch is

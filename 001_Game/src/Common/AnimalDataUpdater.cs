@@ -65,7 +65,7 @@ namespace Game.Common
 				{ 
 					return;
 				}
-				if(getAnimalConfigResp.ErrorCode == 0)
+				if(getAnimalConfigResp.ErrorCode == ErrorCode.Success)
 				{
 
                     // The cache entry is made only on success, so after an error a later call
@@ -140,7 +140,7 @@ namespace Game.Common
                 }
                 // Transport errors and a nonzero ErrorCode end silently, and callback runs only on
                 // success.
-                if (getRanchResp.ErrorCode == 0) {
+                if (getRanchResp.ErrorCode == ErrorCode.Success) {
                     _this.Update(getRanchResp.Stocks);
                     if (callback != null)
                         callback();

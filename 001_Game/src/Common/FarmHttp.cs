@@ -103,7 +103,7 @@ namespace Game.Common
                 CacheManager.SetData<LoginResp>(resp);
 
                 // 处理错误码
-                if (resp != null && resp.ErrorCode != 0)
+                if (resp != null && resp.ErrorCode != ErrorCode.Success)
                 {
                     if (onComplete != null)
                     {
@@ -145,7 +145,7 @@ namespace Game.Common
             if (resp != null)
             {
                 // ErrorCode 503 shows no dialog at all.
-                if (resp.ErrorCode == 503)
+                if (resp.ErrorCode == ErrorCode.NetBusy)
                 {
                     return;
                 }

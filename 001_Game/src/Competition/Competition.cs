@@ -692,7 +692,7 @@ namespace Game.Competition
 				{
 					return;
 				}
-				if (getMyContestResp.ErrorCode == 0)
+				if (getMyContestResp.ErrorCode == ErrorCode.Success)
 				{
 					if (getMyContestResp.ContestState == (int)ContestState.Join || getMyContestResp.ContestState == (int)ContestState.NotJoin)
 					{
@@ -925,7 +925,7 @@ namespace Game.Competition
 				{
 					return;
 				}
-				if (joinContestResp.ErrorCode == 0)
+				if (joinContestResp.ErrorCode == ErrorCode.Success)
 				{
 					// The chosen animal is marked state 3 locally, so it no longer passes the
 					// state-1 filter. It is then re-polled at once.
@@ -956,7 +956,7 @@ namespace Game.Competition
 				{
 					return;
 				}
-				if (cancelContestResp.ErrorCode == 0)
+				if (cancelContestResp.ErrorCode == ErrorCode.Success)
 				{
 					GetMyFight();
 				}
@@ -1015,7 +1015,7 @@ namespace Game.Competition
 				{
 					return;
 				}
-				if (getContestListResp.ErrorCode == 0)
+				if (getContestListResp.ErrorCode == ErrorCode.Success)
 				{
 					_recordView.SetData(getContestListResp.contesInfos);
 					_view.SetBtnRecordActive(false);

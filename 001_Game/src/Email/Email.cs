@@ -117,7 +117,7 @@ namespace Game.Email
                     return;
                 }
 
-                if (getMyMailsResp.ErrorCode == 0)
+                if (getMyMailsResp.ErrorCode == ErrorCode.Success)
                 {
                     if (_allMailData == null)
                     {
@@ -313,7 +313,7 @@ namespace Game.Email
                     return;
                 }
 
-                if (readMailResp.ErrorCode == 0)
+                if (readMailResp.ErrorCode == ErrorCode.Success)
                 {
                     CheckHasNewMail();
                 }
@@ -403,7 +403,7 @@ namespace Game.Email
                     return;
                 }
 
-                if (gainMailItemsResp.ErrorCode == 0)
+                if (gainMailItemsResp.ErrorCode == ErrorCode.Success)
                 {
                     // Once marked Received, the mail no longer matches the chain's Default or
                     // Readed test, so it is never claimed twice.
@@ -485,7 +485,7 @@ namespace Game.Email
                     return;
                 }
 
-                if (getMyCardResp.ErrorCode == 0)
+                if (getMyCardResp.ErrorCode == ErrorCode.Success)
                 {
                     CacheManager.SetData("PlayerItemCards", getMyCardResp.Result);
                 }
@@ -578,7 +578,7 @@ namespace Game.Email
                     return;
                 }
 
-                if (deleteMailResp.ErrorCode == 0)
+                if (deleteMailResp.ErrorCode == ErrorCode.Success)
                 {
                     _mailData.Remove(mail);
                     _allMailData.Remove(mail);
@@ -618,7 +618,7 @@ namespace Game.Email
                     return;
                 }
 
-                if (deleteMailResp.ErrorCode == 0)
+                if (deleteMailResp.ErrorCode == ErrorCode.Success)
                 {
 
                 }

@@ -46,7 +46,7 @@ namespace Game.ExchangeRecord
                     return;
                 }
 
-                if (treasureGetMyListResp.ErrorCode == 0)
+                if (treasureGetMyListResp.ErrorCode == ErrorCode.Success)
                 {
                     if (treasureGetMyListResp.Result != null && treasureGetMyListResp.Result.Count > 0)
                     {

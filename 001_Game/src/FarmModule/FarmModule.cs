@@ -257,7 +257,7 @@ namespace Game.FarmModule
                         return;
                     }
 
-                    if (showMyBagResp.ErrorCode == 0)
+                    if (showMyBagResp.ErrorCode == ErrorCode.Success)
                     {
                         PlayerInfo.InitItems(showMyBagResp.Items);
                         InitSeed();
@@ -393,7 +393,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (listStealLogResp.ErrorCode == 0)
+                if (listStealLogResp.ErrorCode == ErrorCode.Success)
                 {
                     _listStealRecord = listStealLogResp.List;
                     _view._stealRecordSign.SetActive(CompareStealRecord());
@@ -456,7 +456,7 @@ namespace Game.FarmModule
                         return;
                     }
 
-                    if (listStealLogResp.ErrorCode == 0)
+                    if (listStealLogResp.ErrorCode == ErrorCode.Success)
                     {
                         _listStealRecord = listStealLogResp.List;
                         stealInfoJson = JsonMapper.ToJson(listStealLogResp.List);
@@ -679,7 +679,7 @@ namespace Game.FarmModule
                         return;
                     }
 
-                    if (getAdvertisingResp.ErrorCode == 0)
+                    if (getAdvertisingResp.ErrorCode == ErrorCode.Success)
                     {
                         Item item = PlayerInfo.GetItem(10, 1);
                         item.ItemCount--;
@@ -732,7 +732,7 @@ namespace Game.FarmModule
                         return;
                     }
 
-                    if (getFarmResp.ErrorCode == 0)
+                    if (getFarmResp.ErrorCode == ErrorCode.Success)
                     {
                         CacheManager.SetData(getFarmResp.Farm);
                         CacheManager.SetData("Farmlands", getFarmResp.Farmlands);
@@ -970,7 +970,7 @@ namespace Game.FarmModule
                         return;
                     }
 
-                    if (feedDogResp.ErrorCode == 0)
+                    if (feedDogResp.ErrorCode == ErrorCode.Success)
                     {
                         Debug.Log("使用狗粮成功");
                         //扣除狗粮道具
@@ -1130,7 +1130,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (listStealLogResp.ErrorCode == 0)
+                if (listStealLogResp.ErrorCode == ErrorCode.Success)
                 {
                     _listStealRecord = listStealLogResp.List;
                     _stealRecordView.BindData(listStealLogResp.List);
@@ -1364,7 +1364,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (onePlantResp.ErrorCode == 0)
+                if (onePlantResp.ErrorCode == ErrorCode.Success)
                 {
                     CropConfig cropConfig = CacheManager.GetData<CropConfig>();
                     CropItem cropItem = cropConfig.data.Find(x => x.CropNo == seedItem.ItemID);
@@ -1536,7 +1536,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (oneGainResp.ErrorCode == 0)
+                if (oneGainResp.ErrorCode == ErrorCode.Success)
                 {
                     AudioManager.Instance.PlaySfx("Audios/gainplant");
 
@@ -1688,7 +1688,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (stealResp.ErrorCode == 0)
+                if (stealResp.ErrorCode == ErrorCode.Success)
                 {
                     AudioManager.Instance.PlaySfx("Audios/gainplant");
 
@@ -1801,7 +1801,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (unlockFarmlandResp.ErrorCode == 0)
+                if (unlockFarmlandResp.ErrorCode == ErrorCode.Success)
                 {
                     FarmlandItem item = _view.farmlandItems[index];
                     FarmLand farmLand = new FarmLand();
@@ -1854,7 +1854,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (listStealableResp.ErrorCode == 0)
+                if (listStealableResp.ErrorCode == ErrorCode.Success)
                 {
                     //请求的数量和页码和返回的数量不匹配，那么将设置当前页码为1，然后回调自己
                     if (listStealableResp.List == null || listStealableResp.List.Count == 0)
@@ -1957,7 +1957,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (setFarmStealResp.ErrorCode == 0)
+                if (setFarmStealResp.ErrorCode == ErrorCode.Success)
                 {
                     Farm farm = CacheManager.GetData<Farm>();
                     farm.Steal = setFarmStealResp.Farm.Steal;
@@ -1998,7 +1998,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (getFarmResp.ErrorCode == 0)
+                if (getFarmResp.ErrorCode == ErrorCode.Success)
                 {
                     _currentFarm = getFarmResp.Farm;
                     _currentPlayer = getFarmResp.Player;
@@ -2031,7 +2031,7 @@ namespace Game.FarmModule
                     return;
                 }
 
-                if (nextStealableResp.ErrorCode == 0)
+                if (nextStealableResp.ErrorCode == ErrorCode.Success)
                 {
                     if (nextStealableResp.FarmLands == null || nextStealableResp.FarmLands.Count <= 0)
                     {

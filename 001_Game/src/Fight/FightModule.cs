@@ -337,7 +337,7 @@ namespace Game.Fight
                         return;
                     }
 
-                    if (resp.ErrorCode == 0)
+                    if (resp.ErrorCode == ErrorCode.Success)
                     {
                         var fightInfo = resp.Result;
                         // While no winner exists only backers are refreshed; once a winner arrives
@@ -666,7 +666,7 @@ namespace Game.Fight
                 {
                     return;
                 }
-                if (slotCoinResp.ErrorCode == 0)
+                if (slotCoinResp.ErrorCode == ErrorCode.Success)
                 {
                     // MyCoin is this player's total stake in the fight, so odds are recomputed
                     // from the new total.

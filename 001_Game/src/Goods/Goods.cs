@@ -111,7 +111,7 @@ namespace Game.Goods
                     if (err != null) {
                         return;
                     }
-                    if (showMyBagResp.ErrorCode == 0) {
+                    if (showMyBagResp.ErrorCode == ErrorCode.Success) {
                         PlayerInfo.InitItems(showMyBagResp.Items);
                         InitItems();
                     } else {
@@ -338,7 +338,7 @@ namespace Game.Goods
                     if (err != null) {
                         return;
                     }
-                    if (buyCropResp.ErrorCode == 0) {
+                    if (buyCropResp.ErrorCode == ErrorCode.Success) {
                         _buySeedView.Hide();
                         Debug.Log("购买成功");
                         // Local bag and coins change only after the server succeeds, and the coin
@@ -407,7 +407,7 @@ namespace Game.Goods
                     if (err != null) {
                         return;
                     }
-                    if (buyGainsResp.ErrorCode == 0) {
+                    if (buyGainsResp.ErrorCode == ErrorCode.Success) {
                         _buyCropView.Hide();
                         Debug.Log("购买成功");
                         PlayerInfo.AddItem(new Item {
@@ -462,7 +462,7 @@ namespace Game.Goods
                 if (err != null) {
                     return;
                 }
-                if (sellGainsResp.ErrorCode == 0) {
+                if (sellGainsResp.ErrorCode == ErrorCode.Success) {
                     Debug.Log("出售成功");
 
                     // Changes the shared Item object, so the bag count drops with it; once it
@@ -508,7 +508,7 @@ namespace Game.Goods
                 if (err != null) {
                     return;
                 }
-                if (sellAnimalResp.ErrorCode == 0) {
+                if (sellAnimalResp.ErrorCode == ErrorCode.Success) {
                     Debug.Log("出售成功");
 
                     // Removes the sold animal from the shared cache as well, so a later open does
@@ -554,7 +554,7 @@ namespace Game.Goods
                 if (err != null) {
                     return;
                 }
-                if (swapKeysResp.ErrorCode == 0) {
+                if (swapKeysResp.ErrorCode == ErrorCode.Success) {
                     PlayerInfo.DelItemData((int)ItemType.Key, index + 1, 3);
                     PlayerInfo.AddItemData((int)ItemType.Key, index + 2, 1);
                     var key1Item = PlayerInfo.GetItem((int)ItemType.Key, 1);
@@ -616,7 +616,7 @@ namespace Game.Goods
                 if (err != null) {
                     return;
                 }
-                if (swapKeysResp.ErrorCode == 0) {
+                if (swapKeysResp.ErrorCode == ErrorCode.Success) {
                     PlayerInfo.DelItemData((int)ItemType.Ore, index + 4, smeltCount);
                     PlayerInfo.AddItemData((int)ItemType.Key, index + 1, 1);
                     var scissorsItem = PlayerInfo.GetItem((int)ItemType.Key, index + 1);

@@ -55,7 +55,7 @@ namespace Game.Hall
                     LogTool.Debug(err);
                     return;
                 }
-				if (showMyBagResp.ErrorCode == 0)
+				if (showMyBagResp.ErrorCode == ErrorCode.Success)
 				{
 					PlayerInfo.InitItems(showMyBagResp.Items); WareData.Instance.InitData();
 				}
@@ -73,7 +73,7 @@ namespace Game.Hall
                     LogTool.Debug(err);
                     return;
                 }
-				if (getFarmResp.ErrorCode == 0)
+				if (getFarmResp.ErrorCode == ErrorCode.Success)
 				{
 					// Farmlands is the cache key the farm-dot check reads.
 					CacheManager.SetData<Farm>(getFarmResp.Farm); CacheManager.SetData("Farmlands", getFarmResp.Farmlands);
@@ -127,7 +127,7 @@ namespace Game.Hall
                         LogTool.Debug(err);
                         return;
                     }
-                    if (listTreasureAchieveResp.ErrorCode == 0)
+                    if (listTreasureAchieveResp.ErrorCode == ErrorCode.Success)
                     {
                         CacheManager.SetData<List<PlayerQuest>>(listTreasureAchieveResp.List);
                         UpdatePlayerMissionMessage(new Bundle { ObjectValue = listTreasureAchieveResp.List });
@@ -199,7 +199,7 @@ namespace Game.Hall
                             LogTool.Debug(err);
                             return;
                         }
-                        if (adventureSingleRoomInfoResp.ErrorCode == 0)
+                        if (adventureSingleRoomInfoResp.ErrorCode == ErrorCode.Success)
                         {
                             if (adventureSingleRoomInfoResp.Room != null)
                             {
@@ -250,7 +250,7 @@ namespace Game.Hall
                             // in flight.
                             if (m_view == null || m_view.gameObject == null || !m_view.gameObject.activeSelf)
                                 return;
-                            if (getEventResp.ErrorCode == 0)
+                            if (getEventResp.ErrorCode == ErrorCode.Success)
                             {
                                 CacheManager.SetData("GameEvents", getEventResp.Result);
                                 var noticePopUp = false;
@@ -291,7 +291,7 @@ namespace Game.Hall
                     }
                     if (m_view == null || m_view.gameObject == null || !m_view.gameObject.activeSelf)
                         return;
-                    if (businessmanInfoResp.ErrorCode == 0)
+                    if (businessmanInfoResp.ErrorCode == ErrorCode.Success)
                     {
                         var businessmanBase = businessmanInfoResp.Businessman;
 
@@ -521,7 +521,7 @@ namespace Game.Hall
                             LogTool.Debug(error);
                             return;
                         }
-                        if (getMyMailsResp.ErrorCode == 0)
+                        if (getMyMailsResp.ErrorCode == ErrorCode.Success)
                         {
                             var hasMail = false;
                             for (int i = 0; i < getMyMailsResp.Mails.Count; i++)
@@ -800,7 +800,7 @@ namespace Game.Hall
                         LogTool.Debug(err);
 						return;
 					}
-                    if (taskDailyResp.ErrorCode == 0)
+                    if (taskDailyResp.ErrorCode == ErrorCode.Success)
                     {
                         // Quests is read with the same index as PlayerQuests, so the server must
                         // return them in matching order and length.
@@ -863,7 +863,7 @@ namespace Game.Hall
                     LogTool.Debug(err);
                     return;
                 }
-                if (taskDailyResp.ErrorCode == 0)
+                if (taskDailyResp.ErrorCode == ErrorCode.Success)
                 {
                     // State 2 marks the quest as rewarded locally, matching the server.
                     missionData.playerQuest.State = 2;

@@ -177,7 +177,7 @@ namespace Game.HallInfo
                             return;
                         }
 
-                        if (getAdventureSingleCoinTopResp.ErrorCode == 0)
+                        if (getAdventureSingleCoinTopResp.ErrorCode == ErrorCode.Success)
                         {
 
                             Rank tItem = null;
@@ -221,7 +221,7 @@ namespace Game.HallInfo
                             return;
                         }
 
-                        if (getFightCoinTopResp.ErrorCode == 0)
+                        if (getFightCoinTopResp.ErrorCode == ErrorCode.Success)
                         {
 
                             Rank tItem = null;
@@ -304,7 +304,7 @@ namespace Game.HallInfo
                         return;
                     }
 
-                    if (getBulletinResp.ErrorCode == 0)
+                    if (getBulletinResp.ErrorCode == ErrorCode.Success)
                     {
                         this._view.SetNotice(getBulletinResp.Result);
 

@@ -122,7 +122,7 @@ namespace Game.Island
                         return;
                     }
                     
-                    if (adventureSingleMapListResp.ErrorCode == 0)
+                    if (adventureSingleMapListResp.ErrorCode == ErrorCode.Success)
                     {
                         CacheManager.SetData("SingleMapIDs", adventureSingleMapListResp.MapIDs);
                     }
@@ -185,7 +185,7 @@ namespace Game.Island
                     return;
                 }
 
-                if (adventureSingleCreateRoomResp.ErrorCode == 0)
+                if (adventureSingleCreateRoomResp.ErrorCode == ErrorCode.Success)
                 {
                     Bundle bundle = new Bundle();
                     // cost and modelIndex are captured when the button is pressed, so later edits

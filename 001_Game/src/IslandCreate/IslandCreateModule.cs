@@ -138,7 +138,7 @@ namespace Game.IslandCreate
                     if (err != null)
                     { return; }
 
-                    if (adventureSingleMapListResp.ErrorCode == 0)
+                    if (adventureSingleMapListResp.ErrorCode == ErrorCode.Success)
                     {
                         CacheManager.SetData("SingleMapIDs", adventureSingleMapListResp.MapIDs);
 
@@ -283,7 +283,7 @@ namespace Game.IslandCreate
                 if (err != null)
                 { return; }
 
-                if (adventureSingleCreateRoomResp.ErrorCode == 0)
+                if (adventureSingleCreateRoomResp.ErrorCode == ErrorCode.Success)
                 {
                     Bundle bundle = new Bundle();
                     bundle.StringValue = "start";
@@ -357,7 +357,7 @@ namespace Game.IslandCreate
                 if (err != null)
                 { return; }
 
-                if (adventureCreateRoomResp.ErrorCode == 0)
+                if (adventureCreateRoomResp.ErrorCode == ErrorCode.Success)
                 {
                     Bundle bundle = new Bundle();
                     bundle.StringValue = "create";
@@ -394,7 +394,7 @@ namespace Game.IslandCreate
                 if (err != null)
                 { return; }
 
-                if (adventureJoinRoomResp.ErrorCode == 0)
+                if (adventureJoinRoomResp.ErrorCode == ErrorCode.Success)
                 {
                     Bundle bundle = new Bundle();
                     bundle.StringValue = "join";

@@ -213,7 +213,7 @@ namespace Game.IslandGame
 
                 // A non-zero code means the room no longer exists. The socket is stopped and the
                 // player is sent back to the island screen once they confirm.
-                if (adventureConnectionPlayerResp.ErrorCode == 0)
+                if (adventureConnectionPlayerResp.ErrorCode == ErrorCode.Success)
                 {
                 }
                 else
@@ -1951,7 +1951,7 @@ namespace Game.IslandGame
                 {
                     return;
                 }
-                if (adventureMiningResp.ErrorCode == 0)
+                if (adventureMiningResp.ErrorCode == ErrorCode.Success)
                 {
                     _oreView.Hide();
                     // Coins are deducted locally only after the server accepts the request, using
@@ -1991,7 +1991,7 @@ namespace Game.IslandGame
                 {
                     return;
                 }
-                if (adventureRunStepResp.ErrorCode == 0)
+                if (adventureRunStepResp.ErrorCode == ErrorCode.Success)
                 {
                     // The dice button stays until the server accepts the roll, so a failed request
                     // lets the player retry.
@@ -2023,7 +2023,7 @@ namespace Game.IslandGame
                     return;
                 }
 
-                if (adventureNextStepResp.ErrorCode == 0)
+                if (adventureNextStepResp.ErrorCode == ErrorCode.Success)
                 {
                 }
                 else
@@ -2047,7 +2047,7 @@ namespace Game.IslandGame
                     return;
                 }
 
-                if (adventureCancelAutoResp.ErrorCode == 0)
+                if (adventureCancelAutoResp.ErrorCode == ErrorCode.Success)
                 {
                     _view.SetCancelAutoActive(false);
                     Player player = CacheManager.GetData<Player>();
@@ -2080,7 +2080,7 @@ namespace Game.IslandGame
                     return;
                 }
 
-                if (adventureLeaveGameResp.ErrorCode == 0)
+                if (adventureLeaveGameResp.ErrorCode == ErrorCode.Success)
                 {
                     FarmNet.Stop();
                     OnQuitRoomSuccess();

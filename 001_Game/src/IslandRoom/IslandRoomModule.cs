@@ -105,7 +105,7 @@ namespace Game.IslandRoom
                     return;
                 }
 
-                if (resp.ErrorCode == 0)
+                if (resp.ErrorCode == Common.ErrorCode.Success)
                 {
 
                 }
@@ -342,7 +342,7 @@ namespace Game.IslandRoom
                     return;
                 }
 
-                if (resp.ErrorCode == 0)
+                if (resp.ErrorCode == Common.ErrorCode.Success)
                 {
                 }
                 else
@@ -368,7 +368,7 @@ namespace Game.IslandRoom
                     return;
                 }
 
-                if (resp.ErrorCode == 0)
+                if (resp.ErrorCode == Common.ErrorCode.Success)
                 {
                     _roomInfo = resp.Room;
                     InitRoomInfo(_roomInfo);
@@ -448,7 +448,7 @@ namespace Game.IslandRoom
                     return;
                 }
 
-                if (resp.ErrorCode == 0)
+                if (resp.ErrorCode == Common.ErrorCode.Success)
                 {
                     OnQuitRoomSuccess();
                 }
@@ -478,7 +478,7 @@ namespace Game.IslandRoom
                 {
                     return;
                 }
-                if (resp.ErrorCode == 0)
+                if (resp.ErrorCode == Common.ErrorCode.Success)
                 {
                     // Marks the room started locally so model changes stop. The switch to the
                     // match comes from the StartGame push.
@@ -586,7 +586,7 @@ namespace Game.IslandRoom
                     return;
                 }
 
-                if (resp.ErrorCode == 0)
+                if (resp.ErrorCode == Common.ErrorCode.Success)
                 {
                     Common.FarmData.Player me = Common.CacheManager.GetData<Common.FarmData.Player>();
                     // Updates the local copy at once rather than waiting for the SetModel push,

@@ -1118,7 +1118,7 @@ namespace Game.IslandSingleGame
 						return;
 					}
 
-					if (resp.ErrorCode == 0)
+					if (resp.ErrorCode == ErrorCode.Success)
 					{
 						intent.StringValue = "start";
 						intent.ObjectValue = resp.Room;
@@ -1358,7 +1358,7 @@ namespace Game.IslandSingleGame
 						return;
 					}
 
-					if (resp.ErrorCode == 0)
+					if (resp.ErrorCode == ErrorCode.Success)
 					{
 						_view.SetBtnDiceActive(false);
 						_view.StopCount();
@@ -1442,7 +1442,7 @@ namespace Game.IslandSingleGame
 						return;
 					}
 
-					if (resp.ErrorCode == 0)
+					if (resp.ErrorCode == ErrorCode.Success)
 					{
 						OnQuitRoomSuccess();
 					}
@@ -1471,7 +1471,7 @@ namespace Game.IslandSingleGame
 						return;
 					}
 
-					if (resp.ErrorCode == 0)
+					if (resp.ErrorCode == ErrorCode.Success)
 					{
 					}
 					else if (resp.ErrorCode == 407)

@@ -185,7 +185,7 @@ namespace Game.ItemShop
                 FarmHttp.PostData<BusinessmanBuyResp>(FarmUrl.BusinessmanBuy, req, (err, businessmanBuyResp) =>
                 {
                     if (err != null) return;
-                    if (businessmanBuyResp.ErrorCode == 0)
+                    if (businessmanBuyResp.ErrorCode == ErrorCode.Success)
                     {
                         _buyItemView.Hide();
                         Debug.Log("购买成功");

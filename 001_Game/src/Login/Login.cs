@@ -103,7 +103,7 @@ namespace Game.Login
                     ShowRetry(err);
                     return;
                 }
-                if (loginResp.ErrorCode != 0)
+                if (loginResp.ErrorCode != ErrorCode.Success)
                 {
                     FarmHttp.ShowError(loginResp);
                     return;
@@ -111,7 +111,7 @@ namespace Game.Login
 
                 FarmHttp.PostData<GetPlayerInfoResp>(FarmUrl.GetPlayer, new GetPlayerInfoReq(), (playerErr, playerResp) =>
                 {
-                    if (playerErr != null || playerResp.ErrorCode != 0)
+                    if (playerErr != null || playerResp.ErrorCode != ErrorCode.Success)
                     {
                         FarmHttp.ShowError(playerResp);
                         return;
@@ -120,7 +120,7 @@ namespace Game.Login
                     // The warehouse's glove tab and the User screen read the player's glove cards.
                     FarmHttp.PostData<GetMyCardsResp>(FarmUrl.GetMyCards, new GetMyCardsReq(), (cardsErr, cardsResp) =>
                     {
-                        if (cardsErr == null && cardsResp.ErrorCode == 0)
+                        if (cardsErr == null && cardsResp.ErrorCode == ErrorCode.Success)
                         {
                             CacheManager.SetData("PlayerItemCards", cardsResp.Result);
                         }
@@ -178,13 +178,13 @@ namespace Game.Login
         {
             FarmHttp.PostData<AdventurePlayerGameResp>(FarmUrl.AdventurePlayerGame, new AdventurePlayerGameReq(), (err, resp) =>
             {
-                if (err != null || resp.ErrorCode != 0 || string.IsNullOrEmpty(resp.RoomID))
+                if (err != null || resp.ErrorCode != ErrorCode.Success || string.IsNullOrEmpty(resp.RoomID))
                 {
                     return;
                 }
                 FarmHttp.PostData<AdventureRoomInfoResp>(FarmUrl.AdventureRoomInfo, new AdventureRoomInfoReq { RoomID = resp.RoomID }, (roomErr, roomResp) =>
                 {
-                    if (roomErr != null || roomResp.ErrorCode != 0 || roomResp.Room == null)
+                    if (roomErr != null || roomResp.ErrorCode != ErrorCode.Success || roomResp.Room == null)
                     {
                         return;
                     }

@@ -53,7 +53,7 @@ namespace Game.Mission
                 {
                     return;
                 }
-                if (taskDailyResp.ErrorCode == 0)
+                if (taskDailyResp.ErrorCode == ErrorCode.Success)
                 {
                     _missionDatas.Clear();
                     for (int i = 0; i < taskDailyResp.PlayerQuests.Count; i++)
@@ -169,7 +169,7 @@ namespace Game.Mission
                 {
                     return;
                 }
-                if (taskDailyResp.ErrorCode == 0)
+                if (taskDailyResp.ErrorCode == ErrorCode.Success)
                 {
                     _missionDatas.Clear();
                     for (int i = 0; i < taskDailyResp.PlayerQuests.Count; i++)
@@ -211,7 +211,7 @@ namespace Game.Mission
                 {
                     return;
                 }
-                if (taskDailyResp.ErrorCode == 0)
+                if (taskDailyResp.ErrorCode == ErrorCode.Success)
                 {
                     // Accepting sets State to 0, which blocks a refresh until the quest is handed
                     // in.
@@ -239,7 +239,7 @@ namespace Game.Mission
                 {
                     return;
                 }
-                if (taskDailyResp.ErrorCode == 0)
+                if (taskDailyResp.ErrorCode == ErrorCode.Success)
                 {
                     // The refresh checks never test state 3, so handed-in quests do not block it.
                     missionData.playerQuest.State = 3;

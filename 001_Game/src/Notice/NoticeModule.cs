@@ -49,7 +49,7 @@ namespace Game.Notice
                         return;
                     }
 
-                    if (getEventResp.ErrorCode == 0)
+                    if (getEventResp.ErrorCode == ErrorCode.Success)
                     {
                         // Only successful results are cached, so a failure retries on the next
                         // open.

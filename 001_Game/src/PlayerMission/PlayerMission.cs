@@ -120,7 +120,7 @@ namespace Game.PlayerMission
             FarmHttp.PostData<ListNormalAchieveResp>(FarmUrl.ListTreasureAchieve, listTreasureAchieveReq, (string err, ListNormalAchieveResp listTreasureAchieveResp) =>
             {
                 if (err != null) { return; }
-                if (listTreasureAchieveResp.ErrorCode == 0)
+                if (listTreasureAchieveResp.ErrorCode == ErrorCode.Success)
                 {
                     List<PlayerQuest> successInfo = listTreasureAchieveResp.List.FindAll(x => x.State == 2);
 
@@ -255,7 +255,7 @@ namespace Game.PlayerMission
             FarmHttp.PostData<CompleteQuestResp>(FarmUrl.CompleteQuest, completeQuestReq, (string err, CompleteQuestResp completeResp) =>
             {
                 if (err != null) { return; }
-                if (completeResp.ErrorCode == 0)
+                if (completeResp.ErrorCode == ErrorCode.Success)
                 {
                     // Marks the quest as claimed locally so the mission items redraw without
                     // another fetch.
@@ -271,7 +271,7 @@ namespace Game.PlayerMission
                     _view.SetRedPackState(_allRedPackState);
                     _view.UpdateSlider(MathSliderValueAndRecordTotalSum(), true);
                 }
-                else if (completeResp.ErrorCode == 503) { return; }
+                else if (completeResp.ErrorCode == ErrorCode.NetBusy) { return; }
                 else
                 {
                     FarmHttp.ShowError(completeResp);
@@ -495,7 +495,7 @@ namespace Game.PlayerMission
             FarmHttp.PostData<ReceiveTreasureResp>(FarmUrl.ReceiveTreasure, receiveTreasureReq, (string err, ReceiveTreasureResp receiveTreasureResp) =>
             {
                 if (err != null) { _canDeliver = true; return; }
-                if (receiveTreasureResp.ErrorCode == 0)
+                if (receiveTreasureResp.ErrorCode == ErrorCode.Success)
                 {
                     ChangePlayer(money);
                     {
@@ -508,7 +508,7 @@ namespace Game.PlayerMission
                         EventManager.Post("Toast", bundle);
                     }
                 }
-                else if (receiveTreasureResp.ErrorCode == 503) { _canDeliver = true; return; }
+                else if (receiveTreasureResp.ErrorCode == ErrorCode.NetBusy) { _canDeliver = true; return; }
                 else
                 {
                     FarmHttp.ShowError(receiveTreasureResp);

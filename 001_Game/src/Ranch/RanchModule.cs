@@ -353,7 +353,7 @@ namespace Game.Ranch
                         return;
                     }
                     
-                    if (setAnimalConfigResp.ErrorCode == 0)
+                    if (setAnimalConfigResp.ErrorCode == ErrorCode.Success)
                     {
                         // Stored feed is taken from the server's FeedStorage, not from the local
                         // estimate, so rounding differences are corrected here.
@@ -413,7 +413,7 @@ namespace Game.Ranch
                         return;
                     }
                     
-                    if (setAnimalConfigResp.ErrorCode == 0)
+                    if (setAnimalConfigResp.ErrorCode == ErrorCode.Success)
                     {
                         ranchInfo.FoodCount.Value = setAnimalConfigResp.FeedStorage;
                         
@@ -457,7 +457,7 @@ namespace Game.Ranch
                     return;
                 }
                 
-                if (sellFeedStorageResp.ErrorCode == 0)
+                if (sellFeedStorageResp.ErrorCode == ErrorCode.Success)
                 {
                     var ranchInfo = CacheManager.GetData<RanchInfo>();
                     ranchInfo.FoodCount.Value -= count;
@@ -651,7 +651,7 @@ namespace Game.Ranch
                     return;
                 }
                 
-                if (buyAnimalResp.ErrorCode == 0)
+                if (buyAnimalResp.ErrorCode == ErrorCode.Success)
                 {
                     _adoptView.Hide();
                     // The feed cost is deducted locally with the same amount that was checked
@@ -723,7 +723,7 @@ namespace Game.Ranch
                     return;
                 }
                 
-                if (catalyticResp.ErrorCode == 0)
+                if (catalyticResp.ErrorCode == ErrorCode.Success)
                 {
                     var ranchInfo = CacheManager.GetData<RanchInfo>();
                     // After a paid speed-up, growth counts as finished at the adjusted current
@@ -855,7 +855,7 @@ namespace Game.Ranch
                     return;
                 }
                 
-                if (feedResp.ErrorCode == 0)
+                if (feedResp.ErrorCode == ErrorCode.Success)
                 {
                     liveStock.FeedWeight = feedResp.Stock.Weight;
                     liveStock.LastEatTime = DateTime.Now;
@@ -916,7 +916,7 @@ namespace Game.Ranch
                     return;
                 }
                 
-                if (inBagResp.ErrorCode == 0)
+                if (inBagResp.ErrorCode == ErrorCode.Success)
                 {
                     var liveStocks = CacheManager.GetData<List<LiveStock>>("LiveStocks");
                     // The animal is marked as no longer in the pen before it is removed from the

@@ -153,7 +153,7 @@ namespace Game.RankModule
                 {
                     if (err != null)
                         return;
-                    if (getCoinTopResp.ErrorCode == 0)
+                    if (getCoinTopResp.ErrorCode == ErrorCode.Success)
                     {
                         _listAdapterWealth.SetData(getCoinTopResp.Result);
                         // Only the list on the visible tab gets Repaint. The others get Refresh,
@@ -171,7 +171,7 @@ namespace Game.RankModule
                 {
                     if (err != null)
                         return;
-                    if (getAdventureSingleCoinTopResp.ErrorCode == 0)
+                    if (getAdventureSingleCoinTopResp.ErrorCode == ErrorCode.Success)
                     {
                         _getAdventureCoinTopResp = getAdventureSingleCoinTopResp;
                         // A state of 1 starts the tab on the current period: the "previous" button
@@ -244,7 +244,7 @@ namespace Game.RankModule
                 {
                     if (err != null)
                         return;
-                    if (getFightCoinTopResp.ErrorCode == 0)
+                    if (getFightCoinTopResp.ErrorCode == ErrorCode.Success)
                     {
                         _getFightCoinTopResp = getFightCoinTopResp;
                         if (_animalState == 1)
@@ -310,7 +310,7 @@ namespace Game.RankModule
                         return;
                     }
 
-                    if (getTreasureSortResp.ErrorCode == 0)
+                    if (getTreasureSortResp.ErrorCode == ErrorCode.Success)
                     {
                         // Red-packet entries are copied into Rank objects so the shared
                         // RankListAdapter can show them. The Yuan amount becomes the displayed
@@ -433,7 +433,7 @@ namespace Game.RankModule
                     if (err != null)
                         return;
 
-                    if (receiveTopAwardResp.ErrorCode == 0)
+                    if (receiveTopAwardResp.ErrorCode == ErrorCode.Success)
                     {
                         var player = CacheManager.GetData<Player>();
                         // The cached previous-period entry is marked claimed in place. The list
@@ -475,7 +475,7 @@ namespace Game.RankModule
                     if (err != null)
                         return;
 
-                    if (receiveTopAwardResp.ErrorCode == 0)
+                    if (receiveTopAwardResp.ErrorCode == ErrorCode.Success)
                     {
                         var player = CacheManager.GetData<Player>();
                         var index = _getFightCoinTopResp.Result.LastRank.FindIndex(x => x.PlayerID == player.PlayerID);

@@ -150,7 +150,7 @@ namespace Game.RealConfirm
             FarmHttp.PostData<EndBindMobileResp>(FarmUrl.EndBindMobile, req, (err, respData) =>
             {
                 if (err != null) return;
-                if (respData != null && respData.ErrorCode == 0)
+                if (respData != null && respData.ErrorCode == ErrorCode.Success)
                 {
                     Player player = CacheManager.GetData<Player>();
                     // An existing account means this bind is a change, so the local coin total is
@@ -205,7 +205,7 @@ namespace Game.RealConfirm
             FarmHttp.PostData<BeginBindMobileResp>(FarmUrl.BeginBindMobile, req, (err, respData) =>
             {
                 if (err != null) return;
-                if (respData != null && respData.ErrorCode == 0)
+                if (respData != null && respData.ErrorCode == ErrorCode.Success)
                 {
                     Bundle bundle = new Bundle();
                     bundle.StringValue = "发送成功等待接收手机验证码！";

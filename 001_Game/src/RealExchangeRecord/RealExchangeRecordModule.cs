@@ -39,7 +39,7 @@ namespace Game.RealExchangeRecord
             {
                 if (err != null) return;
                 // The response is assumed to be non-null when err is null.
-                if (realProductGetMyListResp.ErrorCode == 0)
+                if (realProductGetMyListResp.ErrorCode == ErrorCode.Success)
                 {
                     if (realProductGetMyListResp.Result != null && realProductGetMyListResp.Result.Count > 0)
                     {

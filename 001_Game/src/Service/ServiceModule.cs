@@ -113,7 +113,7 @@ namespace Game.Service
                         return;
                     }
 
-                    if(respData.ErrorCode == 0)
+                    if(respData.ErrorCode == ErrorCode.Success)
                     {
                         UnityEngine.Debug.Log($"提交成功");
                         var bundle = new Bundle();

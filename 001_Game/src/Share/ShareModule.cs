@@ -81,7 +81,7 @@ namespace Game.Share
                 // not when the request itself fails.
                 _view.SetInviteData(_inviteData);
 
-                if (listShareAchieveResp.ErrorCode == 0)
+                if (listShareAchieveResp.ErrorCode == ErrorCode.Success)
                 {
                     _view.SetInviteCount(listShareAchieveResp.CurrentValue);
 
@@ -229,7 +229,7 @@ namespace Game.Share
                     return;
                 }
 
-                if (completeQuestResp.ErrorCode == 0)
+                if (completeQuestResp.ErrorCode == ErrorCode.Success)
                 {
                     MissionConfig missionConfig = CacheManager.GetData<MissionConfig>();
                     MissionItem missionItem = missionConfig.data.Find(x =>

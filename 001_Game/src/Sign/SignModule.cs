@@ -58,7 +58,7 @@ namespace Game.Sign
                     this._view.Show();
                     if (err != null) { return; }
 
-                    if (playerSignInfoResp.ErrorCode == 0)
+                    if (playerSignInfoResp.ErrorCode == ErrorCode.Success)
                     {
                         CacheManager.SetData(playerSignInfoResp);
                         Init(playerSignInfoResp);
@@ -218,7 +218,7 @@ namespace Game.Sign
                    {
                        if (err != null) { return; }
 
-                       if (signInResp.ErrorCode == 0)
+                       if (signInResp.ErrorCode == ErrorCode.Success)
                        {
                            this._view.SetSignItem(0, index, 0);
 
@@ -276,7 +276,7 @@ namespace Game.Sign
                 {
                     if (err != null) { return; }
 
-                    if (paySignInResp.ErrorCode == 0)
+                    if (paySignInResp.ErrorCode == ErrorCode.Success)
                     {
                         OnPaySignCallback();
                     }
@@ -313,7 +313,7 @@ namespace Game.Sign
             {
                 if (err != null) { return; }
 
-                if (paySignInResp.ErrorCode == 0)
+                if (paySignInResp.ErrorCode == ErrorCode.Success)
                 {
                     playerSignInfoResp.SignInfo.IsPay = 1;
                     player.Gold -= playerSignInfoResp.SignPay; //红钻减少

@@ -238,7 +238,7 @@ namespace Game.User
                     Debug.Log(err);
                     return;
                 }
-                if(respData !=null && respData.ErrorCode == 0)
+                if(respData !=null && respData.ErrorCode == ErrorCode.Success)
                 {
                     Debug.Log("修改成功");
                     // The cached intro is updated only after the server confirms success.
