@@ -155,12 +155,12 @@ namespace Game.Auction
                         player.Coin = auctionBuyResp.Balance;
                         // ItemFrom 3 and 12 are refreshed from the server rather than added
                         // locally; every other source goes straight into the local item store.
-                        if (auction.ItemFrom == 3)
+                        if (auction.ItemFrom == ItemFromId.Animal)
                         {
                             //牛棚的动物
                             UpdateRanch();
                         }
-                        else if (auction.ItemFrom == 12)
+                        else if (auction.ItemFrom == ItemFromId.Glove)
                         {
                             //手套
                             UpdateGlove();
@@ -260,7 +260,7 @@ namespace Game.Auction
                 {
                     // Taking back an animal reloads the ranch instead of adding an item, so its
                     // state reverts from the listed state set in OnListShopAnimal.
-                    if (auction.ItemFrom == 3)
+                    if (auction.ItemFrom == ItemFromId.Animal)
                     {
                         UpdateRanch();
                     }
@@ -547,7 +547,7 @@ namespace Game.Auction
             }
             if (index == 0 || index == 2)
             {
-                List<Item> itemsKey = PlayerInfo.GetItems(8);   // 钥匙
+                List<Item> itemsKey = PlayerInfo.GetItems(ItemFromId.Key);   // 钥匙
                 for (int i = 0; i < itemsKey.Count; i++)
                 {
                     _listShopData.Add(itemsKey[i]);

@@ -93,7 +93,7 @@ namespace Game.Common
             wareOldData.Dog = new List<Item>();
             // Item source 10, id 3 is shown in the dog category and placed first, but only while
             // its count is above 0.
-            Item dataDogtemp1 = PlayerInfo.GetItem(10, 3);
+            Item dataDogtemp1 = PlayerInfo.GetItem(ItemFromId.Goods, (int)GoodsId.DogFood);
             if (dataDogtemp1 != null && dataDogtemp1.ItemCount > 0)
             {
                 wareOldData.Dog.Add(dataDogtemp1);
@@ -265,7 +265,7 @@ namespace Game.Common
             List<Item> dataDog = new List<Item>();
             // The dog list is built the same way as in InitData, so both sides match item for
             // item.
-            Item data = PlayerInfo.GetItem(10, 3);
+            Item data = PlayerInfo.GetItem(ItemFromId.Goods, (int)GoodsId.DogFood);
             if (data != null && data.ItemCount > 0)
             {
                 dataDog.Add(data);
@@ -411,7 +411,7 @@ namespace Game.Common
             {
                 List<Item> dataDogtemp = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_DOG);
                 wareOldData.Dog = new List<Item>();
-                Item dataDogtemp1 = PlayerInfo.GetItem(10, 3);
+                Item dataDogtemp1 = PlayerInfo.GetItem(ItemFromId.Goods, (int)GoodsId.DogFood);
                 if (dataDogtemp1 != null && dataDogtemp1.ItemCount > 0)
                 {
                     wareOldData.Dog.Add(dataDogtemp1);

@@ -620,7 +620,7 @@ namespace Game.FarmModule
             EventManager.Post("change.effect", effectEventBundle);
 
             _videoView.Show();
-            Item item = PlayerInfo.GetItem(10, 1);
+            Item item = PlayerInfo.GetItem(ItemFromId.Goods, 1);
             if (item == null)
             {
                 _videoView.SetVideoCardCount(0);
@@ -633,7 +633,7 @@ namespace Game.FarmModule
 
         public void OnVideoReceiveClick()
         {
-            Item item = PlayerInfo.GetItem(10, 1);
+            Item item = PlayerInfo.GetItem(ItemFromId.Goods, 1);
             if (item.ItemCount <= 0)
             {
                 Bundle toastBundle = new Bundle();
@@ -681,7 +681,7 @@ namespace Game.FarmModule
 
                     if (getAdvertisingResp.ErrorCode == ErrorCode.Success)
                     {
-                        Item item = PlayerInfo.GetItem(10, 1);
+                        Item item = PlayerInfo.GetItem(ItemFromId.Goods, 1);
                         item.ItemCount--;
                         self.Coin += 100;
                         EventManager.Post("change.coin", null);
@@ -845,7 +845,7 @@ namespace Game.FarmModule
         {
             _seedPageIndex = 0;
             _seedPageItemCount = _view.seedPageItemCount;
-            _seedData = PlayerInfo.GetItems(2);
+            _seedData = PlayerInfo.GetItems(ItemFromId.Seed);
             for (int i = 0; i < _seedPageItemCount; i++)
             {
                 int index = _seedPageIndex * _seedPageItemCount + i;
@@ -917,7 +917,7 @@ namespace Game.FarmModule
             {
                 return;
             }
-            Item dogFoodItem = PlayerInfo.GetItem(10, 3);
+            Item dogFoodItem = PlayerInfo.GetItem(ItemFromId.Goods, (int)GoodsId.DogFood);
             DogConfig dogConfig = CacheManager.GetData<DogConfig>();
             DogItem dogItemConfig = dogConfig.data[farm.Dog - 1];
             //判定狗粮是不是还有剩余
@@ -1608,7 +1608,7 @@ namespace Game.FarmModule
                         {
                             Item item = oneGainResp.Drops[i];
                             PlayerInfo.AddItem(item);
-                            if (item.ItemFrom == 2)
+                            if (item.ItemFrom == ItemFromId.Seed)
                             {
                                 existSeed = true;
                             }

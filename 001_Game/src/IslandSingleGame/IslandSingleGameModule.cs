@@ -966,7 +966,7 @@ namespace Game.IslandSingleGame
 					for (int j = 0; j < items.Count; j++)
 					{
 						Item rewardItem = items[j];
-						if (rewardItem.ItemFrom == 10 && rewardItem.ItemID == itemId)
+						if (rewardItem.ItemFrom == ItemFromId.Goods && rewardItem.ItemID == itemId)
 						{
 							newRewards.Add(rewardItem);
 							isExist = true;
@@ -977,7 +977,7 @@ namespace Game.IslandSingleGame
 					{
 						newRewards.Add(new Item()
 						{
-							ItemFrom = 10,
+							ItemFrom = ItemFromId.Goods,
 							ItemID = itemId
 						});
 					}
@@ -1012,7 +1012,7 @@ namespace Game.IslandSingleGame
 						goldItem = item;
 					}
 
-					if (item.ItemFrom == 9)
+					if (item.ItemFrom == ItemFromId.Treasure)
 					{
 						redPackageItem = item;
 					}

@@ -177,7 +177,7 @@ namespace Game.Ranch
                 InitAnimals(liveStocks);
             }
 
-            _cropItems = PlayerInfo.GetItems(1);
+            _cropItems = PlayerInfo.GetItems(ItemFromId.Crop);
 
             Dictionary<int, bool> sign = WareData.Instance.CompareData();
             var bundle1 = new Bundle();
@@ -757,7 +757,7 @@ namespace Game.Ranch
         {
             _feedView.Show();
             _selectLiveStock = liveStock;
-            List<Item> items = PlayerInfo.GetItems(1);
+            List<Item> items = PlayerInfo.GetItems(ItemFromId.Crop);
             _feedView.SetData(items);
             
             Animal animal =_animalManager.GetAnimal(liveStock);
@@ -863,7 +863,7 @@ namespace Game.Ranch
                     // crop fed if that is longer.
                     liveStock.NextEatTime = DateTime.Now.AddSeconds(Mathf.Max(3, cropCount));
                     _animalManager.UpdateAniaml(liveStock, null);
-                    List<Item> items = PlayerInfo.GetItems(1);
+                    List<Item> items = PlayerInfo.GetItems(ItemFromId.Crop);
                     var item = items.Find(x => x.ItemID == cropNo);
                     // Fed crops are removed from the local bag. An entry that drops to zero or
                     // below is removed from the list.

@@ -51,9 +51,9 @@ namespace Game.Warehouse
                 _data = data;
                 // Dog food row: its count is read from the player's items, not from this row's own
                 // count.
-                if (data.ItemFrom == 10)
+                if (data.ItemFrom == ItemFromId.Goods)
                 {
-                    var item = PlayerInfo.GetItem(10, 3);
+                    var item = PlayerInfo.GetItem(ItemFromId.Goods, (int)GoodsId.DogFood);
                     _labelName.text = "狗粮";
                     _labelCount.gameObject.SetActive(true);
                     // A missing food item shows 0 instead of failing.
