@@ -84,7 +84,7 @@ namespace Game.Mission
                     var item = PlayerInfo.GetItem(itemCondition.ItemFrom, itemCondition.ItemID);
                     // Only fruit and seed items get a name, looked up by crop number in
                     // CropConfig; other kinds leave the name blank.
-                    if (itemCondition.ItemFrom == (int)ItemFrom.Fruit || itemCondition.ItemFrom == (int)ItemFrom.Seed)
+                    if (itemCondition.ItemFrom == ItemFrom.Fruit || itemCondition.ItemFrom == ItemFrom.Seed)
                     {
                         // Assumes the crop exists in config; a missing CropNo makes cropData null
                         // and the next line throws.

@@ -141,11 +141,11 @@ namespace Game.Ranch
                 // overridden with fixed dimensions.
                 tmpImg.SetNativeSize();
                 image.gameObject.SetActive(true);
-                if (item.ItemFrom == (int)ItemFrom.Feeds)
+                if (item.ItemFrom == ItemFrom.Feeds)
                 {
                     (tmpImg.transform as RectTransform).sizeDelta = new Vector2(27.31f,29.73f);
                 }
-                else if (item.ItemFrom == (int)ItemFrom.water)
+                else if (item.ItemFrom == ItemFrom.water)
                 {
                     (tmpImg.transform as RectTransform).sizeDelta = new Vector2(25f, 23f);
                 }

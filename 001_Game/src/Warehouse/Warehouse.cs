@@ -319,7 +319,7 @@ namespace Game.Warehouse
             // Dog food, when owned, is placed at index 0 of the dog list. OnDogUse relies on that
             // position, together with the ItemFrom check, to tell the food row apart from a dog
             // row.
-            var dogfood = PlayerInfo.GetItem((int)ItemFrom.宝石, 3);
+            var dogfood = PlayerInfo.GetItem(ItemFrom.宝石, (int)GoodsId.DogFood);
             if (dogfood != null && dogfood.ItemCount > 0)
                 _dataDog.Add(dogfood);
             // doglists is not null-checked here, unlike ores above.
@@ -731,7 +731,7 @@ namespace Game.Warehouse
             // treasure config entry, leads to a null dereference below.
             TreasureUnlockItem treasureUnlockItem = treasureUnlock.data.Find(x => x.VipLevel == player.VipLevel);
 
-            var keyItem = PlayerInfo.GetItem((int)ItemFrom.钥匙, treasureItem.KeyID);
+            var keyItem = PlayerInfo.GetItem(ItemFrom.钥匙, treasureItem.KeyID);
 
             // Uses RedpacketOpenCount as last cached, which OnOpen refreshes from the server
             // asynchronously.
@@ -923,7 +923,7 @@ namespace Game.Warehouse
         {
             // Row 0 with ItemFrom equal to the ore source is the dog food entry placed by
             // InitItems. Tapping it feeds the dog instead of switching to another dog.
-            if (index == 0 && data.ItemFrom == (int)ItemFrom.宝石)
+            if (index == 0 && data.ItemFrom == ItemFrom.宝石)
             {
                 OnDogFoodUse();
                 return;
@@ -994,7 +994,7 @@ namespace Game.Warehouse
                 return;
             }
 
-            var dogFoodItem = PlayerInfo.GetItem((int)ItemFrom.宝石, 3);
+            var dogFoodItem = PlayerInfo.GetItem(ItemFrom.宝石, (int)GoodsId.DogFood);
 
             var dogs = CacheManager.GetData<DogConfig>();
 
