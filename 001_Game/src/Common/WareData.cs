@@ -11,7 +11,7 @@ namespace Game.Common
     /// </summary>
     public class WareData
     {
-        public int[] key = { (int)PackConstant.ITEM_FORM_PLANT, (int)PackConstant.ITEM_FORM_CROP, (int)PackConstant.ITEM_FROM_REDPACKET, (int)PackConstant.ITEM_FROM_KEY_TIP, (int)PackConstant.ITEM_FROM_ROCK, (int)PackConstant.ITEM_FROM_DOG, (int)PackConstant.ITEM_FROM_ANIMAL };
+        public int[] key = { PackConstant.ITEM_FORM_PLANT, PackConstant.ITEM_FORM_CROP, PackConstant.ITEM_FROM_REDPACKET, PackConstant.ITEM_FROM_KEY_TIP, PackConstant.ITEM_FROM_ROCK, PackConstant.ITEM_FROM_DOG, PackConstant.ITEM_FROM_ANIMAL };
 
         private static WareData _instance;
 
@@ -45,7 +45,7 @@ namespace Game.Common
             wareOldData.Seed = new List<Item>();
             // The snapshot lists hold the same Item objects as PlayerInfo. Later count changes to
             // those objects also change the snapshot until it is serialized.
-            List<Item> dataSeed = PlayerInfo.GetItems((int)PackConstant.ITEM_FORM_PLANT);
+            List<Item> dataSeed = PlayerInfo.GetItems(PackConstant.ITEM_FORM_PLANT);
             for (int i = 0; dataSeed != null && i < dataSeed.Count; i++)
             {
                 Item item = dataSeed[i];
@@ -53,7 +53,7 @@ namespace Game.Common
             }
 
             wareOldData.Crop = new List<Item>();
-            List<Item> dataCrop = PlayerInfo.GetItems((int)PackConstant.ITEM_FORM_CROP);
+            List<Item> dataCrop = PlayerInfo.GetItems(PackConstant.ITEM_FORM_CROP);
             for (int i = 0; dataCrop != null && i < dataCrop.Count; i++)
             {
                 Item item = dataCrop[i];
@@ -61,7 +61,7 @@ namespace Game.Common
             }
 
             wareOldData.Treasure = new List<Item>();
-            List<Item> dataRedpacket = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_REDPACKET);
+            List<Item> dataRedpacket = PlayerInfo.GetItems(PackConstant.ITEM_FROM_REDPACKET);
             for (int i = 0; dataRedpacket != null && i < dataRedpacket.Count; i++)
             {
                 Item item = dataRedpacket[i];
@@ -69,7 +69,7 @@ namespace Game.Common
             }
 
             wareOldData.Key = new List<Item>();
-            List<Item> dataKey = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_KEY_TIP);
+            List<Item> dataKey = PlayerInfo.GetItems(PackConstant.ITEM_FROM_KEY_TIP);
             for (int i = 0; dataKey != null && i < dataKey.Count; i++)
             {
                 Item item = dataKey[i];
@@ -77,7 +77,7 @@ namespace Game.Common
             }
 
             wareOldData.Ore = new List<Item>();
-            List<Item> dataElement = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_ROCK);
+            List<Item> dataElement = PlayerInfo.GetItems(PackConstant.ITEM_FROM_ROCK);
             for (int i = 0; dataElement != null && i < dataElement.Count; i++)
             {
                 Item item = dataElement[i];
@@ -89,7 +89,7 @@ namespace Game.Common
                 }
             }
 
-            List<Item> dataDogtemp = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_DOG);
+            List<Item> dataDogtemp = PlayerInfo.GetItems(PackConstant.ITEM_FROM_DOG);
             wareOldData.Dog = new List<Item>();
             // Item source 10, id 3 is shown in the dog category and placed first, but only while
             // its count is above 0.
@@ -108,7 +108,7 @@ namespace Game.Common
             // PlayerPrefs only when this callback runs.
             AnimalDataUpdater.instance.Update(() =>
             {
-                SetSingleData((int)PackConstant.ITEM_FROM_ANIMAL);
+                SetSingleData(PackConstant.ITEM_FROM_ANIMAL);
             });
         }
 
@@ -119,19 +119,19 @@ namespace Game.Common
         public Dictionary<int, bool> CompareData()
         {
             Dictionary<int, bool> result = new Dictionary<int, bool>();
-            result[(int)PackConstant.ITEM_FORM_PLANT] = false;
-            result[(int)PackConstant.ITEM_FORM_CROP] = false;
-            result[(int)PackConstant.ITEM_FROM_REDPACKET] = false;
-            result[(int)PackConstant.ITEM_FROM_KEY_TIP] = false;
-            result[(int)PackConstant.ITEM_FROM_ROCK] = false;
-            result[(int)PackConstant.ITEM_FROM_DOG] = false;
-            result[(int)PackConstant.ITEM_FROM_ANIMAL] = false;
+            result[PackConstant.ITEM_FORM_PLANT] = false;
+            result[PackConstant.ITEM_FORM_CROP] = false;
+            result[PackConstant.ITEM_FROM_REDPACKET] = false;
+            result[PackConstant.ITEM_FROM_KEY_TIP] = false;
+            result[PackConstant.ITEM_FROM_ROCK] = false;
+            result[PackConstant.ITEM_FROM_DOG] = false;
+            result[PackConstant.ITEM_FROM_ANIMAL] = false;
 
             // The snapshot is reloaded from PlayerPrefs, not taken from memory, so this depends on
             // SetSingleData having saved at least once.
             wareOldData = JsonMapper.ToObject<WareOldData>(PlayerPrefs.GetString("wareOldData"));
 
-            List<Item> dataSeed = PlayerInfo.GetItems((int)PackConstant.ITEM_FORM_PLANT);
+            List<Item> dataSeed = PlayerInfo.GetItems(PackConstant.ITEM_FORM_PLANT);
             for (int i = 0; dataSeed != null && i < dataSeed.Count; i++)
             {
                 Item itemSeed = wareOldData.Seed.Find(delegate (Item x)
@@ -141,7 +141,7 @@ namespace Game.Common
 
                 if (itemSeed == null)
                 {
-                    result[(int)PackConstant.ITEM_FORM_PLANT] = true;
+                    result[PackConstant.ITEM_FORM_PLANT] = true;
                     break;
                 }
                 else
@@ -150,13 +150,13 @@ namespace Game.Common
                     // not.
                     if (itemSeed.ItemCount < dataSeed[i].ItemCount)
                     {
-                        result[(int)PackConstant.ITEM_FORM_PLANT] = true;
+                        result[PackConstant.ITEM_FORM_PLANT] = true;
                         break;
                     }
                 }
             }
 
-            List<Item> dataCrop = PlayerInfo.GetItems((int)PackConstant.ITEM_FORM_CROP);
+            List<Item> dataCrop = PlayerInfo.GetItems(PackConstant.ITEM_FORM_CROP);
             for (int i = 0; dataCrop != null && i < dataCrop.Count; i++)
             {
                 Item itemCrop = wareOldData.Crop.Find(delegate (Item x)
@@ -166,20 +166,20 @@ namespace Game.Common
 
                 if (itemCrop == null)
                 {
-                    result[(int)PackConstant.ITEM_FORM_CROP] = true;
+                    result[PackConstant.ITEM_FORM_CROP] = true;
                     break;
                 }
                 else
                 {
                     if (itemCrop.ItemCount < dataCrop[i].ItemCount)
                     {
-                        result[(int)PackConstant.ITEM_FORM_CROP] = true;
+                        result[PackConstant.ITEM_FORM_CROP] = true;
                         break;
                     }
                 }
             }
 
-            List<Item> dataRedpacket = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_REDPACKET);
+            List<Item> dataRedpacket = PlayerInfo.GetItems(PackConstant.ITEM_FROM_REDPACKET);
             for (int i = 0; dataRedpacket != null && i < dataRedpacket.Count; i++)
             {
                 Item itemRedpacket = wareOldData.Treasure.Find(delegate (Item x)
@@ -189,20 +189,20 @@ namespace Game.Common
 
                 if (itemRedpacket == null)
                 {
-                    result[(int)PackConstant.ITEM_FROM_REDPACKET] = true;
+                    result[PackConstant.ITEM_FROM_REDPACKET] = true;
                     break;
                 }
                 else
                 {
                     if (itemRedpacket.ItemCount < dataRedpacket[i].ItemCount)
                     {
-                        result[(int)PackConstant.ITEM_FROM_REDPACKET] = true;
+                        result[PackConstant.ITEM_FROM_REDPACKET] = true;
                         break;
                     }
                 }
             }
 
-            List<Item> dataKey = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_KEY_TIP);
+            List<Item> dataKey = PlayerInfo.GetItems(PackConstant.ITEM_FROM_KEY_TIP);
             for (int i = 0; dataKey != null && i < dataKey.Count; i++)
             {
                 Item itemKey = wareOldData.Key.Find(delegate (Item x)
@@ -212,20 +212,20 @@ namespace Game.Common
 
                 if (itemKey == null)
                 {
-                    result[(int)PackConstant.ITEM_FROM_KEY_TIP] = true;
+                    result[PackConstant.ITEM_FROM_KEY_TIP] = true;
                     break;
                 }
                 else
                 {
                     if (itemKey.ItemCount < dataKey[i].ItemCount)
                     {
-                        result[(int)PackConstant.ITEM_FROM_KEY_TIP] = true;
+                        result[PackConstant.ITEM_FROM_KEY_TIP] = true;
                         break;
                     }
                 }
             }
 
-            List<Item> dataElementTemp = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_ROCK);
+            List<Item> dataElementTemp = PlayerInfo.GetItems(PackConstant.ITEM_FROM_ROCK);
             List<Item> dateOre = new List<Item>();
             for (int i = 0; dataElementTemp != null && i < dataElementTemp.Count; i++)
             {
@@ -248,20 +248,20 @@ namespace Game.Common
 
                 if (itemElement == null)
                 {
-                    result[(int)PackConstant.ITEM_FROM_ROCK] = true;
+                    result[PackConstant.ITEM_FROM_ROCK] = true;
                     break;
                 }
                 else
                 {
                     if (itemElement.ItemCount < dateOre[i].ItemCount)
                     {
-                        result[(int)PackConstant.ITEM_FROM_ROCK] = true;
+                        result[PackConstant.ITEM_FROM_ROCK] = true;
                         break;
                     }
                 }
             }
 
-            List<Item> dataDogTemp = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_DOG);
+            List<Item> dataDogTemp = PlayerInfo.GetItems(PackConstant.ITEM_FROM_DOG);
             List<Item> dataDog = new List<Item>();
             // The dog list is built the same way as in InitData, so both sides match item for
             // item.
@@ -283,14 +283,14 @@ namespace Game.Common
 
                 if (itemDog == null)
                 {
-                    result[(int)PackConstant.ITEM_FROM_DOG] = true;
+                    result[PackConstant.ITEM_FROM_DOG] = true;
                     break;
                 }
                 else
                 {
                     if (itemDog.ItemCount < dataDog[i].ItemCount)
                     {
-                        result[(int)PackConstant.ITEM_FROM_DOG] = true;
+                        result[PackConstant.ITEM_FROM_DOG] = true;
                         break;
                     }
                 }
@@ -334,7 +334,7 @@ namespace Game.Common
                 // entry are.
                 if (LiveStocks == null)
                 {
-                    result[(int)PackConstant.ITEM_FROM_ANIMAL] = true;
+                    result[PackConstant.ITEM_FROM_ANIMAL] = true;
                     break;
                 }
             }
@@ -346,57 +346,57 @@ namespace Game.Common
         {
             // Sources below ITEM_FORM_CROP or above 11 are rejected with a warning, and nothing is
             // saved.
-            if (itemFromID < (int)PackConstant.ITEM_FORM_CROP || itemFromID > 11)
+            if (itemFromID < PackConstant.ITEM_FORM_CROP || itemFromID > 11)
             {
                 Debug.LogWarning("ItemID错误");
                 return;
             }
             // Only the given category is refreshed from current data. The others keep their
             // snapshot, so their flags in CompareData stay up until they are refreshed too.
-            if (itemFromID == (int)PackConstant.ITEM_FORM_CROP)
+            if (itemFromID == PackConstant.ITEM_FORM_CROP)
             {
                 wareOldData.Crop = new List<Item>();
-                List<Item> dataCrop = PlayerInfo.GetItems((int)PackConstant.ITEM_FORM_CROP);
+                List<Item> dataCrop = PlayerInfo.GetItems(PackConstant.ITEM_FORM_CROP);
                 for (int i = 0; dataCrop != null && i < dataCrop.Count; i++)
                 {
                     Item item = dataCrop[i];
                     wareOldData.Crop.Add(item);
                 }
             }
-            else if (itemFromID == (int)PackConstant.ITEM_FORM_PLANT)
+            else if (itemFromID == PackConstant.ITEM_FORM_PLANT)
             {
                 wareOldData.Seed = new List<Item>();
-                List<Item> dataSeed = PlayerInfo.GetItems((int)PackConstant.ITEM_FORM_PLANT);
+                List<Item> dataSeed = PlayerInfo.GetItems(PackConstant.ITEM_FORM_PLANT);
                 for (int i = 0; dataSeed != null && i < dataSeed.Count; i++)
                 {
                     Item item = dataSeed[i];
                     wareOldData.Seed.Add(item);
                 }
             }
-            else if (itemFromID == (int)PackConstant.ITEM_FROM_REDPACKET)
+            else if (itemFromID == PackConstant.ITEM_FROM_REDPACKET)
             {
                 wareOldData.Treasure = new List<Item>();
-                List<Item> dataRedpacket = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_REDPACKET);
+                List<Item> dataRedpacket = PlayerInfo.GetItems(PackConstant.ITEM_FROM_REDPACKET);
                 for (int i = 0; dataRedpacket != null && i < dataRedpacket.Count; i++)
                 {
                     Item item = dataRedpacket[i];
                     wareOldData.Treasure.Add(item);
                 }
             }
-            else if (itemFromID == (int)PackConstant.ITEM_FROM_KEY_TIP)
+            else if (itemFromID == PackConstant.ITEM_FROM_KEY_TIP)
             {
                 wareOldData.Key = new List<Item>();
-                List<Item> dataKey = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_KEY_TIP);
+                List<Item> dataKey = PlayerInfo.GetItems(PackConstant.ITEM_FROM_KEY_TIP);
                 for (int i = 0; dataKey != null && i < dataKey.Count; i++)
                 {
                     Item item = dataKey[i];
                     wareOldData.Key.Add(item);
                 }
             }
-            else if (itemFromID == (int)PackConstant.ITEM_FROM_ROCK)
+            else if (itemFromID == PackConstant.ITEM_FROM_ROCK)
             {
                 wareOldData.Ore = new List<Item>();
-                List<Item> dataRock = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_ROCK);
+                List<Item> dataRock = PlayerInfo.GetItems(PackConstant.ITEM_FROM_ROCK);
                 for (int i = 0; dataRock != null && i < dataRock.Count; i++)
                 {
                     Item item = dataRock[i];
@@ -407,9 +407,9 @@ namespace Game.Common
                 }
                 
             }
-            else if (itemFromID == (int)PackConstant.ITEM_FROM_DOG)
+            else if (itemFromID == PackConstant.ITEM_FROM_DOG)
             {
-                List<Item> dataDogtemp = PlayerInfo.GetItems((int)PackConstant.ITEM_FROM_DOG);
+                List<Item> dataDogtemp = PlayerInfo.GetItems(PackConstant.ITEM_FROM_DOG);
                 wareOldData.Dog = new List<Item>();
                 Item dataDogtemp1 = PlayerInfo.GetItem(ItemFromId.Goods, (int)GoodsId.DogFood);
                 if (dataDogtemp1 != null && dataDogtemp1.ItemCount > 0)
@@ -422,7 +422,7 @@ namespace Game.Common
                     wareOldData.Dog.Add(item);
                 }
             }
-            else if (itemFromID == (int)PackConstant.ITEM_FROM_ANIMAL)
+            else if (itemFromID == PackConstant.ITEM_FROM_ANIMAL)
             {
                 List<Game.Common.FarmData.LiveStock> liveStocksTemp = CacheManager.GetData<List<Game.Common.FarmData.LiveStock>>("LiveStocks");
                 wareOldData.Animals = new List<Game.Common.FarmData.LiveStock>();
