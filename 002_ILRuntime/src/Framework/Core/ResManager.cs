@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using str = System.String;
 using System.Diagnostics;
 using UnityEngine.U2D;
 
@@ -17,7 +16,7 @@ namespace Framework.Core
         }
 
         //加载资源
-        public T Load<T>(str fileName) where T : UnityEngine.Object
+        public T Load<T>(string fileName) where T : UnityEngine.Object
         {
             // Any failure in the name handling or the load is logged and turned into a null
             // return, so callers must check for null rather than catch.
@@ -37,7 +36,7 @@ namespace Framework.Core
             }
         }
         //加载资源协程方式返回
-        public IEnumerator LoadAsync<T>(str fileName, ResourcesHolder<T> callBack) where T : UnityEngine.Object
+        public IEnumerator LoadAsync<T>(string fileName, ResourcesHolder<T> callBack) where T : UnityEngine.Object
         {
             // The suffix rule is the same as in Load, so both paths resolve a name to the same
             // file.
