@@ -11,7 +11,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The colosseum (J72-J79). The player has reached the gate's level (FightVipLimit 5) and keeps four animals in the
+    /// The colosseum. The player has reached the gate's level (FightVipLimit 5) and keeps four animals in the
     /// warehouse, in this order: chickens 101 and 102 at full weight (5), goose 103 (6), chicken 104 (3). Contest periods
     /// for chickens run all day unless a test says otherwise.
     /// </summary>
@@ -93,7 +93,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J72EnteredAnimalsWaitOrAreMatchedWithOneOfTheirSpeciesAndTheFightEnds()
+        public void EnteredAnimalsWaitOrAreMatchedWithOneOfTheirSpeciesAndTheFightEnds()
         {
             using (var colosseum = new Colosseum())
             {
@@ -125,7 +125,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J73AWaitingEntryIsWithdrawnFromTheMatchView()
+        public void AWaitingEntryIsWithdrawnFromTheMatchView()
         {
             using (var colosseum = new Colosseum())
             {
@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J74ThePlayersOwnFightIsWatchedToItsWinner()
+        public void ThePlayersOwnFightIsWatchedToItsWinner()
         {
             using (var colosseum = new Colosseum())
             {
@@ -186,7 +186,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J75BackingAFighterTakesTheStakeAndRaisesItsBackersAndPayout()
+        public void BackingAFighterTakesTheStakeAndRaisesItsBackersAndPayout()
         {
             using (var colosseum = new Colosseum())
             {
@@ -213,7 +213,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J76AChickenAtFullWeightIsSignedUpForThePeriodsContest()
+        public void AChickenAtFullWeightIsSignedUpForThePeriodsContest()
         {
             using (var colosseum = new Colosseum())
             {
@@ -241,7 +241,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J77ASignUpIsWithdrawnFromTheSignUpList()
+        public void ASignUpIsWithdrawnFromTheSignUpList()
         {
             using (var colosseum = new Colosseum())
             {
@@ -268,7 +268,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J78PastContestsAreListedAndOneIsReplayed()
+        public void PastContestsAreListedAndOneIsReplayed()
         {
             using (var colosseum = new Colosseum())
             {
@@ -302,7 +302,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J79ABracketFightIsWatchedToItsWinner()
+        public void ABracketFightIsWatchedToItsWinner()
         {
             using (var colosseum = new Colosseum())
             {
@@ -329,7 +329,7 @@ namespace Game.Tests
         [Fact]
         public void VipExperienceOpensTheColosseumBelowTheLevelLimit()
         {
-            // The Hall's gate: level 5 (FightVipLimit) or any VIP experience; below the level (jobs10's test) it stays shut.
+            // The Hall's gate: level 5 (FightVipLimit) or any VIP experience; below the level (ColosseumStaysShutBelowItsLevel) it stays shut.
             using (var colosseum = new Colosseum(level: 3, vipExp: 1))
             {
                 string output = colosseum.Session.Play(ToColosseum("show ColosseumView", "show DialogView"));

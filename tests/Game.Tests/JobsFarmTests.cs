@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The Hall and the farm (J1-J14), played from the Hall.
+    /// The Hall and the farm, played from the Hall.
     /// </summary>
     public class JobsFarmTests
     {
@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J1ClaimAFinishedDailyTaskFromTheHall()
+        public void ClaimAFinishedDailyTaskFromTheHall()
         {
             using (var session = Session())
             {
@@ -106,7 +106,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2ResumeAnUnfinishedSoloAdventure()
+        public void ResumeAnUnfinishedSoloAdventure()
         {
             using (var session = Session())
             {
@@ -124,7 +124,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3PlantSeedsByDraggingThemOntoEmptyPlots()
+        public void PlantSeedsByDraggingThemOntoEmptyPlots()
         {
             using (var session = Session())
             {
@@ -145,7 +145,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J4HarvestOneRipePlotAndLevelUp()
+        public void HarvestOneRipePlotAndLevelUp()
         {
             using (var session = Session())
             {
@@ -179,7 +179,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J5HarvestAllRipePlots()
+        public void HarvestAllRipePlots()
         {
             using (var session = Session())
             {
@@ -203,7 +203,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J6UnlockTheNextPlot()
+        public void UnlockTheNextPlot()
         {
             using (var session = Session())
             {
@@ -222,7 +222,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J7ListThePlayersToStealFrom()
+        public void ListThePlayersToStealFrom()
         {
             using (var session = Session())
             {
@@ -246,11 +246,11 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J8TurnStealingOffThenTheCooldownHoldsIt()
+        public void TurnStealingOffThenTheCooldownHoldsIt()
         {
             using (var session = Session())
             {
-                // Stealing was turned on long ago (turning it on is in J9).
+                // Stealing was turned on long ago (VisitAnotherFarmThenTheNextAndComeBack turns it on).
                 SendOnLogin(session, me => me.Farm.Steal = 1, Steps(OpenFarm, "click FarmView/Content/Menu/BtnSteal", "wait 1", "click StealView/Content/ToggleSteal",
                     "show StealView/Content/LabelTime", "click StealView/Content/ToggleSteal", "show ToastView"));
                 string output = session.Play();
@@ -280,7 +280,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9VisitAnotherFarmThenTheNextAndComeBack()
+        public void VisitAnotherFarmThenTheNextAndComeBack()
         {
             using (var session = Session())
             {
@@ -310,7 +310,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J10StealCropsAndGetBitten()
+        public void StealCropsAndGetBitten()
         {
             using (var session = Session())
             {
@@ -340,7 +340,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J11InvestigateWhatCanBeStolen()
+        public void InvestigateWhatCanBeStolen()
         {
             using (var session = Session())
             {
@@ -360,7 +360,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J12ReadTheStealLogFromTheBarkingDog()
+        public void ReadTheStealLogFromTheBarkingDog()
         {
             using (var session = Session())
             {
@@ -397,7 +397,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J13FeedTheHungryWatchdog()
+        public void FeedTheHungryWatchdog()
         {
             using (var session = Session())
             {
@@ -418,7 +418,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J14WatchAnAdForCoinsUntilTheCardsRunOut()
+        public void WatchAnAdForCoinsUntilTheCardsRunOut()
         {
             using (var session = Session())
             {

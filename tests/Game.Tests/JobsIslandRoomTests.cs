@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The multiplayer adventure island (J86-J92), played from the Hall. The seed holds rooms of stand-in
+    /// The multiplayer adventure island, played from the Hall. The seed holds rooms of stand-in
     /// players: 1001 (1000 coins, models 1 and 3), 1002 (2000 coins, model 2), 1003 (full), 1004 (started),
     /// 1005 (private). The room screen's hub connection takes real time, hence the long waits.
     /// </summary>
@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J86SearchARoomByItsId()
+        public void SearchARoomByItsId()
         {
             using (var session = new GameSession())
             {
@@ -71,7 +71,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J87PickARoomFromTheList()
+        public void PickARoomFromTheList()
         {
             using (var session = new GameSession())
             {
@@ -108,7 +108,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J88JoinARoomWithAModel()
+        public void JoinARoomWithAModel()
         {
             using (var session = new GameSession())
             {
@@ -135,7 +135,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J89CreateARoomThatStandInPlayersFill()
+        public void CreateARoomThatStandInPlayersFill()
         {
             using (var session = new GameSession())
             {
@@ -163,7 +163,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J90StartSoloFromTheCreateScreen()
+        public void StartSoloFromTheCreateScreen()
         {
             using (var session = new GameSession())
             {
@@ -185,7 +185,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J91StartTheGameAsTheCreator()
+        public void StartTheGameAsTheCreator()
         {
             using (var session = new GameSession())
             {
@@ -263,7 +263,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J92ChangeTheModelThenLeaveTheRoom()
+        public void ChangeTheModelThenLeaveTheRoom()
         {
             using (var session = new GameSession())
             {
@@ -381,7 +381,7 @@ namespace Game.Tests
         const string Game = "IslandGameView/Content/";
 
         [Fact]
-        public void J66AutoOreIsToggledInTheGamesSettingAndKept()
+        public void AutoOreIsToggledInTheGamesSettingAndKept()
         {
             using (var session = new GameSession())
             {
@@ -417,7 +417,7 @@ namespace Game.Tests
         };
 
         [Fact]
-        public void J93RollTheDiceAndTheStandInsFollow()
+        public void RollTheDiceAndTheStandInsFollow()
         {
             using (var session = Seeded(5))
             {
@@ -444,7 +444,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J94MineTheOreUnderThePiece()
+        public void MineTheOreUnderThePiece()
         {
             using (var session = Seeded(5))
             {
@@ -469,7 +469,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J95CancelAutoPlayAfterTheDiceTimerRanOut()
+        public void CancelAutoPlayAfterTheDiceTimerRanOut()
         {
             using (var session = Seeded(5))
             {
@@ -492,7 +492,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J96LeaveTheGameAfterFallingIntoATrap()
+        public void LeaveTheGameAfterFallingIntoATrap()
         {
             // Seed 10 rolls 6 for the player: the trap on square 6 takes all 3 HP; the stand-ins play on.
             using (var session = Seeded(10))

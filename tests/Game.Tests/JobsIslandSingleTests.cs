@@ -5,7 +5,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The solo adventure island (J85, J97-J100), played from the Hall. The server's dice are seeded,
+    /// The solo adventure island, played from the Hall. The server's dice are seeded,
     /// so each game walks the same squares.
     /// </summary>
     public class JobsIslandSingleTests
@@ -50,7 +50,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J85StartASoloAdventureWithAStakeAndAModel()
+        public void StartASoloAdventureWithAStakeAndAModel()
         {
             using (var session = new GameSession())
             {
@@ -80,7 +80,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J97RollTheDiceWinAFightAndLoseOne()
+        public void RollTheDiceWinAFightAndLoseOne()
         {
             using (var session = Seeded(47))
             {
@@ -117,7 +117,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J98AutoPlayThreeRounds()
+        public void AutoPlayThreeRounds()
         {
             using (var session = Seeded(1))
             {
@@ -144,7 +144,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J99LeaveTheAdventure()
+        public void LeaveTheAdventure()
         {
             using (var session = Seeded(47))
             {
@@ -166,7 +166,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J100BuyFromTheMerchantAfterAWin()
+        public void BuyFromTheMerchantAfterAWin()
         {
             const string rows = "ItemShopView/Content/ViewShop/ScrollView/Viewport/Content";
             using (var session = Seeded(1))

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// J44-J58: mail, the 7-day check-in, daily tasks, the new player's treasure tasks and invites, played from the Hall.
+    /// Mail, the 7-day check-in, daily tasks, the new player's treasure tasks and invites, played from the Hall.
     /// </summary>
     public class JobsMailTests
     {
@@ -22,7 +22,7 @@ namespace Game.Tests
         const string Rewards = "ShareView/Content/Reward/";
 
         [Fact]
-        public void J44ReadsAMailWithoutAttachments()
+        public void ReadsAMailWithoutAttachments()
         {
             using (var session = new GameSession())
             {
@@ -41,7 +41,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J45ClaimsExpVipAndRedStonesFromAMail()
+        public void ClaimsExpVipAndRedStonesFromAMail()
         {
             using (var session = new GameSession())
             {
@@ -66,7 +66,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J46ClaimsAllMailsOneAfterAnotherAndTheMailDotGoes()
+        public void ClaimsAllMailsOneAfterAnotherAndTheMailDotGoes()
         {
             using (var session = new GameSession())
             {
@@ -91,7 +91,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J47DeletesTheSelectedMail()
+        public void DeletesTheSelectedMail()
         {
             using (var session = new GameSession())
             {
@@ -111,7 +111,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J48DeletesAllReadMailButKeepsMailWithAttachments()
+        public void DeletesAllReadMailButKeepsMailWithAttachments()
         {
             using (var session = new GameSession())
             {
@@ -131,7 +131,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J49ChecksInForTheThirdDay()
+        public void ChecksInForTheThirdDay()
         {
             using (var session = new GameSession())
             {
@@ -155,7 +155,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J50MakesUpThePaidCheckInsOfTheDaysSigned()
+        public void MakesUpThePaidCheckInsOfTheDaysSigned()
         {
             using (var session = Seeded(seed => seed["SignInfo"]["IsPay"] = 1))
             {
@@ -179,7 +179,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J51UnlocksThePaidRowForRedStonesAndGetsItsRewardsSoFar()
+        public void UnlocksThePaidRowForRedStonesAndGetsItsRewardsSoFar()
         {
             using (var session = new GameSession())
             {
@@ -206,7 +206,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J52RefreshesTheNewDailyTasksForCoins()
+        public void RefreshesTheNewDailyTasksForCoins()
         {
             using (var session = Seeded(NoTaskToClaim))
             {
@@ -229,7 +229,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J53AcceptsADailyTask()
+        public void AcceptsADailyTask()
         {
             using (var session = Seeded(NoTaskToClaim))
             {
@@ -247,7 +247,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J54HandsInACollectionTaskAndTheBoatSetsOut()
+        public void HandsInACollectionTaskAndTheBoatSetsOut()
         {
             // The harvest task (1002) is new, to be accepted later.
             using (var session = Seeded(seed => { NoTaskToClaim(seed); seed["PlayerQuests"][1]["State"] = 1; }))
@@ -270,7 +270,7 @@ namespace Game.Tests
                     Assert.Equal(SeedItem(1, 2) - 2, me.Items.Single(x => x.ItemFrom == 1 && x.ItemID == 2).ItemCount);
                 }
 
-                // Back in the game (the boat home): the first click claims the collection task's reward as J1 does;
+                // Back in the game (the boat home): the first click claims the collection task's reward as ClaimAFinishedDailyTaskFromTheHall does;
                 // then the harvest task is accepted, the ripe first plot (the last sibling) harvested and the task handed in.
                 string harvest = session.Play("wait 5", Mission, "wait 2", CloseReward, "wait 1", Mission, "wait 2",
                     "click MissionView/Content/Item1/Content/BtnReceive", "wait 1", "click MissionView/Content/BtnClose", "wait 1",
@@ -305,7 +305,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J55ClaimsTheFirstDaysNoviceQuestAndFillsTheFirstRedPacket()
+        public void ClaimsTheFirstDaysNoviceQuestAndFillsTheFirstRedPacket()
         {
             using (var session = new GameSession())
             {
@@ -328,7 +328,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J56CashesTheFilledRedPacketsWithAPhoneBoundAndTheMissionDotGoes()
+        public void CashesTheFilledRedPacketsWithAPhoneBoundAndTheMissionDotGoes()
         {
             // A level 1 player: only the first day's quest counts for the Hall's dot.
             using (var session = Seeded(seed => { seed["Player"]["Mobile"] = "13800138000"; seed["Player"]["Level"] = 1; }))
@@ -354,7 +354,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J57InvitesFriendsThroughTheShareLink()
+        public void InvitesFriendsThroughTheShareLink()
         {
             using (var session = new GameSession())
             {
@@ -372,7 +372,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J58ClaimsTheReachedInviteRewardsInTurnButNotALockedOne()
+        public void ClaimsTheReachedInviteRewardsInTurnButNotALockedOne()
         {
             using (var session = new GameSession())
             {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// J59-J71: the profile, settings and information screens, played from the Hall.
+    /// The profile, settings and information screens, played from the Hall.
     /// </summary>
     public class JobsProfileTests
     {
@@ -17,7 +17,7 @@ namespace Game.Tests
         const string Animal = "RankView/Content/ViewRoot/ViewAnimal/";
 
         [Fact]
-        public void J59EditsTheProfileMessageAndBrowsesTheVipTiersToTheRecharge()
+        public void EditsTheProfileMessageAndBrowsesTheVipTiersToTheRecharge()
         {
             using (var session = new GameSession())
             {
@@ -52,7 +52,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J60RequestsAnSmsCodeAndStartsTheCooldown()
+        public void RequestsAnSmsCodeAndStartsTheCooldown()
         {
             using (var session = new GameSession())
             {
@@ -74,7 +74,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J61BindsPhoneAlipayAccountAndName()
+        public void BindsPhoneAlipayAccountAndName()
         {
             using (var session = new GameSession())
             {
@@ -102,7 +102,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J62ChangesTheBindingForItsCost()
+        public void ChangesTheBindingForItsCost()
         {
             using (var session = new GameSession())
             {
@@ -134,7 +134,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J63SendsFeedbackToTheService()
+        public void SendsFeedbackToTheService()
         {
             using (var session = new GameSession())
             {
@@ -154,7 +154,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J64OpensAQQChatWithEitherServiceContact()
+        public void OpensAQQChatWithEitherServiceContact()
         {
             using (var session = new GameSession())
             {
@@ -167,7 +167,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J65AdjustsMusicAndSoundVolumeAndKeepsThem()
+        public void AdjustsMusicAndSoundVolumeAndKeepsThem()
         {
             using (var session = new GameSession())
             {
@@ -185,7 +185,7 @@ namespace Game.Tests
         /// SettingView hides the auto-dice toggle in every game and shows auto-ore only in the multiplayer game.
         /// </summary>
         [Fact]
-        public void J66TheSoloGamesSettingsKeepTheVolumesWithoutShareQuitOrToggles()
+        public void TheSoloGamesSettingsKeepTheVolumesWithoutShareQuitOrToggles()
         {
             using (var session = new GameSession())
             {
@@ -207,7 +207,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J67SharesTheGame()
+        public void SharesTheGame()
         {
             using (var session = new GameSession())
             {
@@ -222,7 +222,7 @@ namespace Game.Tests
         /// so whether the server ends the session before the process is gone is not checked here.
         /// </summary>
         [Fact]
-        public void J68LogsOutAndQuits()
+        public void LogsOutAndQuits()
         {
             using (var session = new GameSession())
             {
@@ -236,7 +236,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J69OpensTheEventPageOfTheChosenNotice()
+        public void OpensTheEventPageOfTheChosenNotice()
         {
             using (var session = new GameSession())
             {
@@ -254,7 +254,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J69ShowsTheHelpScreenAndTheFourRankings()
+        public void ShowsTheHelpScreenAndTheFourRankings()
         {
             using (var session = new GameSession())
             {
@@ -275,7 +275,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J70ClaimsTheLastAdventureRankReward()
+        public void ClaimsTheLastAdventureRankReward()
         {
             using (var session = new GameSession())
             {
@@ -301,7 +301,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J71ClaimsTheLastArenaRankRewardFromItsRow()
+        public void ClaimsTheLastArenaRankRewardFromItsRow()
         {
             using (var session = new GameSession())
             {

@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The ranch's jobs (J15-J20) as a player does them from the Hall.
+    /// The ranch's jobs as a player does them from the Hall.
     /// </summary>
     public class JobsRanchTests
     {
@@ -19,7 +19,7 @@ namespace Game.Tests
         const string Goose = "click RanchView/Content/AdoptView/Root/ScrollView/Viewport/Content/1/Button";
 
         [Fact]
-        public void J15AdoptAnimalAtChosenWeight()
+        public void AdoptAnimalAtChosenWeight()
         {
             using (var session = new GameSession())
             {
@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16AllCropsBecomeFeed()
+        public void AllCropsBecomeFeed()
         {
             using (var session = new GameSession())
             {
@@ -74,7 +74,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17SomeOfOneCropBecomesFeed()
+        public void SomeOfOneCropBecomesFeed()
         {
             using (var session = new GameSession())
             {
@@ -99,7 +99,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J18StoredFeedSellsForTenCoinsAGram()
+        public void StoredFeedSellsForTenCoinsAGram()
         {
             using (var session = new GameSession())
             {
@@ -122,7 +122,7 @@ namespace Game.Tests
             }
         }
         [Fact]
-        public void J19CatalystEndsGrowthForACoinASecondLeft()
+        public void CatalystEndsGrowthForACoinASecondLeft()
         {
             using (var session = new GameSession())
             {
@@ -149,7 +149,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20GrownAnimalGoesToTheWarehouse()
+        public void GrownAnimalGoesToTheWarehouse()
         {
             using (var session = new GameSession())
             {

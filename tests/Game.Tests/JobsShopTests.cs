@@ -8,7 +8,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The shops and the auction (J35-J43, J80-J84), played from the Hall.
+    /// The shops and the auction, played from the Hall.
     /// </summary>
     public class JobsShopTests
     {
@@ -37,7 +37,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J35BuyADogAndUseItAtOnce()
+        public void BuyADogAndUseItAtOnce()
         {
             using (var session = new GameSession())
             {
@@ -60,7 +60,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J36BuyDogFood()
+        public void BuyDogFood()
         {
             using (var session = new GameSession())
             {
@@ -82,7 +82,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J37ExchangeRedStonesForCoins()
+        public void ExchangeRedStonesForCoins()
         {
             const string coinList = "ShopView/Content/ViewRoot/ViewCoin/ScrollView/Viewport/Content";
             using (var session = new GameSession())
@@ -107,7 +107,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J38RechargeRedStonesCreatesTheOrderAndThePaymentAnswersUnpaid()
+        public void RechargeRedStonesCreatesTheOrderAndThePaymentAnswersUnpaid()
         {
             using (var session = new GameSession())
             {
@@ -133,7 +133,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J41RedeemARechargeCard()
+        public void RedeemARechargeCard()
         {
             const string card = "ShopView/Content/ViewRoot/ViewRedStone/ViewRechargeCard/NodeNormal/EditBg";
             using (var session = new GameSession())
@@ -157,7 +157,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J42ViewRealProductOrders()
+        public void ViewRealProductOrders()
         {
             const string rows = "RealExchangeRecordView/Content/ScrollView/Viewport/Content";
             using (var session = new GameSession())
@@ -185,7 +185,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J43BuyGoodsAndAKeyFromTheMerchantOnTheHallBoat()
+        public void BuyGoodsAndAKeyFromTheMerchantOnTheHallBoat()
         {
             const string rows = "ItemShopView/Content/ViewShop/ScrollView/Viewport/Content";
             using (var session = new GameSession())
@@ -223,7 +223,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J40BuyAGloveCardOnTheEquipTab()
+        public void BuyAGloveCardOnTheEquipTab()
         {
             const string rows = "ShopView/Content/ViewRoot/ViewEquip/ScrollView/Viewport/Content";
             using (var session = new GameSession())
@@ -258,7 +258,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J39ExchangeCoinsForARealProductChecksQQAndMobile()
+        public void ExchangeCoinsForARealProductChecksQQAndMobile()
         {
             PlayAs(player => { player["VipLevel"] = 1; player["Coin"] = 60000; }, session =>
             {
@@ -293,7 +293,7 @@ namespace Game.Tests
         const string Keys = "AuctionClassicView/Content/ScrollView/Viewport/Content";
 
         [Fact]
-        public void J80BrowsePageAndSearchAuctionLots()
+        public void BrowsePageAndSearchAuctionLots()
         {
             using (var session = new GameSession())
             {
@@ -324,7 +324,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J81BuyAGloveAndAnAnimalAtTheAuction()
+        public void BuyAGloveAndAnAnimalAtTheAuction()
         {
             using (var session = new GameSession())
             {
@@ -365,7 +365,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J82ListAKeyAndAnAnimalAtTheAuction()
+        public void ListAKeyAndAnAnimalAtTheAuction()
         {
             PlayAs(player => player["VipLevel"] = 1, session =>
             {
@@ -401,7 +401,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J83MyLotsAndTakingThemBack()
+        public void MyLotsAndTakingThemBack()
         {
             PlayAs(player => player["VipLevel"] = 1, session =>
             {
@@ -441,7 +441,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J84TheSalesRecordShowsWhatThePlayerBought()
+        public void TheSalesRecordShowsWhatThePlayerBought()
         {
             const string rows = "AuctionRecordView/Content/ScrollView/Viewport/Content";
             using (var session = new GameSession())
@@ -538,7 +538,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J38RechargeThroughTheWeChatMiniProgramOpensItWithTheOrder()
+        public void RechargeThroughTheWeChatMiniProgramOpensItWithTheOrder()
         {
             PlayAs(player => { }, session =>
             {

@@ -4,7 +4,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The market (Goods, SellItem, SellAnimal), the warehouse and its popups (J21-J34), played from the Hall.
+    /// The market (Goods, SellItem, SellAnimal), the warehouse and its popups, played from the Hall.
     /// </summary>
     public class JobsWarehouseTests
     {
@@ -51,7 +51,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21BuySeeds()
+        public void BuySeeds()
         {
             using (var session = new GameSession())
             {
@@ -93,7 +93,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J22BuyProduceWithTheCropTax()
+        public void BuyProduceWithTheCropTax()
         {
             using (var session = new GameSession())
             {
@@ -136,7 +136,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23SellCropsAtTheMarket()
+        public void SellCropsAtTheMarket()
         {
             using (var session = new GameSession())
             {
@@ -161,7 +161,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J24SellAnUnderweightAnimal()
+        public void SellAnUnderweightAnimal()
         {
             using (var session = new GameSession())
             {
@@ -190,7 +190,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25SmeltThreeKeysIntoOneOfTheNextGrade()
+        public void SmeltThreeKeysIntoOneOfTheNextGrade()
         {
             using (var session = new GameSession())
             {
@@ -213,7 +213,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J26SmeltOreIntoAKey()
+        public void SmeltOreIntoAKey()
         {
             using (var session = new GameSession())
             {
@@ -238,7 +238,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J27SellCropsFromTheWarehouse()
+        public void SellCropsFromTheWarehouse()
         {
             using (var session = new GameSession())
             {
@@ -263,7 +263,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J28SellAnAnimalFromTheWarehouse()
+        public void SellAnAnimalFromTheWarehouse()
         {
             using (var session = new GameSession())
             {
@@ -291,7 +291,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J29OpenARedPacketWithKeysAfterGivingTheRealName()
+        public void OpenARedPacketWithKeysAfterGivingTheRealName()
         {
             using (var session = new GameSession())
             {
@@ -327,7 +327,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J30SellAKey()
+        public void SellAKey()
         {
             using (var session = new GameSession())
             {
@@ -353,7 +353,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J31EquipAGloveCard()
+        public void EquipAGloveCard()
         {
             using (var session = new GameSession())
             {
@@ -383,7 +383,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J32SwitchTheWatchdog()
+        public void SwitchTheWatchdog()
         {
             using (var session = new GameSession())
             {
@@ -410,7 +410,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J33FeedTheDogFromTheWarehouse()
+        public void FeedTheDogFromTheWarehouse()
         {
             using (var session = new GameSession())
             {
@@ -433,7 +433,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J34ViewTheRedPacketExchangeProgress()
+        public void ViewTheRedPacketExchangeProgress()
         {
             using (var session = new GameSession())
             {
