@@ -242,7 +242,7 @@ namespace Game.IslandGame
         {
             // Stops any camera pan still in flight, so it cannot move the view after the reset.
             DOTween.Kill(_nodeScrollContent);
-            _view.HidePositionInfo2();
+            _view.HidePositionInfo();
             _winView.Hide();
             _loseView.Hide();
             for (int i = 0; i < mapPositionEffs.Count; i++)
@@ -731,10 +731,10 @@ namespace Game.IslandGame
                         if (!string.IsNullOrEmpty(eff)) {
                             mapEff = effManager.GetEffect(eff);
                             EffectShowTypeConfig cc = IslandGameConst.effectShowTypeConfigs.Find(x => x.type == eff);
-                            _view.ShowPositionInfo2(map.EventDetails.Description, mapEff, effManager, cc.uiOffsetPos, cc.uiScale);                        
+                            _view.ShowPositionInfo(map.EventDetails.Description, mapEff, effManager, cc.uiOffsetPos, cc.uiScale);                        
                         }
                         else {
-                            _view.ShowPositionInfo2(map.EventDetails.Description, null, effManager, Vector2.zero, 0);
+                            _view.ShowPositionInfo(map.EventDetails.Description, null, effManager, Vector2.zero, 0);
                         }
                     }
                 });
@@ -1480,7 +1480,7 @@ namespace Game.IslandGame
                     {
                         _view.SetBtnCloseActive(true);
                         _view.SetCancelAutoActive(false);
-                        _view.HidePositionInfo2();
+                        _view.HidePositionInfo();
 
                         MonoAdapterManager<AudioPlusManager>.Instance.PlaySfx("audios/auto_sb");
                         _loseView.SetFinalEnd(false);
@@ -1652,7 +1652,7 @@ namespace Game.IslandGame
 
         private void OnGameOver(string respData, Action onComplete)
         {
-            _view.HidePositionInfo2();
+            _view.HidePositionInfo();
             _view.SetCancelAutoActive(false);
             _loseView.Hide();
 

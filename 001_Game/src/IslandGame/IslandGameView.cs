@@ -34,8 +34,8 @@ namespace Game.IslandGame
         private Action _spineDice2CompleteCallback;
         private Transform _nodeCount;
         private Image _spriteCount;
-        private Transform _nodePositionInfo2;
-        private Text _labelPositionInfo2;
+        private Transform _nodePositionInfo;
+        private Text _labelPositionInfo;
         private Transform _nodePosInfoEffectRoot;
         private MapEffect _mapEffect;
         private ScrollRect _scrollViewMap;
@@ -108,17 +108,17 @@ namespace Game.IslandGame
             _spineDice.AnimationState.Complete += OnSpineDiceComplete;
             _spineDice2.AnimationState.Complete += OnSpineDice2Complete;
 
-            _nodePositionInfo2 = transform.Find("Content/PositionInfoView");
+            _nodePositionInfo = transform.Find("Content/PositionInfoView");
             _nodePosInfoEffectRoot = transform.Find("Content/PositionInfoView/EffectRoot");
-            _labelPositionInfo2 = _nodePositionInfo2.Find("PositionInfo/LabelDes").GetComponent<Text>();
-            Button btnPositionInfo2 = transform.Find("Content/PositionInfoView").GetComponent<Button>();
-            btnPositionInfo2.onClick.AddListener(() =>
+            _labelPositionInfo = _nodePositionInfo.Find("PositionInfo/LabelDes").GetComponent<Text>();
+            Button btnPositionInfo = transform.Find("Content/PositionInfoView").GetComponent<Button>();
+            btnPositionInfo.onClick.AddListener(() =>
             {
-                HidePositionInfo2();
+                HidePositionInfo();
             });
             // The info popup and the dice result start hidden. The log panel starts in its shown
             // position.
-            HidePositionInfo2();
+            HidePositionInfo();
             _nodeDice.gameObject.SetActive(false);
 
             _scrollViewMap = transform.Find("Content/Map").GetComponent<ScrollRect>();
@@ -230,7 +230,7 @@ namespace Game.IslandGame
         /// Only one tile effect is held at a time. The previous one goes back to the manager before
         /// the new one is attached.
         /// </summary>
-        public void ShowPositionInfo2(string info, MapEffect mapEffect, MapEffectManager effManager, Vector2 offset, float scale)
+        public void ShowPositionInfo(string info, MapEffect mapEffect, MapEffectManager effManager, Vector2 offset, float scale)
         {
             if(_mapEffect != null)
             {
@@ -248,13 +248,13 @@ namespace Game.IslandGame
                 _mapEffect.node.localPosition = offset;
                 _mapEffect.SetSortingLayerOverUI();
             }
-            _nodePositionInfo2.gameObject.SetActive(true);
-            _labelPositionInfo2.text = info;
+            _nodePositionInfo.gameObject.SetActive(true);
+            _labelPositionInfo.text = info;
         }
 
-        public void HidePositionInfo2()
+        public void HidePositionInfo()
         {
-            _nodePositionInfo2.gameObject.SetActive(false);
+            _nodePositionInfo.gameObject.SetActive(false);
         }
 
         public void SetBtnDiceActive(bool active)

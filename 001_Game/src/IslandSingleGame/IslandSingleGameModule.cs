@@ -478,7 +478,7 @@ namespace Game.IslandSingleGame
 									// certain loss (0), instead of using the server rate.
 									mapMonsterInfo.defeatPercent = pointConfig.effect==2?100:0;
 									mapMonsterInfo.attackTime = $"{map.Round[0]}-{map.Round[1]}";
-									_view.ShowPositionEffect2(mapMonsterInfo, effect, this, effectConfig.uiOffsetPos, (float)effectConfig.uiScale);
+									_view.ShowPositionEffectAsMonster(mapMonsterInfo, effect, this, effectConfig.uiOffsetPos, (float)effectConfig.uiScale);
 								}
 								else
 								{

@@ -213,8 +213,8 @@ namespace Game.IslandSingleGame
             _positionInfoView.ShowEffect(info, mapEffect, module, offset, scale);
         }
 
-        public void ShowPositionEffect2(MapMonsterInfo info, SingleMapEffect mapEffect, IslandSingleGameModule module, Vector2 offset, float scale) {
-            _positionInfoView.ShowEffect2(info, mapEffect, module, offset, scale);
+        public void ShowPositionEffectAsMonster(MapMonsterInfo info, SingleMapEffect mapEffect, IslandSingleGameModule module, Vector2 offset, float scale) {
+            _positionInfoView.ShowEffectAsMonster(info, mapEffect, module, offset, scale);
         }
 
         public void ShowPositionMonster(MapMonsterInfo info, MapMonster monster, IslandSingleGameModule module, Vector2 offset, float scale) {

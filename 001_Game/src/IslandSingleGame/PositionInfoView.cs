@@ -139,7 +139,7 @@ namespace Game.IslandSingleGame
         /// Uses the monster layout (name, attack time, defeat %) but with a map effect as the
         /// visual instead of a monster.
         /// </summary>
-        public void ShowEffect2(MapMonsterInfo effectInfo, SingleMapEffect mapEffect, IslandSingleGameModule module, Vector2 offset, float scale) {
+        public void ShowEffectAsMonster(MapMonsterInfo effectInfo, SingleMapEffect mapEffect, IslandSingleGameModule module, Vector2 offset, float scale) {
             this.transform.gameObject.SetActive(true);
 
             _nodeMonster.gameObject.SetActive(true);
