@@ -117,11 +117,11 @@ namespace Game.HallInfo
             if (bundle != null && bundle.StringValue == "guide-farmback")
             {
                 this._isGuideIntrodution = true;
-                Bundle indextBundle = new Bundle();
-                indextBundle.StringValue = "Hand";
+                Bundle guideBundle = new Bundle();
+                guideBundle.StringValue = "Hand";
                 Transform introTransform = this._view.GetIntrodutionNode();
-                indextBundle.ObjectValue = introTransform;
-                OpenModule("Guide", indextBundle);
+                guideBundle.ObjectValue = introTransform;
+                OpenModule("Guide", guideBundle);
             }
 
             InitRankSign();

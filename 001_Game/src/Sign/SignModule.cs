@@ -235,9 +235,9 @@ namespace Game.Sign
                                items.Add(item);
                            }
 
-                           Bundle budle = new Bundle();
-                           budle.ObjectValue = items;
-                           Module.OpenModule("Reward", budle);
+                           Bundle rewardBundle = new Bundle();
+                           rewardBundle.ObjectValue = items;
+                           Module.OpenModule("Reward", rewardBundle);
                            PlayerInfo.AddItems(items);
                        }
                        else
@@ -381,9 +381,9 @@ namespace Game.Sign
                 }
             }
 
-            Bundle budle = new Bundle();
-            budle.ObjectValue = items;
-            Module.OpenModule("Reward", budle);
+            Bundle rewardBundle = new Bundle();
+            rewardBundle.ObjectValue = items;
+            Module.OpenModule("Reward", rewardBundle);
             PlayerInfo.AddItems(items);
         }
     }

@@ -1010,12 +1010,12 @@ namespace Game.Warehouse
                 return;
             }
 
-            long m1 = farm.DogExpried.Ticks;
-            long m2 = DateTime.Now.Ticks;
+            long dogExpiredTicks = farm.DogExpried.Ticks;
+            long nowTicks = DateTime.Now.Ticks;
 
             // While the current time is earlier than DogExpried, the dog counts as fed and no
             // request is sent.
-            if (m2 < m1)
+            if (nowTicks < dogExpiredTicks)
             {
                 Bundle bundle3 = new Bundle();
                 bundle3.StringValue = $"您的狗已经吃饱了！";
