@@ -103,7 +103,6 @@ namespace Game.IslandSingleGame
                 if (++this.nowPlayerCount == this.playCount)
                 {
                     this.DoIdle();
-                    this._spineAnimComplete = null;
                     if (callback != null)
                     {
                         callback();
@@ -137,7 +136,6 @@ namespace Game.IslandSingleGame
                 if (++this.nowPlayerCount == this.playCount)
                 {
                     this.DoIdle();
-                    this._spineAnimComplete = null;
                     // The monster is hidden, then shown again by WaitToShow five seconds later;
                     // the routine is kept so OnRelease can stop it.
                     spine.gameObject.SetActive(false);
