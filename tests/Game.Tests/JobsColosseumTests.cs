@@ -33,18 +33,18 @@ namespace Game.Tests
         {
             public readonly GameSession Session;
 
-            public Colosseum(int level = 5, bool period = true, int vipExp = 0)
+            public Colosseum(int level = 5, bool period = true, int vipExp = 0, string periods = null)
             {
-                // Two periods for chickens round the clock, or outside the periods: one starting the next hour.
+                // Two periods for chickens round the clock, or outside the periods: one starting the next hour (or the periods given).
                 int next = (DateTime.Now.Hour + 1) % 24;
                 Session = new GameSession(seed =>
                 {
                     seed["Player"]["Level"] = level;
                     seed["Player"]["VIPExp"] = vipExp;
                     seed["Stocks"] = new JsonArray(Stock(101, 1, 2, 5, 5), Stock(102, 1, 2, 5, 5), Stock(103, 2, 4, 8, 6), Stock(104, 1, 2, 5, 3));
-                }, dir => File.WriteAllText(Path.Combine(dir, "contest_period.json"), period
+                }, dir => File.WriteAllText(Path.Combine(dir, "contest_period.json"), periods ?? (period
                     ? "{\"data\":[{\"PeriodID\":1,\"StartHour\":0,\"EndHour\":3,\"AnimalNo\":1},{\"PeriodID\":2,\"StartHour\":3,\"EndHour\":24,\"AnimalNo\":1}]}"
-                    : $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{next},\"EndHour\":{next + 1},\"AnimalNo\":1}}]}}"));
+                    : $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":{next},\"EndHour\":{next + 1},\"AnimalNo\":1}}]}}")));
             }
 
             static JsonNode Stock(int stockNo, int animalNo, int minWeight, int maxWeight, int weight)
@@ -458,6 +458,19 @@ namespace Game.Tests
                 {
                     Assert.DoesNotContain(colosseum.Session.State.World.Contests, x => x.Drawn == false);
                 }
+            }
+        }
+
+        [Fact]
+        public void AfterTheDaysLastPeriodTheContestCountsDownToTomorrowsFirst()
+        {
+            // The one period ran from midnight to the start of this hour.
+            int hour = DateTime.Now.Hour;
+            using (var colosseum = new Colosseum(periods: $"{{\"data\":[{{\"PeriodID\":1,\"StartHour\":0,\"EndHour\":{hour},\"AnimalNo\":1}}]}}"))
+            {
+                string output = colosseum.Session.Play(ToColosseum(Competition, "wait 2", "show " + Status));
+
+                Assert.Matches(Status + "/LabelInfo text=\"距离下一场比赛 " + (23 - hour).ToString("00") + ":[0-5][0-9]:[0-5][0-9]\"", output);
             }
         }
 

@@ -203,8 +203,9 @@ namespace Game.Competition
 		private void OnAnimalDateChange(Bundle bundle)
 		{
 			ColosseumPeriodConfig colosseumPeriodConfig = CacheManager.GetData<ColosseumPeriodConfig>();
-			// Uses _currentPeriodIndex without a check, so this expects an active period. With
-			// index -1 it would throw.
+			// Outside a period there is no contest to choose animals for.
+			if (_currentPeriodIndex == -1)
+				return;
 			ColosseumPeriodItem currentPeriod = colosseumPeriodConfig.data[_currentPeriodIndex];
 			_currentSelectAniamlIndex = -1;
 			List<LiveStock> liveStocks = CacheManager.GetData<List<LiveStock>>("LiveStocks");
@@ -308,9 +309,8 @@ namespace Game.Competition
 				DateTime nowDate = DateTime.Now;
 				long nowTime = nowDate.Ticks;
 				// The next start is built on today's date. When the next period is index 0 from
-				// the wrap-around, this time is already past, so leftTime is negative and
-				// UpdatePeriod runs again right away.
-				long nextPeroidTime = new DateTime(nowDate.Year, nowDate.Month, nowDate.Day, nextPeriod.StartHour, 0, 0).Ticks;
+				// the wrap-around, it has already ended today, so it starts tomorrow.
+				long nextPeroidTime = new DateTime(nowDate.Year, nowDate.Month, nowDate.Day, nextPeriod.StartHour, 0, 0).AddDays(nowDate.Hour >= nextPeriod.EndHour ? 1 : 0).Ticks;
 				long leftTime = nextPeroidTime - nowTime;
 				// A negative remaining time means the next period has begun. The coroutine then
 				// ends itself and UpdatePeriod is run to switch into that period.
