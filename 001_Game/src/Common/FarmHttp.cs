@@ -19,21 +19,27 @@ namespace Game.Common
     {
         static bool isLogining = false;
         static bool isLogined = false;
+        static Action<string, LoginResp> waitingLogin;
         public static string sessionId;
         public static long deltaNetTime = 0L;
 
         public static void Login(Action<string, Game.Common.FarmData.LoginResp> onComplete)
         {
 
-            // Repeat calls while a login is running, or after success, return at once and their
-            // callback is never called.
+            // A call made while a login is running is answered when that login ends; one made
+            // after success is answered at once with the stored reply.
             if (isLogining)
             {
+                waitingLogin += onComplete;
                 return;
             }
 
             if (isLogined)
             {
+                if (onComplete != null)
+                {
+                    onComplete(null, CacheManager.GetData<LoginResp>());
+                }
                 return;
             }
 
@@ -84,6 +90,8 @@ namespace Game.Common
             PostData<LoginResp>(url, req, (err, resp) => {
 
                 isLogining = false;
+                onComplete += waitingLogin;
+                waitingLogin = null;
 
 
                 // 通信异常
@@ -262,7 +270,7 @@ namespace Game.Common
                                 // the mask.
                                 Login((errMsg, loginResp) =>
                                 {
-                                    if (errMsg != null)
+                                    if (errMsg != null || loginResp.ErrorCode != ErrorCode.Success)
                                     {
                                         bundle.StringValue = "登陆失败,重试!";
                                         EventManager.Post("Dialog", bundle);
