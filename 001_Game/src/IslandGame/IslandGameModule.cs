@@ -337,6 +337,10 @@ namespace Game.IslandGame
                         }
 
                         string typeBuff = GetBuffEffectType(buff);
+                        if (string.IsNullOrEmpty(typeBuff))
+                        {
+                            continue;
+                        }
                         MapEffect mapEff = effManager.GetEffect(typeBuff);
                         mapEff.node.gameObject.SetActive(true);
                         mapEff.node.SetParent(gamePlayer.node);

@@ -51,8 +51,8 @@ namespace Game.IslandGame
                         {
                             var buffEff = gameModule.GetBuffEffectType(buff);
                             // Only one effect of each type is attached to a player. A repeated
-                            // buff keeps the existing node.
-                            if (gamePlayer.buffEffects.ContainsKey(buffEff))
+                            // buff keeps the existing node, and a buff with no effect type gets none.
+                            if (string.IsNullOrEmpty(buffEff) || gamePlayer.buffEffects.ContainsKey(buffEff))
                             {
                                 continue;
                             }
@@ -410,7 +410,7 @@ namespace Game.IslandGame
                         // Here the icon and the buff effect are added at once instead of after the
                         // tile effect.
                         var buffEff = gameModule.GetBuffEffectType(buff);
-                        if (gamePlayer.buffEffects.ContainsKey(buffEff))
+                        if (string.IsNullOrEmpty(buffEff) || gamePlayer.buffEffects.ContainsKey(buffEff))
                         {
                             continue;
                         }
@@ -433,10 +433,8 @@ namespace Game.IslandGame
                 var buff = GetUnhurtBuff(gamePlayer.adventurePlayer.Buff);
                 if (buff != null)
                 {
-                    // Under buff 100 the raw eventLog.HP is still added, unlike the other
-                    // handlers. Because the condition above also admits zero or positive HP, a
-                    // positive value can raise HP past HPLimit.
-                    gamePlayer.adventurePlayer.HP += eventLog.HP;
+                    // Buff 100 leaves HP unchanged, as in the other handlers.
+                    gamePlayer.adventurePlayer.HP = gamePlayer.adventurePlayer.HP;
                     gamePlayer.ShowHpChange(0, false);
                 }
                 else
