@@ -168,6 +168,12 @@ namespace Game.Common.UI
             }
             currentSpawnCount = this.GetSpawnCount();
             var dataCount = this.adapter.GetElementCount();
+            // Rows of an earlier adapter go, so a replaced adapter gets one set of rows.
+            foreach (var oldItem in items)
+            {
+                GameObject.Destroy(oldItem.transform.gameObject);
+            }
+            items.Clear();
 
             //先行设置content的size大小,重新定位content的位置
 
