@@ -51,6 +51,7 @@ namespace Game.SellAnimal
         {
             this._confirmCallback = null;
             Hide();
+            presenter.OnCloseClick();
         }
 
         /// <summary>
