@@ -222,7 +222,8 @@ namespace Game.PlayerMission
         public void UpdateSliderButton(float value)
         {
             int index = 0;
-            for (float i = 0; value > i; value -= i)
+            // The slider's red-packet tiers are 0.2 apart (see MathSliderValueAndRecordTotalSum).
+            for (float i = 0; value > i; value -= 0.2f)
             {
                 index++;
             }
